@@ -1,0 +1,14 @@
+namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices
+{
+    /// <summary>
+    /// Has no members beyond an empty constructor.
+    /// </summary>
+    public class   ReadAndWriteBytesFiles
+    {
+
+
+        public ReadAndWriteBytesFiles()
+        {
+        }
+    }
+}

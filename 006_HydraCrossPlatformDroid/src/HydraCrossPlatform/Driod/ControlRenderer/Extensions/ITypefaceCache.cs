@@ -1,0 +1,17 @@
+using System;
+using Android.Graphics;
+
+namespace HydraCrossPlatform.Driod.ControlRenderer.Extensions
+{
+    /// <summary>
+    /// Typefaces are stored, read and removed by a string key.
+    /// </summary>
+    public interface ITypefaceCache
+    {
+        void StoreTypeface(String key, Typeface typeface);
+
+        void RemoveTypeface(String key);
+
+        Typeface RetrieveTypeface(String key);
+    }
+}

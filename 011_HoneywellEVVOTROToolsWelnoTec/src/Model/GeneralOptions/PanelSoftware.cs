@@ -1,0 +1,43 @@
+using System;
+using System.Text;
+
+namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
+{
+    public class PanelSoftware
+    {
+        public string SoftwareVersion { get; set; }
+
+        public Int32 MajorProtocolVersion { get; set; }
+
+        public Int32 MinorProtocolVersion { get; set; }
+
+        public bool IsConfigProtocolSupported { get; set; } = true;
+        public PanelSoftware() { }
+        /// <summary>
+        /// Expects a panel reply of at least 26 bytes: a 4-byte prefix, a 20-byte space-padded
+        /// version string, then major and minor protocol bytes.
+        /// </summary>
+        public PanelSoftware(byte[] data)
+        {
+            int offset = 4;
+
+            SoftwareVersion = System.Text.Encoding.UTF8.GetString(data, offset, 20);
+            SoftwareVersion = SoftwareVersion.TrimEnd(' ');
+
+            MajorProtocolVersion = data[24];
+            MinorProtocolVersion = data[25];
+            // Both parts must clear their threshold independently, so 6.0 is reported unsupported
+            // because 0 is below 7, while 5.7 and 6.9 pass.
+            if (MajorProtocolVersion >= 5 && MinorProtocolVersion >= 7)
+            {
+                IsConfigProtocolSupported = true;
+            }
+            else
+            {
+                IsConfigProtocolSupported = false;
+            }
+            
+        }
+
+    }
+}

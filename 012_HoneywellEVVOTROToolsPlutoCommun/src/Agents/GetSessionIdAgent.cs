@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
+
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.CommStructs;
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+
+namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
+{
+    /// <summary>
+    /// Agent that sends a single session identifier request over the device link and hands the
+    /// framed reply packets, or the error, to the requestor.
+    /// </summary>
+    public class GetSessionIdAgent : IProgress<Dictionary<string, object>>
+    {
+        #region Fields
+
+        private IConnectedDevice mConnectedDevice;
+
+        private IRequestor<object> mRequestor;
+
+        private int mCurrentCommand;
+
+        List<ICommand> reqCommandList = new List<ICommand>();
+
+
+        /// <summary>
+        /// Uses the same request code, 2004, as the public key agent, so the requestor cannot tell
+        /// the two results apart by code.
+        /// </summary>
+        private readonly int PROFILE_PUBKEY_REQ = 2004;
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Gets or sets a value indicating whether send all commands at once
+        /// </summary>
+        public bool SendAllCommandsAtOnce { get; set; } = true;
+
+        #endregion
+
+        #region Constructor
+
+        internal GetSessionIdAgent(IRequestor<object> requestor, IConnectedDevice connectedDevice)
+        {
+            this.mRequestor = requestor;
+            this.mConnectedDevice = connectedDevice;
+        }
+
+        #endregion
+
+        #region Methods
+
+        public void GetSessionIdAgentProfile()
+        {
+            // Clears the command list first, so each call sends exactly one session identifier
+            // command.
+            this.reqCommandList.Clear();
+
+            initializeRequestPacket(new PanelSessionIdCmd());
+
+            List<byte[]> sendPackets;
+            Error error;
+            sendPackets = this.SendPackets(out error);
+            // An empty reply list is reported as a failure with the device error, which may be
+            // null.
+            if (sendPackets.Count == 0)
+            {
+                this.mRequestor.onFailure(this.PROFILE_PUBKEY_REQ, error);
+            }
+            else
+            {
+                if (error == null && sendPackets.Count > 0)
+                {
+                    List<byte[]> FinalRxPacket = new List<byte[]>();
+                    USBPacket usbResPacket = new USBPacket();
+                    try
+                    {
+                        foreach (byte[] item in sendPackets)
+                        {
+
+                            // Keeps only packets that start with 0xFA and end with 0xFD; the
+                            // others are dropped without any error.
+                            if (item.Length > 0 && item[0] == 0xFA && item[item.Length - 1] == 0xFD)
+                            {
+                                usbResPacket = new USBPacket(item);
+                                FinalRxPacket.Add(usbResPacket.GetBytes());
+
+
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Seesion ID -Rx Buffer Error" + ex.Message);
+                        // If building any packet throws, the raw received packets are passed on
+                        // unfiltered.
+                        FinalRxPacket = sendPackets;
+                    }
+
+                    this.mRequestor.onSuccess(this.PROFILE_PUBKEY_REQ, FinalRxPacket);
+                }
+                else
+                {
+                    this.mRequestor.onFailure(this.PROFILE_PUBKEY_REQ, error);
+                }
+
+
+            }
+        }
+
+
+        /// <summary>
+        /// Cancel current command
+        /// </summary>
+        internal void CancelCurrentCommand()
+        {
+            if (this.mConnectedDevice != null)
+            {
+                this.mConnectedDevice.CancelCurrentCommand();
+            }
+        }
+
+
+        /// <summary>
+        /// Frames each queued command as a USBPacket and sends them in one call with a 200 ms
+        /// default delay.
+        /// </summary>
+        List<byte[]> SendPackets(out Error error, int delay = 200)
+        {
+            List<byte[]> sendPackets = new List<byte[]>();
+
+            foreach (ICommand item in reqCommandList)
+            {
+                USBPacket pkt = new USBPacket(item);
+                sendPackets.Add(pkt.GetBytes());
+            }
+            return (List<byte[]>)mConnectedDevice.SendPackets(sendPackets, out error, (IProgress<Dictionary<string, object>>)this, delay, true, false);
+        }
+
+
+
+        #region Test Methods
+
+        private bool ValidateResponse(byte[] data)
+        {
+            bool isValid = false;
+
+            // A reply is valid only when byte 3 equals the current command plus one.
+            if (data.Length > 3 && data[3] == this.mCurrentCommand + 1)
+            {
+                isValid = true;
+            }
+
+            return isValid;
+        }
+
+        private object ParseResponse(byte[] response)
+        {
+            object parseResult = null;
+
+            if (response.Length > 3)
+            {
+                // The session reply is recognised by 0x94 in byte 3; any other reply gives null.
+                if (response[3] == 0x94)
+                {
+                    parseResult = response;
+                }
+            }
+
+            return parseResult;
+        }
+
+
+
+        /// <summary>
+        /// Initialize request packets
+        /// </summary>
+        /// <param name="command">Command object to be sent</param>
+        private void initializeRequestPacket(ICommand command)
+        {
+            this.reqCommandList.Add(command);
+        }
+
+
+        #endregion
+
+        #endregion
+        /// <summary>
+        /// Passes the MESSAGE text on to the requestor, which must also implement IProgress of
+        /// object or the cast throws.
+        /// </summary>
+        public void Report(Dictionary<string, object> report)
+        {
+            object msgString;
+
+            if (report != null && report.TryGetValue(Constants.MESSAGE, out msgString))
+            {
+                ((IProgress<object>)this.mRequestor).Report(msgString as string);
+            }
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+
+namespace HydraCrossPlatform.Utils
+{
+    public class BrandConfiguration
+    {
+        public static List<PanelVariant> SupportedPanels
+        {
+            // A new list is built on each get, so callers that change it do not affect later
+            // calls. The AUS variants are not in this list.
+            get => new List<PanelVariant>() { PanelVariant.Pluto, PanelVariant.PlutoUL, PanelVariant.PlutoULSystest, PanelVariant.PlutoNZ };
+        }
+
+        public static bool IsAUSPanel(PanelVariant variant)
+        {
+			switch (variant)
+			{
+				// Only the two AUS variants count as AUS panels.
+				case PanelVariant.PlutoAUSNZ:
+				case PanelVariant.PlutoAUS:
+					return true;
+				default:
+					return false;
+			}
+		}
+
+        public static bool IsULPanel(PanelVariant variant)
+        {
+            switch (variant)
+            {
+                case PanelVariant.PlutoUL:
+                case PanelVariant.PlutoULSystest:
+                // PlutoNZ is grouped with the UL variants here. It is also in SupportedPanels,
+                // unlike PlutoAUSNZ.
+                case PanelVariant.PlutoNZ:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using HydraCrossPlatform.ViewModels.Base;
+
+namespace HydraCrossPlatform.ViewModels.UIModels
+{
+    /// <summary>
+    /// Filter entry for configuration status; IsZoneLabelFilter marks entries that filter on zone
+    /// labels rather than status.
+    /// </summary>
+    public class ConfigStatusFilter : ExtendedBindableObject,IDeviceFilter
+    {
+        string filterText = string.Empty;
+        bool isFilterChecked;
+        bool isZoneLabelFilter;
+
+        #region Properties
+        public string FilterText
+        {
+            get { return filterText; }
+            set
+            {
+                filterText = value;
+                RaisePropertyChanged(() => FilterText);
+            }
+        }
+        public bool IsFilterChecked
+        {
+            get { return isFilterChecked; }
+            set
+            {
+                isFilterChecked = value;
+                RaisePropertyChanged(() => IsFilterChecked);
+            }
+        }
+        public bool IsZoneLabelFilter
+        {
+            get { return isZoneLabelFilter; }
+            set
+            {
+                isZoneLabelFilter = value;
+                RaisePropertyChanged(() => IsZoneLabelFilter);
+            }
+        }
+
+        #endregion Properties
+    }
+}

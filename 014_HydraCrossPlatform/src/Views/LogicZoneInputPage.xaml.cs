@@ -1,0 +1,19 @@
+using HydraCrossPlatform.Controls;
+using HydraCrossPlatform.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace HydraCrossPlatform.Views
+{
+    public partial class LogicZoneInputPage : CustomContentPage
+    {
+        /// <summary>
+        /// InitializeComponent builds the XAML-defined controls before the page is used.
+        /// </summary>
+        public LogicZoneInputPage()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,0 +1,22 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using HydraCrossPlatform.ViewModels;
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
+using HydraCrossPlatform.Models;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
+using Honeywell.EVVOTRO.Tools.PlutoComlayer.Model;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling.Exceptions;
+
+namespace HydraCrossPlatform.Views
+{
+    public partial class RelayOutputDetailsPage : CustomContentPage
+    {
+        public RelayOutputDetailsPage()
+        {
+            // InitializeComponent loads the XAML layout and its bindings; it must run before any
+            // named element from the markup is used.
+            InitializeComponent();
+        }
+    }
+}

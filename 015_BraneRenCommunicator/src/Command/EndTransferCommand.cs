@@ -1,0 +1,32 @@
+using System;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Single-byte frame holding only the command code.
+    /// </summary>
+    public class EndTransferCommand : ICommand
+    {
+        public byte commandCode;
+        public EndTransferCommand()
+        {
+            commandCode = 0x64;
+        }
+
+        public Byte[] GetBytes()
+        {
+            Byte[] Commandbytes = new byte[1];
+
+            int index = 0;
+            Commandbytes[index] = commandCode;
+
+            return Commandbytes;
+        }
+
+        public string GetName()
+        {
+            return "End transfer to panel";
+        }
+    }
+}

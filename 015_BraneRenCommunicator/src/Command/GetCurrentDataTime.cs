@@ -1,0 +1,34 @@
+using System;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Single-byte request frame carrying only the command code.
+    /// </summary>
+    class GetCurrentDataTime : ICommand
+    {
+         public byte commandCode;
+         public GetCurrentDataTime()
+         {
+             commandCode = 0x40;
+         }
+
+         public Byte[] GetBytes()
+        {
+            Byte[] Commandbytes = new byte[1];
+
+            int index = 0;
+            Commandbytes[index++] = commandCode;
+
+            return Commandbytes;
+
+        }
+
+        public string GetName()
+        {
+            return this.GetType().Name;
+
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Two-byte frame; bNotesPartx is never assigned here, so the second byte is always 0.
+    /// </summary>
+    class GetNotes : ICommand
+    {
+        private byte commandCode;
+        public bool bNotesPartx { get; private set; }
+        public GetNotes()
+        {
+            commandCode = 0x44;
+        }
+
+        public Byte[] GetBytes()
+        {
+            Byte[] Commandbytes = new byte[3];
+
+            int index = 0;
+            Commandbytes[index++] = commandCode;
+            Commandbytes[index++] = Convert.ToByte(bNotesPartx);
+
+            Array.Resize<Byte>(ref Commandbytes, index);
+            return Commandbytes;
+
+        }
+
+        public string GetName()
+        {
+            return this.GetType().Name;
+
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Single-byte frame carrying only the command code, which reads the panel's general settings.
+    /// </summary>
+    class GetPanelGeneralSettings:ICommand
+    {
+        public byte commandCode;
+        public GetPanelGeneralSettings()
+        {
+            commandCode = 0x30;
+        }
+        public Byte[] GetBytes()
+        {
+            Byte[] Commandbytes = new byte[1];
+
+            int index = 0;
+            Commandbytes[index] = commandCode;
+            return Commandbytes;
+        }
+
+        public string GetName()
+        {
+            return "Get panel general settings";
+        }
+    }
+}

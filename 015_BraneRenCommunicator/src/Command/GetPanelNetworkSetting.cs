@@ -1,0 +1,33 @@
+using System;
+using DeviceCommunicator.Communicator;
+using DeviceCommunicator.Utils;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// The constructor argument is ignored, and the single-byte frame uses the same code as
+    /// GetNetworkSettings.
+    /// </summary>
+    class GetPanelNetworkSetting : ICommand
+    {
+        public byte commandCode;
+        public GetPanelNetworkSetting(bool dummy)
+        {
+            commandCode = 0x46;
+        }
+        public Byte[] GetBytes()
+        {
+              Byte[] Commandbytes = new byte[1];
+
+              int index = 0;
+              Commandbytes[index] = commandCode;
+              return Commandbytes;
+
+        }
+
+        public string GetName()
+        {
+            return "Get panel network settings";
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Single-byte frame carrying only the command code.
+    /// </summary>
+    class GetSecSerialPortSetting : ICommand
+    {
+        private byte commandCode;
+        public GetSecSerialPortSetting()
+        {
+            commandCode = 0x4c;
+        }
+
+        public Byte[] GetBytes()
+        {
+            Byte[] Commandbytes = new byte[1];
+
+            int index = 0;
+            Commandbytes[index] = commandCode;
+            return Commandbytes;
+
+        }
+
+        public string GetName()
+        {
+            return this.GetType().Name;
+
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Linq;
+using DeviceCommunicator.Communicator;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Two-byte frame: command code, then the zone number, which must be 0 to 255.
+    /// </summary>
+    class GetZoneText : ICommand
+    {
+        public byte commandCode;
+        public int nZoneNumber { get; set; }
+        public GetZoneText(int nZoneNo)
+        {
+            commandCode = 0x32;
+            nZoneNumber = nZoneNo;
+        }
+
+        public Byte[] GetBytes() 
+        {
+            byte[] Commandbytes = new byte[100];
+            int index = 0;
+            Commandbytes[index++] = commandCode ;
+            Commandbytes[index++] = Convert.ToByte(nZoneNumber);
+            // Trims the scratch buffer down to the two bytes written.
+            Array.Resize<Byte >(ref Commandbytes, index);
+            return Commandbytes;
+        }
+
+        public string GetName()
+        {
+            return "Get Zone Text from panel";
+        }
+
+    }
+}

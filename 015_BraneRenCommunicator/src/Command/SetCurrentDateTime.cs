@@ -1,0 +1,39 @@
+using DeviceCommunicator.Communicator;
+using WelnoTec.Model;
+using System.Text;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Frame is the command code followed by the serialized date and time.
+    /// </summary>
+    class SetCurrentDateTime : ICommand
+    {
+        public CurrentDateTime data;
+
+        public SetCurrentDateTime(CurrentDateTime request)
+        {
+            data = request;
+        }
+
+        public byte[] GetBytes()
+        {
+            byte[] SetDateTimebytes = new byte[data.GetBytes().Length + 1];
+            int index = 0;
+            int DateTimeindex = 0;
+            SetDateTimebytes[index++] = 0x66;
+            // Re-serializes on each pass, so the output must stay identical across calls.
+            while (DateTimeindex < data.GetBytes().Length)
+            {
+                SetDateTimebytes[index++] = data.GetBytes()[DateTimeindex++];
+            }
+            return SetDateTimebytes;
+        }
+
+        public string GetName()
+        {
+            return "Set Current Date Time Text";
+        }
+
+    }
+}

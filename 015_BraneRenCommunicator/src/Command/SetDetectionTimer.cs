@@ -1,0 +1,40 @@
+using DeviceCommunicator.Communicator;
+using WelnoTec.Model;
+using System.Text;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Prefixes the serialized timer with the command code; serialization runs only once, so the
+    /// length and contents stay consistent.
+    /// </summary>
+    class SetDetectionTimer : ICommand
+    {
+        public DetectionTimer data;
+
+        public SetDetectionTimer(DetectionTimer request)
+        {
+            data = request;
+        }
+
+        public byte[] GetBytes()
+        {
+            byte[] _DetectionTimerbytes = data.GetBytes();
+            byte[] cbytes = new byte[_DetectionTimerbytes.Length + 1];
+            int index = 0;
+            int _DetectionTimerIndex = 0;
+            cbytes[index++] = 0x60;
+            while (_DetectionTimerIndex < _DetectionTimerbytes.Length)
+            {
+                cbytes[index++] = _DetectionTimerbytes[_DetectionTimerIndex++];
+            }
+            return cbytes;
+        }
+
+        public string GetName()
+        {
+            return "Set Detection Timer Text";
+        }
+
+    }
+}

@@ -1,0 +1,40 @@
+using DeviceCommunicator.Communicator;
+using WelnoTec.Model;
+using System.Text;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Frame is the command code followed by the serialized pattern, which is computed once.
+    /// </summary>
+    class SetOutputPattern : ICommand
+    {
+        public PatternDetailsModel data;
+
+        public SetOutputPattern(PatternDetailsModel request)
+        {
+            data = request;
+        }
+
+        public byte[] GetBytes()
+        {
+            byte[] _PatternDetailsbytes = data.GetBytes();
+            int length = _PatternDetailsbytes.Length;
+            byte[] cbytes = new byte[length + 1];
+            int index = 0;
+            int _PatternDetailsIndex = 0;
+            cbytes[index++] = 0x5e;
+            while (_PatternDetailsIndex < length)
+            {
+                cbytes[index++] = _PatternDetailsbytes[_PatternDetailsIndex++];
+            }
+            return cbytes;
+        }
+
+        public string GetName()
+        {
+            return "Set Output pattern Details";
+        }
+
+    }
+}

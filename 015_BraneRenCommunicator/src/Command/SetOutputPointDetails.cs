@@ -1,0 +1,40 @@
+using DeviceCommunicator.Communicator;
+using WelnoTec.Model;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// Frame is the command code followed by the output-point serialization of the device model.
+    /// </summary>
+    class SetOutputPointDetails : ICommand
+    {
+        public DeviceDetailModel data;
+
+        public SetOutputPointDetails(DeviceDetailModel request)
+        {
+            data = request;
+        }
+
+        public byte[] GetBytes()
+        {
+            // Serialized once, so the frame length matches the copied data.
+            byte[] _OutputPointDetailsbytes =data.GetBytesOutputPointDetails();
+            int length = _OutputPointDetailsbytes.Length;
+            byte[] cbytes = new byte[length + 1];
+            int index = 0;
+            int _OutputPointDetailsIndex = 0;
+            cbytes[index++] = 0x5c;
+            while (_OutputPointDetailsIndex < length)
+            {
+                cbytes[index++] = _OutputPointDetailsbytes[_OutputPointDetailsIndex++];
+            }
+            return cbytes;
+        }
+
+        public string GetName()
+        {
+            return "Set Output Point Details";
+        }
+
+    }
+}

@@ -1,0 +1,33 @@
+using DeviceCommunicator.Communicator;
+using WelnoTec.Model;
+
+namespace BraneRen.Communicator.Command
+{
+    /// <summary>
+    /// The language data is not serialized; the frame is always the command code followed by one
+    /// zero byte.
+    /// </summary>
+    class SetPanelOptLang : ICommand
+    {
+        public PanelOptionLang data;
+        public SetPanelOptLang(PanelOptionLang request)
+        {
+            data = request;
+        }
+
+        public byte[] GetBytes()
+        {
+
+            byte[] SetPanelOptLangbytes = new byte[2];
+            int index = 0;
+            SetPanelOptLangbytes[index++] = 0x90;
+            return SetPanelOptLangbytes;
+        }
+
+        public string GetName()
+        {
+            return "Set Panel Optional Lang";
+        }
+
+    }
+}

@@ -1,0 +1,25 @@
+using DeviceCommunicator.Response;
+using WelnoTec.Model;
+using Zenrerio.Hydra.ExceptionHandling;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Only a byte[] result is accepted; the bytes go to EventInfo as they are.
+    /// </summary>
+    class GetEventLogDataResParser : IResponseParser<EventInfo>
+    {
+        public EventInfo parseResponse(object result, out Error error)
+        {
+            if (result is byte[])
+            {
+                error = null;
+                return new EventInfo((byte[])result);
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetEventLogDataResParser Response");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using DeviceCommunicator.Response;
+using WelnoTec.Model;
+using Zenrerio.Hydra.ExceptionHandling;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Passes through a CommissioningProfile built by the implementor; anything else gives null and
+    /// an error.
+    /// </summary>
+    public class GetGeneralOptionResParser : IResponseParser<CommissioningProfile>
+    {
+        public CommissioningProfile parseResponse(object result, out Error error)
+        {
+            if (result is CommissioningProfile)
+            {
+                error = null;
+                CommissioningProfile outData = result as CommissioningProfile;
+                return outData;
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetGeneralOptionResParser Response");
+            return null;
+        }
+    }
+}

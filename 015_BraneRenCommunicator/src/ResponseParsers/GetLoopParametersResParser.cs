@@ -1,0 +1,25 @@
+using DeviceCommunicator.Response;
+using WelnoTec.Model;
+using Zenrerio.Hydra.ExceptionHandling;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Only a byte[] result is accepted; the bytes go to LoopParameter as they are.
+    /// </summary>
+    class GetLoopParametersResParser : IResponseParser<LoopParameter>
+    {
+        public LoopParameter parseResponse(object result, out Error error)
+        {
+            if (result is byte[])
+            {
+                error = null;
+                return new LoopParameter((byte[])result);
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetLoopParametersResParser Response");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using DeviceCommunicator.Response;
+using WelnoTec.Model;
+using Zenrerio.Hydra.ExceptionHandling;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Only a byte[] result is accepted; the bytes go to NetworkSettings as they are.
+    /// </summary>
+    class GetNetworkSettingResParser : IResponseParser<NetworkSettings>
+    {
+        public NetworkSettings parseResponse(object result, out Error error)
+        {
+            if (result is byte[])
+            {
+                error = null;
+                return new NetworkSettings((byte[])result);
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetNetworkSettingResParser Response");
+            return null;
+        }
+    }
+}

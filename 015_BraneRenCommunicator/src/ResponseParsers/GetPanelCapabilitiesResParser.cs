@@ -1,0 +1,27 @@
+using DeviceCommunicator.Response;
+using Zenrerio.Hydra.ExceptionHandling;
+using WelnoTec.Model.GeneralOptions;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Passes through a PanelCapabilities built by the implementor; anything else, including null,
+    /// gives null and an error.
+    /// </summary>
+    public class GetPanelCapabilitiesResParser:IResponseParser<PanelCapabilities>
+    {
+        public PanelCapabilities parseResponse(object result , out Error error)
+        {
+            if (result is PanelCapabilities)
+            {
+                error = null;
+                PanelCapabilities outData = result as PanelCapabilities;
+                return outData;
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetPanelCapabilitiesResParser Response");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using DeviceCommunicator.Response;
+using WelnoTec.Model;
+using Zenrerio.Hydra.ExceptionHandling;
+using System;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Builds the same OutputPointDetails type from the bytes; only a byte[] result is accepted.
+    /// </summary>
+    class GetTypeBSettingsResParser : IResponseParser<OutputPointDetails>
+    {
+        public OutputPointDetails parseResponse(object result , out Error error)
+        {
+            if (result is byte[])
+            {
+                error = null;
+                return new OutputPointDetails((byte[])result);
+            }
+            error = new Error();
+            error.Data = new Exception("Error in GetTypeBSettingsResParser Response");
+            return null;
+        }
+    }
+}

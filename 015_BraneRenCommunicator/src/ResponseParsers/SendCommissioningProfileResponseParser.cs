@@ -1,0 +1,19 @@
+using DeviceCommunicator.Response;
+using System;
+using Zenrerio.Hydra.ExceptionHandling;
+using WelnoTec.Model;
+
+namespace BraneRen.Communicator.ResponseParsers
+{
+    /// <summary>
+    /// Never fails: the raw result, including null, is handed back unchanged.
+    /// </summary>
+    public class SendCommissioningProfileResponseParser : IResponseParser<Object>
+    {
+        public Object parseResponse(Object result ,out Error error)
+        {
+            error = null;
+            return result;
+        }
+    }
+}
