@@ -9,8 +9,13 @@ using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth
 {
-    public partial class ConnectedBleDevice : ConnectedDevice
+    public abstract partial class ConnectedBleDevice : ConnectedDevice
     {
+        /// <summary>
+        /// Writes one chunk to the device; the platform's connected device does the write.
+        /// </summary>
+        protected abstract void WritePacketImpl(int length, byte[] packet);
+
         /// <summary>
         /// Tag passed to the logger for every message from this class.
         /// </summary>

@@ -119,7 +119,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth
         /// </summary>
         public void WriteToFile(string fileName, string data)
         {
-            if (DeviceCommInstance.IsLogging)
+            if (DeviceCommunicator.DeviceCommInstance.IsLogging)
             {
                 // Serialises log writes on this device so two lines cannot interleave in the file.
                 lock (this)

@@ -22,7 +22,7 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess.Common
                     vrnt = PanelVariant.StartXEN;
                     break;
                 case PlutoPanelVariant.StartXUL:
-                    if (looptype == LoopType.Non_Extended_CLIP)
+                    if (looptype == LoopType.Normal_CLIP)
                     {
                         vrnt = PanelVariant.StartXRUL;
                     }

@@ -1,0 +1,35 @@
+namespace Honeywell.EVVOTRO.Tools.ExceptionHandling
+{
+    /// <summary>
+    /// Kinds of error the communicators, the Bluetooth layer and the app report. None is the
+    /// value of an Error whose code was not set.
+    /// </summary>
+    public enum ErrorCode
+    {
+        None,
+        UnkonwError,
+        UNKNOWN_ERROR,
+        SystemException,
+        ArgumentException,
+        InvalidParameter,
+        INVALID_VALUE,
+        NOT_SUPPORTED,
+        ResourceNotFound,
+        ContentError,
+        DataAccessError,
+        NoResponse,
+        ConnectionFailed,
+        COMMAND_CANCELED,
+        USER_CANCELLED,
+        ECC_USER_CANCELLED_CMD,
+        ERROR_USER_APPLICATION_CANCEL,
+        BluetoothOff,
+        BLUETOOTH_OFF,
+        BLUETOOTH_DISABLED,
+        BLUETOOTH_NOT_ENABLED,
+        BLUETOOTH_ADAPTER_NOT_AVAILABLE,
+        NO_DEVICES_FOUND,
+        NO_DEVICES_NEARBY,
+        VERIFY_PANEL_LICENSE_KEY_FAILURE
+    }
+}

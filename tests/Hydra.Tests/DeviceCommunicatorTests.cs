@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Xunit;
+
+namespace Hydra.Tests
+{
+    /// <summary>
+    /// The process-wide router: a command goes to the communicator registered under the name the
+    /// caller gives, or under the default name, and an unknown name fails through the requestor.
+    /// </summary>
+    public class DeviceCommunicatorTests
+    {
+        class RecordingCommunicator : DeviceCommunicatorBase
+        {
+            public List<string> Actions = new List<string>();
+            public override void command<T>(CommunicationCommand<T> command) => Actions.Add(command.action);
+            public override void CancelCommand(int commandId) { }
+        }
+
+        class Requestor : IRequestor<string>
+        {
+            public Error Failure;
+            public void onSuccess(int requestId, string response) { }
+            public void onFailure(int requestId, Error error) => Failure = error;
+            public void Report(object value) { }
+        }
+
+        [Fact]
+        public void CommandsGoToTheNamedOrDefaultCommunicatorAndUnknownNamesFail()
+        {
+            var router = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance;
+            var named = new RecordingCommunicator();
+            var fallback = new RecordingCommunicator();
+            string name = "Named" + Guid.NewGuid().ToString("N");
+            string defaultName = "Default" + Guid.NewGuid().ToString("N");
+            router.RegisterCommunicator(name, named);
+            router.RegisterCommunicator(defaultName, fallback);
+            router.SetDefaultCammunicator(defaultName);
+
+            var requestor = new Requestor();
+            int first = router.command(new CommunicationCommand<string>("READ", null, null, requestor), name);
+            int second = router.command(new CommunicationCommand<string>("WRITE", null, null, requestor));
+            Assert.Equal(new[] { "READ" }, named.Actions);
+            Assert.Equal(new[] { "WRITE" }, fallback.Actions);
+            Assert.Equal(first + 1, second);
+            Assert.Null(requestor.Failure);
+
+            router.command(new CommunicationCommand<string>("READ", null, null, requestor), "Nobody");
+            Assert.Contains("Nobody", requestor.Failure.Data.Message);
+            Assert.Throws<ArgumentNullException>(() => router.cancelCommand(first, "Nobody"));
+        }
+    }
+}
