@@ -802,6 +802,62 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         ev_DISABLE_RLY_CARD_RLY8,
         ev_ENABLE_RLY_CARD_RLY8,
         ev_PASSCODE_NOT_CHANGED,
+        EC_EXT_PSU_FAULT,
+        EC_NW_CARD_FAULTY,
+        EC_EXT_PSU_COMMS_FAIL,
+        EC_SERIAL_1_COMMS_FAIL,
+        EC_NW_CONFIG_MISMATCH,
+        EC_PRINTER_FAULT,
+        EC_PRINTER_MISSING,
+        EC_KEYPAD_FAULT,
+        EC_DISPLAY_FAULT,
+        EC_RTC_FAULT,
+        EC_MEMORY_FAULT,
+        EC_WATCHDOG_RESET,
+        EC_LOOP_CARD_MISSING,
+        EC_ACCEPT_TEST,
+        EC_DISABLE_PTR1_DEVICES,
+        EC_DISABLE_PTR2_DEVICES,
+        EC_DISABLE_RLY_PT,
+        EC_DISABLE_PROG_RELAY_1,
+        EC_REACCEPT_TEST,
+        EC_ENABLE_PTR1_DEVICES,
+        EC_ENABLE_PTR2_DEVICES,
+        EC_ENABLE_RLY_PT,
+        EC_ENABLE_PROG_RELAY_1,
+        EC_FAULT_INPUT_2_ACTIVE_EVENT,
+        EC_FAULT_INPUT_2_INACTIVE_EVENT,
+        EC_FIRE_TX_CH_1_ONLINE,
+        EC_FIRE_TX_CH_1_OFFLINE,
+        EC_FIRE_TX_CH_2_ONLINE,
+        EC_FIRE_TX_CH_2_OFFLINE,
+        EC_FIRE_TX_SYSTEM_DOWN,
+        EC_FIRE_TX_LPD_INTERFERENCE,
+        EC_FIRE_TX_SERIAL_0_TIMEOUT,
+        EC_FIRE_TX_SERIAL_1_TIMEOUT,
+        EC_ARE_TIMER_RESET,
+        EC_ARE_INPUT_INACTIVE,
+        /// <summary>
+        /// Codes whose event-log location the Pluto communicator words its own way.
+        /// </summary>
+        HL_EV_CODE_MCP_FIRE,
+        HL_EV_CODE_MCP_SUPV,
+        HL_EV_CODE_REMOTE_ACCESS,
+        HL_EV_CODE_SUPERVISORY,
+        HL_EV_CODE_BREAK_GLASS,
+        HL_EV_CODE_MCP_BREAK_GLASS,
+        HL_EV_CODE_SENSOR_OP_FIRE,
+        HL_EV_CODE_SENSOR_OP_PLANT,
+        HL_EV_CODE_SENSOR_OP_ALARM_SILENCE,
+        HL_EV_CODE_LAST_USER_LEVEL,
+        HL_EV_CODE_ONBOARD_OP1_ON,
+        HL_EV_CODE_EXTRA_CONTACTS_1_ON,
+        HL_EV_CODE_REMOTE_HORN_FAULT_OK,
+        HL_EV_CODE_REMOTE_HORN_FAULT_FAULT,
+        HL_EV_CODE_FAN_STARTED1,
+        HL_EV_CODE_FAN_STARTED2,
+        HL_EV_CODE_FAN_RUNNING1,
+        HL_EV_CODE_FAN_RUNNING2,
         /// <summary>
         /// Keep this member last. Its value is the count of Pluto event codes, which is larger than
         /// HistoryLogEventCode.MAX_EVENTS.
@@ -859,7 +915,14 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         SET_DATETIME,
         GETDATETIME,
         PANEL_LEVEL3_CHECK,
-        GET_EVENT_DETAILS
+        GET_EVENT_DETAILS,
+        /// <summary>
+        /// Named by the Hydra communicator (hard-coded test profiles) and the Pluto agents.
+        /// </summary>
+        RECEIVE_HARDCODED_CONFIG,
+        SEND_HARDCODED_CONFIG,
+        DELETE,
+        PLATFORM_DATE_TIME_WRITE
     }
     #endregion Enums
 }

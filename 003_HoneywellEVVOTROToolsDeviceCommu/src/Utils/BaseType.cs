@@ -8,5 +8,11 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils{
 					/// Values are explicit and continue in order.
 					/// </summary>
 					ZMX=10, MLT=11, AVS=12, AVR=13, ESM=14, EST=15, DKM=16, LSR=17, IO=18, CO=19,
-					FLM=20, MMH=21, FST=22 }
+					FLM=20, MMH=21, FST=22,
+					/// <summary>
+					/// Types the Hydra communicator names. NOT_USED is what a panel reports for an
+					/// address that holds no device (all five type bits set); MAX_BASE_TYPE is one past the last.
+					/// </summary>
+					MCPMINI=23, LEGACY_MCP=24, FIRE_BELL=25, BEACON=26, MIDI_BEAM_DETECTOR=27,
+					LEV_10=28, LEV_15=29, NOT_USED=31, MAX_BASE_TYPE=32 }
 }

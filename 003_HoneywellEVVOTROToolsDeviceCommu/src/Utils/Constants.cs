@@ -54,6 +54,31 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils
         /// Two bytes, the size of one 16-bit value as split by Utilities.GetMSB and GetLSB.
         /// </summary>
         public const int CRC_LENGTH = 2;
+        /// <summary>
+        /// Index of the first data byte in a frame: start byte, two address bytes, command.
+        /// </summary>
+        public const int ADDITIONAL_UTIL = 4;
+        /// <summary>
+        /// The end byte as a byte, for searching a frame; INDEXING counts the CRC bytes before it.
+        /// </summary>
+        public const byte XEVENT_END = 0XFD;
+        public const int INDEXING = CRC_LENGTH;
+        /// <summary>
+        /// Buffer size for a device id payload: loop, address, options and the description.
+        /// </summary>
+        public const int SUB_XEVENT_DIAG_DIST_TYPE_BYTES_SIZE = 100;
+        /// <summary>
+        /// Bit positions in the device id bytes: base type in bits 0-4, the details flag in bit
+        /// 7; family in bits 0-1 and the PC specifier above it; input count in the low nibble
+        /// and output count in the high nibble.
+        /// </summary>
+        public const int FIXED_ZERO = 0;
+        public const int BASE_TYPE_SIZE = 5;
+        public const int FAMILY_TYPE_SIZE = 2;
+        public const int NUMBER_OF_INPUT_POINTS = 4;
+        public const int DEVICE_DETAIL_IND = 7;
+        public const int BYTE_SIZE = 8;
+        public const int BITARRAY_SIZE = 8;
 
         public const int LOG_ENTRIES_MAX = 7;
         /// <summary>

@@ -37,9 +37,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access
             try
             {
                 List<BaseDataModel> deviceList = new List<BaseDataModel>();
-                // The double-quoted "Generic" relies on SQLite treating an unmatched double-quoted
-                // identifier as a string literal.
-                foreach (var item in dbConnection.Query<MasterDeviceTypes>("select * from MasterDeviceTypes where Model=\"Generic\""))
+                foreach (var item in dbConnection.Query<MasterDeviceTypes>("select * from MasterDeviceTypes where Model='Generic'"))
                 {
                     deviceList.Add(item);
                 }

@@ -50,16 +50,16 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Export
                     modelsaved = new PanelDetailsModel(panels.First());
 
 
-                    var others = model.Entities.Where(x => x.EntityType == EntityType.GeneralOptionsData);
+                    var others = model.Entities.Where(x => x.EntityType == EntityType.GeneralOptions);
                     if (others.Count() != 1)
                     {
                         throw new Exception("Invalid file format");
                     }
 
                     // An ONYXSV panel is always imported as ONYXSV_LITE.
-                    if (modelsaved.PanelVariant == PanelVariant.ONYXSV)
+                    if (modelsaved.PanelVariant == PanelVariant.StartXRUL)
                     {
-                        modelsaved.PanelVariant = PanelVariant.ONYXSV_LITE;
+                        modelsaved.PanelVariant = PanelVariant.StartXUL;
                     }
                     GeneralOptionsDataModel newGeneralOptions = new GeneralOptionsDataModel(others.First());
                     newGeneralOptions.ProjectID = projectId;

@@ -85,7 +85,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             }
             else if (this.GetType().Equals(typeof(BaseDataModel)))
             {
-                entityType = EntityType.Generic;
+                entityType = EntityType.Job;
             }
             else if (this.GetType().Equals(typeof(DeviceDetailModel)))
             {
@@ -101,7 +101,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             }
             else if (this.GetType().Equals(typeof(GeneralOptions.GeneralOptionsDataModel)))
             {
-                entityType = EntityType.GeneralOptionsData;
+                entityType = EntityType.GeneralOptions;
             }
             else if (this.GetType().Equals(typeof(PatternDetailsModel)))
             {

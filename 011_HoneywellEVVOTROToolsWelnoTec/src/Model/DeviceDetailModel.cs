@@ -23,7 +23,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
 
         public int SubAddress { get; set; } = 1;
-        public DeviceCommunicator.Utils.InputPointAction InputPointAct { get; set; } = DeviceCommunicator.Utils.InputPointAction.ENABLE;
+        public DeviceCommunicator.Utils.InputPointAction InputPointAct { get; set; } = DeviceCommunicator.Utils.InputPointAction.None;
 
 
 
@@ -40,8 +40,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
         private void InitializeDefaultValues()
         {
-             InputPointAct = DeviceCommunicator.Utils.InputPointAction.ENABLE;
-             InputIsolatedGrp = DataAccess.IsolationGroup.None;
+             InputPointAct = DeviceCommunicator.Utils.InputPointAction.None;
+             InputIsolatedGrp = DataAccess.IsolationGroup.NotApplicable;
 
              IsLatched = true;
         }
@@ -207,8 +207,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
                 switch (BaseType)
                 {
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_SEN:
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.OPT:
+                    case DeviceCommunicator.Utils.BaseType.MLT:
 
 
                         {
@@ -217,12 +217,12 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
                             dPreAlarm = dPAlarm < 80 ? 80 : dPAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.CO2_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.CO:
                         {
                             dPreAlarm = dPAlarm < 1 ? 3 : dPAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.HEAT_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.TMP:
                         {
                             dPreAlarm = dPAlarm < 1 ? 4 : dPAlarm;
                             break;
@@ -248,18 +248,18 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
                 switch (BaseType)
                 {
 
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_SEN:
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.OPT:
+                    case DeviceCommunicator.Utils.BaseType.MLT:
                         {
                             dFullAlarm = dFAlarm < 80 ? 100 : dFAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.CO2_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.CO:
                         {
                             dFullAlarm = dFAlarm < 1 ? 4 : dFAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.HEAT_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.TMP:
                         {
                             dFullAlarm = dFAlarm < 1 ? 5 : dFAlarm;
                             break;
@@ -285,18 +285,18 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
                 int nPreAlarm = nPAlarm;
                 switch (BaseType)
                 {
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_SEN:
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.OPT:
+                    case DeviceCommunicator.Utils.BaseType.MLT:
                         {
                             nPreAlarm = nPAlarm < 80 ? 80 : nPAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.CO2_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.CO:
                         {
                             nPreAlarm = nPAlarm < 1 ? 3 : nPAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.HEAT_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.TMP:
                         {
                             nPreAlarm = nPAlarm < 1 ? 4 : nPAlarm;
                             break;
@@ -321,18 +321,18 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
                 int nFullAlarm = nFAlarm;
                 switch (BaseType)
                 {
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_SEN:
-                    case DeviceCommunicator.Utils.BaseType.IPHOTO_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.OPT:
+                    case DeviceCommunicator.Utils.BaseType.MLT:
                         {
                             nFullAlarm = nFAlarm < 80 ? 100 : nFAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.CO2_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.CO:
                         {
                             nFullAlarm = nFAlarm < 1 ? 4 : nFAlarm;
                             break;
                         }
-                    case DeviceCommunicator.Utils.BaseType.HEAT_ADSEN:
+                    case DeviceCommunicator.Utils.BaseType.TMP:
                         {
                             nFullAlarm = nFAlarm < 1 ? 5 : nFAlarm;
                             break;
@@ -497,7 +497,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
 
             int index = Constants.ADDITIONAL_UTIL;
-            DataAccess.IsolationGroup disabledGrp = DataAccess.IsolationGroup.None;
+            DataAccess.IsolationGroup disabledGrp = DataAccess.IsolationGroup.NotApplicable;
             if (IsOnboardInput)//For Equipment Loop & input is onboard input
             {
                 index++;
@@ -521,7 +521,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             // undefined enum value.
             if (actData >= 23)
             {
-                InputPointAct = InputPointAction.ENABLE;
+                InputPointAct = InputPointAction.None;
             }
             else
             {
@@ -561,13 +561,13 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             // parsed.
             if (IsDisablementGroup(InputPointAct))
             {
-                if (disabledGrp == DataAccess.IsolationGroup.AreaA)
+                if (disabledGrp == DataAccess.IsolationGroup.Group1)
                 {
-                    InputPointAct = InputPointAction.DISABLE_IN_AREA_A;
+                    InputPointAct = InputPointAction.DisableGroup1;
                 }
-                else if (disabledGrp == DataAccess.IsolationGroup.AreaB)
+                else if (disabledGrp == DataAccess.IsolationGroup.Group2)
                 {
-                    InputPointAct = InputPointAction.DISABLE_IN_AREA_B;
+                    InputPointAct = InputPointAction.DisableGroup2;
                 }
             }
 
@@ -576,7 +576,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         private bool IsDisablementGroup(InputPointAction inAct)
         {
             bool isDisablementGroup = false;
-            if (inAct == InputPointAction.DISABLE_IN_AREA_A || inAct == InputPointAction.DISABLE_IN_AREA_B)
+            if (inAct == InputPointAction.DisableGroup1 || inAct == InputPointAction.DisableGroup2)
             {
                 isDisablementGroup = true;
             }
@@ -638,7 +638,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             {
 
                 acted_group = Convert.ToByte(GetActedGroup(sentAct));
-                sentAct = InputPointAction.DISABLE_IN_AREA_A;
+                sentAct = InputPointAction.DisableGroup1;
             }
             bytesReturned[index++] = Convert.ToByte(sentAct);
 
@@ -680,7 +680,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         private int GetActedGroup(InputPointAction inputAct)
         {
             int disablementGrp = 2;//B as default
-            if (inputAct == InputPointAction.DISABLE_IN_AREA_A)
+            if (inputAct == InputPointAction.DisableGroup1)
             {
                 disablementGrp = 1;//A
             }
@@ -743,7 +743,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
             // Mode and level are read only for MCP devices on PUL_SUB_NET with at least 12 bytes.
             // The byte after them is skipped before ZoneRefNo.
-            if (byteData.Length >= 12 && Family == DeviceCommunicator.Utils.DeviceFamily.MCP && BaseType == DeviceCommunicator.Utils.BaseType.PUL_SUB_NET)
+            if (byteData.Length >= 12 && Family == DeviceCommunicator.Utils.DeviceFamily.APSounderFamily_XPLORER && BaseType == DeviceCommunicator.Utils.BaseType.SND)
             {
                 // Mode uses bits 0-5 and level bits 6-7 of one byte; the index advances only on
                 // the second read.
@@ -809,7 +809,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             // MCP devices always get the mode/level byte and a zero byte, whatever their base
             // type. The parser reads these two bytes only for PUL_SUB_NET, so the two sides
             // diverge for other MCP types.
-            if (Family == DeviceCommunicator.Utils.DeviceFamily.MCP)
+            if (Family == DeviceCommunicator.Utils.DeviceFamily.APSounderFamily_XPLORER)
             {
                 byte sensDur = 0;
                 sensDur = (byte)DeviceCommunicator.Utils.Utilities.Insert<int>((short)sensDur, Mode, Constants.FIXED_ZERO, 6);

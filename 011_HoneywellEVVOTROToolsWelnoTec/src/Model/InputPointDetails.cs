@@ -127,7 +127,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
             // Reading starts at the offset given by PayLoadBit, so any bytes before it are
             // skipped.
-            int index = (int)ModuleBytePayloadBit.PayLoadBit;
+            int index = (int)Constants.ADDITIONAL_UTIL;
 
             // ByteNo:4 --> Input
             if (IsOnboardInput)
@@ -200,7 +200,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             payLoad[i++] = Convert.ToByte(nUnOccupiedAT);
             // Only the Pulse_BAP action carries an extra zero byte before the zone reference,
             // which shifts the last two fields by one.
-            if (enuInputPointAct == InputPointAction.Pulse_BAP)
+            if (enuInputPointAct == InputPointAction.DisableGroup1)
             {
                 payLoad[i++] = 0;
             }

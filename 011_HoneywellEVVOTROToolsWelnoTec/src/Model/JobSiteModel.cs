@@ -35,6 +35,16 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         public string ProjectType { get; set; }
 
         /// <summary>
+        /// The Id of the project's general options
+        /// </summary>
+        public int GeneralOptionsID { get; set; }
+
+        /// <summary>
+        /// The location of the site
+        /// </summary>
+        public string SiteLocation { get; set; }
+
+        /// <summary>
         /// The date in which the data was created.
         /// </summary>
         public DateTime CreatedTimeStamp { get; set; }

@@ -82,8 +82,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
             BitArray bitArray = new BitArray(new byte[] { data });
             // The results are kept in locals only, so reading does not set PatternZoneMode.
-            PatternMode PatternModeFirstZone = Utilities.extract<PatternMode>(PatternZoneMode, 1, 3);
-            PatternMode PatternModeSecondZone = Utilities.extract<PatternMode>(PatternZoneMode, 5, 7);
+            PatternMode PatternModeFirstZone = (PatternMode)Utilities.extract<PatternMode>(PatternZoneMode, 1, 3);
+            PatternMode PatternModeSecondZone = (PatternMode)Utilities.extract<PatternMode>(PatternZoneMode, 5, 7);
         }
 
         #endregion Private Method

@@ -12,9 +12,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
     public class PanelDetailsModel : BaseDetailsModel
     {
         /// <summary>
-        /// New panels default to the Standard variant until something sets another value.
+        /// New panels default to the MorleyDXc variant until something sets another value.
         /// </summary>
-        public PanelVariant PanelVariant { get; set; } = PanelVariant.Standard;
+        public PanelVariant PanelVariant { get; set; } = PanelVariant.MorleyDXc;
 
         public PanelDetailsModel()
         { }

@@ -107,5 +107,13 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
             return GetJsonString();
         }
+
+        /// <summary>
+        /// Returns null, so callers must use the binary or JSON payload instead.
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, object> getPayload()
+        {
+            return null;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using SQLite;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 
 namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 {

@@ -1,14 +1,13 @@
-using DataAccess;
-using WelnoTec.Resource;
-using WelnoTec.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Resource;
 using System;
 using System.Collections;
 using System.Resources;
 using System.Text;
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 
-namespace WelnoTec.Model
+namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 {
     public class EventDetails : BaseDataModel
     {

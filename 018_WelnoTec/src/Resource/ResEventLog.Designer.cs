@@ -1,4 +1,4 @@
-namespace WelnoTec.Resource {
+namespace Honeywell.EVVOTRO.Tools.WelnoTec.Resource {
     using System.Reflection;
     
     
@@ -27,7 +27,7 @@ namespace WelnoTec.Resource {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("WelnoTec.Resource.ResEventLog", typeof(ResEventLog).GetTypeInfo().Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Honeywell.EVVOTRO.Tools.WelnoTec.Resource.ResEventLog", typeof(ResEventLog).GetTypeInfo().Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -64,7 +64,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
                     device.LoopDetails = eloop.First();
                     // Only monitor modules carry a pattern; other devices keep whatever
                     // PatternDetails they had.
-                    if (device.DeviceCategory == DevCategory.MonitorModule)
+                    if (device.DeviceCategory == DevCategory.OutputModules)
                     {
                         if (device.PatternDetails!=null)
                         {
@@ -300,7 +300,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
                     device.PatternDetails.PanelID = item.PanelID;
                     device.PatternDetails.CreatedTimeStamp = DateTime.Today;
                     device.PatternDetails.LastModifiedTimeStamp = DateTime.Today;
-                    if (device.DeviceCategory == DevCategory.MonitorModule)
+                    if (device.DeviceCategory == DevCategory.OutputModules)
                     {
                         var pattern = patterns.FirstOrDefault(v => v.PanelID.Equals(item.PanelID) && v.PatternNumber.Equals(device.PatternDetails.PatternNumber));
                         // A monitor module whose pattern number is not found is saved with

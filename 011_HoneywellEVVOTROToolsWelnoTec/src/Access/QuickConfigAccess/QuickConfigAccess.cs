@@ -14,6 +14,16 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.QuickConfigAccess
     /// </summary>
     public class QuickConfigAccess : BaseDataAccess
     {
+        public override BaseDataModel Get(SQLiteConnection dbConnection, int modelId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override System.Collections.Generic.List<BaseDataModel> GetAll(SQLiteConnection dbConnection)
+        {
+            throw new NotImplementedException();
+        }
+
         /// <summary>
         /// Serializes inserts on the shared connection, because device inserts for each loop run on
         /// separate tasks. Returns the Id that the insert assigns to the model.
@@ -300,7 +310,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.QuickConfigAccess
                     device.ZoneDetails = new ZoneDetailsModel();
                 }
 
-                if(device.DeviceCategory == DevCategory.InputInterfaceModule)
+                if(device.DeviceCategory == DevCategory.OutputModules)
                 {
                     // Input interface modules are linked to pattern number 1, but only when that
                     // pattern exists.

@@ -92,7 +92,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         {
             // The transaction details are stamped before the delete, just as Update does before
             // updating.
-            BaseDataModel dataModel = BaseDataModel.SetTransactionDetails(model, TransactionType.DELETE);
+            BaseDataModel dataModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Delete);
             return base.Delete(dbConnection, dataModel);
         }
         public void Delete(SQLiteConnection dbConnection, List<DetectorsModel> DataModel)
@@ -125,7 +125,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Update(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Update details are stamped on the model before the base update writes it.
-            BaseDataModel dataModel = BaseDataModel.SetTransactionDetails(model, TransactionType.UPDATE);
+            BaseDataModel dataModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Update);
             return base.Update(dbConnection, dataModel);
         }
         public int UpdatewithZone(SQLiteConnection dbConnection, int zoneID, int deviceID)

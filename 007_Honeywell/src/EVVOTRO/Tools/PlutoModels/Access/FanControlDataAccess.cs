@@ -141,7 +141,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 // Zones of 0 or below count as unassigned and are left out; duplicates stay, one
                 // entry for each fan sharing a zone.
-                ductDetectorList = (dbConnection.Table<FanControlModel>().Where(f => f.PanelId == panelId && f.FanFunction == FanFunc.DuctDetector && f.DuctDetectorZone > 0)
+                ductDetectorList = (dbConnection.Table<FanControlModel>().Where(f => f.PanelId == panelId && f.FanFunction == FanFunction.CustomOptions && f.DuctDetectorZone > 0)
                                   .Select(f => f.DuctDetectorZone)).ToList();
 
             }
@@ -164,7 +164,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 // Only duct detector fans on this panel are matched, so a zone number used by
                 // another panel or fan function is ignored.
-                fanControlList = (dbConnection.Table<FanControlModel>().Where(f => f.PanelId == panelId && f.FanFunction == FanFunc.DuctDetector && f.DuctDetectorZone == zoneNumber)).ToList();
+                fanControlList = (dbConnection.Table<FanControlModel>().Where(f => f.PanelId == panelId && f.FanFunction == FanFunction.CustomOptions && f.DuctDetectorZone == zoneNumber)).ToList();
 
             }
 

@@ -22,6 +22,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 return null;
         }
 
+        public override List<BaseDataModel> GetAll(SQLiteConnection dbConnection)
+        {
+            IEnumerable<BaseDataModel> DataModels = null;
+            if (dbConnection != null)
+            {
+                DataModels = dbConnection.Table<LogicZoneModel>().ToList();
+            }
+
+            return DataModels?.ToList();
+        }
+
         public List<LogicZoneModel> GetZonesByPanelIdTool(SQLiteConnection dbConnection, int panelId)
         {
             List<LogicZoneModel> lstZones = null;
@@ -234,7 +245,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         {
             List<LogicZoneOutputModel> lstZones = null;
             if (dbConnection != null)
-                lstZones = dbConnection.Table<LogicZoneOutputModel>().Where(e => e.OutputType == LogicZoneOutputType.Device && deviceIds.Contains(e.SelectedOutput))?.ToList();
+                lstZones = dbConnection.Table<LogicZoneOutputModel>().Where(e => e.OutputType == OutputCategoryType.LoopDevice && deviceIds.Contains(e.SelectedOutput))?.ToList();
             return lstZones;
 
         }

@@ -36,7 +36,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Save(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Stamps the model as an insert before the base class writes it.
-            BaseDataModel.SetTransactionDetails(model, TransactionType.Insert);
+            BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
             return base.Save(dbConnection, model);
         }
 

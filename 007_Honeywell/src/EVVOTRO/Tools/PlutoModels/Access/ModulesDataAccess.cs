@@ -171,7 +171,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 {
                     records.ForEach((mod) =>
                     {
-                        if (mod.ModulesCategory == ModuleCategory.ProgZone)
+                        if (mod.ModulesCategory == ModuleCategory.Output_Modules)
                         {
                             List<ProgZoneMapModel> retrecord = dbConnection.Table<ProgZoneMapModel>()
                     .Where(item => mod.Id == item.Id)
@@ -318,7 +318,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     ret.ForEach((i => {
                         i.LoopDetails = loop;
 
-                        if (i.ModulesCategory != ModuleCategory.Unknown)
+                        if (i.ModulesCategory != ModuleCategory.Input_Modules)
                         {
                             var progzones = progZoneDataAccess.GetProgZoneByModuleId(dbConnection, i.Id);
                             int? zones_counton = progzones?.Where((m) => m.ProgZoneTypeID == 0).Count();

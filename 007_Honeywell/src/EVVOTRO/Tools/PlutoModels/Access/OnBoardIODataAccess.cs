@@ -46,7 +46,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
 
         public override int Save(SQLiteConnection dbConnection, BaseDataModel model)
         {
-            BaseDataModel.SetTransactionDetails(model, TransactionType.Create);
+            BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
             return base.Save(dbConnection, model);
         }
 
@@ -58,7 +58,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Update(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Update stamps the model as an edit before saving, while Save stamps it as a create.
-            var updatedModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Edit);
+            var updatedModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Update);
 
             return base.Update(dbConnection, updatedModel);
         }

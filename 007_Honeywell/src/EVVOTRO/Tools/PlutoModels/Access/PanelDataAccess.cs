@@ -46,7 +46,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         /// </summary>
         public override int Save(SQLiteConnection dbConnection, BaseDataModel model)
         {
-            BaseDataModel.SetTransactionDetails(model, TransactionType.Create);
+            BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
             return base.Save(dbConnection, model);
         }
         public override int Delete(SQLiteConnection dbConnection, BaseDataModel model)
@@ -103,9 +103,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             try
             {
                 dbConnection.BeginTransaction();
-                // An unset variant is treated as Standard, which drives the defaults chosen in
+                // An unset variant is treated as StartXUL, which drives the defaults chosen in
                 // SaveOnboardIOModules and SaveRelays.
-                panel.Variant = panel.Variant == default(PanelVariant) ? PanelVariant.Standard : panel.Variant;
+                panel.Variant = panel.Variant == default(PanelVariant) ? PanelVariant.StartXUL : panel.Variant;
                 // Master defaults are loaded once up front; every imported module and detector
                 // copies its current and alarm limits from the entry with the same device type.
                 var lstmoduleMaster = (List<ModuleMDefaultsModel>)(DataPersistence.PersistenceInstance.PerformOperation<DevicesMasterDefaultsAccess>(typeof(DevicesMasterDefaultsAccess), "GetModulesMaster"));
@@ -207,7 +207,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
 
                                                 progZone.Id = 0;
                                                 progZone.ModuleID = module.Id;
-                                                progZone.ProgOutPutType = OutputType.Device;
+                                                progZone.ProgOutPutType = OutputType.Module;
                                                 // The type is stored twice: as the enum in
                                                 // ProgZonesType and as its integer in
                                                 // ProgZoneTypeID.
@@ -339,7 +339,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                         }
                                     }
 
-                                    if (iz.InputType == InputCategoryType.ControlZone)
+                                    if (iz.InputType == InputCategoryType.LogicZone)
                                     {
                                         if (iz.SelectedInput != 0)
                                         {
@@ -369,7 +369,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                 {
                                     lo.LogicZoneId = lz.Id;
                                     lo.PanelId = panel.Id;
-                                    if (lo.OutputType == OutputCategoryType.Device)
+                                    if (lo.OutputType == OutputCategoryType.LoopDevice)
                                     {
                                         // Device matching relies on the modules already holding
                                         // their new Ids, which were assigned in the loop pass
@@ -386,7 +386,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                         });
                                     });
                                     }
-                                    if (lo.OutputType == OutputCategoryType.Panel)
+                                    if (lo.OutputType == OutputCategoryType.OnboardOutput)
                                     {
                                         panel.OnBoardOutput.ForEach(o =>
                                         {
@@ -397,7 +397,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                         });
 
                                     }
-                                    if (lo.OutputType == OutputCategoryType.Relay)
+                                    if (lo.OutputType == OutputCategoryType.RelayIOCardOutput)
                                     {
                                         panel.RelayModels.ForEach(r =>
                                         {
@@ -415,7 +415,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                             if (lz.Outputs != null)
                             {
                                 var panelModules = panel.Loops.SelectMany(l => l.Modules).ToList();
-                                panel.FanControls.Where(f => f.FanFunction == FanFunction.Input).ForEach(f =>
+                                panel.FanControls.Where(f => f.FanFunction == FanFunction.FanControl).ForEach(f =>
                                 {
                                     var startModule = panelModules.FirstOrDefault(m => m.LoopId == f.FanONLoopId && m.DeviceAddress.Equals(f.FanONAddress.ToString()));
                                     var stopModule = panelModules.FirstOrDefault(m => m.LoopId == f.FanOFFLoopId && m.DeviceAddress.Equals(f.FanOFFAddress.ToString()));
@@ -423,11 +423,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                     {
                                         var inModuleStartOutput =
                                         lz.Outputs.Where(
-                                            o => o.OutputType == OutputCategoryType.Device).FirstOrDefault(
+                                            o => o.OutputType == OutputCategoryType.LoopDevice).FirstOrDefault(
                                             o => o.LoopId == startModule.LoopId && o.SelectedOutput == startModule.Id);
                                         var inModuleStopOutput =
                                         lz.Outputs.Where(
-                                            o => o.OutputType == OutputCategoryType.Device).FirstOrDefault(
+                                            o => o.OutputType == OutputCategoryType.LoopDevice).FirstOrDefault(
                                             o => o.LoopId == stopModule.LoopId && o.SelectedOutput == stopModule.Id);
                                         // If either the start or the stop module is an output
                                         // here, the fan is flagged as controlled by this kind of
@@ -436,7 +436,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                         {
                                             DataPersistence.PersistenceInstance.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess),
                                                                                              "UpdateCBEZone",
-                                                                                             FanCBEZone.Input, f.Id);
+                                                                                             FanCBEZone.LogicZone, f.Id);
                                         }
                                         // Only a complete pair is swapped. The two module outputs
                                         // are replaced by a single output whose SelectedOutput is
@@ -449,7 +449,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                             var logicZoneOutputFan = new LogicZoneOutputModel
                                             {
                                                 SelectedOutput = f.Id,
-                                                OutputType = OutputCategoryType.Fan,
+                                                OutputType = OutputCategoryType.FanControl,
                                                 PanelId = lz.PanelId,
                                                 LogicZoneId = lz.Id
                                             };
@@ -489,18 +489,18 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 if (panelSiteModel.OnBoardInput.Count == 0)
                 {
                     var inputMaster = inputModules.ToList();
-                    // Standard and Legacy take the StartXUL rows, SmartUS the SmartXUL rows,
-                    // SmartAus and SmartNZ the SmartXAUS rows. Any other variant keeps the whole
+                    // StartXUL and StartXRUL take the StartXUL rows, SmartXUL the SmartXUL rows,
+                    // SmartXAUS and SmartXFireConnexAUS the SmartXAUS rows. Any other variant keeps the whole
                     // master list.
-                    if (panelSiteModel.Variant == PanelVariant.Standard || panelSiteModel.Variant == PanelVariant.Legacy)
+                    if (panelSiteModel.Variant == PanelVariant.StartXUL || panelSiteModel.Variant == PanelVariant.StartXRUL)
                     {
                         inputMaster = inputMaster.Where(i => i.StartXUL == true).ToList();
                     }
-                    else if(panelSiteModel.Variant == PanelVariant.SmartUS)
+                    else if(panelSiteModel.Variant == PanelVariant.SmartXUL)
                     {
                         inputMaster = inputMaster.Where(i => i.SmartXUL == true).ToList();
                     }
-                    else if (panelSiteModel.Variant == PanelVariant.SmartAus || panelSiteModel.Variant == PanelVariant.SmartNZ)
+                    else if (panelSiteModel.Variant == PanelVariant.SmartXAUS || panelSiteModel.Variant == PanelVariant.SmartXFireConnexAUS)
                     {
                         inputMaster = inputMaster.Where(i => i.SmartXAUS == true).ToList();
                     }
@@ -549,13 +549,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 if (panelSiteModel.OnBoardOutput.Count == 0)
                 {
                     var outputMaster = outputModules.ToList();
-                    // Outputs are filtered for Standard/Legacy and SmartUS only. SmartAus, SmartNZ
+                    // Outputs are filtered for StartXUL/StartXRUL and SmartXUL only. SmartXAUS, SmartXFireConnexAUS
                     // and the rest receive every master output row.
-                    if (panelSiteModel.Variant == PanelVariant.Standard || panelSiteModel.Variant == PanelVariant.Legacy)
+                    if (panelSiteModel.Variant == PanelVariant.StartXUL || panelSiteModel.Variant == PanelVariant.StartXRUL)
                     {
                         outputMaster = outputMaster.Where( i => i.StartXUL == true ).ToList ();
                     }
-                    else if (panelSiteModel.Variant == PanelVariant.SmartUS)
+                    else if (panelSiteModel.Variant == PanelVariant.SmartXUL)
                     {
                         outputMaster = outputMaster.Where ( i => i.SmartXUL == true ).ToList ();
                     }
@@ -591,7 +591,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                                                                         progZone.Id = 0;
                                                                                         progZone.ModuleID = onBoardOutputModel.Id;
                                                                                         progZone.ProgOutPutType =
-                                                                                            OutputType.OnboardOutput;
+                                                                                            OutputType.OnBoard;
                                                                                         progZone.ZoneID =
                                                                                             (int)
                                                                                             (DataPersistence.
@@ -621,15 +621,15 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 }
                 else
                 {
-                    // For Standard and Legacy panels, the last AntiObs output found is removed
+                    // For StartXUL and StartXRUL panels, the last ProgRelay output found is removed
                     // before saving. With none present, Remove gets a fresh object that is not in
                     // the list, so nothing changes.
-                    if (panelSiteModel.Variant == PanelVariant.Standard || panelSiteModel.Variant == PanelVariant.Legacy)
+                    if (panelSiteModel.Variant == PanelVariant.StartXUL || panelSiteModel.Variant == PanelVariant.StartXRUL)
                     {
                         var antonomlousRemovel = new OnboardOutputModel();
                         foreach (var op in panelSiteModel.OnBoardOutput)
                         {
-                            if (op.OnboardOutputTypeId == OnBoardOutput.AntiObs)
+                            if (op.OnboardOutputTypeId == OnBoardOutput.ProgRelay)
                             {
                                 antonomlousRemovel = op;
                             }
@@ -649,7 +649,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                                             {
                                                                 progZone.Id = 0;
                                                                 progZone.ModuleID = op.Id;
-                                                                progZone.ProgOutPutType = OutputType.OnboardOutput;
+                                                                progZone.ProgOutPutType = OutputType.OnBoard;
                                                                 progZone.ZoneID = (int)(DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZoneIdByZoneNumber", progZone.ProgZonesNumber, panelSiteModel.Id));
                                                                 progZone.ProgZoneTypeID = (int)progZone.ProgZonesType;
                                                                 DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), SAVE, progZone);
@@ -676,13 +676,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 var relayModules = dbConnection.Table<RelayCardMasterModel>().ToList();
                 if (panelSiteModel.RelayModels.Count == 0)
                 {
-                    // Only Standard/Legacy and SmartUS filter the master; other variants get every
+                    // Only StartXUL/StartXRUL and SmartXUL filter the master; other variants get every
                     // relay card row.
-                    if (panelSiteModel.Variant == PanelVariant.Standard || panelSiteModel.Variant == PanelVariant.Legacy)
+                    if (panelSiteModel.Variant == PanelVariant.StartXUL || panelSiteModel.Variant == PanelVariant.StartXRUL)
                     {
                         relayModules = relayModules.Where(i => i.StartXUL == true).ToList();
                     }
-                    else if (panelSiteModel.Variant == PanelVariant.SmartUS)
+                    else if (panelSiteModel.Variant == PanelVariant.SmartXUL)
                     {
                         relayModules = relayModules.Where(i => i.SmartXUL == true).ToList();
                     }
@@ -712,7 +712,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                                                 {
                                                                     progZone.Id = 0;
                                                                     progZone.ModuleID = relayCardModel.Id;
-                                                                    progZone.ProgOutPutType = OutputType.RelayCard;
+                                                                    progZone.ProgOutPutType = OutputType.Relay;
                                                                     progZone.ZoneID = (int)(DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZoneIdByZoneNumber", progZone.ProgZonesNumber, panelSiteModel.Id));
                                                                     progZone.ProgZoneTypeID = (int)progZone.ProgZonesType;
                                                                     DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), SAVE, progZone);
@@ -741,7 +741,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                                             {
                                                                 progZone.Id = 0;
                                                                 progZone.ModuleID = r.Id;
-                                                                progZone.ProgOutPutType = OutputType.RelayCard;
+                                                                progZone.ProgOutPutType = OutputType.Relay;
                                                                 progZone.ZoneID = (int)(DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZoneIdByZoneNumber", progZone.ProgZonesNumber, panelSiteModel.Id));
                                                                 progZone.ProgZoneTypeID = (int)progZone.ProgZonesType;
                                                                 DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), SAVE, progZone);
@@ -995,7 +995,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                                                 {
                                                                     progZone.Id = 0;
                                                                     progZone.ModuleID = device.Id;
-                                                                    progZone.ProgOutPutType = OutputType.Device; 
+                                                                    progZone.ProgOutPutType = OutputType.Module; 
                                                                     progZone.ProgZoneTypeID = (int)progZone.ProgZonesType;
                                                                     progZone.ZoneID = (int)(DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZoneIdByZoneNumber",progZone.ProgZonesNumber, item.PanelId));
                                                                     DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), SAVE, progZone);

@@ -12,6 +12,16 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
     /// <seealso cref="Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess" />
     public class PanelLbcDataAccess : BaseDataAccess
     {
+        public override BaseDataModel Get(SQLiteConnection dbConnection, int modelId)
+        {
+            if (dbConnection != null)
+            {
+                return dbConnection.Table<PanelLbcModel>().Where(i => i.Id == modelId).SingleOrDefault();
+            }
+
+            return null;
+        }
+
         /// <summary>
         /// Gets all the Panel Lbc models.
         /// </summary>

@@ -12,6 +12,27 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
     /// </summary>
     public class ProgZoneDataAccess : BaseDataAccess
     {
+        public override BaseDataModel Get(SQLiteConnection dbConnection, int modelId)
+        {
+            if (dbConnection != null)
+            {
+                return dbConnection.Table<ProgZoneMapModel>().Where(i => i.Id == modelId).SingleOrDefault();
+            }
+
+            return null;
+        }
+
+        public override List<BaseDataModel> GetAll(SQLiteConnection dbConnection)
+        {
+            IEnumerable<BaseDataModel> DataModels = null;
+            if (dbConnection != null)
+            {
+                DataModels = dbConnection.Table<ProgZoneMapModel>().ToList();
+            }
+
+            return DataModels?.ToList();
+        }
+
         /// <summary>
         /// Get the program zones by Module id
         /// </summary>
@@ -24,7 +45,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 // Only Dukane mappings are returned; OnBoard and Relay rows for the same ModuleID
                 // are left out.
-                var lstProgZones = dbConnection.Table<ProgZoneMapModel>().Where(e => e.ModuleID == moduleId && e.ProgOutPutType == OutputType.Dukane).ToList();
+                var lstProgZones = dbConnection.Table<ProgZoneMapModel>().Where(e => e.ModuleID == moduleId && e.ProgOutPutType == OutputType.Module).ToList();
 
                 return lstProgZones == null ? new List<ProgZoneMapModel>() : lstProgZones;
             }
@@ -48,7 +69,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 // modules in the list are inserted without their old rows being removed.
                 switch (models[0].ProgOutPutType)
                 {
-                    case OutputType.Dukane:
+                    case OutputType.Module:
                         // Old mappings are cleared before insert so the saved set replaces the
                         // previous one rather than adding duplicates.
                         DeleteByModuleId(dbConnection, models[0].ModuleID);
@@ -80,7 +101,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             if (dbConnection != null)
             {
                 //Deleting progzones of a particular module, before adding more zones.
-                var lstOfMod = dbConnection.Table<ProgZoneMapModel>().Where(i => i.ModuleID == moduleId && i.ProgOutPutType == OutputType.Dukane).ToList();
+                var lstOfMod = dbConnection.Table<ProgZoneMapModel>().Where(i => i.ModuleID == moduleId && i.ProgOutPutType == OutputType.Module).ToList();
                 int count = 0;
                 if (lstOfMod.Count > 0)
                 {

@@ -61,7 +61,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Save(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Marks the model as an add before the base save.
-            BaseDataModel.SetTransactionDetails(model, TransactionType.Add);
+            BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
             return base.Save(dbConnection, model);
         }
 

@@ -76,7 +76,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 // Transaction details are stamped as NEW before the base save so the stored row
                 // carries them.
-                BaseDataModel.SetTransactionDetails(model, TransactionType.NEW);
+                BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
                 return base.Save(dbConnection, model);
             }
             catch (Exception excep)
@@ -138,7 +138,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 // The model returned by SetTransactionDetails, stamped as UPDATE, is what gets
                 // written.
-                BaseDataModel siteModel = BaseDataModel.SetTransactionDetails(model, TransactionType.UPDATE);
+                BaseDataModel siteModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Update);
                 return base.Update(dbConnection, siteModel);
             }
             catch (Exception excep)

@@ -55,7 +55,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Save(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Stamped as NEW before insert, mirroring Update, which stamps UPDATE.
-            BaseDataModel.SetTransactionDetails(model, TransactionType.NEW);
+            BaseDataModel.SetTransactionDetails(model, TransactionType.Save);
             return base.Save(dbConnection, model);
         }
 
@@ -106,7 +106,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         /// <param name="model">Model.</param>
         public override int Update(SQLiteConnection dbConnection, BaseDataModel model)
         {
-            BaseDataModel timerModel = BaseDataModel.SetTransactionDetails(model, TransactionType.UPDATE);
+            BaseDataModel timerModel = BaseDataModel.SetTransactionDetails(model, TransactionType.Update);
             return base.Update(dbConnection, timerModel);
         }
 

@@ -25,6 +25,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             return null;
         }
 
+        public override List<BaseDataModel> GetAll(SQLiteConnection dbConnection)
+        {
+            IEnumerable<BaseDataModel> DataModels = null;
+            if (dbConnection != null)
+            {
+                DataModels = dbConnection.Table<ZoneModel>().ToList();
+            }
+
+            return DataModels?.ToList();
+        }
+
         public List<ZoneModel> GetZonesByPanelIdTool(SQLiteConnection dbConnection, int panelId)
         {
             List<ZoneModel> zones = null;
@@ -220,7 +231,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                 var detectors = dbConnection.Table<DetectorsModel>().Where(d => keys.Contains(d.Id)).ToList();
                 // Each detector is stamped as an EDIT so the change is tracked like other edits.
                 // Ids in keys that don't exist are skipped without error.
-                detectors.ForEach(d => { d.ZoneId = zoneId; BaseDataModel.SetTransactionDetails(d, TransactionType.EDIT); });
+                detectors.ForEach(d => { d.ZoneId = zoneId; BaseDataModel.SetTransactionDetails(d, TransactionType.Update); });
                 return dbConnection.UpdateAll(detectors, true);
             }
 
@@ -232,17 +243,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             if (dbConnection != null)
             {
                 var modules = dbConnection.Table<ModulesModel>().Where(m => keys.Contains(m.Id)).ToList();
-                modules.ForEach(m => { m.ZoneId = zoneId; BaseDataModel.SetTransactionDetails(m, TransactionType.EDIT); });
+                modules.ForEach(m => { m.ZoneId = zoneId; BaseDataModel.SetTransactionDetails(m, TransactionType.Update); });
                 var zone = dbConnection.Table<ZoneModel>().Where(i => i.Id == zoneId).SingleOrDefault();
                 if (zone != null)
                 {
                     // Only plain modules are converted. Door controllers keep their flags.
-                    modules.Where(m => m.ModulesCategory == ModuleCategory.MODULE).ToList().ForEach(m =>
+                    modules.Where(m => m.ModulesCategory == ModuleCategory.Output_Modules).ToList().ForEach(m =>
                     {
                         // An ADF module moved into a zone whose FireAlarmDependency is anything
                         // other than ALL_ZONES becomes a silenceable sounder. When the zone is
                         // missing, the ZoneId is still set but no flags change.
-                        if (zone.FireAlarmDependency != DependencyENAUS.ALL_ZONES && m.IsADF)
+                        if (zone.FireAlarmDependency != DependencyENAUS.ADF && m.IsADF)
                         {
                             m.IsSounder = true;
                             m.IsSilenceable = true;
@@ -293,13 +304,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     var panelId = lz.First().PanelId;
                     List<DetectorsModel> detectors = GetDetectorList(dbConnection, zoneIds);
                     List<ModulesModel> modulesALL = GetModuleList(dbConnection, zoneIds);
-                    List<ModulesModel> doors = modulesALL.Where(m => m.ModulesCategory == ModuleCategory.DOORCONTROLLER).ToList();
-                    List<ModulesModel> modules = modulesALL.Where(m => m.ModulesCategory == ModuleCategory.MODULE).ToList();
+                    List<ModulesModel> doors = modulesALL.Where(m => m.ModulesCategory == ModuleCategory.IO_Modules).ToList();
+                    List<ModulesModel> modules = modulesALL.Where(m => m.ModulesCategory == ModuleCategory.Output_Modules).ToList();
                     List<ProgZoneMapModel> progZoneMap = dbConnection.Table<ProgZoneMapModel>().Where(p => zoneIds.Contains(p.ZoneID)).ToList();
                     List<OnboardInputModel> onboardInputs = dbConnection.Table<OnboardInputModel>().Where(e => zoneIds.Contains(e.ZoneId)).ToList();
                     int defaultZoneIdForZone1 = 0;
 
-                        if (Application == ApplicationType.TOOL)
+                        if (Application == ApplicationType.Tools)
                         {
                             List<ZoneModel> zones = GetZonesByPanelIdTool(dbConnection, panelId);
                             // Single throws unless the panel has exactly one zone numbered 1, so
@@ -378,7 +389,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         public override int Update(SQLiteConnection dbConnection, BaseDataModel model)
         {
             // Stamps the model as an EDIT before the base class writes it.
-            BaseDataModel zone = BaseDataModel.SetTransactionDetails(model, TransactionType.EDIT);
+            BaseDataModel zone = BaseDataModel.SetTransactionDetails(model, TransactionType.Update);
             return base.Update(dbConnection, zone);
         }
     }

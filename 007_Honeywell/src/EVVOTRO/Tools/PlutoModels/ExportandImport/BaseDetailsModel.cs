@@ -99,11 +99,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport
             }
             else if (GetType().Equals(typeof(ProgZoneMapModel)))
             {
-                entityTye = EntityType.ProgZoneMap;
+                entityTye = EntityType.ProgZoneMapping;
             }
             else if (GetType().Equals(typeof(TimerModel)))
             {
-                entityTye = EntityType.Timer;
+                entityTye = EntityType.DetectionTimer;
             }
             return entityTye;
         }

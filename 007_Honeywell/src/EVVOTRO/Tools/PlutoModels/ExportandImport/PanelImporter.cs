@@ -102,7 +102,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport
 
                     // Programmed zone links come after modules because each one needs both a
                     // remapped zone and a remapped module number.
-                    var progzoneEntities = model.Entities.Where(x => x.EntityType == EntityType.ProgZone);
+                    var progzoneEntities = model.Entities.Where(x => x.EntityType == EntityType.ProgZoneMapping);
                     foreach (var entity in progzoneEntities)
                     {
                         var device = new ProgZoneMapModel(entity);
@@ -111,7 +111,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport
                         DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), BaseDataAccess.SAVE, device);
                     }
 
-                    var timerEntities = model.Entities.Where(x => x.EntityType == EntityType.Timer);
+                    var timerEntities = model.Entities.Where(x => x.EntityType == EntityType.DetectionTimer);
                     foreach (var entity in timerEntities)
                     {
                         var timerModel = new TimerModel(entity);

@@ -54,7 +54,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport
                 // result is copied into a base-model list so that both branches feed the same loop
                 // below.
                 List<BaseDataModel> zones = new List<BaseDataModel>();
-                if (Application == ApplicationType.Tool)
+                if (Application == ApplicationType.Tools)
                 {
                     var DBZones = DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), nameof(ZoneDataAccess.GetZonesByPanelIdTool), id) as List<ZoneModel>;
                     foreach (var zone in DBZones)

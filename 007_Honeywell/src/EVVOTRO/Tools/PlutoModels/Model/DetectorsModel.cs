@@ -109,15 +109,15 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                int value = this.dPAlarm;
                 switch (DeviceTypeId)
                 {
-                    case DeviceType.Series_85_Conventional_SD:
-                    case DeviceType.Series_85_Conventional_MD:
-                    case DeviceType.Series_65_Conventional_SD:
-                    case DeviceType.Series_65_Conventional_MD:
+                    case DeviceType.Optical_Smoke:
+                    case DeviceType.Multi_Sensor:
+                    case DeviceType.ION_Smoke_Sensor:
+                    case DeviceType.Heat_Sensor:
                         // Series 85 and 65 conventional types raise any value under 80 to 80, e.g.
                         // 50 reads as 80 and 95 stays 95.
                         value = this.dPAlarm < 80 ? 80 : dPAlarm;
                         break;
-                    case DeviceType.XPERT_Conventional:
+                    case DeviceType.Beam_Sensor:
                         // XPERT conventional treats 0 or negative as unset and reads as 3.
                         value = this.dPAlarm < 1 ? 3 : dPAlarm;
                         break;
@@ -144,14 +144,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                int  value = this.dFAlarm;
                 switch (DeviceTypeId)
                 {
-                    case DeviceType.Series_85_Conventional_SD:
-                    case DeviceType.Series_85_Conventional_MD:
-                    case DeviceType.Series_65_Conventional_SD:
-                    case DeviceType.Series_65_Conventional_MD:
+                    case DeviceType.Optical_Smoke:
+                    case DeviceType.Multi_Sensor:
+                    case DeviceType.ION_Smoke_Sensor:
+                    case DeviceType.Heat_Sensor:
                         // Below 80 reads as 100, not 80, so 79 becomes 100 while 80 stays 80.
                         value = this.dFAlarm < 80 ? 100 : dFAlarm;
                         break;
-                    case DeviceType.XPERT_Conventional:
+                    case DeviceType.Beam_Sensor:
                         // 0 or negative reads as 4 for XPERT conventional.
                         value = this.dFAlarm < 1 ? 4 : dFAlarm;
                         break;
@@ -177,14 +177,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
               int  value = this.nPAlarm;
                 switch (DeviceTypeId)
                 {
-                    case DeviceType.Series_85_Conventional_SD:
-                    case DeviceType.Series_85_Conventional_MD:
-                    case DeviceType.Series_65_Conventional_SD:
-                    case DeviceType.Series_65_Conventional_MD:
+                    case DeviceType.Optical_Smoke:
+                    case DeviceType.Multi_Sensor:
+                    case DeviceType.ION_Smoke_Sensor:
+                    case DeviceType.Heat_Sensor:
                         // Values under 80 read as 80 for Series 85 and 65 conventional.
                         value = this.nPAlarm < 80 ? 80 : nPAlarm;
                         break;
-                    case DeviceType.XPERT_Conventional:
+                    case DeviceType.Beam_Sensor:
                         // 0 or negative reads as 3 for XPERT conventional.
                         value = this.nPAlarm < 1 ? 3 : nPAlarm;
                         break;
@@ -211,18 +211,18 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                int value = this.nFAlarm;
                 switch (DeviceTypeId)
                 {
-                    case DeviceType.Series_85_Conventional_SD:
-                    case DeviceType.Series_85_Conventional_MD:
-                    case DeviceType.Series_65_Conventional_SD:
-                    case DeviceType.Series_65_Conventional_MD:
+                    case DeviceType.Optical_Smoke:
+                    case DeviceType.Multi_Sensor:
+                    case DeviceType.ION_Smoke_Sensor:
+                    case DeviceType.Heat_Sensor:
                         // 108 = Auto, 90 = Low, 80 = High 
-                        value = (Sensitivity == SenstivityType.AUTO) ? 108 : ((Sensitivity == SenstivityType.LOW) ? 90 : 80);
+                        value = (Sensitivity == SenstivityType.High) ? 108 : ((Sensitivity == SenstivityType.Low) ? 90 : 80);
                         // The setter value is discarded here; Sensitivity alone decides the
                         // result.
                         break;
-                    case DeviceType.XPERT_Conventional:
+                    case DeviceType.Beam_Sensor:
                         // AUTO gives 3, LOW 2, MEDIUM 1, any other sensitivity 6.
-                        value = (Sensitivity == SenstivityType.AUTO) ? 3 : ((Sensitivity == SenstivityType.LOW) ? 2 : ((Sensitivity == SenstivityType.MEDIUM) ? 1 : 6));
+                        value = (Sensitivity == SenstivityType.High) ? 3 : ((Sensitivity == SenstivityType.Low) ? 2 : ((Sensitivity == SenstivityType.Medium) ? 1 : 6));
                         break;
                     default:
                         break;
@@ -280,7 +280,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
         /// <summary>
         /// Reference to the Sensitivity value.
         /// </summary>
-        public SenstivityType Sensitivity { get; set; } = SenstivityType.AUTO;
+        public SenstivityType Sensitivity { get; set; } = SenstivityType.High;
 
         /// <summary>
         /// Reference to the Zone details.

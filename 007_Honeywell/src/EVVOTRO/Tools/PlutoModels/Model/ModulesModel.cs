@@ -91,17 +91,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                 ModuleCategory moduleCategory = this.modulecategory;
                 switch (this.DeviceTypeId)
                 {
-                    case DeviceType.S85ST_IM_1:
-                    case DeviceType.S85ST_IM_2:
-                    case DeviceType.S85ST_CPU:
+                    case DeviceType.MON:
+                    case DeviceType.ZoneMonitor:
+                    case DeviceType.CallPoint:
                         // The S85ST input and CPU types always read as MCP, whatever was set.
-                        moduleCategory = ModuleCategory.MCP;
+                        moduleCategory = ModuleCategory.Input_Modules;
                         break;
-                    case DeviceType.S85ST_OP_1:
-                    case DeviceType.S85ST_OP_2:
-                    case DeviceType.S85ST_Tower:
+                    case DeviceType.CTRL:
+                    case DeviceType.Relay:
+                    case DeviceType.Sounder:
                         // The S85ST output and tower types always read as AO.
-                        moduleCategory = ModuleCategory.AO;
+                        moduleCategory = ModuleCategory.Output_Modules;
                         break;
                     default:
                         break;

@@ -1,5 +1,4 @@
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Event;
 using Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport;
 
 namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model

@@ -53,13 +53,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
         {
             get
             {
-                if (Variant == PanelVariant.Zenrerio_DXc_Ivory || Variant == PanelVariant.Zenrerio_DXc_Bordeaux)
+                if (Variant == PanelVariant.MorleyDXc || Variant == PanelVariant.MorleyDXc)
                 {
-                    return LoopDriverProtocol.Zenrerio;
+                    return LoopDriverProtocol.MorelyIAS;
                 }
                 else
                 {
-                    return LoopDriverProtocol.ESP;// here we assign the Default one as ESP
+                    return LoopDriverProtocol.Honeywell;// here we assign the Default one as ESP
                 }
             }
             // The stored value is ignored by the getter, so setting Protocol alone cannot switch a

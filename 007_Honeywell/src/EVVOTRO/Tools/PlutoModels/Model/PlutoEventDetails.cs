@@ -74,212 +74,212 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
             string eventString;
             switch (eventCode)
             {
-                case PlutoHistoryLogEventCode.EC_FIRE_ALARM:
+                case PlutoHistoryLogEventCode.ev_FIRE_ALARM:
                     eventString = "Fire Alarm";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_TEST_FIRE_ALARM:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_FIRE_ALARM:
                     eventString = "Test Fire Alarm";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PLANT_ALARM:
+                case PlutoHistoryLogEventCode.ev_PLANT_ALARM:
                     eventString = "Plant Alarm";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_TEST_NFI:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_PLANT_ALARM:
                     eventString = "Test Non-Fire Input";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PRE_ALARM:
+                case PlutoHistoryLogEventCode.ev_PRE_ALARM:
                     eventString = "Pre-Alarm";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVACUATE:
+                case PlutoHistoryLogEventCode.ev_EVACUATE:
                     eventString = "Evacuate";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SILENCE_SOUNDERS:
+                case PlutoHistoryLogEventCode.ev_SILENCE:
                     eventString = "Silence Sounders";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_RESOUND_SOUNDERS:
+                case PlutoHistoryLogEventCode.ev_RESOUND:
                     eventString = "Resound Sounders";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SILENCE_BUZZER:
+                case PlutoHistoryLogEventCode.ev_MUTE:
                     eventString = "Mute Buzzer/ Acknowledge";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_RESET:
+                case PlutoHistoryLogEventCode.ev_RESET:
                     eventString = "Reset Panel";
                     break;
 
                 // Two separate codes give the same text, so the text alone cannot tell which code
                 // the panel logged.
-                case PlutoHistoryLogEventCode.EC_START_WALK_TEST:
-                case PlutoHistoryLogEventCode.EC_START_WALK:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_SOUNDERS_START:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_NO_SOUNDERS_START:
                     eventString = "Walk Test Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_RESET_WALK_TEST:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_AUTO_RESET:
                     eventString = "Walk Test Reset";
                     break;
 
                 // As with the start pair, both end codes give identical text.
-                case PlutoHistoryLogEventCode.EC_END_WALK_TEST:
-                case PlutoHistoryLogEventCode.EC_END_WALK:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_END:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_END_ALL:
                     eventString = "Walk Test End";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_ZONE:
+                case PlutoHistoryLogEventCode.ev_DISABLE_ZONE:
                     eventString = "Disable Full Zone";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_ZONE:
+                case PlutoHistoryLogEventCode.ev_ENABLE_ZONE:
                     eventString = "Enable Full Zone";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_DEVICE:
+                case PlutoHistoryLogEventCode.ev_DISABLE_DEVICE:
                     eventString = "Disable Device";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_DEVICE:
+                case PlutoHistoryLogEventCode.ev_ENABLE_DEVICE:
                     eventString = "Enable Device";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_ALL_SOURCES:
+                case PlutoHistoryLogEventCode.ev_DISABLE_SOUNDERS:
                     eventString = "Disable All Sounders";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_ALL_SOURCES:
+                case PlutoHistoryLogEventCode.ev_ENABLE_SOUNDERS:
                     eventString = "Enable All Sounders";
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_RELAYS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_RELAYS:
                     eventString = "Disable all RLY/CTLs";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_RELAYS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_RELAYS:
                     eventString = "Enable all RLY/CTLs";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_PATT_DELAYS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_DELAYS:
                     eventString = "Pattern Delays OFF";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_PATT_DELAYS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_DELAYS:
                     eventString = "Pattern Delays ON";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NO_REPLY:
+                case PlutoHistoryLogEventCode.ev_NO_REPLY_FROM_DEVICE:
                     eventString = "No Reply from Device";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_ADDED:
+                case PlutoHistoryLogEventCode.ev_DEVICE_ADDED:
                     eventString = "Device Added";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_DOUBLE_ADDRESS:
+                case PlutoHistoryLogEventCode.ev_DOUBLE_ADDRESS:
                     eventString = "Double Address";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_TYPE_CHANGED:
+                case PlutoHistoryLogEventCode.ev_DEVICE_TYPE_CHANGED:
                     eventString = "Device Type Changed";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BAD_REPLY:
+                case PlutoHistoryLogEventCode.ev_BAD_REPLY_FROM_DEVICE:
                     eventString = "Bad Device Reply";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_OCD:
+                case PlutoHistoryLogEventCode.ev_INPUT_OPEN_CIRCUIT:
                     eventString = "Input Open Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_SCD:
+                case PlutoHistoryLogEventCode.ev_INPUT_SHORT_CIRCUIT:
                     eventString = "Input Short Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_OCD:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_OPEN_CIRCUIT:
                     eventString = "Output Open Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_SCD:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_SHORT_CIRCUIT:
                     eventString = "Output Short Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_OCD:
+                case PlutoHistoryLogEventCode.ev_LOOP_OPEN_CIRCUIT:
                     eventString = "Loop Open Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_SCD:
+                case PlutoHistoryLogEventCode.ev_LOOP_SHORT_CIRCUIT:
                     eventString = "Loop Short Circuit";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SPUR_PARTIAL_SHORT:
+                case PlutoHistoryLogEventCode.ev_LOOP_PARTIAL_SHORT:
                     eventString = "Loop Partial Short";
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_CPU_RESTART:
+                case PlutoHistoryLogEventCode.ev_CPU_FAULT:
                     eventString = "CPU Restart";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NO_SUPPLY:
+                case PlutoHistoryLogEventCode.ev_LOST_MAINS_SUPPLY:
                     eventString = "No Mains Supply";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOW_SUPPLY:
+                case PlutoHistoryLogEventCode.ev_MAINS_BROWNOUT:
                     eventString = "Mains Supply Low";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EARTHFAULT:
+                case PlutoHistoryLogEventCode.ev_EARTH_FAULT:
                     eventString = "Earth Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CHARGER_FAIL:
+                case PlutoHistoryLogEventCode.ev_BATTERY_CHARGER_LOW:
                     eventString = "Battery Charger Failure";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_LOW:
+                case PlutoHistoryLogEventCode.ev_BATTERY_LOW:
                     eventString = "Battery Low";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_MISSING:
+                case PlutoHistoryLogEventCode.ev_BATTERY_MISSING:
                     eventString = "Battery Missing";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_DISCHARGED:
+                case PlutoHistoryLogEventCode.ev_BATTERY_DEEP_DISCHARGE:
                     eventString = "Battery Discharged";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_DRIVER_BAD:
+                case PlutoHistoryLogEventCode.ev_LOOP_DRIVER_BAD_REPLY:
                     eventString = "Loop Driver Bad Coms";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SOFTWARE_CORRUPT:
+                case PlutoHistoryLogEventCode.ev_PROGRAM_MEMORY_FAILED:
                     eventString = "S/W Checksum Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CONFIGURATION_CORRUPT:
+                case PlutoHistoryLogEventCode.ev_CONFIG_MEMORY_FAILED:
                     eventString = "Config Checksum Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_COMPENSATION_WARN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_MAINTENANCE:
                     eventString = "Compensation Warning";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEV_LEVEL_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_LEVEL_FAULT:
                     eventString = "Device Level Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_AUTO_TEST_FAIL:
+                case PlutoHistoryLogEventCode.ev_AUTO_HIGH_TEST_FAILURE:
                     eventString = "Automatic Test Fail";
                     break;
 
                 // Placed among fault texts here, but GetPlutoEventCategory puts both plant alarm
                 // codes in PLANTALARM, not in FAULT or FAULTCLEAR.
-                case PlutoHistoryLogEventCode.EC_PLANT_ALARM_RETURN:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_PLANT_ALARM:
                     eventString = "Plant Alarm Return";
                     break;
 
@@ -288,178 +288,178 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_DIS_ALARM_ROUTING_EQP:
+                case PlutoHistoryLogEventCode.ev_DISABLE_TD:
                     eventString = "Alarm Rout.Equip.Disabled";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EN_ALARM_ROUTING_EQP:
+                case PlutoHistoryLogEventCode.ev_ENABLE_TD:
                     eventString = "Alarm Rout.Equip. Enabled";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_FAULTS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_FAULT_RELAYS:
                     eventString = "Disable Fault Relays";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_FAULTS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_FAULT_RELAYS:
                     eventString = "Enable Fault Relays";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INIT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_FAILED_INITIALISATION:
                     eventString = "Failed to Initialise";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INTERNAL_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INTERNAL_FAULT:
                     eventString = "Internal Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CONTAMINATION_TEST:
+                case PlutoHistoryLogEventCode.ev_DEVICE_CONTAMINATED:
                     eventString = "Contamination Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ACCEPT:
+                case PlutoHistoryLogEventCode.ev_ACCEPT:
                     eventString = "Accept";
                     break;
 
                 // Shares the FIRE category with EC_FIRE_ALARM, so a category filter alone cannot
                 // tell an alarm from its return.
-                case PlutoHistoryLogEventCode.EC_FIRE_ALARM_RETURN:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_FIRE_ALARM:
                     eventString = "Fire Alarm Return";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_GROUP_ALL_SOURCES:
+                case PlutoHistoryLogEventCode.ev_DISABLE_ISOL_GRP:
                     eventString = "Disable Group";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_GROUP_ALL_SOURCES:
+                case PlutoHistoryLogEventCode.ev_ENABLE_ISOL_GRP:
                     eventString = "Enable Group";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BOMB_ALERT:
+                case PlutoHistoryLogEventCode.ev_BOMB_ALERT:
                     eventString = "Bomb Alert";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BOMB_ALERT_RET:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_BOMB_ALERT:
                     eventString = "Bomb Alert Return";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INTRUDER_ALERT:
+                case PlutoHistoryLogEventCode.ev_SECURITY_ALERT:
                     eventString = "Intruder Alert";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INTRUDER_ALERT_RET:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_SECURITY_ALERT:
                     eventString = "Intruder Alert Ret'n";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_TRANSPARENT_ACTION:
+                case PlutoHistoryLogEventCode.ev_TRANSPARENT:
                     eventString = "Transparent Action";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_TRANSPARENT_ACTION_RET:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_TRANSPARENT:
                     eventString = "Transparent Action Return";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CLASS_CHANGE_START:
+                case PlutoHistoryLogEventCode.ev_CLASS_CHANGE_START:
                     eventString = "Class Change Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CLASS_CHANGE_END:
+                case PlutoHistoryLogEventCode.ev_CLASS_CHANGE_FINISH:
                     eventString = "Class Change Finish";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DETECTION_TEST_START:
+                case PlutoHistoryLogEventCode.ev_DET_MODE_START:
                     eventString = "Detection Mode Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DETECTION_TEST_END:
+                case PlutoHistoryLogEventCode.ev_DET_MODE_FINISH:
                     eventString = "Detection Mode End";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SERVICE_MODE_ENTRY:
+                case PlutoHistoryLogEventCode.ev_REM_ACCESS_START:
                     eventString = "Level 2 Access Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SERVICE_MODE_EXIT:
+                case PlutoHistoryLogEventCode.ev_REM_ACCESS_FINISH:
                     eventString = "Level 2 Access End";
                     break;
 
                 // Both fault input codes get text here. The fault input 2 codes are categorised
                 // but have no text and come back empty.
-                case PlutoHistoryLogEventCode.EC_FAULT_INPUT_ACTIVE_EVENT:
+                case PlutoHistoryLogEventCode.ev_FAULT_INPUT_TRIGGERED:
                     eventString = "Fault Input Triggered";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FAULT_INPUT_INACTIVE_EVENT:
+                case PlutoHistoryLogEventCode.ev_FAULT_INPUT_REMOVED:
                     eventString = "Fault Input Removed";
                     break;
 
                 // Both external PSU fault event codes, including the return below, are classed as
                 // FAULT, not FAULTCLEAR.
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_FAULT_EVENT:
+                case PlutoHistoryLogEventCode.ev_EXT_PSU_FAULT:
                     eventString = "EXT PSU Fault";
                     break;
 
                 // Although this is a return, GetPlutoEventCategory places it in FAULT, so counting
                 // FAULTCLEAR events will not include it.
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_EXT_PSU_FAULT:
                     eventString = "EXT PSU Fault Return";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_LOCAL_INPUTS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_LOCAL_IP:
                     eventString = "Disable Local Inputs";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_LOCAL_INPUTS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_LOCAL_IP:
                     eventString = "Enable Local Inputs";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_NOT_SUPPORTED:
+                case PlutoHistoryLogEventCode.ev_DEVICE_NOT_SUPPORTED:
                     eventString = "Device Not Supported";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_WIRING_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INPUT_WIRING_FAULT:
                     eventString = "Input Wiring Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_MISSING:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_DISCONNECT:
                     eventString = "Ext PSU Missing";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LED_CARD_MISSING:
+                case PlutoHistoryLogEventCode.ev_ZEC_ABSENSE_FAULT:
                     eventString = "LED Card Missing";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PSU_MODULE_FAULT:
+                case PlutoHistoryLogEventCode.ev_PSU_MODULE_FAULT:
                     eventString = "PSU Module Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_POWER_FAULT:
+                case PlutoHistoryLogEventCode.ev_POWER_FAULT_ID2NET_BOOSTER_N:
                     eventString = "N/W Power Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_BACKUP_FIRE:
+                case PlutoHistoryLogEventCode.ev_BACKUP_FIRE_LINE_ACTIVATED:
                     eventString = "N/W Backup Fire";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_CPU_1_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET_PRIMARY_CPU_FAULT:
                     eventString = "N/W CPU 1 Fault";
                     break;
-                case PlutoHistoryLogEventCode.EC_NW_CPU_2_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET_SECONDARY_CPU_FAULT:
                     eventString = "N/W CPU 2 Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_CHANNEL_1_LINK_FAIL:
+                case PlutoHistoryLogEventCode.ev_ID2NET__CHANNEL_1_LINK_FAULT:
                     eventString = "N/W Ch1 Link Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_CHANNEL_2_LINK_FAIL:
+                case PlutoHistoryLogEventCode.ev_ID2NET__CHANNEL_2_LINK_FAULT:
                     eventString = "N/W Ch2 Link Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_CARD_COMMUNICATION_FAIL:
+                case PlutoHistoryLogEventCode.ev_COMMS_FAIL:
                     eventString = "N/W Card Comms Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_RUNTIME_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET__NETWORK_RUNTIME_FAULT:
                     eventString = "N/W Runtime Fault";
                     break;
 
@@ -467,325 +467,323 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                     eventString = "N/W Card Faulty";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NW_MSG_FAILURE:
+                case PlutoHistoryLogEventCode.ev_ID2NET_MESSAGE_DELIVERY_FAILURE:
                     eventString = "N/W Msg Failure";
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_EXTEND_DELAY:
+                case PlutoHistoryLogEventCode.ev_EXTEND_DELAY:
                     eventString = "Extend Delay";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_TEST_START:
+                case PlutoHistoryLogEventCode.ev_START_OUTPUT_TEST:
                     eventString = "Output Test Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_TEST_END:
+                case PlutoHistoryLogEventCode.ev_STOP_OUTPUT_TEST:
                     eventString = "Output Test Stop";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PANEL_ADD:
+                case PlutoHistoryLogEventCode.ev_NETWORK_PANEL_ADDED:
                     eventString = "Panel Added";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PANEL_MISSING:
+                case PlutoHistoryLogEventCode.ev_NETWORK_PANEL_MISSING:
                     eventString = "Panel Missing";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_MAX_LOOP_EXCEEDED:
+                case PlutoHistoryLogEventCode.ev_MAX_LOOPS_EXCEEDED:
                     eventString = "Max Loops Exceeded";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_STATUS_MISMATCH:
+                case PlutoHistoryLogEventCode.ev_PANEL_STATUS_MISMATCH:
                     eventString = "Status Mismatch";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CONFIG_MISMATCH:
+                case PlutoHistoryLogEventCode.ev_PANEL_CONFIG_MISMATCH:
                     eventString = "Config Mismatch";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NEW_LED_CARD:
+                case PlutoHistoryLogEventCode.ev_ZEC_ADDED_FAULT:
                     eventString = "LED Card Added";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SERIAL_2_COMMS_FAIL:
+                case PlutoHistoryLogEventCode.ev_RS232_LINK_FAULT:
                     eventString = "Serial 2 Comms Fail";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_NEW_EXT_PSU:
+                case PlutoHistoryLogEventCode.ev_NEW_AUX_SUPPLY:
                     eventString = "New Ext PSU";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FIRE_TX_TEST_START:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_TEST_START:
                     eventString = "Fire TX Test Start";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FIRE_TX_TEST_STOP:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_TEST_END:
                     eventString = "Fire TX Test Stop";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ARE_INPUT_ACTIVE:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_RETURN_ACTIVE:
                     eventString = "A.R.E. Alarm Input Active";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ACTIVATE_ARE_OUTPUT:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_ACTIVATE:
                     // This text ends with a space.
                     eventString = "Activate Alarm Routing ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVENT_SUPPRESS_BUZZER:
+                case PlutoHistoryLogEventCode.ev_SUPPRESS_BUZZER:
                     eventString = "Suppress Buzzer";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVENT_ENABLE_BUZZER:
+                case PlutoHistoryLogEventCode.ev_ENABLE_BUZZER:
                     eventString = "Enable Buzzer";
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_OUTPUT_1:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP_FAULT:
                     // The text has two tab characters before the output number. A display that
                     // expands tabs or splits on them will show it in two parts.
                     eventString = "Aux Supply Fault\t\tOutput 1";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOW_FLOW_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAAST_LOW_FLOW:
                     eventString = "Low Flow Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_HIGH_FLOW_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAAST_HIGH_FLOW:
                     eventString = "High Flow Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ASPIRATION_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAAST_ASPIRATION_FAULT:
                     eventString = "Aspiration Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CUSTOMIZABLE_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAAST_CUSTOM_FAULT:
                     eventString = "Customizable Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FIRETRANSMN_FAULT:
+                case PlutoHistoryLogEventCode.ev_EXT_SYS_WIRING_FAULT:
                     eventString = "Fire Transmn Fault";
                     break;
 
 
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_OUTPUT_2:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP2_FAULT:
                     eventString = "Aux Supply Fault\t\tOutput 2";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SUP_SIGNAL_ACTIVE_EVENT:
+                case PlutoHistoryLogEventCode.ev_SUPERVISORY:
                     eventString = "Supervisory Signal";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SUP_SIGNAL_INACTIVE_EVENT:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_SUPERVISORY:
                     eventString = "Supervisory Signal Return";
                     break;
-                case PlutoHistoryLogEventCode.EC_GENERAL_FAULT:
+                case PlutoHistoryLogEventCode.ev_OPERATIONAL_FAULT:
                     eventString = "Operational Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DOOR_OPEN_FAULT:
+                case PlutoHistoryLogEventCode.ev_TAMPER_INPUT_FAULT:
                     eventString = "Door Open Fault";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVENT_LOG_CORRUPTED:
+                case PlutoHistoryLogEventCode.ev_LOG_CORRUPTION_FAULT:
                     eventString = "Event Log Corrupted ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FAN_STATES_MISMATCH_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAN_STATUS_FAULT:
                     eventString = "Fan Status Mismatch ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FAN_INPUT_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAN_INPUT_FAULT:
                     eventString = "Fan Input Fault  ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVENT_FAN_CONTROLS_DISABLED:
+                case PlutoHistoryLogEventCode.ev_FAN_DISABLE:
                     eventString = "Fan Controls Disabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EVENT_FAN_CONTROLS_ENABLED:
+                case PlutoHistoryLogEventCode.ev_FAN_ENABLE:
                     eventString = "Fan Controls Enabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_CHARGER_LOW:
+                case PlutoHistoryLogEventCode.ev_CHARGER_LOW_VOLTAGE_FAULT:
                     eventString = "Battery Charger Low ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOGIC_ZONE_DISABLED:
+                case PlutoHistoryLogEventCode.ev_DISABLE_EVENT_LOGIC:
                     eventString = "Logic Zone Disabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOGIC_ZONE_ENABLED:
+                case PlutoHistoryLogEventCode.ev_ENABLE_EVENT_LOGIC:
                     eventString = "Logic Zone Enabled ";
                     break;
 
                 // Many of the return texts below keep trailing spaces of different lengths. Trim
                 // before comparing or using them as keys, because two texts that look the same may
                 // not be equal.
-                case PlutoHistoryLogEventCode.EC_NO_REPLY_CLEAR:
+                case PlutoHistoryLogEventCode.ev_NO_REPLY_FROM_DEVICE_RETURN:
                     eventString = "No Reply from Device Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_ADDED_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_ADDED_RETURN:
                     eventString = "Device Added Return        ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_DOUBLE_ADDRESS_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DOUBLE_ADDRESS_RETURN:
                     eventString = "Double Address Return      ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_TYPE_CHANGED_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_TYPE_CHANGED_RETURN:
                     eventString = "Device Type Changed Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BAD_REPLY_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BAD_REPLY_FROM_DEVICE_RETURN:
                     eventString = "Bad Device Reply Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_OCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_INPUT_OPEN_CIRCUIT_RETURN:
                     eventString = "Input Open Circuit Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_SCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_INPUT_SHORT_CIRCUIT_RETURN:
                     eventString = "Input Short Circuit Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_OCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_OPEN_CIRCUIT_RETURN:
                     eventString = "Output Open Circuit Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_OUTPUT_SCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_SHORT_CIRCUIT_RETURN:
                     // This text has a long run of trailing spaces, so its length differs from that
                     // of similar texts.
                     eventString = "Output Short Circuit Return        ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_OCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_LOOP_OPEN_CIRCUIT_RETURN:
                     eventString = "Loop Open Circuit Return   ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_SCD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_LOOP_SHORT_CIRCUIT_RETURN:
                     eventString = "Loop Short Circuit Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_NOT_SUPPORTED_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_NOT_SUPPORTED_RETURN:
                     eventString = "Device Not Supported Return  ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_SUPPLY_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_LOST_MAINS_SUPPLY_RETURN:
                     eventString = "No Mains Supply Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_PSU_MODULE_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_PSU_MODULE_FAULT_RETURN:
                     eventString = "PSU Module Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_LOOP_DRIVER_BAD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_LOOP_DRIVER_BAD_REPLY_RETURN:
                     eventString = "Loop Driver Bad Coms Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_EARTH_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_EARTH_FAULT_RETURN:
                     eventString = "Earth Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_FAULT_RETURN:
                     eventString = "Aux Supply Fault Return      ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_COMP_WARNING_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_MAINTENANCE_RETURN:
                     eventString = "Compensation Warning Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DEVICE_LEVEL_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_LEVEL_FAULT_RETURN:
                     eventString = "Device Level Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ES_SYSTEM_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_ES_SYSTEM_FAULT_RETURN:
                     eventString = "E.S. System Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_INPUT_WIRING_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INPUT_WIRING_FAULT_RETURN:
                     eventString = "Input Wiring Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_AUX_FAULT_OUTPUT_1_CLEAR:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP_FAULT_RETURN:
                     // Contains a tab and ends with a space. Callers comparing text should expect
                     // both.
                     eventString = "Aux Supply Fault Return\tOutput 1 ";
                     break;
 
-                // The enum member carries a doubled EC_ prefix. It has to be referred to by that
-                // exact name here and in the category switch.
-                case PlutoHistoryLogEventCode.EC_EC_ARE_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_FIRE_TX_FAULT_RETURN:
                     eventString = "A.R.E. Fault Return";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_AUX_FAULT_OUTPUT_2_CLEAR:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP2_FAULT_RETURN:
                     eventString = "Aux Supply Fault Return\tOutput 2 ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DOOR_OPEN_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_TAMPER_INPUT_FAULT_RETURN:
                     eventString = "Door Open Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_CHARGER_LOW_CLEAR:
+                case PlutoHistoryLogEventCode.ev_CHARGER_LOW_VOLTAGE_FAULT_RETURN:
                     eventString = "Battery Charger Low Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_CHARGER_FAIL_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BATTERY_CHARGER_LOW_RETURN:
                     eventString = "Battery Charger Failure Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_LOW_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BATTERY_LOW_RETURN:
                     eventString = "Battery Low Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATT_MISSING_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BATTERY_MISSING_RETURN:
                     eventString = "Battery Missing Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_DISCHARGD_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BATTERY_DEEP_DISCHARGE_RETURN:
                     eventString = "Battery Discharged Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_BATTERY_WIRING_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_BATTERY_WIRING_FAULT_RETURN:
                     eventString = "Battery Wiring Fault Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FAN_STATES_MISMATCH_CLEAR:
+                case PlutoHistoryLogEventCode.ev_FAN_STATUS_FAULT_RETURN:
                     eventString = "Fan Status Mismatch Return ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_FAN_INPUT_FAULT_CLEAR:
+                case PlutoHistoryLogEventCode.ev_FAN_INPUT_FAULT_RETURN:
                     eventString = "Fan Input Fault Return     ";
                     break;
 
                 // This text ends in a space, unlike the "Walk Test Start" returned for
                 // EC_START_WALK_TEST. An exact string match on the text therefore treats them as
                 // different events.
-                case PlutoHistoryLogEventCode.EC_WALK_TEST_START:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_SELECTED_SOUNDER_START:
                     eventString = "Walk Test Start ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_PR_OUTPUT:
+                case PlutoHistoryLogEventCode.ev_DISABLE_PRG_RLY:
                     eventString = "Programmable Relay Disabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_PR_OUTPUT:
+                case PlutoHistoryLogEventCode.ev_ENABLE_PRG_RLY:
                     eventString = "Programmable Relay Enabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_DISABLE_PROG_RELAY_8:
+                case PlutoHistoryLogEventCode.ev_DISABLE_RLY_CARD_RLY8:
                     eventString = "Relay Card - Prog Relay 8 Disabled ";
                     break;
 
-                case PlutoHistoryLogEventCode.EC_ENABLE_PROG_RELAY_8:
+                case PlutoHistoryLogEventCode.ev_ENABLE_RLY_CARD_RLY8:
                     eventString = "Relay Card - Prog Relay 8 Enabled ";
                     break;
 
                 // Classed as FAULT by GetPlutoEventCategory.
-                case PlutoHistoryLogEventCode.EC_PASSCODE_NOT_CHANGED:
+                case PlutoHistoryLogEventCode.ev_PASSCODE_NOT_CHANGED:
                     eventString = "Passcode not changed ";
                     break;
 
@@ -811,87 +809,87 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
             switch (event_code)
             {
                 //Fire group
-                case PlutoHistoryLogEventCode.EC_FIRE_ALARM:
-                case PlutoHistoryLogEventCode.EC_FIRE_ALARM_RETURN:
-                    eventcategory = PlutoEventCategory.FIRE;
+                case PlutoHistoryLogEventCode.ev_FIRE_ALARM:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_FIRE_ALARM:
+                    eventcategory = PlutoEventCategory.ev_cat_FIRE_ALARM;
                     break;
                 //PreAlarm group
-                case PlutoHistoryLogEventCode.EC_PRE_ALARM:
-                    eventcategory = PlutoEventCategory.PREALARM;
+                case PlutoHistoryLogEventCode.ev_PRE_ALARM:
+                    eventcategory = PlutoEventCategory.ev_cat_PRE_ALARM;
                     break;
                 //Fault group
-                case PlutoHistoryLogEventCode.EC_NO_REPLY:
-                case PlutoHistoryLogEventCode.EC_DEVICE_ADDED:
-                case PlutoHistoryLogEventCode.EC_DEVICE_DOUBLE_ADDRESS:
-                case PlutoHistoryLogEventCode.EC_DEVICE_TYPE_CHANGED:
-                case PlutoHistoryLogEventCode.EC_BAD_REPLY:
-                case PlutoHistoryLogEventCode.EC_INPUT_OCD:
-                case PlutoHistoryLogEventCode.EC_INPUT_SCD:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_OCD:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_SCD:
-                case PlutoHistoryLogEventCode.EC_LOOP_OCD:
-                case PlutoHistoryLogEventCode.EC_LOOP_SCD:
-                case PlutoHistoryLogEventCode.EC_SPUR_PARTIAL_SHORT:
-                case PlutoHistoryLogEventCode.EC_CPU_RESTART:
-                case PlutoHistoryLogEventCode.EC_NO_SUPPLY:
-                case PlutoHistoryLogEventCode.EC_LOW_SUPPLY:
-                case PlutoHistoryLogEventCode.EC_EARTHFAULT:
-                case PlutoHistoryLogEventCode.EC_CHARGER_FAIL:
-                case PlutoHistoryLogEventCode.EC_BATTERY_LOW:
-                case PlutoHistoryLogEventCode.EC_BATTERY_MISSING:
-                case PlutoHistoryLogEventCode.EC_BATTERY_DISCHARGED:
-                case PlutoHistoryLogEventCode.EC_LOOP_DRIVER_BAD:
-                case PlutoHistoryLogEventCode.EC_SOFTWARE_CORRUPT:
-                case PlutoHistoryLogEventCode.EC_CONFIGURATION_CORRUPT:
-                case PlutoHistoryLogEventCode.EC_COMPENSATION_WARN:
-                case PlutoHistoryLogEventCode.EC_DEV_LEVEL_FAULT:
-                case PlutoHistoryLogEventCode.EC_AUTO_TEST_FAIL:
+                case PlutoHistoryLogEventCode.ev_NO_REPLY_FROM_DEVICE:
+                case PlutoHistoryLogEventCode.ev_DEVICE_ADDED:
+                case PlutoHistoryLogEventCode.ev_DOUBLE_ADDRESS:
+                case PlutoHistoryLogEventCode.ev_DEVICE_TYPE_CHANGED:
+                case PlutoHistoryLogEventCode.ev_BAD_REPLY_FROM_DEVICE:
+                case PlutoHistoryLogEventCode.ev_INPUT_OPEN_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_INPUT_SHORT_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_OPEN_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_SHORT_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_LOOP_OPEN_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_LOOP_SHORT_CIRCUIT:
+                case PlutoHistoryLogEventCode.ev_LOOP_PARTIAL_SHORT:
+                case PlutoHistoryLogEventCode.ev_CPU_FAULT:
+                case PlutoHistoryLogEventCode.ev_LOST_MAINS_SUPPLY:
+                case PlutoHistoryLogEventCode.ev_MAINS_BROWNOUT:
+                case PlutoHistoryLogEventCode.ev_EARTH_FAULT:
+                case PlutoHistoryLogEventCode.ev_BATTERY_CHARGER_LOW:
+                case PlutoHistoryLogEventCode.ev_BATTERY_LOW:
+                case PlutoHistoryLogEventCode.ev_BATTERY_MISSING:
+                case PlutoHistoryLogEventCode.ev_BATTERY_DEEP_DISCHARGE:
+                case PlutoHistoryLogEventCode.ev_LOOP_DRIVER_BAD_REPLY:
+                case PlutoHistoryLogEventCode.ev_PROGRAM_MEMORY_FAILED:
+                case PlutoHistoryLogEventCode.ev_CONFIG_MEMORY_FAILED:
+                case PlutoHistoryLogEventCode.ev_DEVICE_MAINTENANCE:
+                case PlutoHistoryLogEventCode.ev_DEVICE_LEVEL_FAULT:
+                case PlutoHistoryLogEventCode.ev_AUTO_HIGH_TEST_FAILURE:
                 case PlutoHistoryLogEventCode.EC_EXT_PSU_FAULT:
                 // EC_ES_SYSTEM_FAULT, EC_ARE_FAULT and several other codes in this group have no
                 // text in GetEventString, so they are categorised as faults but their text is
                 // empty.
-                case PlutoHistoryLogEventCode.EC_ES_SYSTEM_FAULT:
-                case PlutoHistoryLogEventCode.EC_INIT:
-                case PlutoHistoryLogEventCode.EC_INTERNAL_FAULT:
-                case PlutoHistoryLogEventCode.EC_CONTAMINATION_TEST:
-                case PlutoHistoryLogEventCode.EC_ARE_FAULT:
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_FAULT_EVENT:
+                case PlutoHistoryLogEventCode.ev_ES_SYSTEM_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_FAILED_INITIALISATION:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INTERNAL_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_CONTAMINATED:
+                case PlutoHistoryLogEventCode.ev_FIRE_TX_FAULT:
+                case PlutoHistoryLogEventCode.ev_EXT_PSU_FAULT:
                 // A return code is kept in the FAULT group here, not in the clear group below.
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_EXT_PSU_FAULT:
                 case PlutoHistoryLogEventCode.EC_EXT_PSU_COMMS_FAIL:
-                case PlutoHistoryLogEventCode.EC_DEVICE_NOT_SUPPORTED:
-                case PlutoHistoryLogEventCode.EC_INPUT_WIRING_FAULT:
-                case PlutoHistoryLogEventCode.EC_BATTERY_WIRING_FAULT:
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT:
-                case PlutoHistoryLogEventCode.EC_EXT_PSU_MISSING:
-                case PlutoHistoryLogEventCode.EC_LED_CARD_MISSING:
-                case PlutoHistoryLogEventCode.EC_PSU_MODULE_FAULT:
-                case PlutoHistoryLogEventCode.EC_NW_POWER_FAULT:
+                case PlutoHistoryLogEventCode.ev_DEVICE_NOT_SUPPORTED:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INPUT_WIRING_FAULT:
+                case PlutoHistoryLogEventCode.ev_BATTERY_AGED:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_FAULT:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_DISCONNECT:
+                case PlutoHistoryLogEventCode.ev_ZEC_ABSENSE_FAULT:
+                case PlutoHistoryLogEventCode.ev_PSU_MODULE_FAULT:
+                case PlutoHistoryLogEventCode.ev_POWER_FAULT_ID2NET_BOOSTER_N:
                 // The network backup fire event counts as a fault here, not as FIRE.
-                case PlutoHistoryLogEventCode.EC_NW_BACKUP_FIRE:
-                case PlutoHistoryLogEventCode.EC_NW_CPU_1_FAULT:
-                case PlutoHistoryLogEventCode.EC_NW_CPU_2_FAULT:
-                case PlutoHistoryLogEventCode.EC_NW_CHANNEL_1_LINK_FAIL:
-                case PlutoHistoryLogEventCode.EC_NW_CHANNEL_2_LINK_FAIL:
-                case PlutoHistoryLogEventCode.EC_NW_CARD_COMMUNICATION_FAIL:
-                case PlutoHistoryLogEventCode.EC_NW_RUNTIME_FAULT:
+                case PlutoHistoryLogEventCode.ev_BACKUP_FIRE_LINE_ACTIVATED:
+                case PlutoHistoryLogEventCode.ev_ID2NET_PRIMARY_CPU_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET_SECONDARY_CPU_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET__CHANNEL_1_LINK_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET__CHANNEL_2_LINK_FAULT:
+                case PlutoHistoryLogEventCode.ev_COMMS_FAIL:
+                case PlutoHistoryLogEventCode.ev_ID2NET__NETWORK_RUNTIME_FAULT:
                 case PlutoHistoryLogEventCode.EC_NW_CARD_FAULTY:
-                case PlutoHistoryLogEventCode.EC_NW_MSG_FAILURE:
+                case PlutoHistoryLogEventCode.ev_ID2NET_MESSAGE_DELIVERY_FAILURE:
                 // Panel and card additions count as faults, so they raise the FAULT count the same
                 // way a missing panel does.
-                case PlutoHistoryLogEventCode.EC_PANEL_ADD:
-                case PlutoHistoryLogEventCode.EC_PANEL_MISSING:
-                case PlutoHistoryLogEventCode.EC_MAX_LOOP_EXCEEDED:
-                case PlutoHistoryLogEventCode.EC_STATUS_MISMATCH:
-                case PlutoHistoryLogEventCode.EC_CONFIG_MISMATCH:
-                case PlutoHistoryLogEventCode.EC_NEW_LED_CARD:
+                case PlutoHistoryLogEventCode.ev_NETWORK_PANEL_ADDED:
+                case PlutoHistoryLogEventCode.ev_NETWORK_PANEL_MISSING:
+                case PlutoHistoryLogEventCode.ev_MAX_LOOPS_EXCEEDED:
+                case PlutoHistoryLogEventCode.ev_PANEL_STATUS_MISMATCH:
+                case PlutoHistoryLogEventCode.ev_PANEL_CONFIG_MISMATCH:
+                case PlutoHistoryLogEventCode.ev_ZEC_ADDED_FAULT:
                 case PlutoHistoryLogEventCode.EC_SERIAL_1_COMMS_FAIL:
-                case PlutoHistoryLogEventCode.EC_SERIAL_2_COMMS_FAIL:
-                case PlutoHistoryLogEventCode.EC_NEW_EXT_PSU:
-                case PlutoHistoryLogEventCode.EC_RELAY_CARD_FAULT:
-                case PlutoHistoryLogEventCode.EC_RELAY_CARD_MISSING:
-                case PlutoHistoryLogEventCode.EC_NEW_RELAY_CARD:
-                case PlutoHistoryLogEventCode.EC_NW_CARD_MISSING:
+                case PlutoHistoryLogEventCode.ev_RS232_LINK_FAULT:
+                case PlutoHistoryLogEventCode.ev_NEW_AUX_SUPPLY:
+                case PlutoHistoryLogEventCode.ev_SYSTEM_IO_CARD_COMMS_FAIL:
+                case PlutoHistoryLogEventCode.ev_SYSTEM_IO_CARD_ABSENCE_FAULT:
+                case PlutoHistoryLogEventCode.ev_SYSTEM_IO_CARD_ADDED_FAULT:
+                case PlutoHistoryLogEventCode.ev_ID2NET__NETWORK_CARD_MISSING:
                 case PlutoHistoryLogEventCode.EC_NW_CONFIG_MISMATCH:
                 case PlutoHistoryLogEventCode.EC_PRINTER_FAULT:
                 case PlutoHistoryLogEventCode.EC_PRINTER_MISSING:
@@ -899,178 +897,178 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                 case PlutoHistoryLogEventCode.EC_DISPLAY_FAULT:
                 case PlutoHistoryLogEventCode.EC_RTC_FAULT:
                 case PlutoHistoryLogEventCode.EC_MEMORY_FAULT:
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_OUTPUT_1:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP_FAULT:
                 case PlutoHistoryLogEventCode.EC_WATCHDOG_RESET:
                 case PlutoHistoryLogEventCode.EC_LOOP_CARD_MISSING:
-                case PlutoHistoryLogEventCode.EC_LOW_FLOW_FAULT:
-                case PlutoHistoryLogEventCode.EC_HIGH_FLOW_FAULT:
-                case PlutoHistoryLogEventCode.EC_ASPIRATION_FAULT:
-                case PlutoHistoryLogEventCode.EC_CUSTOMIZABLE_FAULT:
-                case PlutoHistoryLogEventCode.EC_FIRETRANSMN_FAULT:
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_OUTPUT_2:
-                case PlutoHistoryLogEventCode.EC_GENERAL_FAULT:
-                case PlutoHistoryLogEventCode.EC_DOOR_OPEN_FAULT:
-                case PlutoHistoryLogEventCode.EC_EVENT_LOG_CORRUPTED:
-                case PlutoHistoryLogEventCode.EC_FAN_STATES_MISMATCH_FAULT:
-                case PlutoHistoryLogEventCode.EC_FAN_INPUT_FAULT:
-                case PlutoHistoryLogEventCode.EC_BATTERY_CHARGER_LOW:
+                case PlutoHistoryLogEventCode.ev_FAAST_LOW_FLOW:
+                case PlutoHistoryLogEventCode.ev_FAAST_HIGH_FLOW:
+                case PlutoHistoryLogEventCode.ev_FAAST_ASPIRATION_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAAST_CUSTOM_FAULT:
+                case PlutoHistoryLogEventCode.ev_EXT_SYS_WIRING_FAULT:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP2_FAULT:
+                case PlutoHistoryLogEventCode.ev_OPERATIONAL_FAULT:
+                case PlutoHistoryLogEventCode.ev_TAMPER_INPUT_FAULT:
+                case PlutoHistoryLogEventCode.ev_LOG_CORRUPTION_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAN_STATUS_FAULT:
+                case PlutoHistoryLogEventCode.ev_FAN_INPUT_FAULT:
+                case PlutoHistoryLogEventCode.ev_CHARGER_LOW_VOLTAGE_FAULT:
                 // Counted as a fault even though it records a configuration state, not hardware.
-                case PlutoHistoryLogEventCode.EC_PASSCODE_NOT_CHANGED:
-                    eventcategory = PlutoEventCategory.FAULT;
+                case PlutoHistoryLogEventCode.ev_PASSCODE_NOT_CHANGED:
+                    eventcategory = PlutoEventCategory.ev_cat_FAULT;
                     break;
                 //Clear event group
-                case PlutoHistoryLogEventCode.EC_NO_REPLY_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DEVICE_ADDED_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DEVICE_DOUBLE_ADDRESS_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DEVICE_TYPE_CHANGED_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BAD_REPLY_CLEAR:
-                case PlutoHistoryLogEventCode.EC_INPUT_OCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_INPUT_SCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_OCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_SCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_LOOP_OCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_LOOP_SCD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DEVICE_NOT_SUPPORTED_CLEAR:
-                case PlutoHistoryLogEventCode.EC_SUPPLY_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_PSU_MODULE_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_LOOP_DRIVER_BAD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_EARTH_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_AUX_SUPPLY_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_COMP_WARNING_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DEVICE_LEVEL_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_ES_SYSTEM_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_INPUT_WIRING_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_AUX_FAULT_OUTPUT_1_CLEAR:
-                case PlutoHistoryLogEventCode.EC_EC_ARE_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_AUX_FAULT_OUTPUT_2_CLEAR:
-                case PlutoHistoryLogEventCode.EC_DOOR_OPEN_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BATTERY_CHARGER_LOW_CLEAR:
-                case PlutoHistoryLogEventCode.EC_CHARGER_FAIL_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BATTERY_LOW_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BATT_MISSING_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BATTERY_DISCHARGD_CLEAR:
-                case PlutoHistoryLogEventCode.EC_BATTERY_WIRING_FAULT_CLEAR:
-                case PlutoHistoryLogEventCode.EC_FAN_STATES_MISMATCH_CLEAR:
-                case PlutoHistoryLogEventCode.EC_FAN_INPUT_FAULT_CLEAR:
-                    eventcategory = PlutoEventCategory.FAULTCLEAR;
+                case PlutoHistoryLogEventCode.ev_NO_REPLY_FROM_DEVICE_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_ADDED_RETURN:
+                case PlutoHistoryLogEventCode.ev_DOUBLE_ADDRESS_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_TYPE_CHANGED_RETURN:
+                case PlutoHistoryLogEventCode.ev_BAD_REPLY_FROM_DEVICE_RETURN:
+                case PlutoHistoryLogEventCode.ev_INPUT_OPEN_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_INPUT_SHORT_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_OPEN_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_OUTPUT_SHORT_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_LOOP_OPEN_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_LOOP_SHORT_CIRCUIT_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_NOT_SUPPORTED_RETURN:
+                case PlutoHistoryLogEventCode.ev_LOST_MAINS_SUPPLY_RETURN:
+                case PlutoHistoryLogEventCode.ev_PSU_MODULE_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_LOOP_DRIVER_BAD_REPLY_RETURN:
+                case PlutoHistoryLogEventCode.ev_EARTH_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_MAINTENANCE_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_LEVEL_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_ES_SYSTEM_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_DEVICE_INPUT_WIRING_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_FIRE_TX_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_AUX_SUPPLY_OP2_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_TAMPER_INPUT_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_CHARGER_LOW_VOLTAGE_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_BATTERY_CHARGER_LOW_RETURN:
+                case PlutoHistoryLogEventCode.ev_BATTERY_LOW_RETURN:
+                case PlutoHistoryLogEventCode.ev_BATTERY_MISSING_RETURN:
+                case PlutoHistoryLogEventCode.ev_BATTERY_DEEP_DISCHARGE_RETURN:
+                case PlutoHistoryLogEventCode.ev_BATTERY_WIRING_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_FAN_STATUS_FAULT_RETURN:
+                case PlutoHistoryLogEventCode.ev_FAN_INPUT_FAULT_RETURN:
+                    eventcategory = PlutoEventCategory.ev_cat_FAULT_RETURN;
                     break;
                 //Plant alarm group
-                case PlutoHistoryLogEventCode.EC_PLANT_ALARM:
-                case PlutoHistoryLogEventCode.EC_PLANT_ALARM_RETURN:
-                    eventcategory = PlutoEventCategory.PLANTALARM;
+                case PlutoHistoryLogEventCode.ev_PLANT_ALARM:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_PLANT_ALARM:
+                    eventcategory = PlutoEventCategory.ev_cat_PLANT_ALARM;
                     break;
 
                 //Global control Dis/Enable
                 case PlutoHistoryLogEventCode.EC_ACCEPT_TEST:
-                case PlutoHistoryLogEventCode.EC_DISABLE_ZONE:
-                case PlutoHistoryLogEventCode.EC_DISABLE_DEVICE:
-                case PlutoHistoryLogEventCode.EC_DISABLE_RELAYS:
-                case PlutoHistoryLogEventCode.EC_DISABLE_PATT_DELAYS:
-                case PlutoHistoryLogEventCode.EC_DISABLE_LOCAL_INPUTS:
-                case PlutoHistoryLogEventCode.EC_DISABLE_ALL_SOURCES:
-                case PlutoHistoryLogEventCode.EC_DISABLE_GROUP_ALL_SOURCES:
-                case PlutoHistoryLogEventCode.EC_DIS_ALARM_ROUTING_EQP:
-                case PlutoHistoryLogEventCode.EC_DISABLE_FAULTS:
-                case PlutoHistoryLogEventCode.EC_DISABLE_FIRE_DEVICES:
+                case PlutoHistoryLogEventCode.ev_DISABLE_ZONE:
+                case PlutoHistoryLogEventCode.ev_DISABLE_DEVICE:
+                case PlutoHistoryLogEventCode.ev_DISABLE_RELAYS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_DELAYS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_LOCAL_IP:
+                case PlutoHistoryLogEventCode.ev_DISABLE_SOUNDERS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_ISOL_GRP:
+                case PlutoHistoryLogEventCode.ev_DISABLE_TD:
+                case PlutoHistoryLogEventCode.ev_DISABLE_FAULT_RELAYS:
+                case PlutoHistoryLogEventCode.ev_DISABLE_FIRE_CONTROL:
                 case PlutoHistoryLogEventCode.EC_DISABLE_PTR1_DEVICES:
                 case PlutoHistoryLogEventCode.EC_DISABLE_PTR2_DEVICES:
                 case PlutoHistoryLogEventCode.EC_DISABLE_RLY_PT:
                 case PlutoHistoryLogEventCode.EC_DISABLE_PROG_RELAY_1:
-                case PlutoHistoryLogEventCode.EC_DISABLE_PROG_RELAY_8:
-                case PlutoHistoryLogEventCode.EC_DISABLE_PR_OUTPUT:
-                case PlutoHistoryLogEventCode.EC_EVENT_FAN_CONTROLS_DISABLED:
-                case PlutoHistoryLogEventCode.EC_LOGIC_ZONE_DISABLED:
-                    eventcategory = PlutoEventCategory.DISABLE;
+                case PlutoHistoryLogEventCode.ev_DISABLE_RLY_CARD_RLY8:
+                case PlutoHistoryLogEventCode.ev_DISABLE_PRG_RLY:
+                case PlutoHistoryLogEventCode.ev_FAN_DISABLE:
+                case PlutoHistoryLogEventCode.ev_DISABLE_EVENT_LOGIC:
+                    eventcategory = PlutoEventCategory.ev_cat_DISABLEMENT;
                     break;
                 // Mirrors the DISABLE list above item for item. Keep the two lists paired when
                 // adding a control.
                 case PlutoHistoryLogEventCode.EC_REACCEPT_TEST:
-                case PlutoHistoryLogEventCode.EC_ENABLE_ZONE:
-                case PlutoHistoryLogEventCode.EC_ENABLE_DEVICE:
-                case PlutoHistoryLogEventCode.EC_ENABLE_RELAYS:
-                case PlutoHistoryLogEventCode.EC_ENABLE_PATT_DELAYS:
-                case PlutoHistoryLogEventCode.EC_ENABLE_LOCAL_INPUTS:
-                case PlutoHistoryLogEventCode.EC_ENABLE_ALL_SOURCES:
-                case PlutoHistoryLogEventCode.EC_ENABLE_GROUP_ALL_SOURCES:
-                case PlutoHistoryLogEventCode.EC_EN_ALARM_ROUTING_EQP:
-                case PlutoHistoryLogEventCode.EC_ENABLE_FAULTS:
-                case PlutoHistoryLogEventCode.EC_ENABLE_FIRE_DEVICES:
+                case PlutoHistoryLogEventCode.ev_ENABLE_ZONE:
+                case PlutoHistoryLogEventCode.ev_ENABLE_DEVICE:
+                case PlutoHistoryLogEventCode.ev_ENABLE_RELAYS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_DELAYS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_LOCAL_IP:
+                case PlutoHistoryLogEventCode.ev_ENABLE_SOUNDERS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_ISOL_GRP:
+                case PlutoHistoryLogEventCode.ev_ENABLE_TD:
+                case PlutoHistoryLogEventCode.ev_ENABLE_FAULT_RELAYS:
+                case PlutoHistoryLogEventCode.ev_ENABLE_FIRE_CONTROL:
                 case PlutoHistoryLogEventCode.EC_ENABLE_PTR1_DEVICES:
                 case PlutoHistoryLogEventCode.EC_ENABLE_PTR2_DEVICES:
                 case PlutoHistoryLogEventCode.EC_ENABLE_RLY_PT:
                 case PlutoHistoryLogEventCode.EC_ENABLE_PROG_RELAY_1:
-                case PlutoHistoryLogEventCode.EC_ENABLE_PROG_RELAY_8:
-                case PlutoHistoryLogEventCode.EC_ENABLE_PR_OUTPUT:
-                case PlutoHistoryLogEventCode.EC_EVENT_FAN_CONTROLS_ENABLED:
-                case PlutoHistoryLogEventCode.EC_LOGIC_ZONE_ENABLED:
-                    eventcategory = PlutoEventCategory.ENABLE;
+                case PlutoHistoryLogEventCode.ev_ENABLE_RLY_CARD_RLY8:
+                case PlutoHistoryLogEventCode.ev_ENABLE_PRG_RLY:
+                case PlutoHistoryLogEventCode.ev_FAN_ENABLE:
+                case PlutoHistoryLogEventCode.ev_ENABLE_EVENT_LOGIC:
+                    eventcategory = PlutoEventCategory.ev_cat_ENABLEMENT;
                     break;
                 //Control group
-                case PlutoHistoryLogEventCode.EC_EVACUATE:
-                case PlutoHistoryLogEventCode.EC_RESET:
+                case PlutoHistoryLogEventCode.ev_EVACUATE:
+                case PlutoHistoryLogEventCode.ev_RESET:
                 // EC_ACCEPT is a control action, distinct from EC_ACCEPT_TEST in the DISABLE
                 // group.
-                case PlutoHistoryLogEventCode.EC_ACCEPT:
-                case PlutoHistoryLogEventCode.EC_EXTEND_DELAY:
-                case PlutoHistoryLogEventCode.EC_SILENCE_SOUNDERS:
-                case PlutoHistoryLogEventCode.EC_RESOUND_SOUNDERS:
-                case PlutoHistoryLogEventCode.EC_SILENCE_BUZZER:
-                case PlutoHistoryLogEventCode.EC_EVENT_SUPPRESS_BUZZER:
-                case PlutoHistoryLogEventCode.EC_EVENT_ENABLE_BUZZER:
-                    eventcategory = PlutoEventCategory.CONTROL;
+                case PlutoHistoryLogEventCode.ev_ACCEPT:
+                case PlutoHistoryLogEventCode.ev_EXTEND_DELAY:
+                case PlutoHistoryLogEventCode.ev_SILENCE:
+                case PlutoHistoryLogEventCode.ev_RESOUND:
+                case PlutoHistoryLogEventCode.ev_MUTE:
+                case PlutoHistoryLogEventCode.ev_SUPPRESS_BUZZER:
+                case PlutoHistoryLogEventCode.ev_ENABLE_BUZZER:
+                    eventcategory = PlutoEventCategory.ev_cat_OPERATOR;
                     break;
                 //Test group
-                case PlutoHistoryLogEventCode.EC_TEST_FIRE_ALARM:
-                case PlutoHistoryLogEventCode.EC_TEST_NFI:
-                case PlutoHistoryLogEventCode.EC_START_WALK_TEST:
-                case PlutoHistoryLogEventCode.EC_START_WALK:
-                case PlutoHistoryLogEventCode.EC_RESET_WALK_TEST:
-                case PlutoHistoryLogEventCode.EC_END_WALK_TEST:
-                case PlutoHistoryLogEventCode.EC_END_WALK:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_TEST_START:
-                case PlutoHistoryLogEventCode.EC_OUTPUT_TEST_END:
-                case PlutoHistoryLogEventCode.EC_FIRE_TX_TEST_START:
-                case PlutoHistoryLogEventCode.EC_FIRE_TX_TEST_STOP:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_FIRE_ALARM:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_PLANT_ALARM:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_SOUNDERS_START:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_NO_SOUNDERS_START:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_AUTO_RESET:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_END:
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_END_ALL:
+                case PlutoHistoryLogEventCode.ev_START_OUTPUT_TEST:
+                case PlutoHistoryLogEventCode.ev_STOP_OUTPUT_TEST:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_TEST_START:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_TEST_END:
                 // EC_WALK_TEST_START joins the other walk test codes in TEST, even though its text
                 // differs by a trailing space.
-                case PlutoHistoryLogEventCode.EC_WALK_TEST_START:
-                    eventcategory = PlutoEventCategory.TEST;
+                case PlutoHistoryLogEventCode.ev_WALK_TEST_SELECTED_SOUNDER_START:
+                    eventcategory = PlutoEventCategory.ev_cat_WALK_TEST;
                     break;
                 //Bomb IDS and Transparent actions and bomb group
-                case PlutoHistoryLogEventCode.EC_BOMB_ALERT:
-                case PlutoHistoryLogEventCode.EC_BOMB_ALERT_RET:
-                    eventcategory = PlutoEventCategory.BOMB;
+                case PlutoHistoryLogEventCode.ev_BOMB_ALERT:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_BOMB_ALERT:
+                    eventcategory = PlutoEventCategory.ev_cat_BOMB_ALERT;
                     break;
                 //Intruder alert response groups
-                case PlutoHistoryLogEventCode.EC_INTRUDER_ALERT:
-                case PlutoHistoryLogEventCode.EC_INTRUDER_ALERT_RET:
-                    eventcategory = PlutoEventCategory.INTRUDERALERT;
+                case PlutoHistoryLogEventCode.ev_SECURITY_ALERT:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_SECURITY_ALERT:
+                    eventcategory = PlutoEventCategory.ev_cat_SECURITY;
                     break;
-                case PlutoHistoryLogEventCode.EC_TRANSPARENT_ACTION:
-                case PlutoHistoryLogEventCode.EC_TRANSPARENT_ACTION_RET:
-                    eventcategory = PlutoEventCategory.TRANSPARENT;
+                case PlutoHistoryLogEventCode.ev_TRANSPARENT:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_TRANSPARENT:
+                    eventcategory = PlutoEventCategory.ev_cat_TRANSPARENT;
                     break;
-                case PlutoHistoryLogEventCode.EC_FAULT_INPUT_ACTIVE_EVENT:
-                case PlutoHistoryLogEventCode.EC_FAULT_INPUT_INACTIVE_EVENT:
+                case PlutoHistoryLogEventCode.ev_FAULT_INPUT_TRIGGERED:
+                case PlutoHistoryLogEventCode.ev_FAULT_INPUT_REMOVED:
                 case PlutoHistoryLogEventCode.EC_FAULT_INPUT_2_ACTIVE_EVENT:
                 case PlutoHistoryLogEventCode.EC_FAULT_INPUT_2_INACTIVE_EVENT:
-                    eventcategory = PlutoEventCategory.FAULTINPUT;
+                    eventcategory = PlutoEventCategory.ev_cat_FAULT_INPUT;
                     break;
-                case PlutoHistoryLogEventCode.EC_SUP_SIGNAL_ACTIVE_EVENT:
-                case PlutoHistoryLogEventCode.EC_SUP_SIGNAL_INACTIVE_EVENT:
-                    eventcategory = PlutoEventCategory.SUPERVISORY;
+                case PlutoHistoryLogEventCode.ev_SUPERVISORY:
+                case PlutoHistoryLogEventCode.ev_RETURN_FROM_SUPERVISORY:
+                    eventcategory = PlutoEventCategory.ev_cat_SUPERVISORY;
                     break;
-                case PlutoHistoryLogEventCode.EC_CLASS_CHANGE_START:
-                case PlutoHistoryLogEventCode.EC_CLASS_CHANGE_END:
-                    eventcategory = PlutoEventCategory.CLASSCHANGE;
+                case PlutoHistoryLogEventCode.ev_CLASS_CHANGE_START:
+                case PlutoHistoryLogEventCode.ev_CLASS_CHANGE_FINISH:
+                    eventcategory = PlutoEventCategory.ev_cat_CLASS_CHANGE;
                     break;
-                case PlutoHistoryLogEventCode.EC_DETECTION_TEST_START:
-                case PlutoHistoryLogEventCode.EC_DETECTION_TEST_END:
-                    eventcategory = PlutoEventCategory.DETECTION;
+                case PlutoHistoryLogEventCode.ev_DET_MODE_START:
+                case PlutoHistoryLogEventCode.ev_DET_MODE_FINISH:
+                    eventcategory = PlutoEventCategory.ev_cat_DET_MODE_TRIGGER;
                     break;
-                case PlutoHistoryLogEventCode.EC_SERVICE_MODE_ENTRY:
-                case PlutoHistoryLogEventCode.EC_SERVICE_MODE_EXIT:
-                    eventcategory = PlutoEventCategory.LEVEL2;
+                case PlutoHistoryLogEventCode.ev_REM_ACCESS_START:
+                case PlutoHistoryLogEventCode.ev_REM_ACCESS_FINISH:
+                    eventcategory = PlutoEventCategory.ev_cat_REM_ACCESS_TRIGGER;
                     break;
                 // No code in this group has text in GetEventString, so these events show with an
                 // empty string.
@@ -1082,14 +1080,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                 case PlutoHistoryLogEventCode.EC_FIRE_TX_LPD_INTERFERENCE:
                 case PlutoHistoryLogEventCode.EC_FIRE_TX_SERIAL_0_TIMEOUT:
                 case PlutoHistoryLogEventCode.EC_FIRE_TX_SERIAL_1_TIMEOUT:
-                    eventcategory = PlutoEventCategory.FIRETRANSMISSION;
+                    eventcategory = PlutoEventCategory.ev_cat_WARNING;
                     break;
                 // EC_ARE_TIMER_RESET and EC_ARE_INPUT_INACTIVE have no text and come back empty.
-                case PlutoHistoryLogEventCode.EC_ARE_INPUT_ACTIVE:
-                case PlutoHistoryLogEventCode.EC_ACTIVATE_ARE_OUTPUT:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_RETURN_ACTIVE:
+                case PlutoHistoryLogEventCode.ev_FIRE_TRANSM_ACTIVATE:
                 case PlutoHistoryLogEventCode.EC_ARE_TIMER_RESET:
                 case PlutoHistoryLogEventCode.EC_ARE_INPUT_INACTIVE:
-                    eventcategory = PlutoEventCategory.ALARM_ROUTING;
+                    eventcategory = PlutoEventCategory.ev_cat_OUTPUT_ACTIVE;
                     break;
                 // Any code not listed above falls through to FAULTINPUT, so codes with no case of
                 // their own are reported in the same category as the fault input events above, not
@@ -1097,7 +1095,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model
                 default:
                     // Unknown codes share the FAULTINPUT value, so the category alone cannot tell
                     // them apart from real fault input events.
-                    eventcategory = PlutoEventCategory.FAULTINPUT;
+                    eventcategory = PlutoEventCategory.ev_cat_FAULT_INPUT;
                     break;
             }
             return eventcategory;
