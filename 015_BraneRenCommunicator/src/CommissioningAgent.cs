@@ -1,15 +1,15 @@
-using DataAccess;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
-using DeviceCommunicator.Utils;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using BraneRen.Communicator.Command;
 using BraneRen.Communicator.CommandImplementors;
-using WelnoTec.Access;
-using WelnoTec.Access.CommissioningProfileAccess;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
-using WelnoTec.Utils;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,7 +121,7 @@ namespace BraneRen.Communicator
                         int panelRowID = (int)requestData;
                         // An int is treated as a stored profile row id and loaded from local
                         // storage.
-                        object cProfile = DataPersistence.PersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, new object[] { panelRowID });
+                        object cProfile = DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, new object[] { panelRowID });
                         cf = (CommissioningProfile)cProfile;
                     }
                     break;
@@ -269,7 +269,7 @@ namespace BraneRen.Communicator
             {
                 case ProfileAction.NONE:
                     error = new Error();
-                    error.ErrorCode = Zenrerio.Hydra.ExceptionHandling.ErrorCode.InvalidParameter;
+                    error.ErrorCode = ErrorCode.InvalidParameter;
                     error.Data = new Exception("Profile action is required!");
                     break;
                 case ProfileAction.LEVEL3_LOGIN:
@@ -681,8 +681,8 @@ namespace BraneRen.Communicator
                 // used. Without one, all 14 slots are zero.
                 DetectionTimerDetailsModel currentTimer =
                     cnt > 0 ? listofTimers.FirstOrDefault(row => row.GeneralOptionsID == cf.genOptions.Id) : null;
-                List<string> ldays = currentTimer != null && !string.IsNullOrEmpty(currentTimer.DaysTobeRepeated) ?
-                    currentTimer.DaysTobeRepeated.Split(',').ToList() : new List<string>();
+                List<string> ldays = currentTimer != null && !string.IsNullOrEmpty(currentTimer.RepeatDays) ?
+                    currentTimer.RepeatDays.Split(',').ToList() : new List<string>();
                 // Fourteen slots are filled, TimerNo 1 to 14.
                 for (int i = 0; i < 14; i++)
                 {
@@ -692,68 +692,68 @@ namespace BraneRen.Communicator
                     {
                         switch (currentTimer.Repeatmode)
                         {
-                            case RepeatMode.DAILY:
-                                dt.StartDay = dt.EndDay = (DetectionTimer.days)0;
+                            case RepeatMode.None:
+                                dt.StartDay = dt.EndDay = (days)0;
                                 dt.StartHours = dt.StartMins = dt.EndHours = dt.EndMins = 0;
                                 break;
-                            case RepeatMode.MONTWED:
-                                // MONTWED: slots 0 to 6 get day index 0 to 6 with the profile
+                            case RepeatMode.Daily:
+                                // Daily: slots 0 to 6 get day index 0 to 6 with the profile
                                 // times. Slots 7 to 13 get day 0 and zero times.
-                                dt.StartDay = dt.EndDay = (DetectionTimer.days)(i >= 7 ? 0 : i);
+                                dt.StartDay = dt.EndDay = (days)(i >= 7 ? 0 : i);
                                 dt.StartHours = i >= 7 ? 0 : currentTimer.StartTime.Hours;
                                 dt.StartMins = i >= 7 ? 0 : currentTimer.StartTime.Minutes;
                                 dt.EndHours = i >= 7 ? 0 : currentTimer.EndTime.Hours;
                                 dt.EndMins = i >= 7 ? 0 : currentTimer.EndTime.Minutes;
                                 break;
-                            case RepeatMode.THUSAT:
-                                // THUSAT: slots 0 to 4 get days 1 to 5 with the profile times. The
+                            case RepeatMode.MontoFri:
+                                // MontoFri: slots 0 to 4 get days 1 to 5 with the profile times. The
                                 // rest get day 0 and zeros.
-                                dt.StartDay = dt.EndDay = (DetectionTimer.days)(i > -1 && i <= 4 ? i + 1 : 0);
+                                dt.StartDay = dt.EndDay = (days)(i > -1 && i <= 4 ? i + 1 : 0);
                                 dt.StartHours = i > -1 && i <= 4 ? currentTimer.StartTime.Hours : 0;
                                 dt.StartMins = i > -1 && i <= 4 ? currentTimer.StartTime.Minutes : 0;
                                 dt.EndHours = i > -1 && i <= 4 ? currentTimer.EndTime.Hours : 0;
                                 dt.EndMins = i > -1 && i <= 4 ? currentTimer.EndTime.Minutes : 0;
                                 break;
-                            case RepeatMode.CUSTOM:
-                                // CUSTOM: each slot takes the next listed day and removes it from
+                            case RepeatMode.Custom:
+                                // Custom: each slot takes the next listed day and removes it from
                                 // the list. Once the list is empty, the placeholder day gets zero
                                 // times. For example, "Monday,Friday" fills two slots, and the
                                 // other twelve are zero.
                                 day = ldays.FirstOrDefault();
                                 if (!string.IsNullOrEmpty(day))
-                                    dt.StartDay = dt.EndDay = (DetectionTimer.days)Enum.Parse(typeof(DetectionTimer.days), day, true);
+                                    dt.StartDay = dt.EndDay = (days)Enum.Parse(typeof(days), day, true);
                                 else
                                 {
-                                    dt.StartDay = dt.EndDay = (DetectionTimer.days)0;
+                                    dt.StartDay = dt.EndDay = (days)0;
                                     day = "Dummy";
                                 }
-                                dt.StartHours = currentTimer.DaysTobeRepeated.Contains(day) ? currentTimer.StartTime.Hours : 0;
-                                dt.StartMins = currentTimer.DaysTobeRepeated.Contains(day) ? currentTimer.StartTime.Minutes : 0;
-                                dt.EndHours = currentTimer.DaysTobeRepeated.Contains(day) ? currentTimer.EndTime.Hours : 0;
-                                dt.EndMins = currentTimer.DaysTobeRepeated.Contains(day) ? currentTimer.EndTime.Minutes : 0;
+                                dt.StartHours = currentTimer.RepeatDays.Contains(day) ? currentTimer.StartTime.Hours : 0;
+                                dt.StartMins = currentTimer.RepeatDays.Contains(day) ? currentTimer.StartTime.Minutes : 0;
+                                dt.EndHours = currentTimer.RepeatDays.Contains(day) ? currentTimer.EndTime.Hours : 0;
+                                dt.EndMins = currentTimer.RepeatDays.Contains(day) ? currentTimer.EndTime.Minutes : 0;
                                 if (ldays.Count > 0) ldays.Remove(day);
                                 break;
                         }
                     }
                     else
                     {
-                        dt.StartDay = dt.EndDay = (DetectionTimer.days)0;
+                        dt.StartDay = dt.EndDay = (days)0;
                         dt.StartHours = dt.StartMins = dt.EndHours = dt.EndMins = 0;
                     }
                     dt.TimerNo = i + 1;
                     switch (detectionMode)
                     {
-                        case DetectionMode.CROSS:
-                            dt.DetectMode = DetectionTimer.DetectionMode.CROSS;
+                        case DetectionMode.Verification:
+                            dt.DetectMode = DetectionTimer.DetectionMode.Verification;
                             break;
-                        case DetectionMode.DAY:
-                            dt.DetectMode = DetectionTimer.DetectionMode.DAY;
+                        case DetectionMode.Sensitivity:
+                            dt.DetectMode = DetectionTimer.DetectionMode.Occupied;
                             break;
-                        case DetectionMode.NIGHT:
-                            dt.DetectMode = DetectionTimer.DetectionMode.NIGHT;
+                        case DetectionMode.NoAction:
+                            dt.DetectMode = DetectionTimer.DetectionMode.Unoccupied;
                             break;
-                        case DetectionMode.SINGLE:
-                            dt.DetectMode = DetectionTimer.DetectionMode.SINGLE;
+                        case DetectionMode.Delayed:
+                            dt.DetectMode = DetectionTimer.DetectionMode.Delayed1and2;
                             break;
                     }
                     dTimers.Add(dt);
@@ -781,17 +781,17 @@ namespace BraneRen.Communicator
             switch (item.BaseType)
             {
                 case BaseType.MCP:
-                case BaseType.OPTICAL_SMOKE:
-                case BaseType.THERMAL_FIXED_220:
-                case BaseType.MULTI_SENSOR:
+                case BaseType.OPT:
+                case BaseType.TMP:
+                case BaseType.MLT:
                 case BaseType.MCPMINI:
                 case BaseType.LEGACY_MCP:
                     returnValue = true;
                     break;
-                case BaseType.SOUNDER:
-                case BaseType.RELAY_MODULE:
-                case BaseType.FLASHLIGHT:
-                case BaseType.SOUNDER_BEACON:
+                case BaseType.SND:
+                case BaseType.RLY:
+                case BaseType.FST:
+                case BaseType.AVS:
                     returnValue = false;
                     break;
                 case BaseType.FIRE_BELL:
@@ -811,24 +811,24 @@ namespace BraneRen.Communicator
         /// </summary>
         DevCategory GetDeviceCategory(DeviceDetailModel item)
         {
-            var dType = DevCategory.Input;
+            var dType = DevCategory.Sensors;
             switch (item.BaseType)
             {
                 case BaseType.MCP:
-                case BaseType.OPTICAL_SMOKE:
-                case BaseType.MULTI_SENSOR:
+                case BaseType.OPT:
+                case BaseType.MLT:
                 case BaseType.LEGACY_MCP:
-                    dType = DevCategory.Input;
+                    dType = DevCategory.Sensors;
                     break;
-                case BaseType.THERMAL_FIXED_220:
+                case BaseType.TMP:
                 case BaseType.MCPMINI:
-                    dType = DevCategory.Mixed;
+                    dType = DevCategory.IOModules;
                     break;
-                case BaseType.SOUNDER:
-                case BaseType.RELAY_MODULE:
-                case BaseType.FLASHLIGHT:
-                case BaseType.SOUNDER_BEACON:
-                    dType = DevCategory.Out;
+                case BaseType.SND:
+                case BaseType.RLY:
+                case BaseType.FST:
+                case BaseType.AVS:
+                    dType = DevCategory.OutputModules;
                     break;
                 case BaseType.FIRE_BELL:
                 case BaseType.BEACON:
@@ -936,27 +936,27 @@ namespace BraneRen.Communicator
                     dev.SubAddress = 1;
                     if (devid < 100)
                     {
-                        dev.BaseType = BaseType.OPTICAL_SMOKE;
+                        dev.BaseType = BaseType.OPT;
                         dev.DeviceType = "Optical Smoke";
                     }
                     else
                     {
-                        dev.BaseType = BaseType.SOUNDER_BEACON;
+                        dev.BaseType = BaseType.AVS;
                         dev.DeviceType = "Sounder";
                     }
                     dev.NumberOfInputPoints = 1;
                     dev.NumberOfInputPoints = 1;
-                    dev.Family = DeviceFamily.ANALOGUE;
+                    dev.Family = DeviceFamily.XP95;
                     dev.Description = "LocationText test" + devid.ToString();
                     dev.ZoneNumber = 2;
-                    dev.InputPointAct = InputPointAction.NORMALLY_OPEN;
+                    dev.InputPointAct = InputPointAction.None;
                     dev.IsLatched = true;
                     dev.LEDMimic = false;
                     dev.DPreAlarm = 80;
                     dev.DFullAlarm = 100;
                     dev.NPreAlarm = 80;
                     dev.NFullAlarm = 100;
-                    dev.InputIsolatedGrp = IsolationGroup.NORMAL;
+                    dev.InputIsolatedGrp = IsolationGroup.NotApplicable;
                     dev.ZoneRefNo = 1;
                     dev.EventID = 1;
                     dev.DeviceCategory = GetDeviceCategory(dev);
@@ -1001,7 +1001,7 @@ namespace BraneRen.Communicator
                 outPutPattern.PatternNumber = i;
                 outPutPattern.StartZone = 1;
                 outPutPattern.NoofZones = NUMBER_OF_ZONES;
-                outPutPattern.PatternZoneMode = PatternMode.PATTERN_ASSOCIATED; //Because if 0 or 1 will take value of SiteOccupancy default
+                outPutPattern.PatternZoneMode = PatternMode.COINCIDENCE; //Because if 0 or 1 will take value of SiteOccupancy default
                 outPutPattern.PatternDelay = 30;
                 outPutPattern.PanelID = panelid;
                 outPutPattern.ListOfZones = new List<ZoneDetailsModel>();
@@ -1232,7 +1232,7 @@ namespace BraneRen.Communicator
             if (error == null)
             {
                 result = OnResponseComplete(lrespnse, mProfileAction, out error);
-                ((Task<int>)DataPersistence.PersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
+                ((Task<int>)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
                 BaseDataAccess.SAVE, new object[] { cf })).Wait();
             }
             retryingCA = false;
@@ -1248,7 +1248,7 @@ namespace BraneRen.Communicator
 
             cf = CreateDummyCommissioningProfile(mPanelID);
             error = null;
-            ((Task<int>)DataPersistence.PersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
+            ((Task<int>)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
                 BaseDataAccess.SAVE, new object[] { cf })).Wait();
             return true;
         }
@@ -1481,9 +1481,9 @@ namespace BraneRen.Communicator
         }
         private PanelLanguage GetLanguageUsed(int selectedLang)
         {
-            PanelLanguage Language = PanelLanguage.ENGLISH;
+            PanelLanguage Language = PanelLanguage.English;
             // selectedLang is 1-based. For example, 2 picks the second supported language at index
-            // 1. If it exceeds the list count, the result stays ENGLISH.
+            // 1. If it exceeds the list count, the result stays English.
             if (SupportedLanguage != null && !(SupportedLanguage.Count < selectedLang))
             {
                 selectedLang = selectedLang - 1;
@@ -1509,7 +1509,7 @@ namespace BraneRen.Communicator
             if (result == null)
             {
                 error = new Error();
-                error.ErrorCode = Zenrerio.Hydra.ExceptionHandling.ErrorCode.NoResponse;
+                error.ErrorCode = ErrorCode.NoResponse;
                 error.Data = new Exception("Panel not responding for set Date Time Command");
             }
             return result;
@@ -1582,7 +1582,7 @@ namespace BraneRen.Communicator
                             foreach (KeyValuePair<int, DeviceDetailModel> dev in item.Value)
                             {
                                 //Reset PatternNumber for devices other than outputs
-                                if (dev.Value.DeviceCategory != DevCategory.Out)
+                                if (dev.Value.DeviceCategory != DevCategory.OutputModules)
                                     dev.Value.PatternNumber = 0;
                                 cf.lstDeviceDetailsModel.Add(dev.Value);
                                 if (!loops.ContainsKey(dev.Value.LoopNumber))
@@ -1622,7 +1622,7 @@ namespace BraneRen.Communicator
                         // Timers must be folded into general options before the profile is saved
                         // by the caller.
                         GetDetectorTimerModel();
-                        var lst = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<MasterDeviceTypeAccess>(
+                        var lst = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<MasterDeviceTypeAccess>(
                             typeof(MasterDeviceTypeAccess), BaseDataAccess.GET_ALL, new object[] { });
                         foreach (DeviceDetailModel item in cf.lstDeviceDetailsModel)
                         {
@@ -1631,7 +1631,7 @@ namespace BraneRen.Communicator
                             // same base type. It is an empty string when no match is found.
                             if (lst.Count > 0)
                             {
-                                MasterDeviceTypes mdt = (MasterDeviceTypes)lst.ToList().FirstOrDefault(device => ((MasterDeviceTypes)device).BaseType == item.BaseType);
+                                MasterDeviceTypes mdt = (MasterDeviceTypes)lst.ToList().FirstOrDefault(device => ((MasterDeviceTypes)device).BaseType == item.BaseType.ToString());
                                 item.DeviceType = mdt != null ? mdt.DType : string.Empty;
                             }
                         }
@@ -1677,24 +1677,24 @@ namespace BraneRen.Communicator
                 // The detection mode comes from the last timer received.
                 switch (detectionTimers.LastOrDefault().DetectMode)
                 {
-                    case DetectionTimer.DetectionMode.CROSS:
-                        cf.genOptions.Detectionmode = DetectionMode.CROSS;
+                    case DetectionTimer.DetectionMode.Verification:
+                        cf.genOptions.Detectionmode = DetectionMode.Verification;
                         break;
-                    case DetectionTimer.DetectionMode.NIGHT:
-                        cf.genOptions.Detectionmode = DetectionMode.NIGHT;
+                    case DetectionTimer.DetectionMode.Unoccupied:
+                        cf.genOptions.Detectionmode = DetectionMode.NoAction;
                         break;
-                    case DetectionTimer.DetectionMode.DAY:
-                        cf.genOptions.Detectionmode = DetectionMode.DAY;
+                    case DetectionTimer.DetectionMode.Occupied:
+                        cf.genOptions.Detectionmode = DetectionMode.Sensitivity;
                         break;
-                    case DetectionTimer.DetectionMode.SINGLE:
-                        cf.genOptions.Detectionmode = DetectionMode.SINGLE;
+                    case DetectionTimer.DetectionMode.Delayed1and2:
+                        cf.genOptions.Detectionmode = DetectionMode.Delayed;
                         break;
                 }
                 // The distinct start days, minus day 0, decide the repeat mode. Six remaining days
-                // give THUSAT and seven give MONTWED. One day gives CUSTOM if the start hour is
-                // non-zero and DAILY otherwise. Any other count gives CUSTOM with the days joined
+                // give MontoFri and seven give Daily. One day gives Custom if the start hour is
+                // non-zero and None otherwise. Any other count gives Custom with the days joined
                 // by commas.
-                List<DetectionTimer.days> dayslist = detectionTimers.Select(row => row.StartDay).Distinct().ToList();
+                List<days> dayslist = detectionTimers.Select(row => row.StartDay).Distinct().ToList();
                 // The start and end times are taken from the last timer with a non-zero time. With
                 // none, they are 00:00.
                 DetectionTimer dt = detectionTimers.Where(row => row.StartHours != 0 || row.StartMins != 0).Select(row => row).LastOrDefault();
@@ -1704,7 +1704,7 @@ namespace BraneRen.Communicator
 
                 // Only the day-0 entry is removed, once. If no day 0 is present, FirstOrDefault
                 // yields 0 anyway, so nothing else is removed.
-                DetectionTimer.days day = dayslist.FirstOrDefault(row => row == 0);
+                days day = dayslist.FirstOrDefault(row => row == 0);
                 dayslist.Remove(day);
                 int itemsremaining = dayslist.Count;
                 foreach (var item in dayslist)
@@ -1716,24 +1716,24 @@ namespace BraneRen.Communicator
                 switch (itemsremaining)
                 {
                     case 6:
-                        detectorTimer.Repeatmode = RepeatMode.THUSAT;
+                        detectorTimer.Repeatmode = RepeatMode.MontoFri;
                         break;
                     case 1:
                         TimeSpan s = detectorTimer.StartTime;
                         if (s.Hours != 0)
                         {
-                            detectorTimer.Repeatmode = RepeatMode.CUSTOM;
-                            detectorTimer.DaysTobeRepeated = daysToBeRepeated.ToString();
+                            detectorTimer.Repeatmode = RepeatMode.Custom;
+                            detectorTimer.RepeatDays = daysToBeRepeated.ToString();
                         }
                         else
-                            detectorTimer.Repeatmode = RepeatMode.DAILY;
+                            detectorTimer.Repeatmode = RepeatMode.None;
                         break;
                     case 7:
-                        detectorTimer.Repeatmode = RepeatMode.MONTWED;
+                        detectorTimer.Repeatmode = RepeatMode.Daily;
                         break;
                     default:
-                        detectorTimer.Repeatmode = RepeatMode.CUSTOM;
-                        detectorTimer.DaysTobeRepeated = daysToBeRepeated.ToString();
+                        detectorTimer.Repeatmode = RepeatMode.Custom;
+                        detectorTimer.RepeatDays = daysToBeRepeated.ToString();
                         break;
                 }
                 cf.genOptions.ListofTimers.Add(detectorTimer);
@@ -1778,7 +1778,7 @@ namespace BraneRen.Communicator
             {
                 object data;
 
-                if (report.TryGetValue(DeviceCommunicator.Utils.Constants.MESSAGE, out data))
+                if (report.TryGetValue(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.Constants.MESSAGE, out data))
                 {
                     // Clearing takes priority over retrying. Otherwise device messages are
                     // forwarded as they are.

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Xamarin.Forms;
-using DeviceCommunicator.DependencyServices.Native;
-using DeviceCommunicator;
-using DeviceCommunicator.Response;
-using Zenrerio.Hydra.ExceptionHandling;
-using WelnoTec.Constants;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using BraneRen.Communicator.CommandImplementors;
 using ZenrerioAndroid.Communicator.CommandImplementor;
 

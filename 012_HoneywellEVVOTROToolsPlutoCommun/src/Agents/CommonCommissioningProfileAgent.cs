@@ -18,6 +18,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
     public class CommonCommissioningProfileAgent
     {
         public const int zonesCount = 160;
+        /// <summary>
+        /// Data of a reply frame runs from index 4 to the CRC; vpackdataposition + 2 counts the
+        /// start byte, two address bytes, command, two CRC bytes and end byte around it.
+        /// </summary>
+        public const int vpackdataposition = 5;
 
         /// <summary>
         /// To save model details to pluto panel file
@@ -138,26 +143,26 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         {
             // Any action without a case, including an unknown byte value, falls back to SW (turn
             // on).
-            var progType = ProgZoneType.SW;
+            var progType = ProgZoneType.ON;
             switch (poActions)
             {
                 case TPatternOutputActions.zone_o_p_TURN_ON:
-                    progType = ProgZoneType.SW;
+                    progType = ProgZoneType.ON;
                     break;
                 case TPatternOutputActions.zone_o_p_DELAYED_ON:
-                    progType = ProgZoneType.MD;
+                    progType = ProgZoneType.DELAYED;
                     break;
                 case TPatternOutputActions.zone_o_p_COINCIDENCE:
-                    progType = ProgZoneType.CD;
+                    progType = ProgZoneType.COINCIDENCE;
                     break;
                 case TPatternOutputActions.zone_o_p_PULSE:
-                    progType = ProgZoneType.MT;
+                    progType = ProgZoneType.PULSE;
                     break;
                 case TPatternOutputActions.zone_o_p_TURN_OFF:
-                    progType = ProgZoneType.XP;
+                    progType = ProgZoneType.OFF;
                     break;
                 case TPatternOutputActions.zone_o_p_COINCIDENCE_X3:
-                    progType = ProgZoneType.CD2;
+                    progType = ProgZoneType.COINCIDENCEX3;
                     break;
                 default:
                     break;
@@ -242,26 +247,26 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             panel.OnBoardInput.Clear();
             // The three inputs are always added in the order remote access, supervisory, fire
             // alarm, matching OnBoardInput1 to 3 and the mapping in ConvertToPanelOnboardInputs.
-            var localOnInput = on_board_inputs[(int)TOnboardInputs.onboard_remote_access];
+            var localOnInput = on_board_inputs[(int)TOnboardInputs.KEYSWITCH_INPUT];
             panel.OnBoardInput.Add(new OnboardInputModel()
             {
-                OnboardInputTypeId = OnBoardInput.OnBoardInput1,
+                OnboardInputTypeId = OnBoardInput.KeySwitch,
                 Action = ConvertToToolInputAction(localOnInput.details.action_Item0),
                 ZoneNumber = localOnInput.zone,
                 Latching = Convert.ToBoolean(localOnInput.details.latching_item2),
             });
-            var supervisory = on_board_inputs[(int)TOnboardInputs.onboard_supervisory];
+            var supervisory = on_board_inputs[(int)TOnboardInputs.MONITORED_INPUT_1];
             panel.OnBoardInput.Add(new OnboardInputModel()
             {
-                OnboardInputTypeId = OnBoardInput.OnBoardInput2,
+                OnboardInputTypeId = OnBoardInput.MonitoredInput1,
                 Action = ConvertToToolInputAction(supervisory.details.action_Item0),
                 ZoneNumber = supervisory.zone,
                 Latching = Convert.ToBoolean(supervisory.details.latching_item2)
             });
-            var onboardFully = on_board_inputs[(int)TOnboardInputs.onboard_fire_alarm];
+            var onboardFully = on_board_inputs[(int)TOnboardInputs.MONITORED_INPUT_2];
             panel.OnBoardInput.Add(new OnboardInputModel()
             {
-                OnboardInputTypeId = OnBoardInput.OnBoardInput3,
+                OnboardInputTypeId = OnBoardInput.MonitoredInput2,
                 Action = ConvertToToolInputAction(onboardFully.details.action_Item0),
                 ZoneNumber = onboardFully.zone,
                 Latching = Convert.ToBoolean(onboardFully.details.latching_item2)
@@ -285,7 +290,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     toolAction = OnboardIOAction.Fire;
                     break;
                 case TInputAction.remote_access_action:
-                    toolAction = OnboardIOAction.RemoteAccess;
+                    toolAction = OnboardIOAction.Level2Access;
                     break;
                 case TInputAction.supervisory_action:
                     toolAction = OnboardIOAction.Supervisory;
@@ -314,7 +319,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             // Sounder and Monitered keep these fixed values.
             panel.OnBoardOutput.Add(new OnboardOutputModel
             {
-                OnboardOutputTypeId = OnBoardOutput.OnBoardOutput1,
+                OnboardOutputTypeId = OnBoardOutput.Sounder1,
                 Sounder = true,
                 Silence = true,
                 Evac = true,
@@ -324,7 +329,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             });
             panel.OnBoardOutput.Add(new OnboardOutputModel
             {
-                OnboardOutputTypeId = OnBoardOutput.OnBoardOutput2,
+                OnboardOutputTypeId = OnBoardOutput.Sounder2,
                 Sounder = true,
                 Silence = true,
                 Evac = true,
@@ -334,7 +339,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             });
             panel.OnBoardOutput.Add(new OnboardOutputModel
             {
-                OnboardOutputTypeId = OnBoardOutput.OnBoardOutput3,
+                OnboardOutputTypeId = OnBoardOutput.ProgRelay,
                 Sounder = false,
                 Silence = false,
                 Evac = true,
@@ -366,7 +371,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 }
                 // Only output 3 can be supervisory, and it reads that flag from the panel-wide
                 // masterbox interface option rather than from the output entry.
-                if (item.OnboardOutputTypeId == OnBoardOutput.OnBoardOutput3)
+                if (item.OnboardOutputTypeId == OnBoardOutput.ProgRelay)
                 {
                     item.IsSupervisory = Convert.ToBoolean(configFile.gcfg_options.Onboard_masterbox_interface);
                 }
@@ -389,7 +394,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             panel.RelayModels.Clear();
             panel.RelayModels.Add(new RelayModel()
             {
-                RelayCardType = RelayCard.Relay1,
+                RelayCardType = RelayCard.ARE,
                 Sounder = false,
                 Silence = false,
                 Evac = false,
@@ -399,7 +404,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             });
             panel.RelayModels.Add(new RelayModel()
             {
-                RelayCardType = RelayCard.Relay2,
+                RelayCardType = RelayCard.Relay8,
                 Sounder = false,
                 Silence = false,
                 Evac = false,
@@ -442,7 +447,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         {
             // Only the first programmable timer is read; on save the same mode is written to every
             // timer.
-            panel.Detectionmode = programmable_timers[0].action;
+            panel.Detectionmode = (DetectionMode)programmable_timers[0].action;
             panel.DelayT1 = stage1_2_times[0];
             panel.DelayT2 = stage1_2_times[1];
             panel.VerificationT1 = verify_times[0];
@@ -554,13 +559,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                                 // these two types: for Multi_ST_PAO 90 means Medium, 80 High and
                                 // any other value Low; for ESC 3 means Low, 2 Medium, 1 High and
                                 // anything else RateOfRise.
-                                if (devType == DeviceType.Multi_ST_PAO)
+                                if (devType == DeviceType.Optical_Smoke)
                                 {
                                     device.Sensitivity = threshold == 90 ? SenstivityType.Medium : (threshold == 80 ? SenstivityType.High : SenstivityType.Low);
                                 }
-                                if (devType == DeviceType.ESC)
+                                if (devType == DeviceType.Multi_Sensor)
                                 {
-                                    device.Sensitivity = threshold == 3 ? SenstivityType.Low : (threshold == 2 ? SenstivityType.Medium : (threshold == 1 ? SenstivityType.High : SenstivityType.RateOfRise));
+                                    device.Sensitivity = threshold == 3 ? SenstivityType.Low : (threshold == 2 ? SenstivityType.Medium : (threshold == 1 ? SenstivityType.High : SenstivityType.HeatOnly));
                                 }
                                 device.DFullAlarm = tDeviceConfig.details.device.analog.threshold.day_mode_alarm;
                                 device.DPreAlarm = tDeviceConfig.details.device.analog.threshold.day_mode_prealarm;
@@ -583,7 +588,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                                 loop.Detectors.Add(device);
                             }
                             // If this is a module or Non - conventional SENSOR
-                            else if (devType != DeviceType.None)
+                            else if (devType != DeviceType.UNASSIGNED)
                             {
                                 var module = new ModulesModel();
                                 module.IsMonitorModuleType = isMonitoredDevice;
@@ -691,20 +696,20 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         {
             // Values without a case, including max_actions, keep the default FireAlarm rather than
             // NoAction.
-            DeviceAction toolAction = DeviceAction.FireAlarm;
+            DeviceAction toolAction = DeviceAction.Fire;
             switch (action)
             {
                 case TInputAction.no_action:
-                    toolAction = DeviceAction.NoAction;
+                    toolAction = DeviceAction.No_Action;
                     break;
                 case TInputAction.fire_action:
-                    toolAction = DeviceAction.FireAlarm;
+                    toolAction = DeviceAction.Fire;
                     break;
                 case TInputAction.plant_action:
-                    toolAction = DeviceAction.PlantAlarm;
+                    toolAction = DeviceAction.PlantWarning;
                     break;
                 case TInputAction.ext_psu_fault_action:
-                    toolAction = DeviceAction.ExtPsuFaultAlarm;
+                    toolAction = DeviceAction.External_PSU_Fault;
                     break;
                 case TInputAction.supervisory_action:
                     toolAction = DeviceAction.Supervisory;
@@ -737,38 +742,38 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         public DeviceType ConvertToToolDeviceTypes1(TLoopDeviceTypes type_code)
         {
             // Panel types without a case map to None, and the loader skips those devices.
-            var toolDeviceType = DeviceType.None;
+            var toolDeviceType = DeviceType.UNASSIGNED;
             switch (type_code)
             {
                 case TLoopDeviceTypes.dev_type_TMP:
-                    toolDeviceType = DeviceType.HEAT_CT_FLASH;
+                    toolDeviceType = DeviceType.Heat_Sensor;
                     break;
                 case TLoopDeviceTypes.dev_type_OPT:
-                    toolDeviceType = DeviceType.Multi_ST_PAO;
+                    toolDeviceType = DeviceType.Optical_Smoke;
                     break;
                 case TLoopDeviceTypes.dev_type_ION:
-                    toolDeviceType = DeviceType.ION;
+                    toolDeviceType = DeviceType.ION_Smoke_Sensor;
                     break;
                 case TLoopDeviceTypes.dev_type_MCP:
-                    toolDeviceType = DeviceType.CALL_POINT;
+                    toolDeviceType = DeviceType.CallPoint;
                     break;
                 case TLoopDeviceTypes.dev_type_MON:
-                    toolDeviceType = DeviceType.HORN_FLASH;
+                    toolDeviceType = DeviceType.MON;
                     break;
                 case TLoopDeviceTypes.dev_type_SND:
-                    toolDeviceType = DeviceType.SNDR;
+                    toolDeviceType = DeviceType.Sounder;
                     break;
                 case TLoopDeviceTypes.dev_type_RLY:
-                    toolDeviceType = DeviceType.RLY;
+                    toolDeviceType = DeviceType.Relay;
                     break;
                 case TLoopDeviceTypes.dev_type_CTL:
-                    toolDeviceType = DeviceType.CTL;
+                    toolDeviceType = DeviceType.CTRL;
                     break;
                 case TLoopDeviceTypes.dev_type_ZMX:
-                    toolDeviceType = DeviceType.ZMX;
+                    toolDeviceType = DeviceType.ZoneMonitor;
                     break;
                 case TLoopDeviceTypes.dev_type_MLT:
-                    toolDeviceType = DeviceType.ESC;
+                    toolDeviceType = DeviceType.Multi_Sensor;
                     break;
                 case TLoopDeviceTypes.dev_type_AVS:
                     break;
@@ -804,27 +809,27 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var isSensor = false;
             switch (devType)
             {
-                case DeviceType.HEAT_CT_FLASH:
-                case DeviceType.Multi_ST_PAO:
-                case DeviceType.Multi_ST_PAO_SE:
-                case DeviceType.ION:
-                case DeviceType.ESC:
-                case DeviceType.SST:
+                case DeviceType.Heat_Sensor:
+                case DeviceType.Optical_Smoke:
+                case DeviceType.Duct_Sensor:
+                case DeviceType.ION_Smoke_Sensor:
+                case DeviceType.Multi_Sensor:
+                case DeviceType.Beam_Sensor:
                     isSensor = true;
                     break;
-                case DeviceType.None:
+                case DeviceType.UNASSIGNED:
                     break;
-                case DeviceType.CALL_POINT:
+                case DeviceType.CallPoint:
                     break;
-                case DeviceType.HORN_FLASH:
+                case DeviceType.MON:
                     break;
-                case DeviceType.SNDR:
+                case DeviceType.Sounder:
                     break;
-                case DeviceType.RLY:
+                case DeviceType.Relay:
                     break;
-                case DeviceType.CTL:
+                case DeviceType.CTRL:
                     break;
-                case DeviceType.ZMX:
+                case DeviceType.ZoneMonitor:
                     break;
                 default:
                     break;
@@ -843,11 +848,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var impexData = new ImpExFile(1);
             impexData.header.no_of_loops = (byte)panel.NoOfLoops;
             // loop_type is 0 for DiSB, 1 for DiTG and 500Ti, and 2 for every other variant.
-            if (panel.Variant == PanelVariant.PlutoDiSB)
+            if (panel.Variant == PanelVariant.StartXRUL)
             {
                 impexData.header.loop_type = Convert.ToByte(0);
             }
-            else if (panel.Variant == PanelVariant.PlutoDiTG || panel.Variant == PanelVariant.Pluto500Ti)
+            else if (panel.Variant == PanelVariant.SmartXAUS || panel.Variant == PanelVariant.SmartXFireConnexAUS)
             {
                 impexData.header.loop_type = Convert.ToByte(1);
             }
@@ -929,14 +934,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             // SingleOrDefault returns null when output 3 is missing, which throws here, and it
             // throws when there are two such entries.
             impf.config.gcfg_options.Onboard_masterbox_interface =
-                Convert.ToByte(panel.OnBoardOutput.SingleOrDefault(output => output.OnboardOutputTypeId == OnBoardOutput.OnBoardOutput3)
+                Convert.ToByte(panel.OnBoardOutput.SingleOrDefault(output => output.OnboardOutputTypeId == OnBoardOutput.ProgRelay)
                     .IsSupervisory);
             // Control keys need access level 2 on every variant except DiTG and 500Ti.
-            impf.config.gcfg_options.control_keys_require_level_2 = Convert.ToByte(panel.Variant == PanelVariant.PlutoDiTG || panel.Variant == PanelVariant.Pluto500Ti ? 0 : 1);
+            impf.config.gcfg_options.control_keys_require_level_2 = Convert.ToByte(panel.Variant == PanelVariant.SmartXAUS || panel.Variant == PanelVariant.SmartXFireConnexAUS ? 0 : 1);
             impf.config.gu16AdfSetTimer[0] = (ushort)panel.ADFTimer;
             // The relay card is stored as fitted only on DiTG and 500Ti panels; on other variants
             // it is always written as not fitted.
-            impf.config.gcfg_options.Relay_IO_Card_Fitted = Convert.ToByte(panel.Variant == PanelVariant.PlutoDiTG || panel.Variant == PanelVariant.Pluto500Ti ? panel.IsRelayCardFitted : false);
+            impf.config.gcfg_options.Relay_IO_Card_Fitted = Convert.ToByte(panel.Variant == PanelVariant.SmartXAUS || panel.Variant == PanelVariant.SmartXFireConnexAUS ? panel.IsRelayCardFitted : false);
             impf.config.gcfg_options.Integration_Mode = Convert.ToByte(panel.Integration_Mode);
             if (panel.Service_Company_Name != null)
             {
@@ -973,14 +978,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             foreach (var item in panel.RelayModels)
             {
                 var onBoardOutputRelays = ConvertToPanelRelayOutputs(item.RelayCardType);
-                if (item.RelayCardType == RelayCard.Relay1)
+                if (item.RelayCardType == RelayCard.ARE)
                 {
                     // Relays use fixed cause-and-effect patterns: 811 for Relay1 and 815 for
                     // Relay2. Onboard outputs use 801, 802 and 805.
                     onBoardOutput[(int)onBoardOutputRelays].pattern = 811;
                     SaveOnBoardOutputProgZones(item.RelayProgZones, cfgFile, 811);
                 }
-                else if (item.RelayCardType == RelayCard.Relay2)
+                else if (item.RelayCardType == RelayCard.Relay8)
                 {
                     var onText = new byte[21];
                     onBoardOutput[(int)onBoardOutputRelays].pattern = 815;
@@ -1012,17 +1017,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             foreach (var item in panel.OnBoardOutput)
             {
                 var onBoardOutPut = ConvertToPanelOnboardOutputs(item.OnboardOutputTypeId);
-                if (item.OnboardOutputTypeId == OnBoardOutput.OnBoardOutput1)
+                if (item.OnboardOutputTypeId == OnBoardOutput.Sounder1)
                 {
                     onBoardOutput[(int)onBoardOutPut].pattern = 801;
                     SaveOnBoardOutputProgZones(item.OnBoardIOProgZones, cfgFile, 801);
                 }
-                else if (item.OnboardOutputTypeId == OnBoardOutput.OnBoardOutput2)
+                else if (item.OnboardOutputTypeId == OnBoardOutput.Sounder2)
                 {
                     onBoardOutput[(int)onBoardOutPut].pattern = 802;
                     SaveOnBoardOutputProgZones(item.OnBoardIOProgZones, cfgFile, 802);
                 }
-                else if (item.OnboardOutputTypeId == OnBoardOutput.OnBoardOutput3)
+                else if (item.OnboardOutputTypeId == OnBoardOutput.ProgRelay)
                 {
                     onBoardOutput[(int)onBoardOutPut].pattern = 805;
                     SaveOnBoardOutputProgZones(item.OnBoardIOProgZones, cfgFile, 805);
@@ -1115,17 +1120,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// <returns>Pluto Onboard input action</returns>
         private TOnboardInputs ConvertToPanelOnboardInputs(OnBoardInput inputName)
         {
-            var panelOnBoardInput = TOnboardInputs.onboard_remote_access;
+            var panelOnBoardInput = TOnboardInputs.KEYSWITCH_INPUT;
             switch (inputName)
             {
-                case OnBoardInput.OnBoardInput1:
-                    panelOnBoardInput = TOnboardInputs.onboard_remote_access;
+                case OnBoardInput.KeySwitch:
+                    panelOnBoardInput = TOnboardInputs.KEYSWITCH_INPUT;
                     break;
-                case OnBoardInput.OnBoardInput2:
-                    panelOnBoardInput = TOnboardInputs.onboard_supervisory;
+                case OnBoardInput.MonitoredInput1:
+                    panelOnBoardInput = TOnboardInputs.MONITORED_INPUT_1;
                     break;
-                case OnBoardInput.OnBoardInput3:
-                    panelOnBoardInput = TOnboardInputs.onboard_fire_alarm;
+                case OnBoardInput.MonitoredInput2:
+                    panelOnBoardInput = TOnboardInputs.MONITORED_INPUT_2;
                     break;
             }
             return panelOnBoardInput;
@@ -1138,17 +1143,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// <returns>Pluto Onboard output</returns>
         private TOnboardOutputs ConvertToPanelOnboardOutputs(OnBoardOutput outputName)
         {
-            var panelOnBoardOutput = TOnboardOutputs.onboard_output_1;
+            var panelOnBoardOutput = TOnboardOutputs.SOUNDER_1;
             switch (outputName)
             {
-                case OnBoardOutput.OnBoardOutput1:
-                    panelOnBoardOutput = TOnboardOutputs.onboard_output_1;
+                case OnBoardOutput.Sounder1:
+                    panelOnBoardOutput = TOnboardOutputs.SOUNDER_1;
                     break;
-                case OnBoardOutput.OnBoardOutput2:
-                    panelOnBoardOutput = TOnboardOutputs.onboard_output_BrigadeDelay;
+                case OnBoardOutput.Sounder2:
+                    panelOnBoardOutput = TOnboardOutputs.SOUNDER_2;
                     break;
-                case OnBoardOutput.OnBoardOutput3:
-                    panelOnBoardOutput = TOnboardOutputs.onboard_output_fully_configurable;
+                case OnBoardOutput.ProgRelay:
+                    panelOnBoardOutput = TOnboardOutputs.PROG_RELAY;
                     break;
             }
             return panelOnBoardOutput;
@@ -1156,14 +1161,14 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
         private TOnboardOutputs ConvertToPanelRelayOutputs(RelayCard relayCardOutPut)
         {
-            var panelRelayOutput = TOnboardOutputs.relay_output_1;
+            var panelRelayOutput = TOnboardOutputs.RELAY_IO_CARD_OUTPUT_4;
             switch (relayCardOutPut)
             {
-                case RelayCard.Relay1:
-                    panelRelayOutput = TOnboardOutputs.relay_output_1;
+                case RelayCard.ARE:
+                    panelRelayOutput = TOnboardOutputs.RELAY_IO_CARD_OUTPUT_4;
                     break;
-                case RelayCard.Relay2:
-                    panelRelayOutput = TOnboardOutputs.relay_output_2;
+                case RelayCard.Relay8:
+                    panelRelayOutput = TOnboardOutputs.RELAY_IO_CARD_OUTPUT_8;
                     break;
             }
             return panelRelayOutput;
@@ -1185,7 +1190,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 case OnboardIOAction.Supervisory:
                     panelAction = TInputAction.supervisory_action;
                     break;
-                case OnboardIOAction.RemoteAccess:
+                case OnboardIOAction.Level2Access:
                     panelAction = TInputAction.remote_access_action;
                     break;
                 case OnboardIOAction.Fire:
@@ -1202,20 +1207,20 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// <returns>pluto type</returns>
         private TFireDependency ConvertToPanelFireDependency(DependencyENAUS dependency)
         {
-            var firedependency = TFireDependency.AS_ZONE;
+            var firedependency = TFireDependency.TypeC;
             switch (dependency)
             {
-                case DependencyENAUS.AS_ZONE:
-                    firedependency = TFireDependency.AS_ZONE;
+                case DependencyENAUS.TypeC:
+                    firedependency = TFireDependency.TypeC;
                     break;
-                case DependencyENAUS.P1_ONLY:
-                    firedependency = TFireDependency.P1_ONLY;
+                case DependencyENAUS.TypeB:
+                    firedependency = TFireDependency.TypeB;
                     break;
-                case DependencyENAUS.P1_OR_P2:
-                    firedependency = TFireDependency.P1_OR_P2;
+                case DependencyENAUS.AVF:
+                    firedependency = TFireDependency.AVF;
                     break;
-                case DependencyENAUS.P1_AND_P2:
-                    firedependency = TFireDependency.P1_AND_P2;
+                case DependencyENAUS.ADF:
+                    firedependency = TFireDependency.ADF;
                     break;
                 default:
                     break;
@@ -1237,7 +1242,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             // 0.
             for (int i = 0; i < programmable_timers.Length; i++)
             {
-                programmable_timers[i].action = panel.Detectionmode;
+                programmable_timers[i].action = (TProgrammableTimerAction)panel.Detectionmode;
             }
             stage1_2_times[0] = (ushort)panel.DelayT1;
             stage1_2_times[1] = (ushort)panel.DelayT2;
@@ -1280,7 +1285,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     deviceType.details.device.analog.threshold.full_prealarm = (byte)item.NPreAlarm;
                     deviceType.details.action = ConvertToPanelInputAction(item.Action);
                     // Fire alarm devices are always stored as latching, whatever IsLatched holds.
-                    deviceType.details.Latching = item.Action == DeviceAction.FireAlarm ? true : item.IsLatched;
+                    deviceType.details.Latching = item.Action == DeviceAction.Fire ? true : item.IsLatched;
                     var index = (((loop.LoopNumber - 1) * 200) + j);
                     config.gsensor_config[index] = deviceType;
                     text = item.Description;
@@ -1303,7 +1308,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 {
                     j = Convert.ToInt32(item.DeviceAddress);
                     int patternNo = 0;
-                    if (variant == PanelVariant.Pluto500Ti || variant == PanelVariant.PlutoDiTG)
+                    if (variant == PanelVariant.SmartXFireConnexAUS || variant == PanelVariant.SmartXAUS)
                     {
                         // Module pattern number = (loop - 1) * 160 + address - 100 on DiTG and
                         // 500Ti, and address - 160 on other variants; e.g. loop 2, address 120 on
@@ -1319,7 +1324,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     // to gsensor_config below.
                     try
                     {
-                        if (item.ModulesCategory == ModuleCategory.Output)
+                        if (item.ModulesCategory == ModuleCategory.Output_Modules)
                         {
 
                             var progZone = config.gcfg_cbe[patternNo];
@@ -1346,7 +1351,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     // Values cannot be saved without insatlling the detectors, so it is embedded to modules.
                     deviceType.zone = Convert.ToByte(item.ZoneDetails.ZoneNumber);
                     deviceType.type_code = ConvertToPanelDeviceTypes(item.DeviceTypeId);
-                    if (item.ModulesCategory == ModuleCategory.Output)
+                    if (item.ModulesCategory == ModuleCategory.Output_Modules)
                     {
                         deviceType.details.output.pattern_number = (ushort)patternNo;
                         // If category is output, then output fields to be updated.
@@ -1494,22 +1499,22 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var action = TPatternOutputActions.zone_o_p_TURN_ON;
             switch (progZonesType)
             {
-                case ProgZoneType.SW:
+                case ProgZoneType.ON:
                     action = TPatternOutputActions.zone_o_p_TURN_ON;
                     break;
-                case ProgZoneType.MT:
+                case ProgZoneType.PULSE:
                     action = TPatternOutputActions.zone_o_p_PULSE;
                     break;
-                case ProgZoneType.MD:
+                case ProgZoneType.DELAYED:
                     action = TPatternOutputActions.zone_o_p_DELAYED_ON;
                     break;
-                case ProgZoneType.CD:
+                case ProgZoneType.COINCIDENCE:
                     action = TPatternOutputActions.zone_o_p_COINCIDENCE;
                     break;
-                case ProgZoneType.CD2:
+                case ProgZoneType.COINCIDENCEX3:
                     action = TPatternOutputActions.zone_o_p_COINCIDENCE_X3;
                     break;
-                case ProgZoneType.XP:
+                case ProgZoneType.OFF:
                     action = TPatternOutputActions.zone_o_p_TURN_OFF;
                     break;
                 default:
@@ -1531,36 +1536,36 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var plutoDeviceType = TLoopDeviceTypes.dev_type_NONE;
             switch (deviceTypeId)
             {
-                case DeviceType.Multi_ST_PAO:
-                case DeviceType.Multi_ST_PAO_SE:
-                case DeviceType.SST:
+                case DeviceType.Optical_Smoke:
+                case DeviceType.Duct_Sensor:
+                case DeviceType.Beam_Sensor:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_OPT;
                     break;
-                case DeviceType.HEAT_CT_FLASH:
+                case DeviceType.Heat_Sensor:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_TMP;
                     break;
-                case DeviceType.ESC:
+                case DeviceType.Multi_Sensor:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_MLT;
                     break;
-                case DeviceType.ION:
+                case DeviceType.ION_Smoke_Sensor:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_ION;
                     break;
-                case DeviceType.SNDR:
+                case DeviceType.Sounder:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_SND;
                     break;
-                case DeviceType.CTL:
+                case DeviceType.CTRL:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_CTL;
                     break;
-                case DeviceType.RLY:
+                case DeviceType.Relay:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_RLY;
                     break;
-                case DeviceType.CALL_POINT:
+                case DeviceType.CallPoint:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_MCP;
                     break;
-                case DeviceType.HORN_FLASH:
+                case DeviceType.MON:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_MON;
                     break;
-                case DeviceType.ZMX:
+                case DeviceType.ZoneMonitor:
                     plutoDeviceType = TLoopDeviceTypes.dev_type_ZMX;
                     break;
                 default:
@@ -1574,19 +1579,19 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var plutoAction = TInputAction.no_action;
             switch (action)
             {
-                case DeviceAction.FireAlarm:
+                case DeviceAction.Fire:
                     plutoAction = TInputAction.fire_action;
                     break;
-                case DeviceAction.PlantAlarm:
+                case DeviceAction.PlantWarning:
                     plutoAction = TInputAction.plant_action;
                     break;
                 case DeviceAction.Supervisory:
                     plutoAction = TInputAction.supervisory_action;
                     break;
-                case DeviceAction.ExtPsuFaultAlarm:
+                case DeviceAction.External_PSU_Fault:
                     plutoAction = TInputAction.ext_psu_fault_action;
                     break;
-                case DeviceAction.NoAction:
+                case DeviceAction.No_Action:
                     plutoAction = TInputAction.no_action;
                     break;
                 default:
@@ -1633,15 +1638,15 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 {
                     var input = new LogicZoneInputModel();
                     input.InputType = (InputCategoryType)Convert.ToInt32(arrLogicZoneRules[lzCount].EventInputRule[evInput].Event_IP_Category);
-                    if (input.InputType == InputCategoryType.ZonalInput)
+                    if (input.InputType == InputCategoryType.Zone)
                     {
                         input.SelectedInput = Convert.ToInt32(arrLogicZoneRules[lzCount].EventInputRule[evInput].ZoneNo);
                     }
-                    else if (input.InputType == InputCategoryType.LoopDeviceInput)
+                    else if (input.InputType == InputCategoryType.Device)
                     {
                         input.SelectedInput = Convert.ToInt32(arrLogicZoneRules[lzCount].EventInputRule[evInput].DeviceAddr);
                     }
-                    else if (input.InputType == InputCategoryType.LogicZoneInput)
+                    else if (input.InputType == InputCategoryType.LogicZone)
                     {
                         input.SelectedInput = Convert.ToInt32(arrLogicZoneRules[lzCount].EventInputRule[evInput].Event_Logic_Number);
                     }
@@ -1668,7 +1673,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     {
                         LoopId = m.LoopId,
                         SelectedOutputDescription = m.DeviceAddress,
-                        OutputType = OutputCategoryType.ZoningOuput
+                        OutputType = OutputCategoryType.LoopDevice
                     };
                     logicZoneModel.Outputs.Add(output);
                 });
@@ -1677,7 +1682,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     var output = new LogicZoneOutputModel()
                     {
                         SelectedOutputDescription = EnumsHelper.GetDescription(o.OnboardOutputTypeId),
-                        OutputType = OutputCategoryType.OnboardOuput
+                        OutputType = OutputCategoryType.OnboardOutput
                     };
                     logicZoneModel.Outputs.Add(output);
                 });
@@ -1687,7 +1692,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     var output = new LogicZoneOutputModel()
                     {
                         SelectedOutputDescription = EnumsHelper.GetDescription(o.RelayCardType),
-                        OutputType = OutputCategoryType.RelayOuput
+                        OutputType = OutputCategoryType.RelayIOCardOutput
                     };
                     logicZoneModel.Outputs.Add(output);
                 });
@@ -1749,11 +1754,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 {
                     evLogicRule.EventInputRule[j].Event_IP_Category = Convert.ToByte(this.ConvertToPanelInputCategory(logicZones[i].Inputs[j].InputType));
                     evLogicRule.EventInputRule[j].LoopNo = Convert.ToByte(logicZones[i].Inputs[j].LoopId);
-                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.LoopDeviceInput)
+                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.Device)
                     {
                         evLogicRule.EventInputRule[j].DeviceAddr = Convert.ToByte(logicZones[i].Inputs[j].SelectedInput);
                     }
-                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.LogicZoneInput)
+                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.LogicZone)
                     {
                         // Logic zone and zone inputs keep database Ids in SelectedInput and are
                         // translated to numbers here; an Id with no match makes SingleOrDefault
@@ -1761,7 +1766,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                         var logicZoneNumber = panel?.LogicZones.SingleOrDefault(lz => lz.Id == logicZones[i].Inputs[j].SelectedInput).LogicZoneNumber;
                         evLogicRule.EventInputRule[j].Event_Logic_Number = Convert.ToByte(logicZoneNumber);
                     }
-                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.ZonalInput)
+                    if (logicZones[i].Inputs[j].InputType == InputCategoryType.Zone)
                     {
                         var zoneNumber = panel?.Zones.SingleOrDefault(z => z.Id == logicZones[i].Inputs[j].SelectedInput).ZoneNumber;
                         evLogicRule.EventInputRule[j].ZoneNo = Convert.ToByte(zoneNumber);
@@ -1845,7 +1850,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 fanConfig.FanNumber = fanCount + 1;
                 // Function and enabled state are not stored in the file, so every loaded fan gets
                 // Start and enabled.
-                fanConfig.FanFunction = FanFunction.Start;
+                fanConfig.FanFunction = FanFunction.FanControl;
                 fanConfig.Enabled = true;
                 panel.FanControls.Add(fanConfig);
             }
@@ -1861,13 +1866,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             var panelCategory = TEventInputCategory.ZONAL_IP;
             switch (categoryType)
             {
-                case InputCategoryType.LoopDeviceInput:
+                case InputCategoryType.Device:
                     panelCategory = TEventInputCategory.LOOP_DEVICE_IP;
                     break;
-                case InputCategoryType.LogicZoneInput:
+                case InputCategoryType.LogicZone:
                     panelCategory = TEventInputCategory.LOGIC_ZONE_IP;
                     break;
-                case InputCategoryType.ZonalInput:
+                case InputCategoryType.Zone:
                     panelCategory = TEventInputCategory.ZONAL_IP;
                     break;
             }
@@ -2017,7 +2022,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
                 switch (entry.circuit)
                 {
-                    case TCircuitIDs.CID_FT:
+                    case TCircuitIDs.SYSTEM_CIRCUIT:
 
                         switch (entry.code)
                         {
@@ -2058,7 +2063,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                                 break;
                         }
                         break;
-                    case TCircuitIDs.CID_FT2:
+                    case TCircuitIDs.PERIPHERAL_CIRCUIT:
                         if (entry.address == 128)
                         {
                             // Bit 7 is cleared before the modulo, which also changes entry.address

@@ -166,7 +166,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             // using the same action.
             switch (mProfileAction)
             {
-                case ProfileAction.NONE_KNOWN:
+                case ProfileAction.NONE:
                     {
                         error = new Error();
                         error.ErrorCode = ExceptionHandling.ErrorCode.ArgumentException;
@@ -178,22 +178,22 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                         returnval = this.SetDateTime(this.dateTime, out error);                                         
                         break;
                     }               
-                case ProfileAction.GETEVENTFROMPANEL:
+                case ProfileAction.GET_EVENT_DETAILS:
                     {
                         returnval = this.GetEventsFromPanel(out error);                       
                         break;
                     }
-                case ProfileAction.CHECKINITIATEDTRANSFER:
+                case ProfileAction.SEND_INITIATE_CONFIG:
                     {
                         returnval = this.CheckPanelIntiatetTransfer(pnl, out error);
                         break;
                     }
-                case ProfileAction.SEND:
+                case ProfileAction.SEND_CONFIG:
                     {
                         returnval = this.SendCommissioningProfile(pnl, out error);
                         break;
                     }
-                case ProfileAction.RECEIVE:
+                case ProfileAction.RECEIVE_CONFIG:
                     {
                         returnval = this.ReceiveCommissioningProfile(out error);
                         break;
@@ -502,7 +502,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     return true;
                 }
                
-                if (action == ProfileAction.SEND)
+                if (action == ProfileAction.SEND_CONFIG)
                 {                    
                     return true;
                 }
@@ -512,12 +512,12 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     return true;
                 }
 
-                if (action == ProfileAction.CHECKINITIATEDTRANSFER)
+                if (action == ProfileAction.SEND_INITIATE_CONFIG)
                 {
                     return true;
                 }
 
-                if (action == ProfileAction.RECEIVE)
+                if (action == ProfileAction.RECEIVE_CONFIG)
                 {
                     PanelModel panel = new PanelModel();
                     // When the FCTTEST flag is set, the configuration is not parsed and an empty
@@ -551,7 +551,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                         return panel;
                 }
 
-                if (action == ProfileAction.GETEVENTFROMPANEL)
+                if (action == ProfileAction.GET_EVENT_DETAILS)
                 {
                     byte[] vpack = new byte[response[0].Length - (CommonCommissioningProfileAgent.vpackdataposition + 2)];
                     Buffer.BlockCopy(response[0], 4, vpack, 0, vpack.Length);
@@ -748,7 +748,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
                 switch (entry.circuit)
                 {
-                    case TCircuitIDs.SOURCE_PRO_BOARD:
+                    case TCircuitIDs.PERIPHERAL_CIRCUIT:
                         {
                             // An address of exactly 128 marks a FAT-FBF entry. Masking with 127
                             // clears the top bit, so the number shown is 0.
@@ -763,39 +763,39 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
                             break;
                         }
-                    case TCircuitIDs.SIG_CKT:
+                    case TCircuitIDs.SYSTEM_CIRCUIT:
                         switch (entry.code)
                         {
                             //Bug 36119  added case for A10 to show onboard group id
-                            case PlutoHistoryLogEventCode.A10:
-                            case PlutoHistoryLogEventCode.A11:
-                            case PlutoHistoryLogEventCode.SGA10:
-                            case PlutoHistoryLogEventCode.SGA11:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_MCP_FIRE:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_MCP_SUPV:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_REMOTE_ACCESS:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_SUPERVISORY:
                                 // For these codes the circuit lookup uses address-1, while the
                                 // full address is appended as the group id. For example, address 4
                                 // gives "\tPanel MCP4".
                                 srtText = GetOnboardCktName(entry.address - 1) + Convert.ToString(entry.address);
                                 break;
-                            case PlutoHistoryLogEventCode.I10:
-                            case PlutoHistoryLogEventCode.I11:
-                            case PlutoHistoryLogEventCode.SGI10:
-                            case PlutoHistoryLogEventCode.SGI11:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_BREAK_GLASS:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_MCP_BREAK_GLASS:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_SENSOR_OP_FIRE:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_SENSOR_OP_PLANT:
                                 //If circuit is panel mcp then dont split group id from rxt_tot_adrss 
                                 string cktName = GetOnboardCktName(entry.address - 1);
                                 // The panel MCP name stands alone. For other circuits, address-2
                                 // is appended as the group id.
                                 srtText = cktName.ToLower().Contains("panel mcp") ? cktName : cktName + Convert.ToString(entry.address - 2);
                                 break;
-                            case PlutoHistoryLogEventCode.MJ11:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_SENSOR_OP_ALARM_SILENCE:
                                 srtText = GetOnboardCktName(entry.address - 1);
                                 break;
-                            case PlutoHistoryLogEventCode.USER:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_LAST_USER_LEVEL:
                                 srtText = GetUserLevelText(entry.address);
                                 break;
-                            case PlutoHistoryLogEventCode.FIRE_ALARM1:
-                            case PlutoHistoryLogEventCode.FIRE_OK1:
-                            case PlutoHistoryLogEventCode.TROUBLEINPUT:
-                            case PlutoHistoryLogEventCode.TROUBLERLS:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_ONBOARD_OP1_ON:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_EXTRA_CONTACTS_1_ON:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_REMOTE_HORN_FAULT_OK:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_REMOTE_HORN_FAULT_FAULT:
                                 //If circuit is panel mcp then dont split group id from rxt_tot_adrss 
                                 cktName = GetOnboardCktName(entry.address - 2);
                                 srtText = cktName.ToLower().Contains("panel mcp") ? cktName : cktName + Convert.ToString(entry.address - 3);
@@ -811,10 +811,10 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     case TCircuitIDs.LOOP_4:
                         switch (entry.code)
                         {
-                            case PlutoHistoryLogEventCode.FAN_TROUBLE:
-                            case PlutoHistoryLogEventCode.FAN_OK:
-                            case PlutoHistoryLogEventCode.FAN2_TROUBLE:
-                            case PlutoHistoryLogEventCode.FAN2_OK:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_FAN_STARTED1:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_FAN_STARTED2:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_FAN_RUNNING1:
+                            case PlutoHistoryLogEventCode.HL_EV_CODE_FAN_RUNNING2:
                                 string logText = "FAN ";
                                 // Fan events show the sub address, not the loop name.
                                 srtText = logText + entry.Sub_Addrs;

@@ -97,7 +97,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
             switch (mProfileAction)
             {
-                case ProfileAction.SET_DATE_TIME:
+                case ProfileAction.SET_DATETIME:
                     dateTime = default(DateTime);
                     // When SET_DATE_TIME arrives without a DateTime, the panel is sent
                     // default(DateTime) instead of an error.
@@ -149,7 +149,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
             switch (mProfileAction)
             {
-                case ProfileAction.SET_DATE_TIME:
+                case ProfileAction.SET_DATETIME:
                     dateTime = default(DateTime);
                     if (data != null && data is DateTime)
                     {
@@ -175,23 +175,23 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             switch (mProfileAction)
             {
 
-                case ProfileAction.SET_DATE_TIME:
+                case ProfileAction.SET_DATETIME:
                     packetsBytesList = SetDateTimeForTools(dateTime);
                     break;
 
-                case ProfileAction.GET_TOOLS_EVENTS:
+                case ProfileAction.GET_EVENT_DETAILS:
                     packetsBytesList = GetToolsEventsFromPanel();
                     break;
 
-                case ProfileAction.DOWNLOAD_INTIAITE_TRANSFER_TO_PANEL:
+                case ProfileAction.SEND_INITIATE_CONFIG:
                     packetsBytesList = CheckPanelIntiatetTransferFromTools(pnl);
                     break;
 
-                case ProfileAction.DOWNLOAD:
+                case ProfileAction.SEND_CONFIG:
                     packetsBytesList = SendCommissioningProfileFromTool(pnl);
                     break;
 
-                case ProfileAction.UPLOAD:
+                case ProfileAction.RECEIVE_CONFIG:
                     packetsBytesList = ReceiveCommissioningProfileForTool();
                     break;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {

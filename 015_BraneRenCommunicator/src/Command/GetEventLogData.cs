@@ -1,5 +1,5 @@
 using System;
-using DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 
 namespace BraneRen.Communicator.Command
 {

@@ -1,6 +1,6 @@
 using System;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {

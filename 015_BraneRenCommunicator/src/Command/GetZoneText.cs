@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 
 namespace BraneRen.Communicator.Command
 {

@@ -1,5 +1,5 @@
-using DeviceCommunicator.Communicator;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
 namespace BraneRen.Communicator.Command

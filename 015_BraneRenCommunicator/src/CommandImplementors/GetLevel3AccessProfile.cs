@@ -1,7 +1,7 @@
-using DeviceCommunicator;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using BraneRen.Communicator.CommandImplementors;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -62,7 +62,7 @@ namespace BraneRen.Communicator.CommandImplementors
             if (Monitor.IsEntered(monitor)) 
             {
                 this.mError = new Error();
-                this.mError.ErrorCode = Zenrerio.Hydra.ExceptionHandling.ErrorCode.USER_CANCELLED;
+                this.mError.ErrorCode = ErrorCode.USER_CANCELLED;
                 this.mError.Data = new Exception("User cancelled this command!");
             
 

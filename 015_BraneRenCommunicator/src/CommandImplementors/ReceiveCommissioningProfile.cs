@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DeviceCommunicator;
-using Zenrerio.Hydra.ExceptionHandling;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 
 namespace BraneRen.Communicator.CommandImplementors
 {

@@ -1,5 +1,5 @@
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using System;
 using System.Collections.Generic;
 
@@ -39,7 +39,7 @@ namespace BraneRen.Communicator.PayloadBuilders
         /// Explicit interface implementation, so this is reachable only through an IPayloadBuilder
         /// reference. The keys are the DEVICE and REQUEST_DATA constants above.
         /// </summary>
-        Dictionary<string, Object> DeviceCommunicator.Request.IPayloadBuilder.getPayload()
+        Dictionary<string, Object> Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder.getPayload()
         {
             Dictionary<string, Object> dictonary = new Dictionary<string, Object>();
 

@@ -1,7 +1,6 @@
-using DeviceCommunicator.Channel;
-using DeviceCommunicator.Response;
-using DeviceCommunicator.Communicator;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 
 namespace BraneRen.Communicator.ResponseParsers
 {

@@ -1,6 +1,6 @@
-using DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using System;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 
 namespace BraneRen.Communicator.ResponseParsers
 {

@@ -1,6 +1,6 @@
-using DeviceCommunicator.Response;
-using WelnoTec.Model;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using System;
 
 namespace BraneRen.Communicator.ResponseParsers

@@ -1,8 +1,8 @@
-using DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using System;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Collections.Generic;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 
 namespace BraneRen.Communicator.ResponseParsers
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DeviceCommunicator.Response;
-using Zenrerio.Hydra.ExceptionHandling;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace BraneRen.Communicator.ResponseParsers
 {

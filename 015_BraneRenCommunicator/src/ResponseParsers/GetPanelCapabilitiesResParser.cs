@@ -1,6 +1,6 @@
-using DeviceCommunicator.Response;
-using Zenrerio.Hydra.ExceptionHandling;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System;
 
 namespace BraneRen.Communicator.ResponseParsers

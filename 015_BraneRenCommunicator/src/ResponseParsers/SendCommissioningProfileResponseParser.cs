@@ -1,7 +1,7 @@
-using DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using System;
-using Zenrerio.Hydra.ExceptionHandling;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace BraneRen.Communicator.ResponseParsers
 {

@@ -1,6 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.SerialProtocolModels;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.CommStructs;
 
 namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using BraneRen.Communicator.CommandImplementors;
+using BraneRen.Communicator.ResponseParsers;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using ZenrerioAndroid.Communicator.CommandImplementor;
+using Xunit;
+
+namespace Hydra.Tests
+{
+    /// <summary>
+    /// The Hydra panel's exchanges through the BraneRen implementors, answered by TestPanel with
+    /// replies laid out as a Hydra panel lays them out.
+    /// </summary>
+    public class BraneRenProtocolTests
+    {
+        /// <summary>
+        /// Capabilities: MorleyIAS, 2 loops fitted and used, 160 zones, 40 patterns, 14 timers,
+        /// 10 users, log of 9 entries at position 3, level 3 on, one language (English).
+        /// </summary>
+        static readonly byte[] Capabilities = { 0, 2, 2, 160, 40, 14, 10, 0, 9, 0, 3, 0, 0, 0, 0, 0, 1, 65 };
+
+        static object Run(ICommandImplementor implementor, TestPanel panel, params (string, object)[] entries)
+        {
+            var payload = new Dictionary<string, object> { { PayloadBuilder.DEVICE, panel } };
+            foreach (var (key, value) in entries)
+                payload[key] = value;
+            Error error;
+            var result = implementor.executeCommand(new Progress(), payload, out error);
+            Assert.Null(error);
+            return result;
+        }
+
+        [Fact]
+        public void SerialNumberJobReadsLicenceCapabilitiesAndSoftware()
+        {
+            var software = Encoding.ASCII.GetBytes("V05.07".PadRight(20, '\0')).Concat(new byte[] { 5, 7 }).ToArray();
+            byte[] login = null;
+            var panel = new TestPanel
+            {
+                Answer = (cmd, data) =>
+                {
+                    switch (cmd)
+                    {
+                        case 0x50: login = data; return new byte[] { 0 };
+                        case 0x80: return new byte[] { 1, 0x00, 0x01, 0xE2, 0x40, 0, 0 };
+                        case 0xCA: return Capabilities;
+                        case 0xC8: return software;
+                    }
+                    return new byte[0];
+                }
+            };
+            var license = new GetLicenseSettingResParser().parseResponse(Run(new GetSerialNumberProfile(), panel, (SendCommissioningProfile.LEVEL3ACCESS_CODE, "0000")), out _);
+
+            Assert.Equal(new byte[] { 0x50, 0x80, 0xCA, 0xC8, 0x64 }, panel.Commands);
+            Assert.Equal(new byte[] { 0, 0 }, login);
+            Assert.Equal(123456, license.SerialNumber);
+            Assert.Equal(LoopDriverProtocol.MorelyIAS, license.LoopProtocol);
+            Assert.True(license.IsConfigProtocolSupported);
+        }
+
+        [Fact]
+        public void Level3LoginSendsTheCodeAndOnlyAGrantIsAccepted()
+        {
+            byte granted = 1;
+            byte[] code = null;
+            var panel = new TestPanel { Answer = (cmd, data) => { if (cmd == 0x50) { code = data; return new[] { granted }; } return new byte[0]; } };
+            var entries = new[] { (SendCommissioningProfile.PROFILE_ACTION, (object)ProfileAction.LEVEL3_LOGIN), (PayloadBuilder.REQUEST_DATA, (object)"9898") };
+
+            Assert.True(new GetAccessCodeResParser().parseResponse(Run(new GetLevel3AccessProfile(), panel, entries), out _));
+            Assert.Equal(new byte[] { 0x26, 0xAA }, code);
+            Assert.Equal(new byte[] { 0x50, 0x64 }, panel.Commands);
+            granted = 0;
+            Assert.False(new GetAccessCodeResParser().parseResponse(Run(new GetLevel3AccessProfile(), panel, entries), out _));
+        }
+
+        [Fact]
+        public void CapabilityCheckAndDateTimeSetReadTheirReplies()
+        {
+            byte[] clock = null;
+            var panel = new TestPanel { Answer = (cmd, data) => { if (cmd == 0x66) clock = data; return cmd == 0xCA ? Capabilities : new byte[0]; } };
+            var capabilities = new GetPanelCapabilitiesResParser().parseResponse(Run(new SendCommissioningProfile(), panel, (SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK)), out _);
+            Assert.True(capabilities.IsLevel3);
+            Assert.Equal((2, 160, 9, 3), (capabilities.NoOfLoopsUsed, capabilities.NoOfZones, capabilities.LogEntrySize, capabilities.LogPosition));
+            Assert.Equal(new[] { PanelLanguage.English }, capabilities.listLangSupported);
+
+            Assert.Equal(true, Run(new GetLevel3AccessProfile(), panel, (SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SET_DATETIME), (SendCommissioningProfile.LEVEL3ACCESS_CODE, "1234"), (PayloadBuilder.REQUEST_DATA, new DateTime(2024, 3, 9, 14, 5, 30))));
+            Assert.Equal(new byte[] { 0xCA, 0x50, 0x66, 0x64 }, panel.Commands);
+            Assert.Equal(new byte[] { 9, 3, 24, 14, 5, 30 }, clock);
+        }
+
+        [Fact]
+        public void EventLogIsAskedSevenEntriesAtATimeAndEveryRecordIsKept()
+        {
+            var asked = new List<(int, int)>();
+            var panel = new TestPanel
+            {
+                Answer = (cmd, data) =>
+                {
+                    if (cmd == 0xCA)
+                        return Capabilities;
+                    int first = data[0] << 8 | data[1];
+                    asked.Add((first, data[2]));
+                    var reply = new List<byte> { data[0], data[1], data[2] };
+                    for (int n = 0; n < data[2]; n++)
+                        reply.AddRange(new byte[] { 9, 3, 24, 14, 5, (byte)(first + n), 1, 0, 12, 1, 4, 0, 0, 0 });
+                    return reply.ToArray();
+                }
+            };
+            var events = new GetEventLogEntriesResParser().parseResponse(Run(new GetEventsProfile(), panel), out _);
+
+            Assert.Equal(new[] { (0, 7), (7, 2) }, asked);
+            Assert.Equal(Enumerable.Range(0, 9), events.Keys);
+            Assert.Equal(Enumerable.Range(0, 9), events.Values.Select(e => e.Second));
+            Assert.All(events.Values, e => Assert.Equal((2024, 12, 4), (e.Year, e.Address, e.ZoneNo)));
+        }
+    }
+}
