@@ -1,4 +1,3 @@
-using HydraCrossPlatform.Managers;
 using HydraCrossPlatform.Navigation;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels;

@@ -1,5 +1,5 @@
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.CustomElements.Extensions;
+using CheckBox = HydraCrossPlatform.Controls.CheckBox;
 using Xamarin.Forms;
 
 namespace HydraCrossPlatform.Behaviors

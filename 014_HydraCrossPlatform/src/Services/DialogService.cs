@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using HydraCrossPlatform.Navigation;
+using Xamarin.Forms;
 
 namespace HydraCrossPlatform.Services
 {
@@ -36,4 +38,45 @@ namespace HydraCrossPlatform.Services
 
         }
 
+    /// <summary>
+    /// The view models' dialogs: alerts, confirmations and the busy indicator go through the
+    /// platform's IExtendedDialogService, toasts and plain alerts through Acr.UserDialogs.
+    /// </summary>
+    public class DialogService : IDialogService
+    {
+        IExtendedDialogService Dialogs
+        {
+            get { return DependencyService.Get<IExtendedDialogService>(); }
+        }
+
+        public Task ShowAlertAsync(string message, string title, string buttonLabel)
+        {
+            return Dialogs.ShowAlertAsync(message, title, buttonLabel);
+        }
+
+        public Task<bool> ConfirmAlertAsync(string message, string title, string okButtonLabel, string cancelButtonLabel)
+        {
+            return Dialogs.ConfirmAlertAsync(message, title, okButtonLabel, cancelButtonLabel);
+        }
+
+        public void ShowLoading()
+        {
+            Dialogs.ShowLoading(null);
+        }
+
+        public void HideLoading()
+        {
+            Dialogs.HideLoading();
+        }
+
+        public void ShowToast(string message)
+        {
+            UserDialogs.Instance.Toast(message);
+        }
+
+        public void Alert(string message)
+        {
+            UserDialogs.Instance.Alert(message);
+        }
+    }
 }

@@ -1,20 +1,20 @@
 #region Using directives
 
-using DataAccess;
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
-using WelnoTec.Access;
-using WelnoTec.Access.DeviceAccess;
-using WelnoTec.Access.GeneralOptions;
-using WelnoTec.Access.JobSite;
-using WelnoTec.Access.LoopAccess;
-using WelnoTec.Access.PanelAccess;
-using WelnoTec.Access.PatternAccess;
-using WelnoTec.Access.QuickConfigAccess;
-using WelnoTec.Access.ZoneAccess;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.JobSite;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.LoopAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PatternAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.QuickConfigAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,7 +27,7 @@ using Xamarin.Forms;
 namespace HydraCrossPlatform.Utils
 {
     /// <summary>
-    /// Static helpers that route every read and write through DataPersistence.PersistenceInstance,
+    /// Static helpers that route every read and write through DataPersistence.HydraPersistenceInstance,
     /// naming the access class and an operation string. Every wrapper logs the failure under TAG
     /// and then rethrows, so callers still see the original exception.
     /// </summary>
@@ -75,7 +75,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                DataPersistence.PersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "Update", model);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "Update", model);
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace HydraCrossPlatform.Utils
             {
                 // The persistence call returns object, so this cast throws if the access class
                 // returns anything other than a boxed int for "Save".
-                return (int)DataPersistence.PersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "Save", model);
+                return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "Save", model);
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace HydraCrossPlatform.Utils
                 // The enum name is the operation string, for example DatabaseOperation.Update
                 // becomes "Update". The result is cast to int, so an operation whose result is not
                 // a boxed int throws InvalidCastException.
-                return (int)DataPersistence.PersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), dbOperation.ToString(), PanelGeneralSettings);
+                return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), dbOperation.ToString(), PanelGeneralSettings);
             }
             catch (Exception ex)
             {
@@ -141,11 +141,11 @@ namespace HydraCrossPlatform.Utils
                 // access class makes the cast fail.
                 if (isQuickConfig)
                 {
-                    return await (Task<int>)DataPersistence.PersistenceInstance.PerformOperation<QuickConfigAccess>(typeof(QuickConfigAccess), dbOperation.ToString(), panelDetailsModel);
+                    return await (Task<int>)DataPersistence.HydraPersistenceInstance.PerformOperation<QuickConfigAccess>(typeof(QuickConfigAccess), dbOperation.ToString(), panelDetailsModel);
                 }
                 else
                 {
-                    return (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), dbOperation.ToString(), panelDetailsModel);
+                    return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), dbOperation.ToString(), panelDetailsModel);
                 }
             }
             catch (Exception ex)
@@ -165,7 +165,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return (int)DataPersistence.PersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), dbOperation.ToString(), jobsite);
+                return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), dbOperation.ToString(), jobsite);
             }
             catch (Exception ex)
             {
@@ -274,7 +274,7 @@ namespace HydraCrossPlatform.Utils
                     // The timers are looked up with the general options id, passed through an
                     // operation named after a panel id. The loop below iterates this result
                     // directly and does not check it for null.
-                    var allTimers = DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelitem.GeneralOptionsID) as List<BaseDataModel>;
+                    var allTimers = DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelitem.GeneralOptionsID) as List<BaseDataModel>;
                     panelSiteVM.PanelGeneralSettings = panelGeneralSettings as GeneralOptionsDataModel;
                     // This replaces any timer list that came with the settings row, so the list
                     // ends up holding only the timers read just above.
@@ -465,7 +465,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "GetPatternDevicesBasedonPanelID", panelID) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "GetPatternDevicesBasedonPanelID", panelID) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -562,7 +562,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "UpdatewithZone", zoneID, deviceID);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "UpdatewithZone", zoneID, deviceID);
             }
             catch (Exception ex)
             {
@@ -598,15 +598,15 @@ namespace HydraCrossPlatform.Utils
                 }
                 if (dbOperation == DatabaseOperation.Delete)
                 {
-                    DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Delete", listOfDeviceModels);
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Delete", listOfDeviceModels);
                 }
                 else if (dbOperation == DatabaseOperation.Update)
                 {
-                    DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", listOfDeviceModels);
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", listOfDeviceModels);
                 }
                 else if (dbOperation == DatabaseOperation.Save)
                 {
-                    List<DeviceDetailModel> savedDevices = DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Save", listOfDeviceModels) as List<DeviceDetailModel>;
+                    List<DeviceDetailModel> savedDevices = DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Save", listOfDeviceModels) as List<DeviceDetailModel>;
                     if (savedDevices != null)
                     {
                         // The caller's list is emptied only when Save returns a list. It is then
@@ -729,7 +729,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return (int)DataPersistence.PersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Save", zone);
+                return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Save", zone);
             }
             catch (Exception ex)
             {
@@ -747,7 +747,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return (int)DataPersistence.PersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Update", zone);
+                return (int)DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Update", zone);
             }
             catch (Exception ex)
             {
@@ -768,7 +768,7 @@ namespace HydraCrossPlatform.Utils
                 {
                     // The cache is filled only if the lookup returns a list. If the result is
                     // null, the database is queried again on the next call.
-                    allMasterDeviceTableDetails = DataPersistence.PersistenceInstance.PerformOperation<MasterDeviceTypeAccess>(typeof(MasterDeviceTypeAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
+                    allMasterDeviceTableDetails = DataPersistence.HydraPersistenceInstance.PerformOperation<MasterDeviceTypeAccess>(typeof(MasterDeviceTypeAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
                 }
                 return allMasterDeviceTableDetails;
             }
@@ -787,7 +787,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -805,7 +805,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.GET, GeneralOptionsID) as BaseDataModel;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.GET, GeneralOptionsID) as BaseDataModel;
             }
             catch (Exception ex)
             {
@@ -823,7 +823,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "GetAllObjectsBasedonID", JobSiteID) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "GetAllObjectsBasedonID", JobSiteID) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -841,7 +841,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<LoopAccess>(typeof(LoopAccess), "GetAllObjectsBasedonPanelID", PanelID) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<LoopAccess>(typeof(LoopAccess), "GetAllObjectsBasedonPanelID", PanelID) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -858,7 +858,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "GetAllObjectsBasedonLoopID", LoopID) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "GetAllObjectsBasedonLoopID", LoopID) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -875,7 +875,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                DataPersistence.PersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.DELETE, JobSiteID);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.DELETE, JobSiteID);
             }
             catch (Exception ex)
             {
@@ -892,7 +892,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.DELETE, PanelID);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.DELETE, PanelID);
             }
             catch (Exception ex)
             {
@@ -910,7 +910,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "GetZonesforPanel", PanelID) as List<BaseDataModel>;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "GetZonesforPanel", PanelID) as List<BaseDataModel>;
             }
             catch (Exception ex)
             {
@@ -928,7 +928,7 @@ namespace HydraCrossPlatform.Utils
         {
             try
             {
-                return DataPersistence.PersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Get", ZoneID) as BaseDataModel;
+                return DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "Get", ZoneID) as BaseDataModel;
             }
             catch (Exception ex)
             {

@@ -1,4 +1,4 @@
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Collections.Generic;
 
 namespace HydraCrossPlatform.Utils

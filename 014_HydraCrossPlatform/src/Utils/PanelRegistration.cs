@@ -1,4 +1,4 @@
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using System;
 using System.Linq;
 using Xamarin.Forms;

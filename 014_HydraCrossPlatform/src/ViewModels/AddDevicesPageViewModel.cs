@@ -1,9 +1,7 @@
-using HydraCrossPlatform.Pages;
 using HydraCrossPlatform.Services;
 using System;
 using System.Collections.Generic;
-using DataAccess;
-using WelnoTec.Panel;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.ViewModels.UIModels;
 using System.Collections.ObjectModel;
 using System.Windows.Input;

@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using System.Windows.Input;
-using DataAccess;
-using WelnoTec.Panel;
-using HydraCrossPlatform.Pages;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using HydraCrossPlatform.ViewModels.UIModels;
 
 namespace HydraCrossPlatform.ViewModels
 {

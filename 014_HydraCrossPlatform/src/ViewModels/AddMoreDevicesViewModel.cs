@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
-using WelnoTec.Access.DeviceAccess;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Xamarin.Forms;
 
 namespace HydraCrossPlatform.ViewModels
@@ -678,7 +678,7 @@ namespace HydraCrossPlatform.ViewModels
             // selection, the page stays open and nothing is written.
             if (zoneDetailsModel.ListOfDevices.Any())
             {
-                DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", zoneDetailsModel.ListOfDevices);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", zoneDetailsModel.ListOfDevices);
                 UpDateZonePage();
             }
         }
@@ -708,7 +708,7 @@ namespace HydraCrossPlatform.ViewModels
 
             if (patternDetailsModel.ListOfDevices.Count > 0)
             {
-                DataPersistence.PersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", patternDetailsModel.ListOfDevices);
+                DataPersistence.HydraPersistenceInstance.PerformOperation<DeviceAccess>(typeof(DeviceAccess), "Update", patternDetailsModel.ListOfDevices);
                 UpdatePatterPage();
             }
         }

@@ -1,9 +1,9 @@
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,11 +1,11 @@
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using BraneRen;
-using TalsaVik.DependencyServices;
-using WelnoTec.Access;
-using WelnoTec.Access.DeviceAccess;
-using WelnoTec.Access.ZoneAccess;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -326,8 +326,8 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     // For a new zone the SAVE operation returns the new record's id, which
                     // UpdateViewModel then copies into the view model.
-                    id = (int)DataAccess.DataPersistence.PersistenceInstance.PerformOperation<ZoneAccess>(
-                        typeof(ZoneAccess), DataAccess.BaseDataAccess.SAVE, new Object[] { zone });
+                    id = (int)Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(
+                        typeof(ZoneAccess), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, new Object[] { zone });
                 }
 
                 //Update view model after saving

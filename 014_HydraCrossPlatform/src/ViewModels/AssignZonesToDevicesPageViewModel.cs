@@ -1,11 +1,11 @@
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.Common;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -722,14 +722,14 @@ namespace HydraCrossPlatform.ViewModels
                                 // of flags, and any type not listed keeps what it had.
                                 switch (masterDevice.BaseType)
                                 {
-                                    case DeviceCommunicator.Utils.BaseType.MSounder:
-                                    case DeviceCommunicator.Utils.BaseType.MSounderBeacon:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MSounder:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MSounderBeacon:
                                         break;
-                                    case DeviceCommunicator.Utils.BaseType.MCallpoint:
-                                    case DeviceCommunicator.Utils.BaseType.MEvakPendant:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCallpoint:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MEvakPendant:
                                         device.DeviceModel.IsLatched = true;
                                         break;
-                                    case DeviceCommunicator.Utils.BaseType.MRepeater:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MRepeater:
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;
@@ -737,7 +737,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = false;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case DeviceCommunicator.Utils.BaseType.MCombinedDetectorCallpoint:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCombinedDetectorCallpoint:
                                         device.DeviceModel.IsSounder = true;
                                         device.DeviceModel.IsSilenceable = true;
                                         device.DeviceModel.IsEvacuable = true;
@@ -745,7 +745,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = true;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case DeviceCommunicator.Utils.BaseType.MDetector:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MDetector:
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;
@@ -753,7 +753,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = false;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case DeviceCommunicator.Utils.BaseType.Mruspeaker:
+                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.Mruspeaker:
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;

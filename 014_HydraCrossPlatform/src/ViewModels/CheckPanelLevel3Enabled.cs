@@ -1,30 +1,19 @@
 using System;
-using Zenrerio.Hydra.ExceptionHandling;
-using Plugin.Settings.Abstractions;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using HydraCrossPlatform.Models.PanelSettings;
-using Zenrerio.Hydra.Logging;
 using System.Runtime.CompilerServices;
 using System.Linq;
-using HydraCrossPlatform.Models;
 using Acr.UserDialogs;
-using HydraCrossPlatform.Comparer;
 using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
 using HydraCrossPlatform.Helpers;
-using Zenrerio.Hydra.HydraCommunicationLayer;
-using DeviceCommunicator.Helper.DbTables;
 
-using WelnoTec.Model.AlarmStatus;
-using DataAccess.DBTables;
 using Xamarin.Forms;
-using DeviceCommunicator.Converters;
-using DeviceCommunicator;
-using WelnoTec.Model.GeneralOptions;
-using DeviceCommunicator.Request;
-using DeviceCommunicator.Response;
-using DeviceCommunicator.ModelSettings;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,5 +1,5 @@
-using DeviceCommunicator.Request;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 
 namespace HydraCrossPlatform.ViewModels
 {

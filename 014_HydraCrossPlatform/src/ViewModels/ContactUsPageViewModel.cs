@@ -1,24 +1,14 @@
 using System;
-using Zenrerio.Hydra.ExceptionHandling;
-using Plugin.Settings.Abstractions;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using System.Windows.Input;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using HydraCrossPlatform.Models.PanelSettings;
-using Zenrerio.Hydra.Logging;
 using System.Runtime.CompilerServices;
-using HydraCrossPlatform.Models;
 using Acr.UserDialogs;
-using HydraCrossPlatform.Comparer;
 using Plugin.FilePicker.Abstractions;
 using Plugin.FilePicker;
 using HydraCrossPlatform.Helpers;
-using Zenrerio.Hydra.HydraCommunicationLayer;
-using DeviceCommunicator.Helper.DbTables;
-using DeviceCommunicator.ModelSettings.PanelSettings;
-using DataAccess.DBTables;
 using Xamarin.Forms;
-using DeviceCommunicator.Converters;
 
 
 namespace HydraCrossPlatform.ViewModels

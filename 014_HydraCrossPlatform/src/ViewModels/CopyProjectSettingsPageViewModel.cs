@@ -6,9 +6,8 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.Utils;
-using HydraCrossPlatform.Pages;
 using Xamarin.Forms;
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 
 namespace HydraCrossPlatform.ViewModels
 {

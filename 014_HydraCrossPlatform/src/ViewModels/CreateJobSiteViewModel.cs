@@ -1,12 +1,12 @@
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.Views;
-using WelnoTec.Access.GeneralOptions;
-using WelnoTec.Access.JobSite;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.JobSite;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -537,7 +537,7 @@ namespace HydraCrossPlatform.ViewModels
                 jobsite.AppVersion = AppVersion;
                 // The project is owned by the first registered user. First throws if no user is
                 // stored, and the cast assumes GET_ALL returns a List<BaseDataModel>.
-                List<BaseDataModel> users = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<WelnoTec.Access.UserAccess.UserRegistrationAccess>(typeof(WelnoTec.Access.UserAccess.UserRegistrationAccess), BaseDataAccess.GET_ALL);
+                List<BaseDataModel> users = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<Honeywell.EVVOTRO.Tools.WelnoTec.Access.UserAccess.UserRegistrationAccess>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.UserAccess.UserRegistrationAccess), BaseDataAccess.GET_ALL);
                 jobsite.UserID = users.First().Id;
                 int jobsiteId = 0;
 
@@ -560,11 +560,11 @@ namespace HydraCrossPlatform.ViewModels
                         // are deleted first, so after the save the store holds exactly the timers
                         // in ListofTimers. This only runs when the list has at least one timer, so
                         // emptying the list leaves earlier stored timers in place.
-                        foreach (DetectionTimerDetailsModel item in (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelId))
+                        foreach (DetectionTimerDetailsModel item in (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelId))
                         {
                             if (!JobSiteGeneralSettings.ListofTimers.Contains(item))
                             {
-                                DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.DELETE, item.Id);
+                                DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.DELETE, item.Id);
 
                             }
                         }
@@ -579,20 +579,20 @@ namespace HydraCrossPlatform.ViewModels
                             model.StartTime = item.StartTime;
                             model.EndTime = item.EndTime;
                             model.Repeatmode = item.Repeatmode;
-                            model.DaysTobeRepeated = item.DaysTobeRepeated;
+                            model.RepeatDays = item.RepeatDays;
                             model.ISDeleted = item.ISDeleted;
                             model.GeneralOptionsID = item.GeneralOptionsID;
 
                             // On creation every timer goes through SAVE, including ones that
                             // already carry an Id, such as those copied from another project.
-                            DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.SAVE, model);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.SAVE, model);
 
                         }
                     }
 
                     // The job site is saved last, after its panel settings and timers, and the
                     // returned ID becomes the Id of the entry shown in the list.
-                    jobsiteId = (int)DataPersistence.PersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.SAVE, jobsite);
+                    jobsiteId = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.SAVE, jobsite);
                 }
                 else
                 {
@@ -612,11 +612,11 @@ namespace HydraCrossPlatform.ViewModels
                         // edited job's list are deleted before the remaining ones are written.
                         // Contains relies on the timer model's equality, so it decides which
                         // stored rows survive.
-                        foreach (DetectionTimerDetailsModel item in (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelId))
+                        foreach (DetectionTimerDetailsModel item in (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panelId))
                         {
                             if (!EditedJob.JobSiteGeneralSettings.ListofTimers.Contains(item))
                             {
-                                DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.DELETE, item.Id);
+                                DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.DELETE, item.Id);
 
                             }
                         }
@@ -629,7 +629,7 @@ namespace HydraCrossPlatform.ViewModels
                             model.StartTime = item.StartTime;
                             model.EndTime = item.EndTime;
                             model.Repeatmode = item.Repeatmode;
-                            model.DaysTobeRepeated = item.DaysTobeRepeated;
+                            model.RepeatDays = item.RepeatDays;
                             model.ISDeleted = item.ISDeleted;
                             model.GeneralOptionsID = item.GeneralOptionsID;
 
@@ -637,12 +637,12 @@ namespace HydraCrossPlatform.ViewModels
                             // other Id is updated in place.
                             if (item.Id != 0)
                             {
-                                DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.UPDATE, model);
+                                DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.UPDATE, model);
 
                             }
                             else
                             {
-                                DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.SAVE, model);
+                                DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.SAVE, model);
 
                             }
 

@@ -1,20 +1,17 @@
 namespace HydraCrossPlatform.ViewModels
 {
     #region USING DIRECTIVES
-    using DeviceCommunicator.UnityContainerIAS;
-    using WelnoTec.Access.PanelAccess;
-    using WelnoTec.Model;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
     using System.Collections.ObjectModel;
     using System;
-    using DataAccess;
+    using Honeywell.EVVOTRO.Tools.DataAccess;
     using Utils;
     using System.Linq;
-    using WelnoTec.Access.GeneralOptions;
-    using Plugin.Settings;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
     using StringResources;
     using System.Collections.Generic;
-    using WelnoTec.Model.GeneralOptions;
-    using DeviceCommunicator.ConnectionSettings;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
     using System.Threading.Tasks;
     using ViewModels.UIModels;
     using Xamarin.Forms;
@@ -952,7 +949,7 @@ namespace HydraCrossPlatform.ViewModels
                 
                 if (saveDataOnValid)
                 {
-                    generalSettingsId = (int)DataPersistence.PersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.SAVE, PanelGeneralSettings);
+                    generalSettingsId = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.SAVE, PanelGeneralSettings);
                 }
 
                 this.panel.GeneralOptionsID = generalSettingsId;
@@ -971,13 +968,13 @@ namespace HydraCrossPlatform.ViewModels
                         // Timers already stored under this settings id are read first. Those no
                         // longer in the list are deleted, and list membership uses the Equals of
                         // the timer model.
-                        List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
+                        List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
 
                         foreach (DetectionTimerDetailsModel detectionTimerobj in tempMultipledetectionTimers)
                         {
                             if (PanelGeneralSettings.ListofTimers.Contains(detectionTimerobj) == false)
                             {
-                                DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
+                                DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
                             }
                         }
 
@@ -992,18 +989,18 @@ namespace HydraCrossPlatform.ViewModels
                             detectiontimer.StartTime = detectionTimerObj.StartTime;
                             detectiontimer.EndTime = detectionTimerObj.EndTime;
                             detectiontimer.Repeatmode = detectionTimerObj.Repeatmode;
-                            detectiontimer.DaysTobeRepeated = detectionTimerObj.DaysTobeRepeated;
+                            detectiontimer.RepeatDays = detectionTimerObj.RepeatDays;
                             detectiontimer.ISDeleted = detectionTimerObj.ISDeleted;
                             detectiontimer.GeneralOptionsID = detectionTimerObj.GeneralOptionsID;
                             // For a new panel every timer is saved as a new record.
-                            DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), DataAccess.BaseDataAccess.SAVE, detectiontimer);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, detectiontimer);
                         }
                     }
                 }
 
                 if (saveDataOnValid)
                 {
-                    tempPanelId = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.SAVE, this.panel);
+                    tempPanelId = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.SAVE, this.panel);
                 }
             }
 
@@ -1017,7 +1014,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 if (saveDataOnValid)
                 {
-                    generalSettingsId = (int)DataPersistence.PersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.UPDATE, PanelGeneralSettings);
+                    generalSettingsId = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.UPDATE, PanelGeneralSettings);
                 }
 
                 this.panel.GeneralOptionsID = generalSettingsId;
@@ -1030,13 +1027,13 @@ namespace HydraCrossPlatform.ViewModels
                 // The timers it writes are taken from PanelGeneralSettings.
                 if (saveDataOnValid && EditedPanel.PanelGeneralSettings.ListofTimers != null && EditedPanel.PanelGeneralSettings.ListofTimers.Count > 0)
                 {
-                    List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
+                    List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
 
                     foreach (DetectionTimerDetailsModel detectionTimerobj in tempMultipledetectionTimers)
                     {
                         if (PanelGeneralSettings.ListofTimers.Contains(detectionTimerobj) == false)
                         {
-                            DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
                         }
                     }
 
@@ -1048,18 +1045,18 @@ namespace HydraCrossPlatform.ViewModels
                         detectiontimer.StartTime = detectionTimerObj.StartTime;
                         detectiontimer.EndTime = detectionTimerObj.EndTime;
                         detectiontimer.Repeatmode = detectionTimerObj.Repeatmode;
-                        detectiontimer.DaysTobeRepeated = detectionTimerObj.DaysTobeRepeated;
+                        detectiontimer.RepeatDays = detectionTimerObj.RepeatDays;
                         detectiontimer.ISDeleted = detectionTimerObj.ISDeleted;
                         detectiontimer.GeneralOptionsID = detectionTimerObj.GeneralOptionsID;
                         // An Id of 0 marks a timer that has not yet been stored, so it is saved
                         // instead of updated.
                         if (detectionTimerObj.Id != 0)
                         {
-                            DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), DataAccess.BaseDataAccess.UPDATE, detectiontimer);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.UPDATE, detectiontimer);
                         }
                         else
                         {
-                            DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), DataAccess.BaseDataAccess.SAVE, detectiontimer);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, detectiontimer);
                         }
                     }
                 }
@@ -1078,7 +1075,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 if (saveDataOnValid)
                 {
-                    tempPanelId = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.UPDATE, this.panel);
+                    tempPanelId = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.UPDATE, this.panel);
                 }
 
                 // The panel keeps the edited panel's id whatever the update call returned.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Response;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using BraneRen.Communicator;
 
 namespace HydraCrossPlatform.ViewModels

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using static HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel;
+using HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel;
 
 namespace HydraCrossPlatform.ViewModels
 {

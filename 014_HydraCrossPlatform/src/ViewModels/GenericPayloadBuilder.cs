@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 
 namespace HydraCrossPlatform.ViewModels
 {

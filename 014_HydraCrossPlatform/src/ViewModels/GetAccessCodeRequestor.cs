@@ -4,7 +4,7 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.Common_Classes;
+using BraneRen.Communicator.Common_Classes;
 
 namespace HydraCrossPlatform.ViewModels
 {    

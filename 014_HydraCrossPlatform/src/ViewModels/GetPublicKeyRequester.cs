@@ -1,20 +1,14 @@
 using System;
 using System.Linq;
-using Honeywell.EVVOTRO.Tools.DataAccess.DAO;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.ResponceModel;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.ResponceModel;
-using HydraCrossPlatform.Constant;
 using HydraCrossPlatform.Helpers;
-using HydraCrossPlatform.Models;
 using HydraCrossPlatform.Views;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.ExceptionHandling.Exceptions;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using Acr.UserDialogs;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Helper;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.DataAccess;

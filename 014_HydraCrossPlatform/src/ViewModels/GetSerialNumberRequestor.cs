@@ -1,26 +1,13 @@
-using DataAccess.CacheUtility;
-using DataAccess.CloudDataBase;
-using DataAccess.ServerDatabase;
-using DeviceCommunicator.DatabaseProfilesRequest;
-using DeviceCommunicator.Models;
-using DeviceCommunicator.Request;
-using HydraCrossPlatform.Models;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using HydraCrossPlatform.Views;
-using Microsoft.Practices.Unity;
 using BraneRen;
-using WelnoTec.Constant;
-using WelnoTec.DataBase;
-using WelnoTec.Model;
-using WelnoTec.User;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Newtonsoft.Json;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using System;
 using Xamarin.Forms;
-using static HydraCrossPlatform.Models.CommonUtils;
-using static Zenrerio.Hydra.ExceptionHandling.Error;
+using static Honeywell.EVVOTRO.Tools.ExceptionHandling.Error;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -51,7 +38,7 @@ namespace HydraCrossPlatform.ViewModels
         }
 
 
-        public void onFailure(int requestId, Zenrerio.Hydra.ExceptionHandling.Error error)
+        public void onFailure(int requestId, Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error)
         {
             if (Homeviewmodel != null)
             {

@@ -1,6 +1,6 @@
 using HydraCrossPlatform.Common;
 using HydraCrossPlatform.DependencyServices;
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -68,7 +68,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     DependencyService.Get<ILogger>().EnableLogger(!enableLog);
                     Helpers.Settings.LoggerEnabled = !enableLog;
-                    DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.IsLogging = Helpers.Settings.LoggerEnabled;
+                    Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.IsLogging = Helpers.Settings.LoggerEnabled;
                     DependencyService.Get<INativeSnackBarPopup>().ShowToast("Logger " + (enableLog ? "Disabled!!" : "Enabled!!"));
                     hitEvents = 0;
                 }

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DataAccess = Honeywell.EVVOTRO.Tools.DataAccess;
 using dc = Honeywell.EVVOTRO.Tools.DeviceCommunicator;
-using mc = Honeywell.EVVOTRO.Tools.BraneRen;
+using mc = BraneRen;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
@@ -24,6 +24,12 @@ namespace HydraCrossPlatform.ViewModels
     {
 
         public const int MAXPROJECT = 10;
+
+        /// <summary>
+        /// Simulation runs the connect and transfer flows without a panel. Nothing turns it on, so
+        /// the app always talks to a real panel.
+        /// </summary>
+        public bool IsSimulation { get; set; }
 
         private bool sendReceiveVisible;
 
@@ -347,7 +353,7 @@ namespace HydraCrossPlatform.ViewModels
             }
         }
 
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
             FetchingActivityLabel = "Loading...";
             if (IsBusy)

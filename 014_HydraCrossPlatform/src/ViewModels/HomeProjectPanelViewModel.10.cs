@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using HydraCrossPlatform.Helpers;
-using HydraCrossPlatform.ServiceHelpers;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
@@ -13,41 +12,15 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.Common_Classes;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.ResponseParsers;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models;
+using BraneRen.Communicator.Common_Classes;
+using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using HydraCrossPlatform.Events;
 using HydraCrossPlatform.Services;
-using HydraCrossPlatform.ViewModels.HistoryViewModels;
-using HydraCrossPlatform.Views.HomeViewPages.ProjectPanelView;
-using HydraCrossPlatform.Views.HomeViewPages.ProjectPanelView.ProjectPanelConfigurationView;
-using HydraCrossPlatform.Views.HomeViewPages.ProjectPanelView.ProjectPanelConfigurationView.ExpandableView.OnboardView;
-using HydraCrossPlatform.Views.HomeViewPages.ProjectPanelView.ProjectPanelView.ProjectPanelConfiguration;
-using HydraCrossPlatform.Views.ViewRemoteControl;
-using HydraPopupView = PopupView;
 using Type = System.Type;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using XamStorage.Abstractions;
-using HydraCrossPlatform.Views.HomeViewPages.HydraPanelViewer;
-using static PopupView.PopupView;
-using HydraCrossPlatform.Views.Common_Views;
-using static HydraCrossPlatform.Services.Features;
 using static Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator;
-using HydraCrossPlatform.ViewModels.HomeViewModels;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.LoopConfigurationDataModel;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.Configuartion;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.EventVariance;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.Levels;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.LogOut;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.Preferences;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.Profile;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.Profile.Apollo;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.RemarksModel;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Models.SystemConfig;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Subscribers.PlutoSubscriber;
 using Application = Xamarin.Forms.Application;
 
 namespace HydraCrossPlatform.ViewModels
@@ -158,7 +131,7 @@ namespace HydraCrossPlatform.ViewModels
             }
             else
             {
-                Device.BeginInvokeOnMainThread(SimulationFlow);
+                Device.BeginInvokeOnMainThread(SimulatePlutoPanelConnection);
             }
         }
 

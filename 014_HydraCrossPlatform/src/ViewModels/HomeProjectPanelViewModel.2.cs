@@ -12,7 +12,7 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.ResponseParsers;
+using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.CommStructs;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
@@ -25,6 +25,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -6,7 +6,6 @@ using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.DataAccess.Access;
 using Xamarin.Forms;
 using HydraCrossPlatform.ViewModels.UIModels;
 using System.Linq;
@@ -19,23 +18,16 @@ using Honeywell.EVVOTRO.Tools.CyberSecurity;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Newtonsoft.Json;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Services;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents;
 using HydraCrossPlatform.Services.Interfaces;
-using Honeywell.EVVOTRO.Tools.BraneRen.Observers;
 using Microsoft.AppCenter.Crashes;
-using Honeywell.EVVOTRO.Tools.CommonCommunicator;
 using HydraCrossPlatform.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Export;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DigiPeakAccess;
-using Honeywell.EVVOTRO.Tools.BraneRen.Services;
-using Honeywell.EVVOTRO.Tools.BraneRen;
 using System.Diagnostics;
 using Plugin.StoreReview;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Factory;
 
 
 namespace HydraCrossPlatform.ViewModels
@@ -352,7 +344,7 @@ namespace HydraCrossPlatform.ViewModels
                                                 {
                                                     MoreInfoPanel.PanelHydraModel.PanelName = MoreInfoPanel.PanelHydraModel.PanelName + DateTime.Now.ToString("HH:mm:ss");
 
-                                                    DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "Update", MoreInfoPanel.PanelHydraModel);
+                                                    DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "Update", MoreInfoPanel.PanelHydraModel);
                                                     isPanelDeleted = true;
                                                     break;
                                                 }

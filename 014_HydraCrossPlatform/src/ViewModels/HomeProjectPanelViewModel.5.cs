@@ -7,33 +7,23 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.DataAccess.Utils.MySQLite;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.ResponseModels;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.ResponseParsers;
+using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.WelnoTec;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Export;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Licensing.Helper;
 using Honeywell.EVVOTRO.Tools.PlutoModels;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Helpers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using HydraCrossPlatform.DependencyServices;
-using HydraCrossPlatform.Models;
-using HydraCrossPlatform.Models.UIModels;
-using HydraCrossPlatform.Models.UIModels.AssistedAlarmTest;
 using HydraCrossPlatform.Services.Interfaces;
-using HydraCrossPlatform.Services.Interfaces.DialogService;
-using HydraCrossPlatform.Services.Interfaces.NavigationService;
 using HydraCrossPlatform.Utils;
-using HydraCrossPlatform.Utils.HelperHandlers;
 using HydraCrossPlatform.ViewModels.UIModels;
 
 using Microsoft.AppCenter.Crashes;
@@ -46,6 +36,8 @@ using Plugin.StoreReview;
 using XamStorage;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using ICommand = System.Windows.Input.ICommand;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 
 namespace HydraCrossPlatform.ViewModels
 {

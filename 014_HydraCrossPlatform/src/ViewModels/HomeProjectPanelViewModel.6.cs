@@ -10,20 +10,20 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.CommandImplementors;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.ResponseParsers;
+using BraneRen.Communicator;
+using BraneRen.Communicator.CommandImplementors;
+using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
-using HydraCrossPlatform.DependencyServices.BlueToothPairConnectDevice;
 using HydraCrossPlatform.ViewModels.Base;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Microsoft.AppCenter.Crashes;
 using Plugin.StoreReview;
 using Xamarin.Forms;
 using static Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -59,43 +59,6 @@ namespace HydraCrossPlatform.ViewModels
 
         public ICommand DeviceItemSelectedCommand => new Command<IConnectedDevice>(async (IConnectedDevice item) => await OnDeviceSelectItem(item));
        
-        async Task OnDeviceSelectItem(IConnectedDevice item)
-        {
-            try
-            {
-                if (item != null)
-                {
-                    // The selected device is kept in deviceForCommunication because the later
-                    // session steps are started from response callbacks that only receive the
-                    // response, not the device.
-                    deviceForCommunication = item;
-                    // BleMorleyVersion picks the protocol: below 2 (including 0 and negatives)
-                    // uses the Hydra serial-number request, exactly 2 uses the Pluto one, and
-                    // anything above 2 is rejected with an alert before any request is sent.
-                    if (item.BleMorleyVersion < 2)
-                    {
-                        GetHydraPanelSerialNumber(deviceForCommunication);
-                    }
-                    else if (deviceForCommunication.BleMorleyVersion == 2)
-                    {
-                        GetPlutoPanelSerialNumber(deviceForCommunication);
-                    }
-                    else
-                    {
-                        await DialogService.ShowAlertAsync("This sounder version is not supported by the SmartConfig application.  Please contact Honeywell Analytics Customer Services.", "Error", "OK");
-                    }
-
-
-                }
-            }
-            catch (Exception ex)
-            {
-                // Exceptions from selecting a device are only written to the console and are not
-                // reported to App Center.
-                System.Console.WriteLine("OnDeviceItemSelectedCommand - Exception " + ex.Message);
-            }
-        }
-
         #region Device Command calls
         void AuthenticateSessionId(IConnectedDevice deviceforSecurecommunication)
         {

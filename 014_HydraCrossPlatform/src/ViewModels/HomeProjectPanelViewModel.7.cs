@@ -7,22 +7,20 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Honeywell.EVVOTRO.Tools.BraneRen;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.ResponseModels;
 using Newtonsoft.Json;
 using Microsoft.AppCenter.Crashes;
-using Plugin.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
 using static Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,34 +1,25 @@
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
-using HydraCrossPlatform.PageModels;
-using HydraCrossPlatform.Utilities;
-using HydraCrossPlatform.Utilities.ErrorManagement;
-using HydraCrossPlatform.Utilities.Extenders;
 using System.Collections.Generic;
 using HydraCrossPlatform.ViewModels.UIModels;
-using XamStorage.Abstractions;
-using Plugin.Settings;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.CommandImplementors;
+using BraneRen.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
-using Honeywell.EVVOTRO.Tools.BraneRen;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator;
-using Honeywell.EVVOTRO.Tools.BraneRen.Communicator.ResponseParsers;
-using Honeywell.EVVOTRO.Tools.BraneRen.Response;
+using BraneRen.Communicator;
+using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
-using Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence;
+using static Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking;
+using static Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking;
 using HydraCrossPlatform.Views;
 using Acr.UserDialogs;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
-using Honeywell.EVVOTRO.Tools.DataAccess.Data;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
 using static System.Net.Mime.MediaTypeNames;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator;
@@ -36,9 +27,9 @@ using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Microsoft.AppCenter.Crashes;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -341,7 +332,7 @@ namespace HydraCrossPlatform.ViewModels
                         };
                     // Loads the stored commissioning profile for this panel id from persistence.
                     // The result is the data written to the panel.
-                    CommissioningProfile hydraPanel = (CommissioningProfile)DataPersistenceInstance.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess.CommissioningProfileAccess), BaseDataAccess.GET, new Object[] { MoreInfoPanel.PanelHydraModel.Id });
+                    CommissioningProfile hydraPanel = (CommissioningProfile)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess.CommissioningProfileAccess), BaseDataAccess.GET, new Object[] { MoreInfoPanel.PanelHydraModel.Id });
                     KeyValpair.Add(PayloadBuilder.REQUEST_DATA, hydraPanel);
                     IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(KeyValpair);
                     IRequestor<CommissioningProfile> requester = new CommissionProfileRequestor<CommissioningProfile>(this);

@@ -13,59 +13,22 @@ using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.Panel;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents.Command;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.ColorIdentifireModel;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Panel;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
-using Honeywell.EVVOTRO.Tools.BraneRen.Agents;
-using Honeywell.EVVOTRO.Tools.BraneRen.Agents.Commands;
 
 using Honeywell.EVVOTRO.Tools.DataAccess;
 
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Protocol.BLE;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Controller;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Task;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Enums;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Enums.OutputFunction;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Controller;
-using Honeywell.EVVOTRO.Tools.BraneRen;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Group;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Device;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Custom;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.SpecialOptions;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Alarm;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.ScheduleAndAudit;
-using Honeywell.EVVOTRO.Tools.BraneRen.Agents.StoreCheck;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Protocol;
 
-using Honeywell.EVVOTRO.Tools.WelnoTec.Enum;
-using Honeywell.EVVOTRO.Tools.PlutoModels.View;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.LoopTopology.DataModel;
-using Honeywell.EVVOTRO.Tools.BraneRen.Agents.GeneralOptions;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Enum.SpecialOptions;
-using HydraCrossPlatform.ViewModels.CommonModels;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Extensions;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents.Profiles;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents.Plutoidentifier;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.Settings;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.Settings.DataModel.NotificationAppliances;
 
-using Honeywell.EVVOTRO.Tools.WelnoTec.XmlParser.Applications;
-using Honeywell.EVVOTRO.Tools.WelnoTec.XmlParser.Instances.V1;
-using Honeywell.EVVOTRO.Tools.WelnoTec.XmlParser.Instances.V2;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.Upload;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Protocol.BLE;
 using System.Net.NetworkInformation;
 
 namespace HydraCrossPlatform.ViewModels

@@ -9,39 +9,34 @@ using System.Windows.Input;
 
 using PCLStorage;
 
-using DeviceCommunicator;
-using DeviceCommunicator.Collections;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Communicator.Scanner;
-using DeviceCommunicator.DependencyServices.Native;
-using DeviceCommunicator.DependencyServices.Native.BarcodeScanner;
-using DeviceCommunicator.Response;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 
-using WelnoTec.Access.PanelAccess;
-using WelnoTec.Access.GeneralOptions;
-using WelnoTec.Access.JobSite;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.JobSite;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using BraneRen.Communicator.CommandImplementors;
 using BraneRen.Communicator.ResponseParsers;
-using WelnoTec.Model;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model.GeneralOptions;
-using WelnoTec.Model.MIDModels;
-using DeviceCommunicator.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices;
 
 using Xamarin.Forms;
 using HydraCrossPlatform.DependencyServices;
 using HydraCrossPlatform.PopupControl;
 using HydraCrossPlatform.Utils;
-using HydraCrossPlatform.Views.Dialogs;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.Validations;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Localization;
 
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -54,6 +49,7 @@ using Newtonsoft.Json;
 
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -404,11 +400,11 @@ namespace HydraCrossPlatform.ViewModels
             LoadDataAsync();
         }
 
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
             // Re-reads the panel count every time the page appears, so the creation limit check in
             // CreateJobSiteAsync uses current data.
-            MAXPANELCREATED = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
+            MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
             // A non-empty Application.Current.Properties is taken to mean a panel is connected;
             // DeleteProject compares the first key against panel ids for the same reason.
             if (Application.Current.Properties.Count > 0)
@@ -457,7 +453,7 @@ namespace HydraCrossPlatform.ViewModels
                         if (job.GeneralOptionsID != 0)
                         {
                             BaseDataModel generalOptions = DatabaseUtility.GetPanelGeneralSettings(job.GeneralOptionsID);
-                            List<BaseDataModel> timer = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", job.GeneralOptionsID);
+                            List<BaseDataModel> timer = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", job.GeneralOptionsID);
                             jobsite.JobSiteGeneralSettings = generalOptions as GeneralOptionsDataModel;
                             jobsite.JobSiteGeneralSettings.ListofTimers = new List<DetectionTimerDetailsModel>();
                             foreach (var item in timer)
@@ -593,7 +589,7 @@ namespace HydraCrossPlatform.ViewModels
             {
                 IsBusy = false;
                 ShowPairedDevicesList = false;
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);                
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);                
 
             }
             catch (Exception ex)
@@ -610,18 +606,18 @@ namespace HydraCrossPlatform.ViewModels
         {
             if(deviceForCommunication == null)
             {
-                deviceForCommunication= DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                deviceForCommunication= Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
             }
             if (deviceForCommunication != null) {
                 ActivityLabel = "Disconnecting...";
                 String DISCONNECT = NativeCommandConstants.DISCONNECT_FROM_DEVICE;
                 Dictionary<string, Object> parameters = new Dictionary<string, Object>();
                 parameters.Add("DeviceCommunicator.DEVICE_KEY", deviceForCommunication);
-                IPayloadBuilder payloadBuilder = new DeviceCommunicator.Request.PayloadBuilder(deviceForCommunication);
+                IPayloadBuilder payloadBuilder = new Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder(deviceForCommunication);
                 IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
                 IResponseParser<IConnectedDevice> responseParser = new ConnectToDeviceResponseParser();
                 CommunicationCommand<IConnectedDevice> connectDevice = new CommunicationCommand<IConnectedDevice>(DISCONNECT, payloadBuilder, responseParser, requestor);
-                mDisconnectFromDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
+                mDisconnectFromDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
             
         }
         }
@@ -769,7 +765,7 @@ namespace HydraCrossPlatform.ViewModels
             var folderService = DependencyService.Get<IFolderProvider>();
 			
             IFolder backupFolder = folderService.BackupFolder();
-            string dbPath = DataPersistence.PersistenceInstance.PersistencePath;
+            string dbPath = DataPersistence.HydraPersistenceInstance.PersistencePath;
             IFile dbFile = await FileSystem.Current.GetFileFromPathAsync(dbPath);
 
 			// The sortable "s" timestamp contains ':', which is replaced with '_' to keep the file
@@ -859,7 +855,7 @@ namespace HydraCrossPlatform.ViewModels
                     // The panel count is lowered by this project's panels, so the limit of
                     // MAXPROJECT panels frees up without reading the count again.
                     MAXPANELCREATED -= EditedJob.NumberOfPanels;
-					DataPersistence.PersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.DELETE, EditedJob.Id);
+					DataPersistence.HydraPersistenceInstance.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.DELETE, EditedJob.Id);
 					// Decides between the empty and populated layouts after removal; the same rule
 					// is used in LoadDataAsync.
 					ListofJobsSites.Remove(EditedJob);
@@ -885,7 +881,7 @@ namespace HydraCrossPlatform.ViewModels
 		{
 			// The limit covers panels, not projects: with the limit of 10, a count of 9 still
 			// allows one import and 10 blocks it.
-			MAXPANELCREATED = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
+			MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
             if (MAXPANELCREATED < MAXPROJECT)
 			{
 				DialogService.ShowLoading();
@@ -904,7 +900,7 @@ namespace HydraCrossPlatform.ViewModels
 					}
 				}
 
-				WelnoTec.Model.PanelDetailsModel newPanel = null;
+				Honeywell.EVVOTRO.Tools.WelnoTec.Model.PanelDetailsModel newPanel = null;
 
 				bool filePicked = true;
 
@@ -924,13 +920,13 @@ namespace HydraCrossPlatform.ViewModels
 						}
 						// The import runs only when the file's DatabaseVersion equals the local
 						// database version; any difference is rejected.
-						if (DataAccess.DataPersistence.PersistenceInstance.GetDBVersion() != config.DatabaseVersion)
+						if (Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence.HydraPersistenceInstance.GetDBVersion() != config.DatabaseVersion)
 						{
 							throw new System.Exception("Data scheme of configuration file does not match local database scheme");
 						}
 						else
 						{
-							var panelImporter = new WelnoTec.Export.PanelImporter();
+							var panelImporter = new Honeywell.EVVOTRO.Tools.WelnoTec.Export.PanelImporter();
 
                             newPanel = await panelImporter.ImportModelAsync(EditedJob.Id, 0, config);
 						}
@@ -1065,7 +1061,7 @@ namespace HydraCrossPlatform.ViewModels
                     new CommunicationCommand<IList<IConnectedDevice>>(
                     name, requestData, responseParser, this);
                 // Triggers action. Assumption - request id is never negative
-                mDiscoveryRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(discoveryCommand);
+                mDiscoveryRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(discoveryCommand);
             }
             else if (PanelImage == "PanelConnected.png")
             {
@@ -1074,7 +1070,7 @@ namespace HydraCrossPlatform.ViewModels
 				{
 					if (deviceForCommunication == null)
 					{
-						deviceForCommunication = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+						deviceForCommunication = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
 					}
 					if (deviceForCommunication != null)
 					{
@@ -1083,11 +1079,11 @@ namespace HydraCrossPlatform.ViewModels
 						String DISCONNECT = NativeCommandConstants.DISCONNECT_FROM_DEVICE;
 						Dictionary<string, Object> parameters = new Dictionary<string, Object>();
 						parameters.Add("DeviceCommunicator.DEVICE_KEY", deviceForCommunication);
-						IPayloadBuilder payloadBuilder = new DeviceCommunicator.Request.PayloadBuilder(deviceForCommunication);
+						IPayloadBuilder payloadBuilder = new Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder(deviceForCommunication);
 						IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
 						IResponseParser<IConnectedDevice> responseParser = new ConnectToDeviceResponseParser();
 						CommunicationCommand<IConnectedDevice> connectDevice = new CommunicationCommand<IConnectedDevice>(DISCONNECT, payloadBuilder, responseParser, requestor);
-						mDisconnectFromDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
+						mDisconnectFromDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
 					}
 				}
             }
@@ -1233,7 +1229,7 @@ namespace HydraCrossPlatform.ViewModels
             try
             {
                 ShowLicenseKeyPopUp = false;
-                deviceForCommunication = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                deviceForCommunication = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
                 PanelImage = "PanelConnected.png";
                 await NavigationService.NavigateToAsync(typeof(NewConnectionPanelFoundViewModel), ListofJobsSites, deviceForCommunication,licensesettings);
                 ActivityLabel = string.Empty;
@@ -1297,14 +1293,14 @@ namespace HydraCrossPlatform.ViewModels
                 {
                         string PAIR = NativeCommandConstants.PAIR_DEVICE;
                         Dictionary<string, Object> parameters = new Dictionary<string, Object>();
-                        parameters.Add(DeviceCommunicator.Request.PayloadBuilder.DEVICE, item);
+                        parameters.Add(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.DEVICE, item);
                         IPayloadBuilder requestData = new GenericPayloadBuilder(parameters);
                         IResponseParser<IList<IConnectedDevice>> responseParser = new DeviceDiscoveryResponseParser();
                         CommunicationCommand<IList<IConnectedDevice>> discoveryCommand =
                             new CommunicationCommand<IList<IConnectedDevice>>(
                             PAIR, requestData, responseParser, this);
                         // Triggers action. Assumption - request id is never negative
-                        mpairRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(discoveryCommand);
+                        mpairRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(discoveryCommand);
 
                 }
                 else if (deviceForCommunication == null)
@@ -1312,12 +1308,12 @@ namespace HydraCrossPlatform.ViewModels
                     
                         String CONNECT = NativeCommandConstants.CONNECT_TO_DEVICE;
                         Dictionary<string, Object> parameters = new Dictionary<string, Object>();
-                        parameters.Add(DeviceCommunicator.Request.PayloadBuilder.DEVICE, item);
+                        parameters.Add(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.DEVICE, item);
                         IPayloadBuilder requestData = new GenericPayloadBuilder(parameters);
                         IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
                         IResponseParser<IConnectedDevice> responseParser = new ConnectToDeviceResponseParser();
                         CommunicationCommand<IConnectedDevice> connectDevice = new CommunicationCommand<IConnectedDevice>(CONNECT, requestData, responseParser, requestor);
-                        mConnectToDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
+                        mConnectToDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
 
                         IsBusy = true;
                         IsDiscovering = false;
@@ -1350,16 +1346,16 @@ namespace HydraCrossPlatform.ViewModels
             ShowPairedDevicesList = false;
             String GET_SERIALNO = GetSerialNumberProfile.GET_SERIAL_NUMBER_PROFILE;
             Dictionary<string, Object> parameters = new Dictionary<string, Object>();
-            parameters.Add(DeviceCommunicator.Request.PayloadBuilder.DEVICE, deviceforcommunication);
-            DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", deviceforcommunication);
+            parameters.Add(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.DEVICE, deviceforcommunication);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", deviceforcommunication);
             LicenseSetting requestData = new LicenseSetting();
-            parameters.Add(DeviceCommunicator.Request.PayloadBuilder.REQUEST_DATA, requestData);
+            parameters.Add(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.REQUEST_DATA, requestData);
             parameters.Add(SendCommissioningProfile.LEVEL3ACCESS_CODE, "0000");
             IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(parameters);
             IRequestor<LicenseSetting> requestor = new GetSerialNumberRequestor<LicenseSetting>(this);
             IResponseParser<LicenseSetting> responseParser = new GetLicenseSettingResParser();
             CommunicationCommand<LicenseSetting> getPanelSerialNumber = new CommunicationCommand<LicenseSetting>(GET_SERIALNO, payloadBuilder, responseParser, requestor);
-            mGetSerialNoProfileRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(getPanelSerialNumber);
+            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(getPanelSerialNumber);
             IsBusy = true;
             ActivityLabel = "Checking Panel Compatibility";
         }
@@ -1379,12 +1375,12 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         String CONNECT = NativeCommandConstants.CONNECT_TO_DEVICE;
                         Dictionary<string, Object> parameters = new Dictionary<string, Object>();
-                        parameters.Add(DeviceCommunicator.Request.PayloadBuilder.DEVICE, response[0]);
+                        parameters.Add(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.DEVICE, response[0]);
                         IPayloadBuilder requestData = new GenericPayloadBuilder(parameters);
                         IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
                         IResponseParser<IConnectedDevice> responseParser = new ConnectToDeviceResponseParser();
                         CommunicationCommand<IConnectedDevice> connectDevice = new CommunicationCommand<IConnectedDevice>(CONNECT, requestData, responseParser, requestor);
-                        mConnectToDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
+                        mConnectToDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(connectDevice);
 
                         IsBusy = true;
                         ActivityLabel = "Connecting to Panel";
@@ -1513,7 +1509,7 @@ namespace HydraCrossPlatform.ViewModels
                     // here, so deviceForCommunication matches what GetPanelSerialNumber parked.
                     Device.BeginInvokeOnMainThread(async () =>
                     {                        
-                        deviceForCommunication = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                        deviceForCommunication = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
                         PanelImage = "PanelConnected.png";
                         await NavigationService.NavigateToAsync(typeof(NewConnectionPanelFoundViewModel), ListofJobsSites, deviceForCommunication, response);                        
                         ShowPairedDevicesList = false;
@@ -1632,7 +1628,7 @@ namespace HydraCrossPlatform.ViewModels
                             // Sets the retry count to 4 for this connected device.
                             response.RetryCount = 4;
                             homeViewModel.deviceForCommunication = response;
-                            DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", response);
+                            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", response);
                             homeViewModel.GetPanelSerialNumber(response);
                             homeViewModel.PopulateToastMessageToUI("Device connected!!!");
                         }

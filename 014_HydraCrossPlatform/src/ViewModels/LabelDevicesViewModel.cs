@@ -1,10 +1,10 @@
 #region Usings
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

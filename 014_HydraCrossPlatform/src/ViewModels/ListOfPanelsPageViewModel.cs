@@ -1,11 +1,11 @@
 using System;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using BraneRen.Communicator;
 using BraneRen.Communicator.CommandImplementors;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using HydraCrossPlatform.DependencyServices;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Plugin.FilePicker.Abstractions;
 using HydraCrossPlatform.Utils;
 using Xamarin.Forms;
@@ -13,26 +13,27 @@ using Plugin.FilePicker;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.StringResources;
 using System.Collections.Generic;
-using DeviceCommunicator.Request;
-using WelnoTec.Model.GeneralOptions;
-using WelnoTec.Access.CommissioningProfileAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess;
 using BraneRen.Communicator.ResponseParsers;
 using System.Linq;
-using DeviceCommunicator.Response;
-using DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using PCLStorage;
 using HydraCrossPlatform.PopupControl;
 using System.Threading.Tasks;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using HydraCrossPlatform.Validations;
-using WelnoTec.Export;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Export;
 using Newtonsoft.Json;
-using WelnoTec.Model;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.DependencyServices.Native;
-using TalsaVik.DependencyServices;
-using WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using ICommand = System.Windows.Input.ICommand;
 
 #pragma warning disable
 namespace HydraCrossPlatform.ViewModels
@@ -391,9 +392,9 @@ namespace HydraCrossPlatform.ViewModels
 
 
         // Executed whenever the page appears.
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
-            MAXPANELCREATED = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
+            MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
         }
 
         public override void OnStart()
@@ -411,14 +412,14 @@ namespace HydraCrossPlatform.ViewModels
             // cancelling to keep that meaning.
             if (mReceiveCommissionRequest != 0)
             {
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
                 mReceiveCommissionRequest = 0;
                 mbIsCommunicationInterrupted = true;
                 ReadVisible = false;
             }
             else if (mSendCommissionRequest != 0)
             {
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
                 mSendCommissionRequest = 0;
                 mbIsCommunicationInterrupted = true;
                 SendVisible = false;
@@ -474,10 +475,10 @@ namespace HydraCrossPlatform.ViewModels
                 ShowPairedDevicesList = false;
                 ShowLicenseKeyPopUp = false;
                 Level3AccessVisible = false;
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mCheckLevel3Request);
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetSerialNoProfileRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mCheckLevel3Request);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetSerialNoProfileRequest);
                 PopulateToastMessageToUI("Panel disconnected...");
                 if (EditedPanel != null)
                 {
@@ -878,7 +879,7 @@ namespace HydraCrossPlatform.ViewModels
                 IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
                 IResponseParser<bool> resParser = new GetAccessCodeResParser();
                 CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-                mGetLevel3AccessRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
             }
             else
                 DialogService.ShowAlertAsync("Please enter valid access code.", "Warning", "OK");
@@ -897,7 +898,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             if (EditedPanel.Id != 0)
             {
-                var panelSrc = (WelnoTec.Model.PanelDetailsModel)DataPersistence.PersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(PanelAccess), "Get", EditedPanel.Id);
+                var panelSrc = (Honeywell.EVVOTRO.Tools.WelnoTec.Model.PanelDetailsModel)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(PanelAccess), "Get", EditedPanel.Id);
                 EditedPanel = DatabaseUtility.GetUpdatedPanelDetails(panelSrc);
                 EditedPanel.PanelName = panelSrc.PanelName;
                 EditedPanel.PanelLocation = panelSrc.PanelLocation;
@@ -918,7 +919,7 @@ namespace HydraCrossPlatform.ViewModels
             }
             else if (SelectedPanelFromSendReceive.Id != 0 && SelectedPanelFromSendReceive != null)
             {
-                var panelSrc = (WelnoTec.Model.PanelDetailsModel)DataPersistence.PersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(PanelAccess), "Get", SelectedPanelFromSendReceive.Id);
+                var panelSrc = (Honeywell.EVVOTRO.Tools.WelnoTec.Model.PanelDetailsModel)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(PanelAccess), "Get", SelectedPanelFromSendReceive.Id);
                 SelectedPanelFromSendReceive = DatabaseUtility.GetUpdatedPanelDetails(panelSrc);
                 SelectedPanelFromSendReceive.PanelName = panelSrc.PanelName;
                 SelectedPanelFromSendReceive.PanelLocation = panelSrc.PanelLocation;
@@ -1041,10 +1042,10 @@ namespace HydraCrossPlatform.ViewModels
                 { "DeviceDiscovery.DeviceIdFilter", "Zenrerio" }
             };
 
-            DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
-            DeviceCommunicator.Response.IResponseParser<IList<IConnectedDevice>> resParser = new DeviceDiscoveryResponseParser();
-            DeviceCommunicator.CommunicationCommand<IList<IConnectedDevice>> comm = new CommunicationCommand<IList<IConnectedDevice>>(request, pBuilder, resParser, this);
-            mDiscoveryRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<IList<IConnectedDevice>> resParser = new DeviceDiscoveryResponseParser();
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<IList<IConnectedDevice>> comm = new CommunicationCommand<IList<IConnectedDevice>>(request, pBuilder, resParser, this);
+            mDiscoveryRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
 
         private void SyncConfigurationwithPanel()
@@ -1059,17 +1060,17 @@ namespace HydraCrossPlatform.ViewModels
         {
 
             if (ConnectedDeviceobj == null)
-                ConnectedDeviceobj = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                ConnectedDeviceobj = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
             this.IsBusy = true;
             this.ReceivingActivityLabel = string.Empty;
             this.FetchingActivityLabel = "Disconnecting...";
             string request = NativeCommandConstants.DISCONNECT_FROM_DEVICE;
 
-            DeviceCommunicator.Request.IPayloadBuilder pBuilder = new PayloadBuilder(ConnectedDeviceobj);
-            DeviceCommunicator.Request.IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
-            DeviceCommunicator.Response.IResponseParser<IConnectedDevice> resParser = new ConnectToDeviceResponseParser();
-            DeviceCommunicator.CommunicationCommand<IConnectedDevice> comm = new CommunicationCommand<IConnectedDevice>(request, pBuilder, resParser, requestor);
-            mDisconnectFromDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new PayloadBuilder(ConnectedDeviceobj);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<IConnectedDevice> resParser = new ConnectToDeviceResponseParser();
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<IConnectedDevice> comm = new CommunicationCommand<IConnectedDevice>(request, pBuilder, resParser, requestor);
+            mDisconnectFromDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
             deviceForCommunication = null;
         }
         /// <summary>
@@ -1086,7 +1087,7 @@ namespace HydraCrossPlatform.ViewModels
 
             if (ConnectedDeviceobj == null)
             {
-                var parkedDevice = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                var parkedDevice = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
                 if (parkedDevice != null)
                     ConnectedDeviceobj = parkedDevice;
             }
@@ -1097,11 +1098,11 @@ namespace HydraCrossPlatform.ViewModels
                 {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.GET_PANEL_CAPABILITIES}
             };
 
-            DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
-            DeviceCommunicator.Request.IRequestor<PanelCapabilities> requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
-            DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
-            DeviceCommunicator.CommunicationCommand<PanelCapabilities> comm = new CommunicationCommand<PanelCapabilities>(request, pBuilder, resParser, requestor);
-            mCheckLevel3Request = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<PanelCapabilities> requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<PanelCapabilities> comm = new CommunicationCommand<PanelCapabilities>(request, pBuilder, resParser, requestor);
+            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
         /// <summary>
         /// This method is to read configuration from the panel.
@@ -1116,7 +1117,7 @@ namespace HydraCrossPlatform.ViewModels
 
             if (ConnectedDeviceobj == null)
             {
-                var parkedDevice = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                var parkedDevice = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
                 if (parkedDevice != null)
                     ConnectedDeviceobj = parkedDevice;
             }
@@ -1127,12 +1128,12 @@ namespace HydraCrossPlatform.ViewModels
                 {SendCommissioningProfile.PROFILE_ACTION,  ProfileAction.GET_PANEL_CAPABILITIES}
             };
 
-            DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
-            DeviceCommunicator.Request.IRequestor<PanelCapabilities> requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
-            DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<PanelCapabilities> requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
 
             var comm = new CommunicationCommand<PanelCapabilities>(request, pBuilder, resParser, requestor);
-            mReceiveCheckLevel3Request = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
         #endregion
 
@@ -1155,7 +1156,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 if (ConnectedDeviceobj == null)
                 {
-                    var parkedDevice = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                    var parkedDevice = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
                     if (parkedDevice != null)
                         ConnectedDeviceobj = parkedDevice;
                 }
@@ -1167,14 +1168,14 @@ namespace HydraCrossPlatform.ViewModels
                     {SendCommissioningProfile.LEVEL3ACCESS_CODE, PassCodeChar}
                 };
 
-                CommissioningProfile profile = (CommissioningProfile)DataPersistence.PersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), DataAccess.BaseDataAccess.GET, EditedPanel.Id);
+                CommissioningProfile profile = (CommissioningProfile)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.GET, EditedPanel.Id);
                 payloadDictionary.Add(PayloadBuilder.REQUEST_DATA, profile);
 
-                DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payloadDictionary);
-                DeviceCommunicator.Request.IRequestor<CommissioningProfile> requestor = new CommissionProfileRequestor<CommissioningProfile>(this);
-                DeviceCommunicator.Response.IResponseParser<CommissioningProfile> resParser = new GetGeneralOptionResParser();
-                DeviceCommunicator.CommunicationCommand<CommissioningProfile> comm = new CommunicationCommand<CommissioningProfile>(request, pBuilder, resParser, requestor);
-                mSendCommissionRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<CommissioningProfile>(comm);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payloadDictionary);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<CommissioningProfile> requestor = new CommissionProfileRequestor<CommissioningProfile>(this);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<CommissioningProfile> resParser = new GetGeneralOptionResParser();
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<CommissioningProfile> comm = new CommunicationCommand<CommissioningProfile>(request, pBuilder, resParser, requestor);
+                mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<CommissioningProfile>(comm);
             }
             catch (Exception e)
             {
@@ -1236,7 +1237,7 @@ namespace HydraCrossPlatform.ViewModels
 
             if (ConnectedDeviceobj == null)
             {
-                var parkedDevice = DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
+                var parkedDevice = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
 
                 if (parkedDevice != null)
                     ConnectedDeviceobj = parkedDevice;
@@ -1247,14 +1248,14 @@ namespace HydraCrossPlatform.ViewModels
                 {PayloadBuilder.DEVICE,ConnectedDeviceobj},
                 {ReceiveCommissioningProfile.PROFILE_ACTION,  ProfileAction.RECEIVE_CONFIGURATION},
                 {ReceiveCommissioningProfile.LEVEL3ACCESS_CODE,level3AccessCode},
-                {DeviceCommunicator.Request.PayloadBuilder.REQUEST_DATA,PanelId}
+                {Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.REQUEST_DATA,PanelId}
             };
 
-            DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
-            DeviceCommunicator.Request.IRequestor<bool> requestor = new ReceiveCommissioningProfileRequestor<bool>(this);
-            DeviceCommunicator.Response.IResponseParser<bool> resParser = new GetAccessCodeResParser();
-            DeviceCommunicator.CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-            mReceiveCommissionRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<bool> requestor = new ReceiveCommissioningProfileRequestor<bool>(this);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<bool> resParser = new GetAccessCodeResParser();
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
+            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
 
         #region
@@ -1468,7 +1469,7 @@ namespace HydraCrossPlatform.ViewModels
             IRequestor<LicenseSetting> requestor = new GetSerialNumberRequestor<LicenseSetting>(this);
             IResponseParser<LicenseSetting> resParser = new GetLicenseSettingResParser();
             CommunicationCommand<LicenseSetting> comm = new CommunicationCommand<LicenseSetting>(request, pBuilder, resParser, requestor);
-            mGetSerialNoProfileRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
 
         /// <summary>
@@ -1544,7 +1545,7 @@ namespace HydraCrossPlatform.ViewModels
                     EditedPanel.PanelSerialNumber = Convert.ToString(response.SerialNumber);
                     EditedPanel.SerialNumber = Convert.ToString(response.SerialNumber);
                     EditedPanel.LastConnected = DateTime.Now;
-                    DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "UpdateSerialNumber",
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "UpdateSerialNumber",
                         EditedPanel.SerialNumber, EditedPanel.LastConnected, EditedPanel.Id);
                     licensesettings = response;
                     ShowPairedDevicesList = false;
@@ -1603,7 +1604,7 @@ namespace HydraCrossPlatform.ViewModels
                         IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
                         IResponseParser<IList<IConnectedDevice>> resParser = new DeviceDiscoveryResponseParser();
                         CommunicationCommand<IList<IConnectedDevice>> comm = new CommunicationCommand<IList<IConnectedDevice>>(request, pBuilder, resParser, this);
-                        mpairRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+                        mpairRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
 
                     }
 
@@ -1615,7 +1616,7 @@ namespace HydraCrossPlatform.ViewModels
                         this.FetchingActivityLabel = "Connecting to Panel";
                         // Discovery is cancelled before connecting, so no further Report calls add
                         // devices while the connection is set up.
-                        DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
+                        Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
                         connectFired = true;
                         string request = NativeCommandConstants.CONNECT_TO_DEVICE;
                         var payload = new Dictionary<string, object>()
@@ -1627,7 +1628,7 @@ namespace HydraCrossPlatform.ViewModels
                         IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
                         IResponseParser<IConnectedDevice> resParser = new ConnectToDeviceResponseParser();
                         CommunicationCommand<IConnectedDevice> comm = new CommunicationCommand<IConnectedDevice>(request, pBuilder, resParser, requestor);
-                        mConnectToDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+                        mConnectToDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
                     }
                     else
                     {
@@ -1646,7 +1647,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             IsBusy = false;
             ShowPairedDevicesList = false;
-            DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
         }
 
         public IConnectedDevice deviceForCommunication { get; set; }
@@ -1721,7 +1722,7 @@ namespace HydraCrossPlatform.ViewModels
                     IRequestor<IConnectedDevice> requestor = new ConnectToDeviceRequestor<IConnectedDevice>(this);
                     IResponseParser<IConnectedDevice> resParser = new ConnectToDeviceResponseParser();
                     CommunicationCommand<IConnectedDevice> comm = new CommunicationCommand<IConnectedDevice>(request, pBuilder, resParser, requestor);
-                    mConnectToDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+                    mConnectToDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
                     IsBusy = true;
                     this.ReceivingActivityLabel = string.Empty;
                     this.FetchingActivityLabel = "Connecting to Panel";
@@ -1816,14 +1817,14 @@ namespace HydraCrossPlatform.ViewModels
             bool onyes = await DialogService.ConfirmAlertAsync("Enable Bluetooth?", error.Data.Message, "ENABLE", "CANCEL");
             if (onyes)
             {
-                DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
-                if (DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
+                if (DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
                 {
-                    DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();
+                    DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();
                 }
                 else
                 {
-                    DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().GetPermission(
+                    DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().GetPermission(
                         access, "Bluetooth");
                 }
             }
@@ -1854,8 +1855,8 @@ namespace HydraCrossPlatform.ViewModels
                             IsBusy = false;
                             SendVisible = false;
                             ReadVisible = false;
-                            DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
-                            DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                            Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                            Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
                             mReceiveCommissionRequest = mSendCommissionRequest = 0;
                         }
                         return;
@@ -1872,9 +1873,9 @@ namespace HydraCrossPlatform.ViewModels
                 ShowPairedDevicesList = false;
                 ShowLicenseKeyPopUp = false;
                 Level3AccessVisible = false;
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mConnectToDeviceRequest);
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetSerialNoProfileRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mDiscoveryRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mConnectToDeviceRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetSerialNoProfileRequest);
             }
             else
             {
@@ -1906,7 +1907,7 @@ namespace HydraCrossPlatform.ViewModels
             IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
             IResponseParser<bool> resParser = new GetAccessCodeResParser();
             CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-            mSetDataTimeRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mSetDataTimeRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
         }
 
         private void EditPanel()
@@ -1923,7 +1924,7 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         private async void ImportConfig()
         {
-            MAXPANELCREATED = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
+            MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
 
             if (MAXPANELCREATED < MAXPANEL)
             {
@@ -1942,7 +1943,7 @@ namespace HydraCrossPlatform.ViewModels
                     }
                 }
 
-                WelnoTec.Model.PanelDetailsModel newPanel = null;
+                Honeywell.EVVOTRO.Tools.WelnoTec.Model.PanelDetailsModel newPanel = null;
                 bool filePicked = true;
                 await CrossFilePicker.Current.PickFile()
                     .ContinueWith(async (task) =>
@@ -1957,7 +1958,7 @@ namespace HydraCrossPlatform.ViewModels
                             ExportModel model = JsonConvert.DeserializeObject<ExportModel>(System.Text.Encoding.UTF8.GetString(filedata, 0, filedata.Length));
                             if (model == null)
                                 throw new Exception("Could not read a configuration file");
-                            if (DataPersistence.PersistenceInstance.GetDBVersion() != model.DatabaseVersion)
+                            if (DataPersistence.HydraPersistenceInstance.GetDBVersion() != model.DatabaseVersion)
                                 throw new Exception("Data scheme of configuration file does not match local database scheme");
 
                             PanelImporter importer = new PanelImporter();
@@ -2011,7 +2012,7 @@ namespace HydraCrossPlatform.ViewModels
             IFolder exportFolder = folder.ExportFolder();
             PanelModelExporter exporter = new PanelModelExporter();
             string appVersion = DependencyService.Get<IDeviceInfoService>().GetAppVersion();
-            int dbVersion = DataPersistence.PersistenceInstance.GetDBVersion();
+            int dbVersion = DataPersistence.HydraPersistenceInstance.GetDBVersion();
 
             string filePath = string.Empty;
             // The name uses the sortable "s" date format. Spaces and colons are replaced with
@@ -2071,14 +2072,14 @@ namespace HydraCrossPlatform.ViewModels
             try
             {
                 SwitchBluetooth = false;
-                DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
-                if (DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
+                if (DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
                 {
-                    DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();
+                    DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();
                 }
                 else
                 {
-                    DependencyService.Get<DeviceCommunicator.DependencyServices.Native.IConnectivity>().GetPermission(
+                    DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().GetPermission(
                         access, "Bluetooth");
                 }
             }
@@ -2132,7 +2133,7 @@ namespace HydraCrossPlatform.ViewModels
                             // ConnectedDeviceobj is null.
                             response.RetryCount = 4;
                             this.ListOfPanelsViewModel.deviceForCommunication = response;
-                            DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", response);
+                            Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.ParkDevice("ConnectedPanel", response);
                             this.ListOfPanelsViewModel.GetPanelSerialNumber(response);
                         }
                         else

@@ -1,19 +1,19 @@
-using DataAccess;
-using DeviceCommunicator;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
-using DeviceCommunicator.Response;
-using Zenrerio.Hydra.ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using HydraCrossPlatform.DependencyServices;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using BraneRen.Communicator;
 using BraneRen.Communicator.CommandImplementors;
 using BraneRen.Communicator.ResponseParsers;
-using WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,6 +21,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -300,7 +301,7 @@ namespace HydraCrossPlatform.ViewModels
                 CommunicationCommand<bool> commandObj = new CommunicationCommand<bool>(commandName, payloadBuilder, responseParser, requestor);
                 // The returned id is kept so the requestor can tell this reply apart from replies
                 // to other commands; it must be stored before a reply can be matched against it.
-                mGetLevel3AccessRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<bool>(commandObj, null);
+                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<bool>(commandObj, null);
 
             }
             else
@@ -433,7 +434,7 @@ namespace HydraCrossPlatform.ViewModels
             // The capabilities reply goes to CheckPanelLevel3Enabled, which checks its id against
             // mReceiveCheckLevel3Request, so this assignment is needed for that reply to be
             // handled.
-            mReceiveCheckLevel3Request = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<PanelCapabilities>(commandObj, null);
+            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<PanelCapabilities>(commandObj, null);
 
         }
 
@@ -730,12 +731,12 @@ namespace HydraCrossPlatform.ViewModels
         /// To execute function when the view finishes animation
         /// </summary>
         /// <returns></returns>
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
 
             // Runs each time the page appears, so panels created on the create page count toward
             // the limit when the user returns.
-            MAXPANELCREATED = (int)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount", new object[0]);
+            MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount", new object[0]);
         }
         
         /// <summary>

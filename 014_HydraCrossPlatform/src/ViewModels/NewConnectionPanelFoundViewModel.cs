@@ -4,17 +4,18 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Xamarin.Forms;
-using DeviceCommunicator.Request;
-using DeviceCommunicator.Response;
-using DeviceCommunicator;
-using DeviceCommunicator.DependencyServices.Native;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
 using BraneRen.Communicator.ResponseParsers;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
-using WelnoTec.Access.PanelAccess;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -209,7 +210,7 @@ namespace HydraCrossPlatform.ViewModels
 				// The returned request id is kept so the requestor callbacks can ignore results
 				// for any other request; callbacks arriving before this assignment completes would
 				// not match.
-				mDisconnectFromDeviceRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(command, null);
+				mDisconnectFromDeviceRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(command, null);
 
 				await NavigationService.NavigateBackAsync();
 			}
@@ -264,7 +265,7 @@ namespace HydraCrossPlatform.ViewModels
 				this.newConnectionViewModel = newConnectionViewModel;
 			}
 
-			public void onFailure(int requestId, Zenrerio.Hydra.ExceptionHandling.Error error)
+			public void onFailure(int requestId, Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error)
 			{
 				if (requestId == newConnectionViewModel.mDisconnectFromDeviceRequest)
 				{
@@ -292,7 +293,7 @@ namespace HydraCrossPlatform.ViewModels
 		}
 
 
-		private void onDeviceConnectionFailed(Zenrerio.Hydra.ExceptionHandling.Error error)
+		private void onDeviceConnectionFailed(Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error)
 		{
 			Device.BeginInvokeOnMainThread(() =>
 			{
@@ -363,11 +364,11 @@ namespace HydraCrossPlatform.ViewModels
 			IsContinueEnabled = false;
 		}
 
-		public async Task OnPageAppeared()
+		public override async Task OnPageAppeared()
 		{
 			// The operation result is unboxed straight to int, so it must be a boxed int; any
 			// other type throws InvalidCastException.
-			MAXPANELCREATED = (int)(object)DataPersistence.PersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess),
+			MAXPANELCREATED = (int)(object)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess),
 				"getCount", new object[0]);
 		}
 		#endregion

@@ -1,11 +1,7 @@
 using HydraCrossPlatform.StringResources;
-using DataAccess;
-using WelnoTec.Panel;
-using WelnoTec.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using System;
 using System.Collections.Generic;
-using HydraCrossPlatform.Pages;
-using WelnoTec.DetectionTimer;
 using HydraCrossPlatform.Services;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -542,7 +538,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     // Matching is a substring test on the day name, so the stored text only needs
                     // to contain the name, in any format.
-                    if (EditedTimer.DaysTobeRepeated.Contains(Convert.ToString(item.DayLabel)))
+                    if (EditedTimer.RepeatDays.Contains(Convert.ToString(item.DayLabel)))
                     {
                         item.IsDayChecked = true;
                     }

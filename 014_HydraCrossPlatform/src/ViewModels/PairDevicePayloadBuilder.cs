@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,28 +1,12 @@
-using DataAccess;
-using DataManager;
-using DeviceCommunicator.Colorings;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Models;
-using DeviceCommunicator.Utils;
-using ExceptionHandling;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using HydraCrossPlatform.Common;
-using HydraCrossPlatform.DataAccessLayer;
-using HydraCrossPlatform.DataModels;
-using HydraCrossPlatform.Messages;
-using HydraCrossPlatform.Models;
-using HydraCrossPlatform.Resources;
 using HydraCrossPlatform.Utils;
-using HydraCrossPlatform.ReportManager;
 using HydraCrossPlatform.ViewModels.UIModels;
-using Microsoft.Practices.Unity;
-using TalsaVik.DependencyServices;
-using WelnoTec;
-using WelnoTec.AppVersion;
-using WelnoTec.Colorings;
-using WelnoTec.Model;
-using WelnoTec.Utils;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -30,6 +14,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,24 +1,21 @@
-using DataAccess;
-using DeviceCommunicator;
-using DeviceCommunicator.Communicator;
-using DeviceCommunicator.Request;
-using DeviceCommunicator.Response;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using HydraCrossPlatform;
-using HydraCrossPlatform.Constants;
 using HydraCrossPlatform.DependencyServices;
 using HydraCrossPlatform.PopupControl;
 using HydraCrossPlatform.Services.Interfaces;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.ViewModels.UIModels;
-using ZenrerioAndroid.Communicator;
 using BraneRen.Communicator;
 using BraneRen.Communicator.CommandImplementors;
 using BraneRen.Communicator.ResponseParsers;
-using WelnoTec.Access.CommissioningProfileAccess;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
-using WelnoTec.Model.PanelEvents;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -190,7 +187,7 @@ namespace HydraCrossPlatform.ViewModels
                 parser = new GetEventLogEntriesResParser();
                 consumerCommand = new CommunicationCommand<Dictionary<int, EventDetails>>(cmd, payload, parser, requestor);
                 // The returned handle is kept so that BackCommandAsync can cancel this request.
-                mGetEventsRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+                mGetEventsRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
             }
 
         }
@@ -299,7 +296,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             PanelDetails.NoOfDevices = devices.Count;
                         }
-                        var panelObj = (PanelDetailsModel)DataPersistence.PersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(WelnoTec.Access.PanelAccess.PanelAccess), "Get", new Object[] { PanelDetails.Id });
+                        var panelObj = (PanelDetailsModel)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelDetailsModel>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess.PanelAccess), "Get", new Object[] { PanelDetails.Id });
                         // PanelDetails is replaced with a fresh object, so the connection fields
                         // below have to be set again after the replacement.
                         PanelDetails = DatabaseUtility.GetUpdatedPanelDetails(panelObj);
@@ -396,7 +393,7 @@ namespace HydraCrossPlatform.ViewModels
             dict.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SENDCONFIGURATIONTOTHEPANEL);
             dict.Add(SendCommissioningProfile.LEVEL3ACCESS_CODE, PanelDetails.Level3AccessCode);
             // The stored profile of this panel is loaded and sent as the request data.
-            var temp = (CommissioningProfile)DataPersistence.PersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, new object[] { PanelDetails.Id });
+            var temp = (CommissioningProfile)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, new object[] { PanelDetails.Id });
             dict.Add(PayloadBuilder.REQUEST_DATA, temp);
 
             IPayloadBuilder payload;
@@ -410,7 +407,7 @@ namespace HydraCrossPlatform.ViewModels
             requestor = new CommissionProfileRequestor<CommissioningProfile>(this);
             parser = new GetGeneralOptionResParser();
             consumerCommand = new CommunicationCommand<CommissioningProfile>(cmd, payload, parser, requestor);
-            mSendCommissionRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
         }
 
         public void PopulateConfirmationdMessageToUI(PanelCapabilities pc)
@@ -532,7 +529,7 @@ namespace HydraCrossPlatform.ViewModels
             requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
             parser = new GetPanelCapabilitiesResParser();
             consumerCommand = new CommunicationCommand<PanelCapabilities>(cmd, payload, parser, requestor);
-            mCheckLevel3Request = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
         }
         private void ReceiveConfigurationToPanel()
         {
@@ -588,7 +585,7 @@ namespace HydraCrossPlatform.ViewModels
             requestor = new ReceiveCommissioningProfileRequestor<bool>(this);
             parser = new GetAccessCodeResParser();
             consumerCommand = new CommunicationCommand<bool>(cmd, payload, parser, requestor);
-            mReceiveCommissionRequest = DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
         }
 
         private async void AddCommandAsync()
@@ -608,7 +605,7 @@ namespace HydraCrossPlatform.ViewModels
                         MessagingCenter.Subscribe<PatternsDetailsViewModel>(this, "PatternsDetails", PatternsUpdate);
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            NavigationService.NavigateToPopupAsync(typeof(CreateOrEditPatternsViewModel), PanelDetails, new PatternsDetailsViewModel(0, panelDetails.Id), null, true);
+                            NavigationService.NavigateToPopupAsync(typeof(AddNewPatternPageViewModel), new PatternsDetailsViewModel(0, panelDetails.Id), PanelDetails, null, true);
                         });
                     }
                     else
@@ -616,7 +613,7 @@ namespace HydraCrossPlatform.ViewModels
                         MessagingCenter.Subscribe<ZoneDetailsViewModel>(this, "ZoneDetails", UpdateZone);
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            NavigationService.NavigateToPopupAsync(typeof(CreateOrEditZonePageViewModel), null, new ZoneDetailsViewModel(0, panelDetails.Id), null, true);
+                            NavigationService.NavigateToPopupAsync(typeof(AddZonePageViewModel), new ZoneDetailsViewModel(0, panelDetails.Id), PanelDetails, false, true);
                         });
                     }
                 }
@@ -665,9 +662,9 @@ namespace HydraCrossPlatform.ViewModels
                         IsBusy = false;
                         // All three request handles are cancelled because the code does not track
                         // which transfer is active; the other two handles are 0 when unused.
-                        DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
-                        DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
-                        DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetEventsRequest);
+                        Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                        Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                        Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetEventsRequest);
                         // Handles are reset to 0 so a later abort does not cancel a request that
                         // has already finished.
                         mReceiveCommissionRequest = mSendCommissionRequest = mGetEventsRequest = 0;

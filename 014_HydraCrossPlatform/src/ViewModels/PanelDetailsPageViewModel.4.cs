@@ -1,30 +1,17 @@
 using System;
 using System.Collections.Generic;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using HydraCrossPlatform.ViewModels.UIModels;
-using WelnoTec.Access.ZoneAccess;
-using DataAccess;
-using WelnoTec.Access.PatternAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PatternAccess;
 using System.Windows.Input;
-using WelnoTec.Access.News;
-using WelnoTec.Access.RepetitiveAccess;
 using System.Threading.Tasks;
 using HydraCrossPlatform.Services;
-using WelnoTec.Access.LCDAccess;
 using HydraCrossPlatform.Utils;
-using WelnoTec.Access.RelayDevice;
-using WelnoTec.Access.CustomEquation;
-using WelnoTec.Access.AlarmAccess;
-using WelnoTec.Access.OutputAccess;
-using DeviceCommunicator.Common;
 using System.Diagnostics;
-using WelnoTec.Access.SVGDevice;
-using WelnoTec.CommunicationModels;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
-using WelnoTec.GlobalConstants;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -304,7 +291,7 @@ namespace HydraCrossPlatform.ViewModels
                     // The result is cast to a list of base models and each item is cast again to
                     // PatternDetailsModel below; an item of another type throws and lands in the
                     // catch.
-                    ListOfPatternDetails = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", PanelDetails.Id);
+                    ListOfPatternDetails = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", PanelDetails.Id);
 
                 });
 
@@ -397,7 +384,7 @@ namespace HydraCrossPlatform.ViewModels
             }
             catch (Exception ex)
             {
-                DependencyService.Get<TalsaVik.DependencyServices.ILogger>().Error("PanelDetailsPageViewModel", "LogicsTabCommandAsync exception: " + ex.StackTrace);
+                DependencyService.Get<Honeywell.EVVOTRO.Tools.Logger.DependencyServices.ILogger>().Error("PanelDetailsPageViewModel", "LogicsTabCommandAsync exception: " + ex.StackTrace);
                 IsLoadingText = false;
             }
         }
@@ -499,7 +486,7 @@ namespace HydraCrossPlatform.ViewModels
                     patternzonemap.ZoneID = item.ZoneNumber;
                     item.IsDelayedVisible = false;
                     patternzonemap.patternMode = PatternMode.On;
-                    DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
 
                 }
             }
@@ -531,7 +518,7 @@ namespace HydraCrossPlatform.ViewModels
                     patternzonemap.ZoneID = item.ZoneNumber;
                     item.IsDelayedVisible = false;
                     patternzonemap.patternMode = PatternMode.Off;
-                    DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
 
                 }
             }
@@ -645,7 +632,7 @@ namespace HydraCrossPlatform.ViewModels
                             
                             // Saves the zone's new mode first, then the pattern delay and the zone
                             // record, so the store holds the mode even if a later update fails.
-                            DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
                           
                             PatternDetailsModel pattern = new PatternDetailsModel();
                             pattern.PatternName = "Pattern " + item.PatternNumber;
@@ -657,8 +644,8 @@ namespace HydraCrossPlatform.ViewModels
                             item.PatternDelay = PatternDelayTime;
                             pattern.PatternDelay = PatternDelayTime;
                             pattern.PanelID = zone.PanelID;
-                            DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), BaseDataAccess.UPDATE, pattern);
-                            DataPersistence.PersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), BaseDataAccess.UPDATE, zoneDetails);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), BaseDataAccess.UPDATE, pattern);
+                            DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), BaseDataAccess.UPDATE, zoneDetails);
                         }
                     }                    
                 }

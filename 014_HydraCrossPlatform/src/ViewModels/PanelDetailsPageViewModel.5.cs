@@ -1,20 +1,14 @@
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.Common;
-using HydraCrossPlatform.Constants;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Effects;
-using HydraCrossPlatform.Repository.Helpers;
-using HydraCrossPlatform.Repository.Models;
 using HydraCrossPlatform.Services;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using WelnoTec.Access.DeviceAccess;
-using WelnoTec.Access.PanelAccess;
-using WelnoTec.Access.PatternAccess;
-using WelnoTec.Access.TransactionAccess;
-using WelnoTec.Access.ZoneAccess;
-using WelnoTec.Constants;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PatternAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -49,7 +43,7 @@ namespace HydraCrossPlatform.ViewModels
                 // The persistence call returns a list of BaseDataModel, and the foreach below
                 // casts each item to ZoneDetailsModel, so the access method must hand back only
                 // zone models or the loop throws InvalidCastException.
-                ListOfZonesForPanel = (List<BaseDataModel>)DataPersistence.PersistenceInstance.
+                ListOfZonesForPanel = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.
                         PerformOperation<ZoneAccess>(typeof(ZoneAccess), "GetZonesforPanel", new object[] { PanelDetails.Id });
 
                 // Entries with an Id of zero or less are left out of the list.
@@ -128,7 +122,7 @@ namespace HydraCrossPlatform.ViewModels
 
             // Unlike the zone load, this runs on the calling thread and appends to the bound
             // collection one item at a time.
-            var patternsOfPanel = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<PatternDeviceAccess>(
+            var patternsOfPanel = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<PatternDeviceAccess>(
                   typeof(PatternDeviceAccess), "GetPatternDevicesBasedonPanelID", new object[] { PanelDetails.Id });
             foreach (PatternDetailsModel pattern in patternsOfPanel)
             {

@@ -4,10 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Xamarin.Forms;
 
 namespace HydraCrossPlatform.ViewModels

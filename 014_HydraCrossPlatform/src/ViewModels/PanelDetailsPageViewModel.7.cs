@@ -1,10 +1,10 @@
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
-using TalsaVik;
-using TalsaVik.DependencyServices;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -325,7 +325,7 @@ namespace HydraCrossPlatform.ViewModels
         /// <summary>
         /// lockobj makes the concurrent loop tasks read devices from the database one at a time.
         /// </summary>
-        private List<DataAccess.BaseDataModel> GetDevices(LoopDetailsModel loopmodel) 
+        private List<Honeywell.EVVOTRO.Tools.DataAccess.BaseDataModel> GetDevices(LoopDetailsModel loopmodel) 
         {
             lock (lockobj)
             {
@@ -459,42 +459,42 @@ namespace HydraCrossPlatform.ViewModels
         /// Base types with no case here give an empty string. UNASSIGNED gives a fixed text instead
         /// of a resource string.
         /// </summary>
-        private string GetDeviceType(DeviceCommunicator.Utils.BaseType baseType)
+        private string GetDeviceType(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType baseType)
         {
             var descVal = string.Empty;
             switch (baseType)
             {
-                case DeviceCommunicator.Utils.BaseType.OPTICAL:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.OPTICAL:
                     descVal = AppResources.opticalsensor;
                     break;
-                case DeviceCommunicator.Utils.BaseType.HEAT:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.HEAT:
                     descVal = AppResources.heatsensor;
                     break;
-                case DeviceCommunicator.Utils.BaseType.MULTI:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MULTI:
                     descVal = AppResources.multisensor;
                     break;
-                case DeviceCommunicator.Utils.BaseType.LASER:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.LASER:
                     descVal = AppResources.lasersensor;
                     break;
-                case DeviceCommunicator.Utils.BaseType.SOUNDER:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.SOUNDER:
                     descVal = AppResources.sounders;
                     break;
-                case DeviceCommunicator.Utils.BaseType.CALLPOINT:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.CALLPOINT:
                     descVal = AppResources.callinputunit;
                     break;
-                case DeviceCommunicator.Utils.BaseType.MODULE:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MODULE:
                     descVal = AppResources.controlmodule;
                     break;
-                case DeviceCommunicator.Utils.BaseType.MONITOR:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MONITOR:
                     descVal = AppResources.zonemonitor;
                     break;
-                case DeviceCommunicator.Utils.BaseType.RELAY:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.RELAY:
                     descVal = AppResources.relay;
                     break;
-                case DeviceCommunicator.Utils.BaseType.BEAM:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.BEAM:
                     descVal = AppResources.faastltchanl;
                     break;
-                case DeviceCommunicator.Utils.BaseType.UNASSIGNED:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.UNASSIGNED:
                     descVal = "UNASSIGNED";
                     break;
             }

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using HydraCrossPlatform.ViewModels.UIModels;
 using System.Threading.Tasks;
-using TalsaVik;
-using WelnoTec;
+using Honeywell.EVVOTRO.Tools.Logger;
+using Honeywell.EVVOTRO.Tools.WelnoTec;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -7,19 +7,14 @@ using PCLStorage;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 using BraneRen;
-using DataAccess;
-using WelnoTec.Model;
-using TalsaVik.DependencyServices;
-using DeviceCommunicator.IODevice;
-using HydraCrossPlatform.Models;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.Views;
-using WelnoTec.Utils;
-using DeviceCommunicator.Request;
-using Zenrerio.Hydra.ExceptionHandling;
-using DeviceCommunicator.Algorithms;
-using HydraCrossPlatform.ViewModels.FireTrace;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
+using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 
 namespace HydraCrossPlatform.ViewModels
 {

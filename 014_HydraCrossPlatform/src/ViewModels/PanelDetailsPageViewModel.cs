@@ -3,21 +3,19 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using DataAccess;
-using DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.DependencyServices;
 using HydraCrossPlatform.Utils;
-using TalsaVik.DependencyServices;
-using DeviceCommunicator;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Xamarin.Forms;
-using HydraCrossPlatform.View;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using HydraCrossPlatform.CustomControls;
 using ICSharpCode.SharpZipLib.Zip;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -643,9 +641,9 @@ namespace HydraCrossPlatform.ViewModels
                 if (sender.Equals("TurnedOff"))
                 {
                     IsBusy = false;
-                    DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
-                    DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
-                    DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mCheckLevel3Request);
+                    Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                    Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                    Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mCheckLevel3Request);
                     DependencyService.Get<INativeSnackBarPopup>().ShowToast("Panel disconnected...");
                     if (PanelDetails != null)
                     {
@@ -709,19 +707,19 @@ namespace HydraCrossPlatform.ViewModels
             base.OnSleep();
             if (mSendCommissionRequest != 0)
             {
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mSendCommissionRequest);
                 mSendCommissionRequest = 0;
                 mbIsCommunicationInterrupted = true;
             }
             if (mReceiveCommissionRequest != 0)
             {
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mReceiveCommissionRequest);
                 mReceiveCommissionRequest = 0;
                 mbIsCommunicationInterrupted = true;
             }
             if (mGetEventsRequest != 0)
             {
-                DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetEventsRequest);
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.cancelCommand(mGetEventsRequest);
                 mGetEventsRequest = 0;
                 mbIsCommunicationInterrupted = true;
             }
@@ -730,7 +728,7 @@ namespace HydraCrossPlatform.ViewModels
         /// <summary>
         /// Method to get information from Device once device page is displayed
         /// </summary>
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
             // Only resets the add button to disabled when the page appears; nothing is awaited
             // here.

@@ -2,15 +2,11 @@ namespace HydraCrossPlatform.ViewModels
 {
     #region USING DIRECTIVES
     using HydraCrossPlatform.Controls;
-    using HydraCrossPlatform.Services.Navigation;
-    using HydraCrossPlatform.Services.Settings;
     using HydraCrossPlatform.ViewModels.UIModels;
-    using Interfaces.ConfigureAdvancedSettings;
-    using WelnoTec.Model.GeneralOptions;
-    using WelnoTec;
-    using WelnoTec.Model;
-    using WelnoTec.ModelInterface.Panel;
-    using WelnoTec.Utils;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
+    using Honeywell.EVVOTRO.Tools.WelnoTec;
+    using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+    using Honeywell.EVVOTRO.Tools.DataAccess;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -200,10 +196,10 @@ namespace HydraCrossPlatform.ViewModels
                                 timer.SelectedStartTimestr = item.StartTime.ToString();
                                 timer.EndTime = item.EndTime;
                                 timer.SelectedStopTimestr = item.EndTime.ToString();
-                                timer.Selecteddays = item.DaysTobeRepeated;
+                                timer.Selecteddays = item.RepeatDays;
                                 timer.SelectedRepeatMode = item.Repeatmode;
                                 timer.Repeatmode = item.Repeatmode;
-                                timer.DaysTobeRepeated = item.DaysTobeRepeated;
+                                timer.RepeatDays = item.RepeatDays;
                                 timer.StartTime = item.StartTime;
                                 timer.EndTime = item.EndTime;
                                 ListOfTimers.Add(timer);
@@ -1194,7 +1190,7 @@ namespace HydraCrossPlatform.ViewModels
                         timer.SelectedStartTimestr = item.StartTime.ToString();
                         timer.EndTime = item.EndTime;
                         timer.SelectedStopTimestr = item.EndTime.ToString();
-                        timer.Selecteddays = item.DaysTobeRepeated;
+                        timer.Selecteddays = item.RepeatDays;
                         timer.SelectedRepeatMode = item.Repeatmode;
                         timer.Repeatmode = item.Repeatmode;
                         timer.StartTime = item.StartTime;
@@ -1205,11 +1201,11 @@ namespace HydraCrossPlatform.ViewModels
                         // saved.
                         if (item.Repeatmode == RepeatMode.DaysOfWeek)
                         {
-                            timer.DaysTobeRepeated = item.DaysTobeRepeated;
+                            timer.RepeatDays = item.RepeatDays;
                         }
                         else
                         {
-                            timer.DaysTobeRepeated = string.Empty;
+                            timer.RepeatDays = string.Empty;
                         }
 
                         GeneralOptionSettings.ListofTimers.Add(timer);

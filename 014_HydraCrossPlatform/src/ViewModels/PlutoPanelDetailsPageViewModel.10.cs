@@ -1,7 +1,6 @@
 namespace HydraCrossPlatform.ViewModels
 {
     using Honeywell.EVVOTRO.Tools.DataAccess;
-    using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Model;
     using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
     using HydraCrossPlatform.ViewModels.PlutoViewModel.UIModels;
     using HydraCrossPlatform.ViewModels.UIModels;
@@ -12,8 +11,6 @@ namespace HydraCrossPlatform.ViewModels
     using System.Threading.Tasks;
     using System.Windows.Input;
     using HydraCrossPlatform.Utils;
-    using Plugin.Settings;
-    using Plugin.Settings.Abstractions;
     using Xamarin.Forms;
 
     /// <summary>

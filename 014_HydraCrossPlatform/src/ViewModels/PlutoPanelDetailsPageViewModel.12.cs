@@ -1,20 +1,15 @@
 using Acr.UserDialogs;
-using HydraCrossPlatform.Configurations;
-using HydraCrossPlatform.CustomControl;
 using HydraCrossPlatform.Helpers;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.DataAccess.DBException;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Manager;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.PlutoComlayer;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Constant;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using HydraCrossPlatform.Views;
 using Microsoft.AppCenter.Crashes;
@@ -285,7 +280,7 @@ namespace HydraCrossPlatform.ViewModels
         /// programming zone tab; any other value opens the device page. navigationData3, when
         /// given, is the connected device.
         /// </summary>
-        public async Task InitializeAsync(object navigationData1, object navigationData2, object navigationData3)
+        public override async Task InitializeAsync(object navigationData1, object navigationData2 = null, object navigationData3 = null)
         {
             try
             {

@@ -4,29 +4,20 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using HydraCrossPlatform.CustomCellContainer;
-using HydraCrossPlatform.CustomClasses;
 using HydraCrossPlatform.Helpers;
-using HydraCrossPlatform.Models;
 using Acr.UserDialogs;
-using HydraCrossPlatform.Resx;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Microsoft.AppCenter.Crashes;
 using WelnoTec = Honeywell.EVVOTRO.Tools.WelnoTec;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Honeywell.EVVOTRO.Tools.DataAccess.BaseModels;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.FileServices;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
-using static Honeywell.EVVOTRO.Tools.PlutoModels.DetectorModels;
 using HydraCrossPlatform.ViewModels.UIModels;
 using System.Collections.ObjectModel;
-using Honeywell.EVVOTRO.Tools.DataAccess.PlutoLogic;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
 using Honeywell.EVVOTRO.Tools.PlutoComlayer;
-using static Honeywell.EVVOTRO.Tools.PlutoModels.PanelDataModels;
-using HydraCrossPlatform.Utility;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -9,12 +9,10 @@ using Honeywell.EVVOTRO.Tools.Logger;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
-using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Exceptions.Model;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using HydraCrossPlatform.Common;
-using HydraCrossPlatform.Models;
 using HydraCrossPlatform.PopupControl;
 using HydraCrossPlatform.Services.Interfaces;
 using HydraCrossPlatform.Utils;
@@ -34,6 +32,7 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XamStorage = Xamarin.Essentials;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels
 {

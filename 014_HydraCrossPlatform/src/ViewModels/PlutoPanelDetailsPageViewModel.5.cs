@@ -1,9 +1,6 @@
 using Acr.UserDialogs;
 using HydraCrossPlatform.Common;
-using HydraCrossPlatform.Model;
-using HydraCrossPlatform.OmniBus;
 using HydraCrossPlatform.PopupControl;
-using HydraCrossPlatform.Service;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.Views;
@@ -18,7 +15,6 @@ using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
-using Plugin.Settings;
 using Plugin.StoreReview;
 using System;
 using System.Collections.Generic;
@@ -28,7 +24,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using XamStorage.Abstractions;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -8,7 +8,6 @@ using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIModels;
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.ExceptionHandling.Exception;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Honeywell.EVVOTRO.Tools.WelnoTec;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;

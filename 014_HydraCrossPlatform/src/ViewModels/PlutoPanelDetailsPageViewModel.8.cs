@@ -1,18 +1,10 @@
 using Acr.UserDialogs;
-using HydraCrossPlatform.HydraSettings;
-using HydraCrossPlatform.Interface;
-using HydraCrossPlatform.Resx;
-using HydraCrossPlatform.Themes;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIModels;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Comm_Objects;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.GSMCommands;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.USBCommands;
 using Honeywell.EVVOTRO.Tools.PlutoComlayer;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Comm_Objects;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
@@ -26,7 +18,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using static Xamarin.Forms.Device;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Enums;
 
 namespace HydraCrossPlatform.ViewModels
 {

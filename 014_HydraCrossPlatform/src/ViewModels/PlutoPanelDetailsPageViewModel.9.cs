@@ -12,8 +12,6 @@ using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using HydraCrossPlatform.Engine;
-using HydraCrossPlatform.Models;
 using HydraCrossPlatform.Services;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIModels;
@@ -22,8 +20,6 @@ using HydraCrossPlatform.Views;
 using Acr.UserDialogs;
 using HydraCrossPlatform;
 using System.Collections.ObjectModel;
-using Honeywell.EVVOTRO.Tools.PlutoModels.ExeEngine;
-using Honeywell.EVVOTRO.Tools.DataAccess.Engine;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -6,19 +6,15 @@ using System.Linq;
 using System.Threading.Tasks;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Plugin.Settings;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using System.Diagnostics;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Comm.Pluto.PlutoDevices;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Comm.Pluto.DataTypes;
 using System.Runtime.CompilerServices;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIModels;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Microsoft.AppCenter.Crashes;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Comm.Pluto.Payloads;
 
 namespace HydraCrossPlatform.ViewModels
 {
@@ -268,7 +264,7 @@ namespace HydraCrossPlatform.ViewModels
                 mbIsCommunicationInterrupted = false;
             }
         }
-        public async Task OnPageAppeared()
+        public override async Task OnPageAppeared()
         {
             AddButtonDisable = true;
             // The one-millisecond delay only makes the method await something; its real work is
@@ -359,31 +355,6 @@ namespace HydraCrossPlatform.ViewModels
             MessagingCenter.Unsubscribe<string>(this, "DevCheckFilter");
             MessagingCenter.Unsubscribe<LogicZoneDetailsPageViewModel, int>(this, "LogicZoneEdited");
             MessagingCenter.Unsubscribe<ProgrammableGroupsPageViewModel>(this, "FanControlEdited");
-        }
-
-        public override async Task InitializeAsync(object navigationData1, object navigationData2 = null, object navigationData3 = null)
-        {
-            try
-            {
-                // The load runs on the main thread because it fills bound collections; the
-                // completion source is set once LoadPanelDetails finishes.
-                var tcs = new TaskCompletionSource<object>();
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await LoadPanelDetails(navigationData1, navigationData2, navigationData3);
-                    tcs.SetResult(null);
-                });
-                // The task is discarded, so InitializeAsync returns without waiting for the load.
-                // Exceptions thrown inside the posted lambda are not caught by the catch below.
-                _ = tcs.Task;
-            }
-            catch (Exception ex)
-            {
-                await Task.Delay(1);
-                DependencyService.Get<ILogger>().Error("PanelDetailsPageViewModel", "InitializeAsync exception: " + ex.StackTrace);
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, null);
-                IsLoadingText = false;
-            }
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using HydraCrossPlatform.Interfaces;
 using HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,5 @@
-using HydraCrossPlatform.Views.Models;
-using Honeywell.EVVOTRO.Tools.DataAccess.DAO;
 using HydraCrossPlatform.Helpers;
 using Xamarin.Forms;
-using Honeywell.EVVOTRO.Tools.WelnoTec.Model.CommandModels;
-using Honeywell.EVVOTRO.Tools.DataAccess.Utils;
 
 namespace HydraCrossPlatform.ViewModels
 {

@@ -1,7 +1,7 @@
 #region Using Directives
 
-using DataAccess;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using HydraCrossPlatform.Common;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.ViewModels.UIModels;
@@ -12,7 +12,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using HydraCrossPlatform.Utils;
 using System;
 
@@ -523,7 +523,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             // Devices without zone details get a new model, so the assignments
                             // below never hit null.
-                            selectedZoneDevice.DeviceModel.ZoneDetails = new WelnoTec.Model.ZoneDetailsModel();
+                            selectedZoneDevice.DeviceModel.ZoneDetails = new Honeywell.EVVOTRO.Tools.WelnoTec.Model.ZoneDetailsModel();
                         }
                         
                         selectedZoneDevice.DeviceModel.ZoneDetails.ZoneDescription = SelectedZone.Description;

@@ -169,7 +169,7 @@ namespace HydraCrossPlatform.ViewModels
             IsValid = true;
             if (Validate(string.Empty))
             {
-                WelnoTec.Model.UserDetailsModel obj = new WelnoTec.Model.UserDetailsModel();
+                Honeywell.EVVOTRO.Tools.WelnoTec.Model.UserDetailsModel obj = new Honeywell.EVVOTRO.Tools.WelnoTec.Model.UserDetailsModel();
                 obj.UserName = UserName.Value;
                 obj.Designation = UserDesignation.Value;
                 obj.Organization = UserOrganization.Value;
@@ -183,12 +183,24 @@ namespace HydraCrossPlatform.ViewModels
                 catch { }
                 // Stored as UTC so the timestamp does not depend on the device's time zone.
                 obj.LastModifiedTimeStamp = DateTime.Now.ToUniversalTime();
-                DataAccess.DataPersistence.PersistenceInstance.PerformOperation<WelnoTec.Access.UserAccess.UserRegistrationAccess>(typeof(WelnoTec.Access.UserAccess.UserRegistrationAccess), DataAccess.BaseDataAccess.SAVE, obj);
+                Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence.HydraPersistenceInstance.PerformOperation<Honeywell.EVVOTRO.Tools.WelnoTec.Access.UserAccess.UserRegistrationAccess>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.UserAccess.UserRegistrationAccess), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, obj);
+                // The start reads "registered" from the Pluto user table, so the user is kept there
+                // too.
+                Honeywell.EVVOTRO.Tools.PlutoModels.Model.UserModel user = new Honeywell.EVVOTRO.Tools.PlutoModels.Model.UserModel();
+                user.UserName = obj.UserName;
+                user.Designation = obj.Designation;
+                user.Organization = obj.Organization;
+                user.EmailID = obj.EmailID;
+                user.MobileNo = UserMobileNumber.Value;
+                user.IsRegistered = true;
+                user.CreatedTimeStamp = obj.LastModifiedTimeStamp;
+                user.LastModifiedTimeStamp = obj.LastModifiedTimeStamp;
+                Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence.PersistenceInstance.PerformOperation<Honeywell.EVVOTRO.Tools.PlutoModels.Access.UserRegAccess>(typeof(Honeywell.EVVOTRO.Tools.PlutoModels.Access.UserRegAccess), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, user);
                 // Navigation is posted to the UI thread, so the toast below is shown before the
                 // page changes.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await NavigationService.NavigateToAsync(typeof(HomeViewModel));
+                    await NavigationService.NavigateToAsync(typeof(HomeProjectPanelViewModel));
                 });
                 DependencyService.Get<INativeSnackBarPopup>().ShowToast("Registration Successful !!!");
             }

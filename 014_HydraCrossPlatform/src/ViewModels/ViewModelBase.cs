@@ -21,6 +21,7 @@ namespace HydraCrossPlatform.ViewModels
         protected bool _isVisible = true;
         bool _isDiscovering;
         bool _isBusy;
+        bool _isLoadingText;
         string mainGridBackColor = "#F2F2F2";
         #endregion PrivateVariables
 
@@ -42,6 +43,11 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         /// <value><c>true</c> if is busy; otherwise, <c>false</c>.</value>
         public bool IsBusy { get { return _isBusy; } set { _isBusy = value; RaisePropertyChanged(() => IsBusy); } }
+
+        /// <summary>
+        /// Whether the page shows its loading text.
+        /// </summary>
+        public bool IsLoadingText { get { return _isLoadingText; } set { _isLoadingText = value; RaisePropertyChanged(() => IsLoadingText); } }
 
         public string MainGridBackColor {
             get { return mainGridBackColor; }
@@ -71,6 +77,14 @@ namespace HydraCrossPlatform.ViewModels
         {
             return Task.FromResult(false);
         }
+        /// <summary>
+        /// Called by the page each time it appears.
+        /// </summary>
+        public virtual Task OnPageAppeared()
+        {
+            return Task.FromResult(false);
+        }
+
         public virtual void OnStart()
         {
             IsVisible = true;

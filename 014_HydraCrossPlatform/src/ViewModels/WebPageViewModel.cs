@@ -151,7 +151,7 @@ namespace HydraCrossPlatform.ViewModels
                 NavigationService.NavigateToAsync<UserRegistrationPageViewModel>();
                 return;
             }
-            NavigationService.NavigateToAsync<HomeViewModel>();
+            NavigationService.NavigateToAsync<HomeProjectPanelViewModel>();
         }
 
         async void BackCommandAsync()

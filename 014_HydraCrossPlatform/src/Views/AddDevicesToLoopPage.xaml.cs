@@ -1,5 +1,3 @@
-using HydraCrossPlatform.Helpers.Interfaces;
-using HydraCrossPlatform.ZenrerioLogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

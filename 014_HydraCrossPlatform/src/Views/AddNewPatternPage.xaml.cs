@@ -3,8 +3,6 @@ namespace HydraCrossPlatform.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using HydraCrossPlatform.Helpers;
-    using HydraCrossPlatform.Models;
-    using HydraCrossPlatform.CommonServices;
 
     /// <summary>
     /// View to add new patterns

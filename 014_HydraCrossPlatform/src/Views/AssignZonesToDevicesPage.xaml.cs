@@ -1,6 +1,5 @@
 using HydraCrossPlatform.Behaviors;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.CustomInterfaces;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -240,8 +239,7 @@ namespace HydraCrossPlatform.Views
             };
             lstViewDeviceDetails.SetBinding(ListView.ItemsSourceProperty, "DeviceDetailList");
             lstViewDeviceDetails.SetBinding(ItemTappedCommandListView.ItemTappedCommandProperty, "ItemSelectedCommand");
-            var deviceDetailTemplate = new DeviceDetailTemplate { root = this };
-            lstViewDeviceDetails.ItemTemplate = new DataTemplate(deviceDetailTemplate.LoadDataTemplate);
+            lstViewDeviceDetails.ItemTemplate = new DataTemplate(LoadDataTemplate);
             AddToGrid(MainGrid, lstViewDeviceDetails, 3, 0, 1, 5);
 
             var bottomLine = new BoxView

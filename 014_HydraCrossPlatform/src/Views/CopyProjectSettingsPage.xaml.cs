@@ -3,11 +3,8 @@ using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using HydraCrossPlatform.Behaviors;
-using HydraCrossPlatform.Models;
-using Plugin.Settings.Abstractions;
-using Plugin.Settings;
 using HydraCrossPlatform.Controls;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 
 namespace HydraCrossPlatform.Views
 {

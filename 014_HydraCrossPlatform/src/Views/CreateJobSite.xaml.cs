@@ -1,7 +1,4 @@
-using ExceptionHandling;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Enum;
-using HydraCrossPlatform.Events;
 using HydraCrossPlatform.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

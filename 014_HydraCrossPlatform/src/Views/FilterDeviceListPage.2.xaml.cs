@@ -1,13 +1,7 @@
 using Xamarin.Forms;
-using ExceptionHandling;
-using ExceptionHandling.CrashReporting;
 using Plugin.Permissions.Abstractions;
 using Plugin.Permissions;
-using HydraCrossPlatform.Services.DataModel;
-using Microsoft.Practices.Unity;
 using HydraCrossPlatform.Services;
-using HydraCrossPlatform.Services.Std;
-using ExceptionHandling;
 using HydraCrossPlatform.Helpers;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.Controls;

@@ -1,15 +1,11 @@
 using HydraCrossPlatform.Controls;
 using Xamarin.Forms;
+using CheckBox = HydraCrossPlatform.Controls.CheckBox;
 
 namespace HydraCrossPlatform.Views
 {
     public partial class FilterDeviceListPage : CustomContentPage
     {
-        public FilterDeviceListPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateInputDeviceTypeTemplate()
         {
             // Each call of the factory builds a fresh grid, checkbox and label, so no control is

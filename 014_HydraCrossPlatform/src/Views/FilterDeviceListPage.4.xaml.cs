@@ -5,14 +5,8 @@ using CheckBox = HydraCrossPlatform.Controls.CheckBox;
 
 namespace HydraCrossPlatform.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterDeviceListPage : CustomContentPage
     {
-        public FilterDeviceListPage ()
-		{
-			InitializeComponent ();
-		}
-
         private ViewCell LoadByOutputDeviceTypeTemplate()
         {
             var byOutputDeviceTypeDetailsGrid = new Grid
@@ -61,21 +55,6 @@ namespace HydraCrossPlatform.Views
             byOutputDeviceTypeDetailsGrid.Children.Add(lblOutputDeviceTypeFilter);
 
             return new ViewCell { View = byOutputDeviceTypeDetailsGrid };
-        }
-
-        /// <summary>
-        /// Page resources are searched before application resources, so a page-level entry with the
-        /// same key wins. Returns null when the key is absent or the value is not a Style.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            object style;
-            if (Resources != null && Resources.TryGetValue(key, out style))
-                return style as Style;
-            if (Application.Current != null && Application.Current.Resources != null
-                && Application.Current.Resources.TryGetValue(key, out style))
-                return style as Style;
-            return null;
         }
     }
 }

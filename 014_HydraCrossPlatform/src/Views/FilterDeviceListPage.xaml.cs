@@ -1,17 +1,38 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using HydraCrossPlatform.ViewModel;
 using HydraCrossPlatform.Services;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.Behaviors;
-using TalsaVik;
+using Honeywell.EVVOTRO.Tools.Logger;
 
 namespace HydraCrossPlatform.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterDeviceListPage : CustomContentPage
     {
+        private Grid MainGrid;
+        private Grid Headergrid;
+        private AnimatedImageButton BtnClose;
+        private Image closeImage;
+        private Label lblHeader;
+        private Grid FilterActionGrid;
+        private Label lblNumberOfDevices;
+        private Button btnClear;
+        private ScrollView scrollViewFilterDetails;
+        private Grid FilterGrid;
+        private Grid hdrByConfigStatus;
+        private Label lblConfigStatusGroupText;
+        private ListView lstByConfigStatus;
+        private Grid hdrInputDeviceGroupText;
+        private Label lblInputDeviceGroupText;
+        private ListView lstByInputDeviceType;
+        private Grid hdrOutputDeviceGroupText;
+        private Label lblOutputDeviceGroupText;
+        private ListView lstByOutputDeviceType;
+        private Grid Footergrid;
+        private Button btnApply;
+
         /// <summary>
         /// Builds the whole layout in code; all bindings resolve against the BindingContext set
         /// later.
@@ -175,10 +196,7 @@ namespace HydraCrossPlatform.Views
             FilterGrid.Children.Add(hdrByConfigStatus);
 
             lstByConfigStatus = CreateFilterListView(1, "ByConfigStatusFilterList", "ByConfigStatusItemSelectedCommand");
-            var configStatusLoader = new ConfigStatusTemplateLoader { root = this };
-            var configStatusTemplate = new DataTemplate(configStatusLoader.LoadDataTemplate);
-            configStatusLoader.parentValues = new object[] { configStatusTemplate, lstByConfigStatus, FilterGrid, scrollViewFilterDetails, MainGrid, this };
-            lstByConfigStatus.ItemTemplate = configStatusTemplate;
+            lstByConfigStatus.ItemTemplate = new DataTemplate(CreateConfigStatusFilterCell);
             FilterGrid.Children.Add(lstByConfigStatus);
 
             // By input device type
@@ -188,10 +206,7 @@ namespace HydraCrossPlatform.Views
             FilterGrid.Children.Add(hdrInputDeviceGroupText);
 
             lstByInputDeviceType = CreateFilterListView(3, "ByInputDeviceTypeFilterList", "ByInputDeviceItemSelectedCommand");
-            var inputDeviceLoader = new InputDeviceTemplateLoader { root = this };
-            var inputDeviceTemplate = new DataTemplate(inputDeviceLoader.LoadDataTemplate);
-            inputDeviceLoader.parentValues = new object[] { inputDeviceTemplate, lstByInputDeviceType, FilterGrid, scrollViewFilterDetails, MainGrid, this };
-            lstByInputDeviceType.ItemTemplate = inputDeviceTemplate;
+            lstByInputDeviceType.ItemTemplate = CreateInputDeviceTypeTemplate();
             FilterGrid.Children.Add(lstByInputDeviceType);
 
             // By output device type
@@ -201,10 +216,7 @@ namespace HydraCrossPlatform.Views
             FilterGrid.Children.Add(hdrOutputDeviceGroupText);
 
             lstByOutputDeviceType = CreateFilterListView(5, "ByOutputDeviceTypeFilterList", "ByOutputDeviceItemSelectedCommand");
-            var outputDeviceLoader = new OutputDeviceTemplateLoader { root = this };
-            var outputDeviceTemplate = new DataTemplate(outputDeviceLoader.LoadDataTemplate);
-            outputDeviceLoader.parentValues = new object[] { outputDeviceTemplate, lstByOutputDeviceType, FilterGrid, scrollViewFilterDetails, MainGrid, this };
-            lstByOutputDeviceType.ItemTemplate = outputDeviceTemplate;
+            lstByOutputDeviceType.ItemTemplate = new DataTemplate(LoadByOutputDeviceTypeTemplate);
             FilterGrid.Children.Add(lstByOutputDeviceType);
 
             scrollViewFilterDetails.Content = FilterGrid;

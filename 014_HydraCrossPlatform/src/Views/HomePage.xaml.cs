@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using HydraCrossPlatform.ViewModel;
 using HydraCrossPlatform.Helpers;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Animations;
 
 namespace HydraCrossPlatform.Views
 {

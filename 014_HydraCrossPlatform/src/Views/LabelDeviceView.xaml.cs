@@ -1,6 +1,3 @@
-using HydraCrossPlatform.Models;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,19 +1,12 @@
 using Acr.UserDialogs;
-using HydraCrossPlatform.Models;
 using HydraCrossPlatform.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace HydraCrossPlatform.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ListOfPanelsPage : CustomContentPage
 	{
-		public ListOfPanelsPage ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Builds the row layout for the panel list: a 4x2 grid with 10-unit gutters, the icon in
 		/// the auto-width column and the name and address stacked in the star column.

@@ -7,7 +7,21 @@ namespace HydraCrossPlatform.Views {
     
     
     public partial class MoreDevicesPage : HydraCrossPlatform.Views.CustomContentPage {
-        
+        private Grid MainGrid;
+        private Grid Headergrid;
+        private AnimatedImageButton BtnClose;
+        private Label lblHeader;
+        private AnimatedImageButton Btnsearch;
+        private AnimatedImageButton btnDeviceFilter;
+        private Grid searchGrid;
+        private MyEntry entrySerach;
+        private AnimatedImageButton BtnClosesearch;
+        private Image closeBlackImage;
+        private Grid FilterGrid;
+        private Grid ListGrid;
+        private ListView lstDevices;
+        private Grid FooterGrid;
+
         /// <summary>
         /// Header and search bar share row 0; IsHeaderLayoutVisible and IsSearchLayoutVisible pick
         /// which one shows.

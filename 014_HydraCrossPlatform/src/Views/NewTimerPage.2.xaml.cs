@@ -1,10 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using HydraCrossPlatform.Commands;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.StaticHelpers;
-using Plugin.Settings;
 
 namespace HydraCrossPlatform.Views
 {

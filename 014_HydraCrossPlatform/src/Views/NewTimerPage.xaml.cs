@@ -425,11 +425,7 @@ namespace HydraCrossPlatform.Views
             lstCustomdays.SetBinding(ListView.ItemsSourceProperty, "ListOfCustomDays");
             lstCustomdays.SetBinding(ItemTappedCommandListView.ItemTappedCommandProperty, "ItemSelectedCommand");
 
-            var customDayTemplateLoader = new CustomDayTemplateLoader();
-            var customDayTemplate = new DataTemplate(customDayTemplateLoader.LoadDataTemplate);
-            customDayTemplateLoader.parentValues = new object[] { customDayTemplate, lstCustomdays, customDaysGrid, customDaysFrame, MainGrid, this };
-            customDayTemplateLoader.root = this;
-            lstCustomdays.ItemTemplate = customDayTemplate;
+            lstCustomdays.ItemTemplate = new DataTemplate(LoadCustomDayCell);
             customDaysGrid.Children.Add(lstCustomdays);
 
             btncancel = CreateDialogButton("cancel", "CancelDayCommand", 2);

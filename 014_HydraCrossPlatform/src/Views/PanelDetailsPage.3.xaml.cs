@@ -1,20 +1,12 @@
-using ExceptionHandling;
 using BraneRen;
-using TalsaVik;
+using Honeywell.EVVOTRO.Tools.Logger;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Microsoft.Practices.Unity;
 
 namespace HydraCrossPlatform.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PanelDetailsPage : CustomContentPage
 	{
-		public PanelDetailsPage ()
-		{
-			InitializeComponent ();
-		}
-
 		/// <summary>
 		/// Looks in the page's own resources first, then the application's, so a page-level entry
 		/// overrides an app-wide one with the same key; returns null when neither has the key.

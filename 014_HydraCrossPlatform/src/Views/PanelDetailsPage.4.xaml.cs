@@ -5,30 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace HydraCrossPlatform.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PanelDetailsPage : CustomContentPage
     {
-        public PanelDetailsPage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// The title view is cleared first so that each binding-context change swaps in the header
-        /// from the current view model.
-        /// </summary>
-        protected override void OnBindingContextChanged()
-        {
-            if (this.TitleView != null)
-                this.TitleView = null;
-
-            base.OnBindingContextChanged();
-
-            BindingContext = ViewModel;
-
-            TitleView = ViewModel.CompositeHeaderView;
-        }
-
         private ViewCell CreateZoneCell()
         {
             var grid = new Grid

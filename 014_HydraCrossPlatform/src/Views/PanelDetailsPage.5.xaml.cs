@@ -1,44 +1,10 @@
 using HydraCrossPlatform.Helpers;
-using HydraCrossPlatform.Services;
 using Xamarin.Forms;
-using IDialogService = HydraCrossPlatform.Services.IDialogService;
 
 namespace HydraCrossPlatform.Views
 {
     public partial class PanelDetailsPage : CustomContentPage
     {
-        public PanelDetailsPage()
-        {
-            InitializeComponent();
-            ResultsLayout.IsVisible = false;
-        }
-
-        protected override void LoadResources()
-        {
-            // Only fills in a default title, so a title set before loading is kept.
-            if (string.IsNullOrEmpty(Title))
-                Title = "Load Panel";
-            base.LoadResources();
-            this.BackgroundColor = BrushHelper.PageBackgroundColor;
-            this.RightButton.Source = "result_ico.png";
-            this.RightButton.Command = new Command(() =>
-            {
-                // Without test results the button stays active; it shows a message instead of
-                // opening an empty results page.
-                if (ViewModel.Res == null)
-                {
-                    ViewModel.ShowMessageCommand.Execute("No test results available");
-                    return;
-                }
-
-                // The results are handed over through the shared ITestResultService before
-                // navigating, because TestResultsPage is created with no arguments; this
-                // assignment must come first.
-                DependencyService.Get<ITestResultService>().TestResult = ViewModel.Res;
-                Navigation.PushAsync(new TestResultsPage(), true);
-            });
-        }
-
         private ViewCell CreatePatternCell()
         {
             var grid = new Grid
@@ -84,18 +50,6 @@ namespace HydraCrossPlatform.Views
             grid.Children.Add(deviceCountLabel);
 
             return new ViewCell { View = grid };
-        }
-
-        private Style FindStyle(string key)
-        {
-            object value;
-            // The page's own resources are checked first, so a page-level style overrides the
-            // application style with the same key.
-            if (Resources != null && Resources.TryGetValue(key, out value))
-                return (Style)value;
-            // The cast and the indexer give no fallback, so a missing key fails here rather than
-            // returning null.
-            return (Style)Application.Current.Resources[key];
         }
     }
 }

@@ -8,7 +8,7 @@ namespace HydraCrossPlatform.Views
         /// Load DataTemplate method to use programatic initialization.
         /// </summary>
         /// <returns> ViewCell object. </returns>
-        private object LoadDataTemplate()
+        private object LoadPatternModeDataTemplate()
         {
             // Builds a fresh cell each call, so every row gets its own controls and bindings; the
             // fixed 75 height must fit the 15 spacer, both Auto rows and the 2 divider.

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace HydraCrossPlatform.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PanelDetailsPage : CustomContentPage
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Resources;
 using HydraCrossPlatform.Views;
 namespace HydraCrossPlatform.Views
 {

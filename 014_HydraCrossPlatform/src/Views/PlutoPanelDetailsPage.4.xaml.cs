@@ -1,12 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Resx;
 using HydraCrossPlatform.ViewModels;
 
 namespace HydraCrossPlatform.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PlutoPanelDetailsPage : CustomContentPage
     {
         private const string DeviceLabelStyleKey = "LightAndLargeLabelStyle";

@@ -124,19 +124,5 @@ namespace HydraCrossPlatform.Views
             cell.View = grid;
             return cell;
         }
-
-        /// <summary>
-        /// Page resources take precedence over application resources for the same key.
-        /// </summary>
-        private Style FindStyle(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return (Style)value;
-            }
-            // Throws KeyNotFoundException if neither dictionary has the key, and
-            // InvalidCastException if the found value is not a Style.
-            return (Style)Application.Current.Resources[key];
-        }
     }
 }

@@ -2,14 +2,12 @@ using Honeywell.EVVOTRO.Tools.Logger;
 using HydraCrossPlatform.Behaviors;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.ViewModels;
-using Plugin.Settings.Abstractions;
 using Plugin.StoreReview;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XamStorage;
 namespace HydraCrossPlatform.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PlutoPanelDetailsPage : CustomContentPage
 	{
 		/// <summary>

@@ -1,6 +1,4 @@
-using Honeywell.Firelink.Helpers;
 using HydraCrossPlatform.Helpers;
-using PlutoDataAccess;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,10 +3,7 @@ using Xamarin.Forms.Xaml;
 using HydraCrossPlatform.ViewModels;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
-using HydraCrossPlatform.Models;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Model;
-using Honeywell.EVVOTRO.Tools.ExceptionHandling.Exceptions;
 
 namespace HydraCrossPlatform.Views
 {

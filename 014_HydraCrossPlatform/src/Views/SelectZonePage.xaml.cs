@@ -1,12 +1,9 @@
 using System;
 using System.Diagnostics;
-using HydraCrossPlatform.DataAreaModel;
 using Xamarin.Forms;
 using Acr.UserDialogs;
-using HydraCrossPlatform.CentralAreaModel;
 using HydraCrossPlatform.Controls;
-using ExceptionHandling.HydraExceptions;
-using DataAccess;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 
 namespace HydraCrossPlatform.Views
 {
@@ -17,22 +14,7 @@ namespace HydraCrossPlatform.Views
         /// </summary>
         public SelectZonePage()
         {
-            try
-            {
-                InitializeComponent();
-                BindingContext = new SelectZoneModel();
-                ConstantUtil.NavigationCurrentPage.LoadNavigationBarIcons(EnumManager.Pages.SelectZonePage);
-            }
-            catch (HydraCrossPlatformExceptions hcpException)
-            {
-                Debug.WriteLine(LoggerConstant.ExceptionPopUpwindow + hcpException.StackTrace);
-                // Clears any loading indicator left open before the error handler navigates.
-                UserDialogs.Instance.HideLoading();
-                // The handler is queued on the main thread because it is asynchronous and cannot
-                // be awaited inside a constructor.
-                Device.BeginInvokeOnMainThread(async () =>
-                    await ExceptionHandlingClass.Instance.OnNavigation(this, hcpException));
-            }
+            InitializeComponent();
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using TalsaVik.DependencyServices;
+using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using System.Linq.Expressions;
 using System.Reflection;
 using Xamarin.Forms;

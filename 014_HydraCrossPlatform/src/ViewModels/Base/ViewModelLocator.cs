@@ -15,7 +15,7 @@ namespace HydraCrossPlatform.ViewModels.Base {
             get { return _instance; }
         }
 
-        readonly Microsoft.Practices.Unity.IUnityContainer _unityContainer;
+        readonly Unity.IUnityContainer _unityContainer;
         Dictionary<Type, Type> _container = new Dictionary<Type, Type>();
         Dictionary<Type, object> _instanceContainer = new Dictionary<Type, object>();
 
@@ -55,7 +55,7 @@ namespace HydraCrossPlatform.ViewModels.Base {
                 Register<ViewModels.HelpPageViewModel>();
                 Register<ViewModels.ContactUsPageViewModel>();
             } catch (Exception exception) {
-                Xamarin.Forms.DependencyService.Get<TalsaVik.DependencyServices.ILogger>().Error("ViewModelLocator", "ViewModelLocator exception: " + exception.StackTrace);
+                Xamarin.Forms.DependencyService.Get<Honeywell.EVVOTRO.Tools.Logger.DependencyServices.ILogger>().Error("ViewModelLocator", "ViewModelLocator exception: " + exception.StackTrace);
             }
         }
 

@@ -1,5 +1,5 @@
-using WelnoTec.Model;
-using WelnoTec.Utils;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -56,7 +56,7 @@ namespace HydraCrossPlatform.ViewModels.UIModels
 
         RepeatMode selectedRepeatMode = RepeatMode.NONE;
         /// <summary>
-        /// Also writes Repeatmode and DaysTobeRepeated on the base model. For SEVERALDAYS the
+        /// Also writes Repeatmode and RepeatDays on the base model. For SEVERALDAYS the
         /// display text and days both come from Selecteddays, so set Selecteddays first; other
         /// modes show the enum name and clear the days.
         /// </summary>
@@ -68,10 +68,10 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                 Repeatmode = value;
                 if (value == RepeatMode.SEVERALDAYS) {
                     SelectedRepeatModestr = Selecteddays;
-                    DaysTobeRepeated = SelectedRepeatModestr;
+                    RepeatDays = SelectedRepeatModestr;
                 } else {
                     SelectedRepeatModestr = Convert.ToString(value);
-                    DaysTobeRepeated = string.Empty;
+                    RepeatDays = string.Empty;
                 }
                 OnPropertyChanged("SelectedRepeatMode");
             }

@@ -2,12 +2,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using DataAccess;
-using DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using HydraCrossPlatform.Utils;
-using WelnoTec.Model; 
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model; 
 using Xamarin.Forms;
-using WelnoTec.Utils;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
 {

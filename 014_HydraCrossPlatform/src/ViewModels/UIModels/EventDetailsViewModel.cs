@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using WelnoTec.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
 {

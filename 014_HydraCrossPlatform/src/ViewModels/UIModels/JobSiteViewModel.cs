@@ -2,8 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
 {

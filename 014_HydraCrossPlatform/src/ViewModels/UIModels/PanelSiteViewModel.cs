@@ -3,8 +3,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using HydraCrossPlatform.StringResources;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
 {

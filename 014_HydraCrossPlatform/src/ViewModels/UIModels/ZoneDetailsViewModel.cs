@@ -2,7 +2,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using HydraCrossPlatform.Utils;
-using WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
 {
@@ -173,6 +174,196 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                 this.OnPropertyChanged("DeviceCount");
             }
         }
+
+        #region Programmable zone selection
+
+        /// <summary>
+        /// The Pluto zone this row shows on the programmable zone screens.
+        /// </summary>
+        private ZoneModel zoneDetailsPlutoModel;
+        public ZoneModel ZoneDetailsPlutoModel
+        {
+            get { return this.zoneDetailsPlutoModel; }
+            set
+            {
+                this.zoneDetailsPlutoModel = value;
+                this.OnPropertyChanged("ZoneDetailsPlutoModel");
+            }
+        }
+
+        /// <summary>
+        /// Which programmable zone types (on, off, pulse, delay, coincidence, coincidence x3) can be
+        /// picked for this zone and which are picked.
+        /// </summary>
+        private bool isZoneSelected;
+        public bool IsZoneSelected
+        {
+            get { return this.isZoneSelected; }
+            set
+            {
+                this.isZoneSelected = value;
+                this.OnPropertyChanged("IsZoneSelected");
+            }
+        }
+
+        private bool isZoneSelectedEnabled;
+        public bool IsZoneSelectedEnabled
+        {
+            get { return this.isZoneSelectedEnabled; }
+            set
+            {
+                this.isZoneSelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneSelectedEnabled");
+            }
+        }
+
+        private bool isZoneONSelectedEnabled;
+        public bool IsZoneONSelectedEnabled
+        {
+            get { return this.isZoneONSelectedEnabled; }
+            set
+            {
+                this.isZoneONSelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneONSelectedEnabled");
+            }
+        }
+
+        private bool isZoneOffSelectedEnabled;
+        public bool IsZoneOffSelectedEnabled
+        {
+            get { return this.isZoneOffSelectedEnabled; }
+            set
+            {
+                this.isZoneOffSelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneOffSelectedEnabled");
+            }
+        }
+
+        private bool isZonePulseSelectedEnabled;
+        public bool IsZonePulseSelectedEnabled
+        {
+            get { return this.isZonePulseSelectedEnabled; }
+            set
+            {
+                this.isZonePulseSelectedEnabled = value;
+                this.OnPropertyChanged("IsZonePulseSelectedEnabled");
+            }
+        }
+
+        private bool isZoneDelaySelectedEnabled;
+        public bool IsZoneDelaySelectedEnabled
+        {
+            get { return this.isZoneDelaySelectedEnabled; }
+            set
+            {
+                this.isZoneDelaySelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneDelaySelectedEnabled");
+            }
+        }
+
+        private bool isZoneCoincSelectedEnabled;
+        public bool IsZoneCoincSelectedEnabled
+        {
+            get { return this.isZoneCoincSelectedEnabled; }
+            set
+            {
+                this.isZoneCoincSelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneCoincSelectedEnabled");
+            }
+        }
+
+        private bool isZoneCoincx3SelectedEnabled;
+        public bool IsZoneCoincx3SelectedEnabled
+        {
+            get { return this.isZoneCoincx3SelectedEnabled; }
+            set
+            {
+                this.isZoneCoincx3SelectedEnabled = value;
+                this.OnPropertyChanged("IsZoneCoincx3SelectedEnabled");
+            }
+        }
+
+        private bool isZonePulseSelectionAvailable;
+        public bool IsZonePulseSelectionAvailable
+        {
+            get { return this.isZonePulseSelectionAvailable; }
+            set
+            {
+                this.isZonePulseSelectionAvailable = value;
+                this.OnPropertyChanged("IsZonePulseSelectionAvailable");
+            }
+        }
+
+        private bool isZoneCoincSelectionAvailable;
+        public bool IsZoneCoincSelectionAvailable
+        {
+            get { return this.isZoneCoincSelectionAvailable; }
+            set
+            {
+                this.isZoneCoincSelectionAvailable = value;
+                this.OnPropertyChanged("IsZoneCoincSelectionAvailable");
+            }
+        }
+
+        /// <summary>
+        /// Text colours of the on, pulse, delay, coincidence and coincidence x3 labels.
+        /// </summary>
+        private string textColor01;
+        public string TextColor01
+        {
+            get { return this.textColor01; }
+            set
+            {
+                this.textColor01 = value;
+                this.OnPropertyChanged("TextColor01");
+            }
+        }
+
+        private string textColor02;
+        public string TextColor02
+        {
+            get { return this.textColor02; }
+            set
+            {
+                this.textColor02 = value;
+                this.OnPropertyChanged("TextColor02");
+            }
+        }
+
+        private string textColor03;
+        public string TextColor03
+        {
+            get { return this.textColor03; }
+            set
+            {
+                this.textColor03 = value;
+                this.OnPropertyChanged("TextColor03");
+            }
+        }
+
+        private string textColor04;
+        public string TextColor04
+        {
+            get { return this.textColor04; }
+            set
+            {
+                this.textColor04 = value;
+                this.OnPropertyChanged("TextColor04");
+            }
+        }
+
+        private string textColor05;
+        public string TextColor05
+        {
+            get { return this.textColor05; }
+            set
+            {
+                this.textColor05 = value;
+                this.OnPropertyChanged("TextColor05");
+            }
+        }
+
+        #endregion
         #endregion Public Properties
 
         #region INPC Pattern

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.ExceptionHandling.AppCenterCrashHandling;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;

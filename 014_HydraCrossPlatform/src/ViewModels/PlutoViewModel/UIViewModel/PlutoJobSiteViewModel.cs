@@ -1,12 +1,8 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Honeywell.EVVOTRO.Tools.ExceptionHandling.AppCenterCrashHandling;
 using Honeywell.EVVOTRO.Tools.Logger;
-using Honeywell.EVVOTRO.Tools.PlutoComlayer.Comlayer;
-using Honeywell.EVVOTRO.Tools.PlutoModels.ComStructs;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
-using Honeywell.EVVOTRO.Tools.PlutoModels.UIModels;
 using Xamarin.Forms;
 
 namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel

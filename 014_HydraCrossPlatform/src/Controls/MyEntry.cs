@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace HydraCrossPlatform.Controls
+{
+    /// <summary>
+    /// The app's text entry.
+    /// </summary>
+    public class MyEntry : Entry
+    {
+    }
+}
