@@ -38,7 +38,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.DependencyService
                                     // Returning here skips the break and the null return below, so
                                     // error stays null.
                                     return new Communicator.Bluetooth.CommandImplementor.DiscoverBluetoothDevices();
-                                case CommunicationMedium.WIFI:
+                                case CommunicationMedium.WiFi:
                                     // These cases each set the same error as default and are kept
                                     // separate per medium. The message has no space before "is",
                                     // so it reads, for example, "CommunicationMedium WIFIis not
@@ -85,7 +85,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.DependencyService
                                     // The fully qualified name resolves to a different namespace
                                     // than the discovery and pairing handlers.
                                     return new Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth.CommandImplementor.ConnectDevice();
-                                case CommunicationMedium.WIFI:
+                                case CommunicationMedium.WiFi:
                                     error = new Error { ErrorCode = ErrorCode.NOT_SUPPORTED, Data = new Exception("CommunicationMedium " + communicationMedium.ToString() + "is not yet supported!") };
                                     break;
                                 case CommunicationMedium.USB_OTG:
@@ -125,7 +125,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.DependencyService
                                     // since it is resolved outside the Droid Communicator
                                     // namespace.
                                     return new Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth.CommandImplementor.DisconnectDevice();
-                                case CommunicationMedium.WIFI:
+                                case CommunicationMedium.WiFi:
                                     error = new Error { ErrorCode = ErrorCode.NOT_SUPPORTED, Data = new Exception("CommunicationMedium " + communicationMedium.ToString() + "is not yet supported!") };
                                     break;
                                 case CommunicationMedium.USB_OTG:
@@ -162,7 +162,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.DependencyService
                             {
                                 case CommunicationMedium.BLUETOOTH:
                                     return new Communicator.Bluetooth.CommandImplementor.PairBluetoothDevice();
-                                case CommunicationMedium.WIFI:
+                                case CommunicationMedium.WiFi:
                                     error = new Error { ErrorCode = ErrorCode.NOT_SUPPORTED, Data = new Exception("CommunicationMedium " + communicationMedium.ToString() + "is not yet supported!") };
                                     break;
                                 case CommunicationMedium.USB_OTG:

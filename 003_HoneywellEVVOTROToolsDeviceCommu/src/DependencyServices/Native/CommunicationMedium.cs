@@ -11,6 +11,9 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native
         BLE = 01,
         WiFi,
         USB,
-        SERIAL
+        SERIAL,
+        USB_OTG,
+        CELLULAR,
+        FILE
     }
 }

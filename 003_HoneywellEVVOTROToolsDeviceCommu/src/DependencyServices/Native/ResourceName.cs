@@ -13,6 +13,8 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native{
         APPLICATION_FOLDER_PATH =07,
 		APPLICATION_DATA_FILDER_PATH=08,
 		EXTERNAL_DRIVE_PATH=09,
-        APPLICATION_NAME=10
+        APPLICATION_NAME=10,
+		Activity,
+		AndroidFilePath
 	}
 }

@@ -18,29 +18,29 @@ namespace Honeywell.EVVOTRO.Tools.Logger.Droid.DependencyServices
         {
             switch (level)
             {
-                case LogLevel.Trace:
-                    // Trace is written at Assert priority, the highest Android log level.
-                    Android.Util.Log.WriteLine(LogPriority.Assert, tag, message);
+                case LogLevel.ASSERT:
+                    // ASSERT is written at Assert priority, the highest Android log level.
+                    global::Android.Util.Log.WriteLine(LogPriority.Assert, tag, message);
                     break;
-                case LogLevel.Debug:
-                    Android.Util.Log.Debug(tag, message);
+                case LogLevel.DEBUG:
+                    global::Android.Util.Log.Debug(tag, message);
                     break;
-                case LogLevel.Error:
+                case LogLevel.ERROR:
                     // The exception is passed only when present, so its stack trace lands in the
                     // log.
                     if(exception == null)
-                        Android.Util.Log.Error(tag, message);
+                        global::Android.Util.Log.Error(tag, message);
                     else
-                        Android.Util.Log.Error(tag, message, exception);
+                        global::Android.Util.Log.Error(tag, message, exception);
                     break;
-                case LogLevel.Information:
-                    Android.Util.Log.Info(tag, message);
+                case LogLevel.INFO:
+                    global::Android.Util.Log.Info(tag, message);
                     break;
-                case LogLevel.Verbose:
-                    Android.Util.Log.Verbose(tag, message);
+                case LogLevel.VERBOSE:
+                    global::Android.Util.Log.Verbose(tag, message);
                     break;
-                case LogLevel.Warning:
-                    Android.Util.Log.Warn(tag, message);
+                case LogLevel.WARN:
+                    global::Android.Util.Log.Warn(tag, message);
                     break;
             }
         }
@@ -79,7 +79,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger.Droid.DependencyServices
         public void StartBackgroundService()
         {
             // Starting an already running service only delivers another start command to it.
-            Android.App.Application.Context.StartService(new Android.Content.Intent(Android.App.Application.Context, typeof(LoggerService)));
+            global::Android.App.Application.Context.StartService(new global::Android.Content.Intent(global::Android.App.Application.Context, typeof(LoggerService)));
         }
     }
 }

@@ -9,8 +9,6 @@ using Android.Content;
 using Android.OS;
 using Android.Runtime;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.HoneywellApi.ReadingBlocks.Parsers;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.HoneywellApi.ReadingBlocks.Validators;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
@@ -22,6 +20,7 @@ using Object = Java.Lang.Object;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth
 {
+    using DependencyService = Xamarin.Forms.DependencyService;
     /// <summary>
     /// Bound service driven through a Messenger: callers send INITIALIZE, CONNECT_TO_DEVICE or SEND
     /// and each request is answered through the ResultReceiver passed in the bind intent.

@@ -14,11 +14,10 @@ using JavaLangClass = Java.Lang.Class;
 using JavaLangReflect_Method = Java.Lang.Reflect.Method;
 using JavaLangObject = Java.Lang.Object;
 using Android.Runtime;
-using Java.Interop;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Helpers;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth
 {
+    using DependencyService = Xamarin.Forms.DependencyService;
     /// <summary>
     /// Client-side device that starts and binds BluetoothCommService and then blocks on the shared
     /// monitor until the connect result is signalled.

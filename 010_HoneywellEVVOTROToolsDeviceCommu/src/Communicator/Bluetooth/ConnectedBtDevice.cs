@@ -450,7 +450,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         private void resetResendTimer()
         {
             //Stop read time listener to make write to stream only one time until data is read
-            ((BaseTimer)mReadTimer).Stop();
+            mReadTimer.Stop();
 
             // Restores the full retry budget for the next packet.
             mReadTimer.setRetryCount(RetryCount);

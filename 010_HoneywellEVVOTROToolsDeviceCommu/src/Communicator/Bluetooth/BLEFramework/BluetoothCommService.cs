@@ -11,7 +11,6 @@ using Com.Honeywell.Mobile.Android.Ble.Helper;
 using Com.Honeywell.Mobile.Android.Ble.Listener;
 using Com.Honeywell.Mobile.Android.Ble.Scanner;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth;
-using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth.AndroidBLE;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Java.Util.Concurrent.Atomic;
@@ -19,6 +18,7 @@ using Xamarin.Forms;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth.BLEFramework
 {
+    using DependencyService = Xamarin.Forms.DependencyService;
     [Service(Name = "com.honeywell.bcs.bacshark.BluetoothCommService")]
     public class BluetoothCommService : Service
     {

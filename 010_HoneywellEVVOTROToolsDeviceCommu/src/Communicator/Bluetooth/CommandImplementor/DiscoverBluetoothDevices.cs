@@ -12,6 +12,7 @@ using Xamarin.Forms;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth.CommandImplementor
 {
+    using DependencyService = Xamarin.Forms.DependencyService;
     /// <summary>
     /// This command class will do discover task.
     /// </summary>
@@ -79,7 +80,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
             // The receivers need a live Activity. If it cannot be obtained, error is set and the
             // scan is skipped.
-            Activity currActivity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.ACTIVITY, out error);
+            Activity currActivity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.Activity, out error);
 
             if (error == null)
             {

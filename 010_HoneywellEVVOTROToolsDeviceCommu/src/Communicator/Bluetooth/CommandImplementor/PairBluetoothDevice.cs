@@ -13,6 +13,7 @@ using Xamarin.Forms;
 
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth.CommandImplementor
 {
+    using DependencyService = Xamarin.Forms.DependencyService;
     /// <summary>
     /// Bonds with the chosen device and waits until Android reports it bonded, failed or cancelled.
     /// </summary>
@@ -54,7 +55,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
             IList<IConnectedDevice> connectedDeviceList = new List<IConnectedDevice>();
 
-            Activity currActivity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.ACTIVITY, out error);
+            Activity currActivity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.Activity, out error);
 
             if (error == null)
             {
