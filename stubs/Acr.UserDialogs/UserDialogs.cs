@@ -160,6 +160,16 @@ namespace Acr.UserDialogs
         public PromptConfig SetInputMode(InputType inputType) { InputType = inputType; return this; }
     }
 
+    public class ToastConfig
+    {
+        public ToastConfig(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; set; }
+    }
+
     public class DisposableAction : IDisposable
     {
         readonly Action action;
@@ -178,6 +188,8 @@ namespace Acr.UserDialogs
     public interface IUserDialogs
     {
         IDisposable Toast(string title, TimeSpan? dismissTimer = null);
+
+        IDisposable Toast(ToastConfig config);
 
         IDisposable ActionSheet(ActionSheetConfig config);
 
@@ -236,6 +248,8 @@ namespace Acr.UserDialogs
             activity.RunOnUiThread(() => Android.Widget.Toast.MakeText(activity, title, ToastLength.Long).Show());
             return new DisposableAction(() => { });
         }
+
+        public IDisposable Toast(ToastConfig config) => Toast(config.Message);
 
         public IDisposable ActionSheet(ActionSheetConfig config)
         {
