@@ -365,6 +365,14 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
         private void startWriteThread()
         {
+            // The worker loops only while this flag is true and the queue exists, so both are set
+            // before it starts.
+            writeLock.Set(true);
+            if (mTxDataQueue == null)
+                mTxDataQueue = new ConcurrentQueue<byte>();
+            if (mRxDataQueue == null)
+                mRxDataQueue = new ConcurrentQueue<byte>();
+
             // Only one writer thread exists. Repeated calls, from both OnBleConnected and
             // OnMtuChanged, reuse it and only re-arm the flag and the queues.
             if (mWriteThread == null)
@@ -373,14 +381,6 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                     {Name = "BluetoothWriteThread"};
                 mWriteThread.Start();
             }
-
-            // The worker loops only while this flag is true. It is set after Start, and the worker
-            // exits at once if it runs before the flag is set.
-            writeLock.Set(true);
-            if (mTxDataQueue == null)
-                mTxDataQueue = new ConcurrentQueue<byte>();
-            if (mRxDataQueue == null)
-                mRxDataQueue = new ConcurrentQueue<byte>();
         }
 
         private void stopWriteThread()
