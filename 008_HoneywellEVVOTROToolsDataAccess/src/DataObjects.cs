@@ -42,7 +42,12 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         MonitoredInput1,
 
         [MyDescription(Text = "Monitored Input 2")]
-        MonitoredInput2
+        MonitoredInput2,
+        /// <summary>
+        /// Inputs the Pluto screens name for other panel models.
+        /// </summary>
+        I4,
+        ReQRemove
     }
 
     /// <summary>
@@ -77,6 +82,27 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
 
         [MyDescription(Text = "Fire")]
         Fire,
+
+        /// <summary>
+        /// Actions the Pluto onboard input screen offers and saves.
+        /// </summary>
+        [MyDescription(Text = "Silence")]
+        Silence,
+
+        [MyDescription(Text = "Evacuation")]
+        Evacuation,
+
+        [MyDescription(Text = "Bridge")]
+        Bridge,
+
+        [MyDescription(Text = "Fault")]
+        Fault,
+
+        [MyDescription(Text = "Fire Trip Latching")]
+        Fire_Trip_Latching,
+
+        [MyDescription(Text = "Isolated Read Only")]
+        Isolated_Read_Only,
     }
 
     /// <summary>
@@ -116,6 +142,10 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         Module = 0,
         OnBoard,
         Relay,
+        /// <summary>
+        /// The default mapping the panel tests give onboard outputs and relay modules.
+        /// </summary>
+        OpenCollector,
     }
 
     /// <summary>
@@ -291,7 +321,28 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         SmartXAUS,
 
         [MyDescription(Text = "FireConnex SMX-AUS")]
-        SmartXFireConnexAUS
+        SmartXFireConnexAUS,
+
+        /// <summary>
+        /// Variants the app's screens test for that no Pluto panel reports (other panel models).
+        /// </summary>
+        CLXL,
+        HIS10,
+        HIS4,
+        HIST2,
+        HISX2,
+        FourLoop,
+        FourLoopPlus,
+        General,
+        GeneralPlus,
+        VOne,
+        VOne4Loop,
+        HCP300S,
+        MCP300S,
+        HOT300SA,
+        HOT300SB,
+        MXPTM_PLUS_PANEL,
+        MXPTS_PLUS_PANEL
     }
 
     /// <summary>
@@ -342,7 +393,12 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         SmartXEN,
 
         [StringValue("SmartX-(AUS)")]
-        SmartXAUS
+        SmartXAUS,
+
+        /// <summary>
+        /// Named by the home page when it loads the panel list.
+        /// </summary>
+        PanelTypeA512
     }
 
     /// <summary>
@@ -381,6 +437,19 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         Estonian = 91,
         Lithuanian = 92,
         Indonesian = 93,
+        /// <summary>
+        /// Further languages the panel settings page offers.
+        /// </summary>
+        Chinese = 94,
+        Finnish = 95,
+        Japanese = 96,
+        Arabic = 97,
+        Farsi = 98,
+        Hebrew = 99,
+        Urdu = 100,
+        Vietnamese = 101,
+        Macedonian = 102,
+        Serbian = 103,
     }
 
     /// <summary>
@@ -859,6 +928,13 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         HL_EV_CODE_FAN_RUNNING1,
         HL_EV_CODE_FAN_RUNNING2,
         /// <summary>
+        /// Codes the Pluto event list picks out for its icons and zone text.
+        /// </summary>
+        Fault_Aux_Switch,
+        Soundersetdevicesetzone,
+        Soundersetdeviceresetzone,
+        Panel_Current_Logic_Zone_Event,
+        /// <summary>
         /// Keep this member last. Its value is the count of Pluto event codes, which is larger than
         /// HistoryLogEventCode.MAX_EVENTS.
         /// </summary>
@@ -899,6 +975,11 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         ev_cat_OUTPUT_ACTIVE,
         ev_cat_SUPERVISORY,
         ev_cat_FAULT_RETURN,
+        /// <summary>
+        /// Categories the Pluto event list gives their own icons.
+        /// </summary>
+        System,
+        Signals,
     }
 
     /// <summary>

@@ -266,6 +266,14 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         }
 
         /// <summary>
+        /// The same operation for callers that name no model type; T is not used by the lookup.
+        /// </summary>
+        public object PerformOperation(Type dataAccess, string method, params object[] Data)
+        {
+            return PerformOperation<object>(dataAccess, method, Data);
+        }
+
+        /// <summary>
         /// Compares only row counts: if the counts match the table is kept even when the contents
         /// differ, otherwise every row is replaced.
         /// </summary>

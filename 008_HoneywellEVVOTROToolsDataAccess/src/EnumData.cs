@@ -147,6 +147,11 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
     public enum StageVales
     {
         Alert_Alarm = 0,
-        Alarm_Alert
+        Alarm_Alert,
+        /// <summary>
+        /// The panel settings page shows the stage flag as Monitor (false) or Control (true).
+        /// </summary>
+        Monitor,
+        Control
     }
 }

@@ -45,6 +45,10 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         InputModules,
         OutputModules,
         IOModules,
+        /// <summary>
+        /// Named by the Hydra screens: a zone monitor keeps its pattern number.
+        /// </summary>
+        ZoneMonitor,
     }
 
     public enum Baudrate
@@ -79,6 +83,13 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         Supervisory,
         [MyDescription(Text = "Ext PSU fault")]
         External_PSU_Fault,
+        /// <summary>
+        /// Actions the Hydra output list and the Pluto fan groups set.
+        /// </summary>
+        Pre_Evac,
+        Evac,
+        FanControl,
+        FanStatus,
     }
 
     public enum DeviceCategory
@@ -203,7 +214,16 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         [MyDescription(Text = "Start Fan")]
         StartFan,
         [MyDescription(Text = "Stop Fan")]
-        StopFan
+        StopFan,
+        /// <summary>
+        /// The fan operation page's choices, and None for a group with no fan control.
+        /// </summary>
+        [MyDescription(Text = "All Operation")]
+        AllOper,
+        [MyDescription(Text = "Fan Number Operation")]
+        FanNumOper,
+        [MyDescription(Text = "None")]
+        None
     }
 
     public enum FanFunction

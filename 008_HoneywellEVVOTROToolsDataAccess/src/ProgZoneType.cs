@@ -10,6 +10,12 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         DELAYED,
         COINCIDENCE,
         COINCIDENCEX3,
-        OFF
+        OFF,
+        /// <summary>
+        /// Set by the fan groups (Custom), the relay card reset (DONOTUSE) and logic zones (Zone).
+        /// </summary>
+        Custom,
+        DONOTUSE,
+        Zone
     }
 }

@@ -39,7 +39,11 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
     public enum SysIOSounder2
     {
         SND = 0,
-        AUX
+        AUX,
+        /// <summary>
+        /// A new job site's general settings start with the second system IO sounder off.
+        /// </summary>
+        OFF
     }
 
     /// <summary>

@@ -11,8 +11,13 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils{
 					FLM=20, MMH=21, FST=22,
 					/// <summary>
 					/// Types the Hydra communicator names. NOT_USED is what a panel reports for an
-					/// address that holds no device (all five type bits set); MAX_BASE_TYPE is one past the last.
+					/// address that holds no device (all five type bits set); MAX_BASE_TYPE is one past the last type a panel reports.
 					/// </summary>
 					MCPMINI=23, LEGACY_MCP=24, FIRE_BELL=25, BEACON=26, MIDI_BEAM_DETECTOR=27,
-					LEV_10=28, LEV_15=29, NOT_USED=31, MAX_BASE_TYPE=32 }
+					LEV_10=28, LEV_15=29, NOT_USED=31, MAX_BASE_TYPE=32,
+					/// <summary>
+					/// Types the app's device screens name that no panel reports.
+					/// </summary>
+					FAASTLTChannel, AirBeam, IsolatorBaseFbType2, AnalogueModule, MultiSensorPlus,
+					MEvakPendant, MRepeater, MCombinedDetectorCallpoint, MDetector, Mruspeaker }
 }

@@ -16,10 +16,10 @@ namespace HydraCrossPlatform.Converters
             {
                 switch ((DependencyENAUS)value)
                 {
-                    case DependencyENAUS.AlarmDelayFacility: return "Alarm Delay Facility";
-                    case DependencyENAUS.AlarmVerificationFacility: return "Alarm Verification Facility";
-                    case DependencyENAUS.TypeCFireAlarmDependency: return "Type C Fire Alarm Dependency";
-                    case DependencyENAUS.TypeBAlarmDependency: return "Type B Fire Alarm Dependency";
+                    case DependencyENAUS.ADF: return "Alarm Delay Facility";
+                    case DependencyENAUS.AVF: return "Alarm Verification Facility";
+                    case DependencyENAUS.TypeC: return "Type C Fire Alarm Dependency";
+                    case DependencyENAUS.TypeB: return "Type B Fire Alarm Dependency";
                 }
             }
             return string.Empty;

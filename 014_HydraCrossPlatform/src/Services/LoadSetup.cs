@@ -45,7 +45,7 @@ namespace HydraCrossPlatform.Services
             {
                 string appFolder = DependencyService.Get<IFolderProvider>().AppFolder().Path;
                 Dictionary<string, object> paras = new Dictionary<string, object>();
-                paras.Add(LoggerConstants.SERVICE_URL_KEY, "http://203.0.113.10:3064/PublishLog");
+                paras.Add(LoggerConstants.SERVICE_URL_KEY, PCLAppConfig.ConfigurationManager.AppSettings["logServiceUrl"]);
                 paras.Add(LoggerConstants.LOGGER_PERSISTANCE_NAME, "Logs.db3");
                 paras.Add(LoggerConstants.ENABLED, Settings.LoggerEnabled);
                 paras.Add(LoggerConstants.LOGGER_PERSISTANCE_PATH, appFolder);
@@ -62,7 +62,7 @@ namespace HydraCrossPlatform.Services
             {
                 string appFolder = DependencyService.Get<IFolderProvider>().InternalAppFolder().Path;
                 Dictionary<string, object> paras = new Dictionary<string, object>();
-                paras.Add(LoggerConstants.SERVICE_URL_KEY, "http://203.0.113.10:3064/PublishLog");
+                paras.Add(LoggerConstants.SERVICE_URL_KEY, PCLAppConfig.ConfigurationManager.AppSettings["logServiceUrl"]);
                 paras.Add(LoggerConstants.LOGGER_PERSISTANCE_NAME, "Logs.db3");
                 paras.Add(LoggerConstants.ENABLED, Settings.LoggerEnabled);
                 paras.Add(LoggerConstants.LOGGER_PERSISTANCE_PATH, appFolder);

@@ -126,6 +126,15 @@ namespace HydraCrossPlatform.StringResources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Add Prog Zone.
+        /// </summary>
+        internal static string addprogzone {
+            get {
+                return ResourceManager.GetString("addprogzone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Address.
         /// </summary>
         internal static string address {
@@ -293,6 +302,15 @@ namespace HydraCrossPlatform.StringResources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Beam sensor.
+        /// </summary>
+        internal static string beamsensor {
+            get {
+                return ResourceManager.GetString("beamsensor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Bluetooth might be off. Continue to ensure Bluetooth is on to connect.
         /// </summary>
         internal static string Bluethoothoff {
@@ -325,6 +343,15 @@ namespace HydraCrossPlatform.StringResources {
         internal static string byoutputdevicetype {
             get {
                 return ResourceManager.GetString("byoutputdevicetype", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change Zone/Delete.
+        /// </summary>
+        internal static string cahngezonedelete {
+            get {
+                return ResourceManager.GetString("cahngezonedelete", resourceCulture);
             }
         }
         
@@ -692,6 +719,15 @@ namespace HydraCrossPlatform.StringResources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Duct sensor.
+        /// </summary>
+        internal static string ductsensor {
+            get {
+                return ResourceManager.GetString("ductsensor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Edit device.
         /// </summary>
         internal static string editdevice {
@@ -805,6 +841,15 @@ namespace HydraCrossPlatform.StringResources {
         internal static string entryPhone {
             get {
                 return ResourceManager.GetString("entryPhone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please choose a device to change its zone.
+        /// </summary>
+        internal static string ErrorMessage_ChooseDeviceForChangeZone {
+            get {
+                return ResourceManager.GetString("ErrorMessage_ChooseDeviceForChangeZone", resourceCulture);
             }
         }
         
@@ -1264,6 +1309,15 @@ namespace HydraCrossPlatform.StringResources {
         internal static string modulename {
             get {
                 return ResourceManager.GetString("modulename", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monitor module.
+        /// </summary>
+        internal static string mon {
+            get {
+                return ResourceManager.GetString("mon", resourceCulture);
             }
         }
         

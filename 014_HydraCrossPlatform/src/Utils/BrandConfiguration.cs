@@ -9,7 +9,7 @@ namespace HydraCrossPlatform.Utils
         {
             // A new list is built on each get, so callers that change it do not affect later
             // calls. The AUS variants are not in this list.
-            get => new List<PanelVariant>() { PanelVariant.Pluto, PanelVariant.PlutoUL, PanelVariant.PlutoULSystest, PanelVariant.PlutoNZ };
+            get => new List<PanelVariant>() { PanelVariant.SmartXEN, PanelVariant.SmartXUL, PanelVariant.StartXRUL, PanelVariant.StartXUL };
         }
 
         public static bool IsAUSPanel(PanelVariant variant)
@@ -17,8 +17,8 @@ namespace HydraCrossPlatform.Utils
 			switch (variant)
 			{
 				// Only the two AUS variants count as AUS panels.
-				case PanelVariant.PlutoAUSNZ:
-				case PanelVariant.PlutoAUS:
+				case PanelVariant.SmartXFireConnexAUS:
+				case PanelVariant.SmartXAUS:
 					return true;
 				default:
 					return false;
@@ -29,11 +29,11 @@ namespace HydraCrossPlatform.Utils
         {
             switch (variant)
             {
-                case PanelVariant.PlutoUL:
-                case PanelVariant.PlutoULSystest:
-                // PlutoNZ is grouped with the UL variants here. It is also in SupportedPanels,
-                // unlike PlutoAUSNZ.
-                case PanelVariant.PlutoNZ:
+                case PanelVariant.SmartXUL:
+                case PanelVariant.StartXRUL:
+                // StartXUL is grouped with the UL variants here. It is also in SupportedPanels,
+                // unlike the AUS variants.
+                case PanelVariant.StartXUL:
                     return true;
                 default:
                     return false;

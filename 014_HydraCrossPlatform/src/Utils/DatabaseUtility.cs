@@ -4,6 +4,8 @@ using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
@@ -189,6 +191,7 @@ namespace HydraCrossPlatform.Utils
             {
                 PanelSiteViewModel panelSiteVM = new PanelSiteViewModel
                 {
+                    PanelHydraModel = panelitem,
                     jobSiteModel = panelitem.jobSiteModel,
                     AppVersion = panelitem.AppVersion,
                     CreatedTimeStamp = panelitem.CreatedTimeStamp,
@@ -364,25 +367,25 @@ namespace HydraCrossPlatform.Utils
                 {
                     // Only Detector rows are kept. The cast assumes every cached row is a
                     // MasterDeviceTypes.
-                    var filteredData = allValues.Where(device => ((MasterDeviceTypes)device).DeviceCategory == DevCategory.Detector);
+                    var filteredData = allValues.Where(device => ((MasterDeviceTypes)device).DeviceCategory == DevCategory.Sensors);
                     if (filteredData != null && filteredData.Any())
                     {
                         foreach (var eachDev in filteredData)
                         {
-                            // Rows with BaseType.Default are left out, so no Default key appears
+                            // Rows with BaseType.UNASSIGNED are left out, so no UNASSIGNED key appears
                             // in the sensor grouping.
-                            if (((MasterDeviceTypes)eachDev).BaseType != BaseType.Default)
+                            if (Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType) != BaseType.UNASSIGNED)
                             {
                                 // This groups DType names under their BaseType without duplicates.
                                 // For example, rows (A,"x"), (A,"x"), (B,"y") give {A:["x"],
                                 // B:["y"]}. Names keep the order of the table.
-                                if (!GroupedSensorValues.Keys.Contains(((MasterDeviceTypes)eachDev).BaseType))
+                                if (!GroupedSensorValues.Keys.Contains(Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)))
                                 {
-                                    GroupedSensorValues.Add(((MasterDeviceTypes)eachDev).BaseType, new List<string> { ((MasterDeviceTypes)eachDev).DType });
+                                    GroupedSensorValues.Add(Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType), new List<string> { ((MasterDeviceTypes)eachDev).DType });
                                 }
-                                else if (!GroupedSensorValues[((MasterDeviceTypes)eachDev).BaseType].Contains(((MasterDeviceTypes)eachDev).DType))
+                                else if (!GroupedSensorValues[Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)].Contains(((MasterDeviceTypes)eachDev).DType))
                                 {
-                                    GroupedSensorValues[((MasterDeviceTypes)eachDev).BaseType].Add(((MasterDeviceTypes)eachDev).DType);
+                                    GroupedSensorValues[Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)].Add(((MasterDeviceTypes)eachDev).DType);
                                 }
                             }
                         }
@@ -421,32 +424,32 @@ namespace HydraCrossPlatform.Utils
             get
             {
                 Dictionary<BaseType, List<string>> GroupedModuleValues = new Dictionary<BaseType, List<string>> { };
-                // The Default key holds only a placeholder entry. Because table rows with
-                // BaseType.Default are skipped below, the placeholder stays alone under that key.
-                GroupedModuleValues.Add(BaseType.Default, new List<string> { "Choose Module Type" });
+                // The UNASSIGNED key holds only a placeholder entry. Because table rows with
+                // BaseType.UNASSIGNED are skipped below, the placeholder stays alone under that key.
+                GroupedModuleValues.Add(BaseType.UNASSIGNED, new List<string> { "Choose Module Type" });
                 var allValues = GetAllMasterDeviceTableDetails();
                 if (allValues != null && allValues.Any())
                 {
                     // Module types cover the IO, digital and conventional module categories. All
                     // three are merged into one grouping by BaseType.
-                    var filteredData = allValues.Where(device => ((MasterDeviceTypes)device).DeviceCategory == DevCategory.IOModule ||
-                    ((MasterDeviceTypes)device).DeviceCategory == DevCategory.DigitalModule ||
-                    ((MasterDeviceTypes)device).DeviceCategory == DevCategory.ConventionalModule
+                    var filteredData = allValues.Where(device => ((MasterDeviceTypes)device).DeviceCategory == DevCategory.IOModules ||
+                    ((MasterDeviceTypes)device).DeviceCategory == DevCategory.InputModules ||
+                    ((MasterDeviceTypes)device).DeviceCategory == DevCategory.OutputModules
                     );
 
                     if (filteredData != null && filteredData.Any())
                     {
                         foreach (var eachDev in filteredData)
                         {
-                            if (((MasterDeviceTypes)eachDev).BaseType != BaseType.Default)
+                            if (Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType) != BaseType.UNASSIGNED)
                             {
-                                if (!GroupedModuleValues.Keys.Contains(((MasterDeviceTypes)eachDev).BaseType))
+                                if (!GroupedModuleValues.Keys.Contains(Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)))
                                 {
-                                    GroupedModuleValues.Add(((MasterDeviceTypes)eachDev).BaseType, new List<string> { ((MasterDeviceTypes)eachDev).DType });
+                                    GroupedModuleValues.Add(Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType), new List<string> { ((MasterDeviceTypes)eachDev).DType });
                                 }
-                                else if (!GroupedModuleValues[((MasterDeviceTypes)eachDev).BaseType].Contains(((MasterDeviceTypes)eachDev).DType))
+                                else if (!GroupedModuleValues[Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)].Contains(((MasterDeviceTypes)eachDev).DType))
                                 {
-                                    GroupedModuleValues[((MasterDeviceTypes)eachDev).BaseType].Add(((MasterDeviceTypes)eachDev).DType);
+                                    GroupedModuleValues[Enum.Parse<BaseType>(((MasterDeviceTypes)eachDev).BaseType)].Add(((MasterDeviceTypes)eachDev).DType);
                                 }
                             }
                         }
@@ -1028,5 +1031,301 @@ namespace HydraCrossPlatform.Utils
         }
 
         #endregion Panel UI Object
+
+        #region Pluto Panel UI Object
+
+        /// <summary>
+        /// Gets all Sites (projects) of the Pluto store, which also holds the sites of Hydra panels.
+        /// </summary>
+        /// <returns></returns>
+        public static List<BaseDataModel> GetAllSites()
+        {
+            try
+            {
+                return DataPersistence.PersistenceInstance.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetAllSites failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets all Pluto Panels of the Site.
+        /// </summary>
+        /// <param name="SiteID"></param>
+        /// <returns></returns>
+        public static List<BaseDataModel> GetPlutoListOfPanels(int SiteID)
+        {
+            try
+            {
+                return DataPersistence.PersistenceInstance.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), "GetPanelsBySiteId", SiteID) as List<BaseDataModel>;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetPlutoListOfPanels failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Deletes the Panel from the store of its family.
+        /// </summary>
+        /// <param name="panel"></param>
+        /// <param name="panelVariant"></param>
+        public static void DeletePanelDetails(PanelSiteViewModel panel, PanelVariant panelVariant)
+        {
+            if (panelVariant == PanelVariant.MorleyDXc)
+            {
+                DeletePanelDetails(panel.PanelHydraModel.Id);
+                return;
+            }
+            try
+            {
+                DataPersistence.PersistenceInstance.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), BaseDataAccess.DELETE, panel.PanelPlutoModel.Id);
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "DeletePanelDetails failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets all Loops of the Pluto panel.
+        /// </summary>
+        /// <param name="panel"></param>
+        /// <returns></returns>
+        public static List<BaseDataModel> GetListOfLoops(PanelModel panel)
+        {
+            try
+            {
+                return DataPersistence.PersistenceInstance.PerformOperation<LoopDataAccess>(typeof(LoopDataAccess), "GetLoopsByPanelId", panel.Id) as List<BaseDataModel>;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetListOfLoops failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets the detectors, then the modules, of a Pluto loop.
+        /// </summary>
+        /// <param name="loop"></param>
+        /// <returns></returns>
+        public static List<BaseDataModel> GetListOfDevices(BaseDataModel loop)
+        {
+            try
+            {
+                List<BaseDataModel> devices = new List<BaseDataModel>();
+                devices.AddRange((List<DetectorsModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectorsDataAccess>(typeof(DetectorsDataAccess), "GetDetectorsByLoopId", loop.Id));
+                devices.AddRange((List<ModulesModel>)DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), "GetModulesByLoopId", loop.Id));
+                return devices;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetListOfDevices failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets the names of the Pluto device types that are modules.
+        /// </summary>
+        /// <returns></returns>
+        public static List<string> GetPlutoDeviceModuleTypes()
+        {
+            try
+            {
+                var deviceTypes = DataPersistence.PersistenceInstance.PerformOperation<DeviceTypesDataAccess>(typeof(DeviceTypesDataAccess), BaseDataAccess.GET_ALL) as List<BaseDataModel>;
+                return deviceTypes.Where(type => ((DeviceTypesModel)type).IsModule).Select(type => ((DeviceTypesModel)type).DeviceType).ToList();
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetPlutoDeviceModuleTypes failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets the panel entry of a stored panel of either family.
+        /// </summary>
+        /// <param name="panelitem"></param>
+        /// <returns></returns>
+        internal static PanelSiteViewModel GetUpdatedPanelDetails(object panelitem)
+        {
+            return panelitem is PanelModel ? GetUpdatedPanelDetails((PanelModel)panelitem) : GetUpdatedPanelDetails((PanelDetailsModel)panelitem);
+        }
+
+        /// <summary>
+        /// Gets the panel entry of a stored Pluto panel, with its loops and devices, as
+        /// GetUpdatedPanelDetails does for a Hydra panel.
+        /// </summary>
+        /// <param name="panelitem"></param>
+        /// <returns></returns>
+        internal static PanelSiteViewModel GetUpdatedPanelDetails(PanelModel panelitem)
+        {
+            try
+            {
+                PanelSiteViewModel panelSiteVM = new PanelSiteViewModel
+                {
+                    PanelPlutoModel = panelitem,
+                    PanelName = panelitem.Label,
+                    JobSiteName = panelitem.Site?.Label,
+                    NextServiceDate = panelitem.NextServiceDate,
+                    NextServiceDateString = panelitem.NextServiceDate.ToString("MM/dd/yyyy"),
+                    LastModifiedTimeStamp = panelitem.LastModifiedDate,
+                };
+                if (panelitem.LastConnected.Year != 1)
+                {
+                    panelSiteVM.LastConnected = panelitem.LastConnected;
+                    panelSiteVM.LastConnectedString = panelitem.LastConnected.ToString("MM/dd/yyyy");
+                }
+                panelSiteVM.SerialNumber = panelitem.SerialNumber;
+                panelSiteVM.PanelSerialNumber = panelitem.SerialNumber;
+
+                var loops = GetListOfLoops(panelitem);
+                if (loops != null)
+                {
+                    panelSiteVM.NoOfDevices = 0;
+                    foreach (LoopModel loop in loops)
+                    {
+                        LoopDetailsViewModel loopDetailsVM = new LoopDetailsViewModel(loop);
+                        foreach (BaseDataModel device in GetListOfDevices(loop))
+                        {
+                            DeviceDetailsViewModel deviceVM = new DeviceDetailsViewModel(device);
+                            UpdateSelectedDeviceFormattedZoneLabel(deviceVM, panelitem.Id, panelSiteVM.PanelTypeVariant);
+                            loopDetailsVM.ListofDevices.Add(deviceVM);
+                        }
+                        panelSiteVM.ListofLoops.Add(loopDetailsVM);
+                        panelSiteVM.NoOfDevices += loopDetailsVM.ListofDevices.Count;
+                    }
+                }
+                panelSiteVM.NumberOfLoops = panelSiteVM.ListofLoops.Count;
+                return panelSiteVM;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetUpdatedPanelDetails failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Gets all Zones of the panel, from the store of its family.
+        /// </summary>
+        /// <param name="PanelID"></param>
+        /// <param name="panelVariant"></param>
+        /// <returns></returns>
+        public static List<BaseDataModel> GetAllZoneDetails(int PanelID, PanelVariant panelVariant)
+        {
+            if (panelVariant == PanelVariant.MorleyDXc)
+            {
+                return GetAllZoneDetails(PanelID);
+            }
+            try
+            {
+                return DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZonesByPanelIdApp", PanelID) as List<BaseDataModel>;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "GetAllZoneDetails failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Returns the Formatted String for Pluto Zone Labels; a fan control's duct detector zone
+        /// is marked as such.
+        /// </summary>
+        /// <param name="model"></param>
+        /// <param name="isDuctDetectorZone"></param>
+        /// <returns></returns>
+        public static String FormatZoneDesciption(ZoneModel model, bool isDuctDetectorZone)
+        {
+            String zoneTitle = "Zone " + model.ZoneNumber;
+            if (!string.IsNullOrWhiteSpace(model.ZoneDescription) && zoneTitle != model.ZoneDescription)
+            {
+                zoneTitle += " | " + model.ZoneDescription;
+            }
+            return isDuctDetectorZone ? zoneTitle + " (Duct Detector Zone)" : zoneTitle;
+        }
+
+        /// <summary>
+        /// Updates the Selected Device Zone Details from the store of the panel's family. A Pluto
+        /// device whose zone is not stored gets the given zone, else the panel's zone 1.
+        /// </summary>
+        /// <param name="device"></param>
+        /// <param name="panelID"></param>
+        /// <param name="panelVariant"></param>
+        /// <param name="defaultZone"></param>
+        public static void UpdateSelectedDeviceFormattedZoneLabel(DeviceDetailsViewModel device, int panelID, PanelVariant panelVariant, BaseDataModel defaultZone = null)
+        {
+            if (panelVariant == PanelVariant.MorleyDXc)
+            {
+                UpdateSelectedDeviceFormattedZoneLabel(device, panelID);
+                return;
+            }
+            try
+            {
+                bool isDetector = !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress);
+                int zoneID = isDetector ? device.DetectorDeviceModel.ZoneId : device.ModulesDeviceModel.ZoneId;
+                ZoneModel zone = DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), BaseDataAccess.GET, zoneID) as ZoneModel
+                    ?? (defaultZone ?? GetAllZoneDetails(panelID, panelVariant).FirstOrDefault(z => ((ZoneModel)z).ZoneNumber == 1)) as ZoneModel;
+                if (zone != null)
+                {
+                    device.FormattedZoneDescription = FormatZoneDesciption(zone, false);
+                    zone.PanelId = panelID;
+                    if (isDetector)
+                    {
+                        device.DetectorDeviceModel.ZoneDetails = zone;
+                    }
+                    else
+                    {
+                        device.ModulesDeviceModel.ZoneDetails = zone;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "UpdateSelectedDeviceFormattedZoneLabel failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Peforms Database Operation on Device Collection in the store of the panel's family;
+        /// Pluto devices are updated or deleted as detectors and modules.
+        /// </summary>
+        /// <param name="listOfDevices"></param>
+        /// <param name="dbOperation"></param>
+        /// <param name="panelVariant"></param>
+        /// <returns></returns>
+        internal static int PerformDeviceCUDOperation(ref List<DeviceDetailsViewModel> listOfDevices, DatabaseOperation dbOperation, PanelVariant panelVariant)
+        {
+            if (panelVariant == PanelVariant.MorleyDXc)
+            {
+                return PerformDeviceCUDOperation(ref listOfDevices, dbOperation);
+            }
+            try
+            {
+                // The access classes take typed lists: "UpdateList" and "Delete".
+                string operation = dbOperation == DatabaseOperation.Update ? "UpdateList" : dbOperation.ToString();
+                List<DetectorsModel> detectors = listOfDevices.Where(device => !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress)).Select(device => device.DetectorDeviceModel).ToList();
+                List<ModulesModel> modules = listOfDevices.Where(device => !string.IsNullOrEmpty(device.ModulesDeviceModel.DeviceAddress)).Select(device => device.ModulesDeviceModel).ToList();
+                DataPersistence.PersistenceInstance.PerformOperation<DetectorsDataAccess>(typeof(DetectorsDataAccess), operation, detectors);
+                DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), operation, modules);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "PerformDeviceCUDOperation failed", ex);
+                throw;
+            }
+        }
+
+        #endregion Pluto Panel UI Object
     }
 }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace HydraCrossPlatform.Utils
 {
-    public class ObservableCollectionUtil
+    public static class ObservableCollectionUtil
     {
-        public static ObservableCollection<T> ToObservableCollection<T>(IEnumerable<T> sequence)
+        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> sequence)
         {
             ObservableCollection<T> col = new ObservableCollection<T>();
             foreach (T item in sequence)

@@ -452,7 +452,7 @@ namespace HydraCrossPlatform.ViewModels
                     if (isPatternSelected && d.DeviceModel.PatternID == SelectedPattern.Id)
                     {
                     }
-                    else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.SmokeDetector)
+                    else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.Sensors)
                     {
                     }
                     else if (!isPatternSelected && d.DeviceModel.ZoneDetails!=null && d.DeviceModel.ZoneDetails.ZoneNumber == SelectedZone.ZoneNumber)
@@ -509,7 +509,7 @@ namespace HydraCrossPlatform.ViewModels
                             {
 
                             }
-                            else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.SmokeDetector)
+                            else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.Sensors)
                             {
                             }
                             else if (!isPatternSelected && d.DeviceModel.ZoneDetails != null && d.DeviceModel.ZoneDetails.ZoneNumber == SelectedZone.ZoneNumber)

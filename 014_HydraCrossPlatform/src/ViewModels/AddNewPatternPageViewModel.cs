@@ -106,7 +106,7 @@ namespace HydraCrossPlatform.ViewModels
 
                             // Only ADEVICE devices are shown, so the count below can be lower than
                             // the count stored on the pattern.
-                            if (device.DeviceCategory == DevCategory.ADEVICE)
+                            if (device.DeviceCategory == DevCategory.OutputModules)
                             {
                                 var vm = new DeviceDetailsViewModel(device);
                                 // The label is the loop name and zone number, for example "Loop 1
@@ -390,7 +390,7 @@ namespace HydraCrossPlatform.ViewModels
 
             // Collects the ADEVICE devices from all loops, skipping null loops and loops with no
             // device list.
-            var devices = PanelDetails.ListofLoops.Where(l => l != null && l.ListofDevices != null).SelectMany(l => l.ListofDevices, (l, d) => new { l, d }).Where(a => a.d.DeviceModel.DeviceCategory == DevCategory.ADEVICE).Select(d => d.d).ToList();
+            var devices = PanelDetails.ListofLoops.Where(l => l != null && l.ListofDevices != null).SelectMany(l => l.ListofDevices, (l, d) => new { l, d }).Where(a => a.d.DeviceModel.DeviceCategory == DevCategory.OutputModules).Select(d => d.d).ToList();
 
 
 

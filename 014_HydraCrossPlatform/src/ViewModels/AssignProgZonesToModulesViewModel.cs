@@ -136,7 +136,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             IsEditProgZones = true;
                             item.IsZoneSelected = true;
-                            if (prgZone.ProgZonesType == ProgZoneType.On)
+                            if (prgZone.ProgZonesType == ProgZoneType.ON)
                             {
                                 checkallON++;
                                 item.IsZoneONSelectedEnabled = true;
@@ -148,7 +148,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (prgZone.ProgZonesType == ProgZoneType.Pulse)
+                            else if (prgZone.ProgZonesType == ProgZoneType.PULSE)
                             {
                                 item.IsZonePulseSelectedEnabled = true;
                                 item.IsZoneSelectedEnabled = false;
@@ -160,7 +160,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (prgZone.ProgZonesType == ProgZoneType.Delay)
+                            else if (prgZone.ProgZonesType == ProgZoneType.DELAYED)
                             {
                                 item.IsZoneDelaySelectedEnabled = true;
                                 item.IsZoneONSelectedEnabled = false;
@@ -175,7 +175,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (prgZone.ProgZonesType == ProgZoneType.Coincidence)
+                            else if (prgZone.ProgZonesType == ProgZoneType.COINCIDENCE)
                             {
                                 item.IsZoneCoincSelectedEnabled = true;
                                 item.IsZoneSelectedEnabled = false;
@@ -187,7 +187,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor01 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (prgZone.ProgZonesType == ProgZoneType.Coincidencex3)
+                            else if (prgZone.ProgZonesType == ProgZoneType.COINCIDENCEX3)
                             {
                                 item.IsZoneCoincx3SelectedEnabled = true;
                                 item.IsZoneSelectedEnabled = false;
@@ -199,7 +199,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor01 = "#9D9D9D";
                             }
-                            else if (prgZone.ProgZonesType == ProgZoneType.Off)
+                            else if (prgZone.ProgZonesType == ProgZoneType.OFF)
                             {
                                 // Off is not marked by a TextColor. All five labels turn grey.
                                 item.IsZoneOffSelectedEnabled = true;
@@ -409,13 +409,13 @@ namespace HydraCrossPlatform.ViewModels
             get
             {
                 if (SelectedModule is DeviceDetailsViewModel)
-                    return OutputType.Device;
+                    return OutputType.Module;
                 else if (SelectedModule is OnboardOutputModel)
-                    return OutputType.Onboard;
+                    return OutputType.OnBoard;
                 else if (SelectedModule is RelayModel)
                     return OutputType.Relay;
                 else
-                    return OutputType.Device;
+                    return OutputType.Module;
             }
         }
         #region [AssignText]
@@ -1204,7 +1204,7 @@ namespace HydraCrossPlatform.ViewModels
                         var onDevice = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.On,
+                            ProgZonesType = ProgZoneType.ON,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1217,7 +1217,7 @@ namespace HydraCrossPlatform.ViewModels
                         var pulseDevice = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.Pulse,
+                            ProgZonesType = ProgZoneType.PULSE,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1230,7 +1230,7 @@ namespace HydraCrossPlatform.ViewModels
                         var delayDevice = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.Delay,
+                            ProgZonesType = ProgZoneType.DELAYED,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1243,7 +1243,7 @@ namespace HydraCrossPlatform.ViewModels
                         var coincDevice = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.Coincidence,
+                            ProgZonesType = ProgZoneType.COINCIDENCE,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1256,7 +1256,7 @@ namespace HydraCrossPlatform.ViewModels
                         var coincx3Device = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.Coincidencex3,
+                            ProgZonesType = ProgZoneType.COINCIDENCEX3,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1269,7 +1269,7 @@ namespace HydraCrossPlatform.ViewModels
                         var offDevice = new ProgZoneMapModel
                         {
                             ProgOutPutType = SelectedModuleProgZoneOutputType,
-                            ProgZonesType = ProgZoneType.Off,
+                            ProgZonesType = ProgZoneType.OFF,
                             ProgZoneDelay = DelayTextInt,
                             ModuleID = SelectedModuleID,
                             ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1283,7 +1283,7 @@ namespace HydraCrossPlatform.ViewModels
                     var offDevice = new ProgZoneMapModel
                     {
                         ProgOutPutType = SelectedModuleProgZoneOutputType,
-                        ProgZonesType = ProgZoneType.Off,
+                        ProgZonesType = ProgZoneType.OFF,
                         ProgZoneDelay = DelayTextInt,
                         ModuleID = SelectedModuleID,
                         ZoneID = items.ZoneDetailsPlutoModel.Id,
@@ -1303,10 +1303,10 @@ namespace HydraCrossPlatform.ViewModels
             // while onboard and relay outputs send a copy of the new mapping.
             switch (SelectedModuleProgZoneOutputType)
             {
-                case OutputType.Device:
+                case OutputType.Module:
                     MessagingCenter.Send((SelectedModule as DeviceDetailsViewModel), "OutPutModuleEdited");
                     break;
-                case OutputType.Onboard:
+                case OutputType.OnBoard:
                     MessagingCenter.Send<List<ProgZoneMapModel>>(SelectedModuleProgZones.ToList(), "OnBoardOutPutModuleEdited");
                     break;
                 case OutputType.Relay:

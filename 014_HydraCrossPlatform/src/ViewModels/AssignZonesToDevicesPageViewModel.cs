@@ -707,7 +707,7 @@ namespace HydraCrossPlatform.ViewModels
 
                             // Each device type must have a master entry. [0] throws when no entry
                             // matches, so the null check below never catches a missing type.
-                            MasterDeviceTypes masterDevice = (MasterDeviceTypes)data.ToList().Where(dev => ((MasterDeviceTypes)dev).BaseType == device.DeviceModel.BaseType).ToList()[0];
+                            MasterDeviceTypes masterDevice = (MasterDeviceTypes)data.ToList().Where(dev => ((MasterDeviceTypes)dev).BaseType == device.DeviceModel.BaseType.ToString()).ToList()[0];
                             if (masterDevice != null)
                             {
                                 // The D and N pre-alarm values both come from DXPreAlarm, and both
@@ -722,14 +722,14 @@ namespace HydraCrossPlatform.ViewModels
                                 // of flags, and any type not listed keeps what it had.
                                 switch (masterDevice.BaseType)
                                 {
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MSounder:
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MSounderBeacon:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.SND):
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.AVS):
                                         break;
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCallpoint:
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MEvakPendant:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCP):
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MEvakPendant):
                                         device.DeviceModel.IsLatched = true;
                                         break;
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MRepeater:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MRepeater):
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;
@@ -737,7 +737,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = false;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCombinedDetectorCallpoint:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCombinedDetectorCallpoint):
                                         device.DeviceModel.IsSounder = true;
                                         device.DeviceModel.IsSilenceable = true;
                                         device.DeviceModel.IsEvacuable = true;
@@ -745,7 +745,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = true;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MDetector:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MDetector):
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;
@@ -753,7 +753,7 @@ namespace HydraCrossPlatform.ViewModels
                                         device.DeviceModel.IsPulseable = false;
                                         device.DeviceModel.IsLatched = false;
                                         break;
-                                    case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.Mruspeaker:
+                                    case nameof(Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.Mruspeaker):
                                         device.DeviceModel.IsSounder = false;
                                         device.DeviceModel.IsSilenceable = false;
                                         device.DeviceModel.IsEvacuable = false;

@@ -82,7 +82,7 @@ namespace HydraCrossPlatform.ViewModels
                     var outputIds = ((DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", new Object[] { panelId }) as System.Collections.Generic.List<BaseDataModel>))
                     .Select(lz => lz as LogicZoneModel)
                     .SelectMany(lz => lz.Outputs)
-                    .Where(o => o.OutputType == OutputCategoryType.RelayCardOutput)
+                    .Where(o => o.OutputType == OutputCategoryType.RelayIOCardOutput)
                     .Select(o => o.Id).ToArray();
                     // Delete is skipped when no logic zone has a relay-card output, so an empty
                     // array is never passed on.

@@ -189,9 +189,9 @@ namespace HydraCrossPlatform.ViewModels
                 JobSiteGeneralSettings.PanelNetwork = false;
                 JobSiteGeneralSettings.PhoneNo = "";
                 JobSiteGeneralSettings.Stage = false;
-                JobSiteGeneralSettings.enuPanelLanguage = PanelLanguage.ENGLISH;
+                JobSiteGeneralSettings.enuPanelLanguage = PanelLanguage.English;
                 JobSiteGeneralSettings.DateFormat = false;
-                JobSiteGeneralSettings.enumLoops = Loops.Loop1;
+                JobSiteGeneralSettings.enumLoops = Loops.OneLoop;
 
             }
 

@@ -279,16 +279,16 @@ namespace HydraCrossPlatform.ViewModels
                 this._enumLoops = value;
                     // Any other enum value stores the enum but leaves NumberOfLoops and the button
                     // colours as they were.
-                    if (value == Loops.Loop01)
+                    if (value == Loops.OneLoop)
                     {
                         this.NumberOfLoops = 1;
                     }
-                    else if (value == Loops.Loop02)
+                    else if (value == Loops.TwoLoop)
                     {
                         this.NumberOfLoops = 2;
 
                     }
-                    else if (value == Loops.Loop04)
+                    else if (value == Loops.FourLoop)
                     {
                         this.NumberOfLoops = 4;
                     }
@@ -367,15 +367,15 @@ namespace HydraCrossPlatform.ViewModels
             switch (Convert.ToString(obj))
             {
                 case "01":
-                    this.enumLoops = Loops.Loop01;
+                    this.enumLoops = Loops.OneLoop;
                     this.NumberOfLoops = 1;
                     break;
                 case "02":
-                    this.enumLoops = Loops.Loop02;
+                    this.enumLoops = Loops.TwoLoop;
                     this.NumberOfLoops = 2;
                     break;
                 case "04":
-                    this.enumLoops = Loops.Loop04;
+                    this.enumLoops = Loops.FourLoop;
                     this.NumberOfLoops = 4;
                     break;
             }

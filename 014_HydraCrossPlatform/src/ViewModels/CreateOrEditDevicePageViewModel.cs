@@ -8,7 +8,6 @@ using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
-using PCLStorage;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -172,7 +171,7 @@ namespace HydraCrossPlatform.ViewModels
                 return;
             }
 
-            if (DPreAlarm > DAlarm && SelectedDevice.DeviceModel.DeviceCategory != DevCategory.Output)
+            if (DPreAlarm > DAlarm && SelectedDevice.DeviceModel.DeviceCategory != DevCategory.OutputModules)
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -182,7 +181,7 @@ namespace HydraCrossPlatform.ViewModels
                 return;
             }
 
-            if (NPreAlarm > NAlarm && SelectedDevice.DeviceModel.DeviceCategory != DevCategory.Output)
+            if (NPreAlarm > NAlarm && SelectedDevice.DeviceModel.DeviceCategory != DevCategory.OutputModules)
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -229,7 +228,7 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDevice.DeviceModel.DFullAlarm = DAlarm;
             SelectedDevice.DeviceModel.NPreAlarm = NPreAlarm;
             SelectedDevice.DeviceModel.NFullAlarm = NAlarm;
-            SelectedDevice.DeviceModel.PatternID = SelectedDevice.DeviceModel.DeviceCategory == DevCategory.Output ? patternID : 0;
+            SelectedDevice.DeviceModel.PatternID = SelectedDevice.DeviceModel.DeviceCategory == DevCategory.OutputModules ? patternID : 0;
             SelectedDevice.DeviceModel.IsSounder = IsSounderChecked;
             SelectedDevice.DeviceModel.IsSilenceable = IsSilenceChecked;
             SelectedDevice.DeviceModel.level = int.Parse(AssignedLevel.Replace("Level", "").Trim());
@@ -238,7 +237,7 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDevice.DeviceModel.IsPulseable = IsPulseChecked;
             SelectedDevice.DeviceModel.IsMonitored = IsMonitorChecked;
             SelectedDevice.DeviceModel.IsLatched = IsLatchingChecked;
-            if (SelectedDevice.DeviceModel.DeviceCategory != DevCategory.Output)
+            if (SelectedDevice.DeviceModel.DeviceCategory != DevCategory.OutputModules)
             {
                 SelectedDevice.DeviceModel.PatternNumber = 0;
             }
@@ -341,20 +340,20 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     switch (((MasterDeviceTypes)deviceFound.First()).BaseType)
                     {
-                        case BaseType.SmokeSensor:
-                        case BaseType.HeatSensor:
-                        case BaseType.MultiSensor:
-                        case BaseType.ManualCP:
-                        case BaseType.AirBeam:
-                        case BaseType.IsolatorBaseFbType2:
+                        case nameof(BaseType.OPT):
+                        case nameof(BaseType.TMP):
+                        case nameof(BaseType.MLT):
+                        case nameof(BaseType.MCP):
+                        case nameof(BaseType.AirBeam):
+                        case nameof(BaseType.IsolatorBaseFbType2):
                             IsInputDeviceGridVisible = true;
                             IsOutputModuleGridVisible = false;
                             break;
 
-                        case BaseType.MultiRelay:
-                        case BaseType.AddressableMonitorModule:
-                        case BaseType.SingleInputSingleOutputModule:
-                        case BaseType.AnalogueModule:
+                        case nameof(BaseType.RLY):
+                        case nameof(BaseType.MON):
+                        case nameof(BaseType.IO):
+                        case nameof(BaseType.AnalogueModule):
                             IsInputDeviceGridVisible = false;
                             IsOutputModuleGridVisible = true;
                             break;
@@ -503,10 +502,10 @@ namespace HydraCrossPlatform.ViewModels
             {
                 switch (((MasterDeviceTypes)deviceFound).BaseType)
                 {
-                    case BaseType.SmokeSensor:
-                    case BaseType.HeatSensor:
-                    case BaseType.MultiSensor:
-                    case BaseType.IsolatorBaseFbType2:
+                    case nameof(BaseType.OPT):
+                    case nameof(BaseType.TMP):
+                    case nameof(BaseType.MLT):
+                    case nameof(BaseType.IsolatorBaseFbType2):
                         IsActionVisible = false;
                         IsLatchingVisible = false;
                         IsDetectionModeVisible = false;
@@ -541,8 +540,8 @@ namespace HydraCrossPlatform.ViewModels
                             NAlarm = ((MasterDeviceTypes)deviceFound).DXFullAlarm;
                         }
                         break;
-                    case BaseType.ManualCP:
-                    case BaseType.AirBeam:
+                    case nameof(BaseType.MCP):
+                    case nameof(BaseType.AirBeam):
                         IsActionVisible = false;
                         IsLatchingVisible = true;
                         IsDetectionModeVisible = false;
@@ -551,7 +550,7 @@ namespace HydraCrossPlatform.ViewModels
                         IsPatternNoVisible = false;
                         IsLatchingChecked = SelectedDevice.DeviceModel.IsLatched;
                         break;
-                    case BaseType.MultiRelay:
+                    case nameof(BaseType.RLY):
                         ShowOrHideOutputModuleParameters();
                         IsSounderChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSounder;
                         IsSilenceChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSilenceable;
@@ -560,7 +559,7 @@ namespace HydraCrossPlatform.ViewModels
                         IsPulseChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsPulseable;
                         IsMonitorEnabled = true;
                         break;
-                    case BaseType.AddressableMonitorModule:
+                    case nameof(BaseType.MON):
                         ShowOrHideOutputModuleParameters();
                         IsSounderChecked = !(int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType) || SelectedDevice.DeviceModel.IsSounder;
                         IsSilenceChecked = !(int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType) || SelectedDevice.DeviceModel.IsSilenceable;
@@ -569,7 +568,7 @@ namespace HydraCrossPlatform.ViewModels
                         IsPulseChecked = !(int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType) || SelectedDevice.DeviceModel.IsPulseable;
                         IsMonitorEnabled = true;
                         break;
-                    case BaseType.SingleInputSingleOutputModule:
+                    case nameof(BaseType.IO):
                         ShowOrHideOutputModuleParameters();
                         IsSounderChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSounder;
                         IsSilenceChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSilenceable;
@@ -578,7 +577,7 @@ namespace HydraCrossPlatform.ViewModels
                         IsPulseChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsPulseable;
                         IsMonitorEnabled = true;
                         break;
-                    case BaseType.AnalogueModule:
+                    case nameof(BaseType.AnalogueModule):
                         ShowOrHideOutputModuleParameters();
                         IsSounderChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSounder;
                         IsSilenceChecked = int.Parse(SelectedDevice.DeviceModel.DeviceAddress) > 0 && SelectedType == SelectedDevice.MDeviceType && SelectedDevice.DeviceModel.IsSilenceable;
@@ -1871,17 +1870,17 @@ namespace HydraCrossPlatform.ViewModels
 
             if (MasterDeviceTableDetails != null && MasterDeviceTableDetails.Any())
             {
-                var defaultSensorModel = MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == BaseType.SmokeSensor).First() as MasterDeviceTypes;
+                var defaultSensorModel = MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == nameof(BaseType.OPT)).First() as MasterDeviceTypes;
                 SelectedDevice.DeviceModel.AppVersion = isNew ? defaultSensorModel.AppVersion : SelectedDevice.DeviceModel.AppVersion;
-                SelectedDevice.BaseType = isNew ? defaultSensorModel.BaseType : SelectedDevice.BaseType;
+                SelectedDevice.BaseType = isNew ? Enum.Parse<BaseType>(defaultSensorModel.BaseType) : SelectedDevice.BaseType;
                 SelectedDevice.DeviceModel.CreatedTimeStamp = isNew ? DateTime.Now : SelectedDevice.DeviceModel.CreatedTimeStamp;
                 SelectedDevice.DeviceModel.DeviceCategory = isNew ? defaultSensorModel.DeviceCategory : SelectedDevice.DeviceModel.DeviceCategory;
                 SelectedDevice.DeviceModel.DeviceType = isNew ? defaultSensorModel.DType : SelectedDevice.DeviceModel.DeviceType;
-                SelectedDevice.DeviceModel.DFullAlarm = (isNew || SelectedDevice.DeviceModel.DFullAlarm == 0 ? (SelectedDevice.BaseType == defaultSensorModel.BaseType ?
-                    defaultSensorModel.DXFullAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType).First()).DXFullAlarm)) : SelectedDevice.DeviceModel.DFullAlarm);
+                SelectedDevice.DeviceModel.DFullAlarm = (isNew || SelectedDevice.DeviceModel.DFullAlarm == 0 ? (SelectedDevice.BaseType.ToString() == defaultSensorModel.BaseType ?
+                    defaultSensorModel.DXFullAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType.ToString()).First()).DXFullAlarm)) : SelectedDevice.DeviceModel.DFullAlarm);
 
-                SelectedDevice.DeviceModel.DPreAlarm = (isNew || SelectedDevice.DeviceModel.DPreAlarm == 0 ? (SelectedDevice.BaseType == defaultSensorModel.BaseType ?
-                    defaultSensorModel.DXPreAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType).First()).DXPreAlarm)) : SelectedDevice.DeviceModel.DPreAlarm);
+                SelectedDevice.DeviceModel.DPreAlarm = (isNew || SelectedDevice.DeviceModel.DPreAlarm == 0 ? (SelectedDevice.BaseType.ToString() == defaultSensorModel.BaseType ?
+                    defaultSensorModel.DXPreAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType.ToString()).First()).DXPreAlarm)) : SelectedDevice.DeviceModel.DPreAlarm);
 
                 var defaultZone = DatabaseUtility.FormatZoneDesciption((ZoneDetailsModel)ZoneDetails.Where((zone) => ((ZoneDetailsModel)zone).ZoneNumber == 1).First());
 
@@ -1895,11 +1894,11 @@ namespace HydraCrossPlatform.ViewModels
 
                 SelectedDevice.DeviceModel.Mode = isNew || SelectedDevice.DeviceModel.Mode <= 0 ? defaultSensorModel.Mode : SelectedDevice.DeviceModel.Mode;
 
-                SelectedDevice.DeviceModel.NFullAlarm = (isNew || SelectedDevice.DeviceModel.NFullAlarm == 0 ? (SelectedDevice.BaseType == defaultSensorModel.BaseType ?
-                    defaultSensorModel.DXFullAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType).First()).DXFullAlarm)) : SelectedDevice.DeviceModel.NFullAlarm);
+                SelectedDevice.DeviceModel.NFullAlarm = (isNew || SelectedDevice.DeviceModel.NFullAlarm == 0 ? (SelectedDevice.BaseType.ToString() == defaultSensorModel.BaseType ?
+                    defaultSensorModel.DXFullAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType.ToString()).First()).DXFullAlarm)) : SelectedDevice.DeviceModel.NFullAlarm);
 
-                SelectedDevice.DeviceModel.NPreAlarm = (isNew || SelectedDevice.DeviceModel.NPreAlarm == 0 ? (SelectedDevice.BaseType == defaultSensorModel.BaseType ?
-                    defaultSensorModel.DXPreAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType).First()).DXPreAlarm)) : SelectedDevice.DeviceModel.NPreAlarm);
+                SelectedDevice.DeviceModel.NPreAlarm = (isNew || SelectedDevice.DeviceModel.NPreAlarm == 0 ? (SelectedDevice.BaseType.ToString() == defaultSensorModel.BaseType ?
+                    defaultSensorModel.DXPreAlarm : (((MasterDeviceTypes)MasterDeviceTableDetails.Where((device) => ((MasterDeviceTypes)device).BaseType == SelectedDevice.BaseType.ToString()).First()).DXPreAlarm)) : SelectedDevice.DeviceModel.NPreAlarm);
 
                 SelectedDevice.DeviceModel.PatternID = SelectedDevice.DeviceModel.PatternID;
 

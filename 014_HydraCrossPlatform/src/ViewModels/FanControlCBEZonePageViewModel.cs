@@ -546,7 +546,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             ProgZoneMapModel progZoneMapModel = new ProgZoneMapModel()
                             {
-                                ProgZonesType = ProgZoneType.Pulse,
+                                ProgZonesType = ProgZoneType.PULSE,
                                 ZoneID = item.ZoneDetailsPlutoModel.Id,
                                 ProgZoneDelay = DelayTextInt,
                                 ProgZonesNumber = item.ZoneDetailsPlutoModel.ZoneNumber
@@ -557,7 +557,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             ProgZoneMapModel progZoneMapModel = new ProgZoneMapModel()
                             {
-                                ProgZonesType = ProgZoneType.Delay,
+                                ProgZonesType = ProgZoneType.DELAYED,
                                 ZoneID = item.ZoneDetailsPlutoModel.Id,
                                 ProgZoneDelay = DelayTextInt,
                                 ProgZonesNumber = item.ZoneDetailsPlutoModel.ZoneNumber
@@ -569,7 +569,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             ProgZoneMapModel progZoneMapModel = new ProgZoneMapModel()
                             {
-                                ProgZonesType = ProgZoneType.Coincidence,
+                                ProgZonesType = ProgZoneType.COINCIDENCE,
                                 ZoneID = item.ZoneDetailsPlutoModel.Id,
                                 ProgZoneDelay = DelayTextInt,
                                 ProgZonesNumber = item.ZoneDetailsPlutoModel.ZoneNumber
@@ -580,7 +580,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             ProgZoneMapModel progZoneMapModel = new ProgZoneMapModel()
                             {
-                                ProgZonesType = ProgZoneType.Coincidencex3,
+                                ProgZonesType = ProgZoneType.COINCIDENCEX3,
                                 ZoneID = item.ZoneDetailsPlutoModel.Id,
                                 ProgZoneDelay = DelayTextInt,
                                 ProgZonesNumber = item.ZoneDetailsPlutoModel.ZoneNumber
@@ -690,7 +690,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (zone.ProgZonesType == ProgZoneType.Pulse)
+                            else if (zone.ProgZonesType == ProgZoneType.PULSE)
                             {
                                 item.IsZonePulseSelectedEnabled = true;
                                 // A stored Pulse, Delay, Coincidence, Coincidence x3 or OFF type
@@ -704,7 +704,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (zone.ProgZonesType == ProgZoneType.Delay)
+                            else if (zone.ProgZonesType == ProgZoneType.DELAYED)
                             {
                                 item.IsZoneDelaySelectedEnabled = true;
                                 item.IsZoneONSelectedEnabled = false;
@@ -715,7 +715,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor04 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (zone.ProgZonesType == ProgZoneType.Coincidence)
+                            else if (zone.ProgZonesType == ProgZoneType.COINCIDENCE)
                             {
                                 item.IsZoneCoincSelectedEnabled = true;
                                 item.IsZoneSelectedEnabled = false;
@@ -726,7 +726,7 @@ namespace HydraCrossPlatform.ViewModels
                                 item.TextColor01 = "#9D9D9D";
                                 item.TextColor05 = "#9D9D9D";
                             }
-                            else if (zone.ProgZonesType == ProgZoneType.Coincidencex3)
+                            else if (zone.ProgZonesType == ProgZoneType.COINCIDENCEX3)
                             {
                                 item.IsZoneCoincx3SelectedEnabled = true;
                                 item.IsZoneSelectedEnabled = false;

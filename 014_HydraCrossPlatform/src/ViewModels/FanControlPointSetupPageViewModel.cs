@@ -375,7 +375,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         // Start and stop points list only DPS modules that are not sounders; fault
                         // and status points list only MON modules.
-                        modules = baseModules.Where(m => m.DeviceTypeId == DeviceType.DPS && !m.IsSounder).ToList();
+                        modules = baseModules.Where(m => m.DeviceTypeId == DeviceType.CTRL && !m.IsSounder).ToList();
                     }
                     else if (pointType == FanControlPointType.Fault || pointType == FanControlPointType.Status)
                     {

@@ -152,11 +152,10 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     UserDialogs.Instance.Toast(CommonLiterals.RECEIVING_COMMISSION_PROFILE_IS_SUCCESSFUL);
                     // In the FCT test flow a configuration receive follows whatever the result,
-                    // and the busy state is left set for it; the task is discarded and not
-                    // awaited.
+                    // and the busy state is left set for it.
                     if (connectionViewModel.IsForFctTest)
                     {
-                        _ = connectionViewModel.ReceiveConfigurationCommandAsync();
+                        connectionViewModel.ReceiveConfigurationCommandAsync();
                     }
                     else
                     {
@@ -171,7 +170,7 @@ namespace HydraCrossPlatform.ViewModels
                     UserDialogs.Instance.Toast(CommonLiterals.RECEIVING_COMMISSION_PROFILE_WAS_UNSUCCESSFUL);
                     if (connectionViewModel.IsForFctTest)
                     {
-                        _ = connectionViewModel.ReceiveConfigurationCommandAsync();
+                        connectionViewModel.ReceiveConfigurationCommandAsync();
                     }
                     else
                     {

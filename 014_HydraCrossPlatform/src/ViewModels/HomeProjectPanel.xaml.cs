@@ -181,7 +181,7 @@ namespace HydraCrossPlatform.ViewModels
             // obj[0] is the action label and obj[1] the panel the message refers to; obj[1]
             // decides the family, so a message for a panel of the other family takes the else
             // branch.
-            if (((PanelSiteViewModel)obj[1]).PanelTypeVariant == PanelVariant.Hydra)
+            if (((PanelSiteViewModel)obj[1]).PanelTypeVariant == PanelVariant.MorleyDXc)
             {
                     if (Convert.ToString(obj[0]) == "SEND CONFIGURATION")
                     {
@@ -264,7 +264,7 @@ namespace HydraCrossPlatform.ViewModels
                     // this moment.
                     ExportedPanel = GetPanelModelFromPanelID(MoreInfoPanel.PanelPlutoModel.Id);
                     payload.Add(PlutoCommissioningProfile.PANEL_MODEL, ExportedPanel);
-                    payload.Add(PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.Send);
+                    payload.Add(PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG);
                     IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(payload);
                     IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
                     IResponseParser<bool> parser = new mc.Communicator.ResponseParsers.GetAccessCodeResParser();
@@ -289,7 +289,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         { PayloadBuilder.DEVICE, ConnectedDeviceobj },
                         { PayloadBuilder.REQUEST_DATA, DateTime.Now },
-                        { PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.Receive }
+                        { PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.RECEIVE_CONFIG }
                     });
                     IRequestor<Honeywell.EVVOTRO.Tools.PlutoModels.Model.PanelModel> requestor = new GetReceiveConfigRequestor<Honeywell.EVVOTRO.Tools.PlutoModels.Model.PanelModel>(this);
                     IResponseParser<Honeywell.EVVOTRO.Tools.PlutoModels.Model.PanelModel> parser = new GetReceiveConfigParser();

@@ -45,7 +45,7 @@ namespace HydraCrossPlatform.ViewModels
                         if (item.Status == CommonLiterals.BONDED)
                         {
                             var error = new Error();
-                            item.Disconnect(ref error);
+                            item.Disconnect(out error);
                             await Task.Delay(500);
                         }
 
@@ -112,7 +112,7 @@ namespace HydraCrossPlatform.ViewModels
                                     IsBusy = true;
                                     FetchingActivityLabel = CommonLiterals.CONNECTING_TO_PANEL;
                                 }
-                                else if (MoreInfoPanel != null && MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                                else if (MoreInfoPanel != null && MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                                 {
                                     GetHydraPanelSerialNumber(deviceForCommunication);
                                 }
@@ -254,7 +254,7 @@ namespace HydraCrossPlatform.ViewModels
                         module.ZoneNumber = module.ZoneDetails?.ZoneNumber.ToString();
 
                         // Only IDNAC modules carry programmed zones.
-                        if (module.ModulesCategory == ModuleCategory.IDNAC)
+                        if (module.ModulesCategory == ModuleCategory.Output_Modules)
                         {
                             module.ProgZonesList = DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess),
                                                     "GetProgZoneByModuleId", new object[] { module.Id }) as List<ProgZoneMapModel>;

@@ -648,7 +648,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     SiteModel SelectedJobsite = new SiteModel();
                     int siteid = 0;
-                    var sites = Utils.DatabaseUtility.GetAllJobSites();
+                    var sites = Utils.DatabaseUtility.GetAllSites();
 
                     // Site labels are matched without regard to case. When several sites match,
                     // the last one wins.

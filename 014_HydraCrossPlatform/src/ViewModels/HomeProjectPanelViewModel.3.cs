@@ -69,7 +69,7 @@ namespace HydraCrossPlatform.ViewModels
                     {PayloadBuilder.DEVICE, ConnectedDeviceobj },
                     {PlutoCommissioningProfile.PANEL_MODEL, ExportedPanel},
                     {PlutoCommissioningProfile.PANEL_MODEL_BYTES, ExportedPanelinBytes },
-                {PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_COMMISSION_PROFILE}});
+                {PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG}});
                 IRequestor<bool> RequestorSend = new GetAccessCodeRequestor<bool>(this);
                 IResponseParser<bool> ParserSend = new GetAccessCodeResParser(); 
                 CommunicationCommand<bool> commandGetPlutoCommissioningProfileSend = new CommunicationCommand<bool>(CommandKeySend, payLoadSend, ParserSend, RequestorSend);
@@ -107,7 +107,7 @@ namespace HydraCrossPlatform.ViewModels
                     }
 
                 }
-                else if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                else if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
                     {
 
@@ -215,7 +215,7 @@ namespace HydraCrossPlatform.ViewModels
                     if (MoreInfoPanel.PanelPlutoModel != null && MoreInfoPanel.PanelPlutoModel.Site != null && MoreInfoPanel.PanelPlutoModel.Site.Id > 0)
                     {
                         var plutopanelsList = DatabaseUtility.GetPlutoListOfPanels(MoreInfoPanel.PanelPlutoModel.Site.Id);
-                        var hydrapanelsList = DatabaseUtility.GetHydraListOfPanels(MoreInfoPanel.PanelPlutoModel.Site.Id);
+                        var hydrapanelsList = DatabaseUtility.GetListOfPanels(MoreInfoPanel.PanelPlutoModel.Site.Id);
 
                         // A site is removed only when neither the Pluto nor the Hydra list holds
                         // any panel for it, because one site can hold panels of both kinds.
@@ -235,7 +235,7 @@ namespace HydraCrossPlatform.ViewModels
                     if (MoreInfoPanel.PanelHydraModel != null && MoreInfoPanel.PanelHydraModel.jobSiteModel != null && MoreInfoPanel.PanelHydraModel.jobSiteModel.Id > 0)
                     {
 
-                        var hydrapanelsList = DatabaseUtility.GetHydraListOfPanels(MoreInfoPanel.PanelHydraModel.jobSiteModel.Id);
+                        var hydrapanelsList = DatabaseUtility.GetListOfPanels(MoreInfoPanel.PanelHydraModel.jobSiteModel.Id);
                         var plutopanelsList = DatabaseUtility.GetPlutoListOfPanels(MoreInfoPanel.PanelHydraModel.jobSiteModel.Id);
                         if (hydrapanelsList.Count + plutopanelsList.Count == 0)
                         {
@@ -465,7 +465,7 @@ namespace HydraCrossPlatform.ViewModels
             {
 
 
-                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
                     dictionary.Add("DeviceDiscovery.DeviceIdFilter", "Zenrerio");
 
@@ -511,9 +511,9 @@ namespace HydraCrossPlatform.ViewModels
                 ReceivingActivityLabel = string.Empty;
                 FetchingActivityLabel = "Setting date time to panel...";
 
-                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
-                    string CommandKeyHydraPanel = Honeywell.EVVOTRO.Tools.BraneRen.Communicator.CommandImplementors.GetLevel3AccessProfile.LEVEL3_ACCESS_COMMISSIONING_PROFILE;
+                    string CommandKeyHydraPanel = BraneRen.Communicator.CommandImplementors.GetLevel3AccessProfile.LEVEL3_ACCESS_COMMISSIONING_PROFILE;
                     IPayloadBuilder payLoadGetHydraCommissioningProfile = new GenericPayloadBuilder(new Dictionary<string, object> {
                       { PayloadBuilder.DEVICE, ConnectedDeviceobj },
                       { PayloadBuilder.REQUEST_DATA, DateTime.Now},

@@ -94,7 +94,7 @@ namespace HydraCrossPlatform.ViewModels
                         // (case-insensitive) and the panel already open is also a Hydra variant.
                         // Any other file in this branch falls through to the non-Hydra check
                         // below, which rejects it.
-                        if (fileData.FileName.StartsWith("Hydra", StringComparison.CurrentCultureIgnoreCase) && MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                        if (fileData.FileName.StartsWith("Hydra", StringComparison.CurrentCultureIgnoreCase) && MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                         {
                             PanelDetailsModel test = null;
                             string jsonText = System.Text.Encoding.UTF8.GetString(jsonData, 0, jsonData.Length);
@@ -124,7 +124,7 @@ namespace HydraCrossPlatform.ViewModels
                             // Existing job sites are matched by label, ignoring case, so an import
                             // files its panel under the matching local site instead of creating a
                             // duplicate. If several sites match, the last one wins.
-                            foreach (Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel jobsites in DatabaseUtility.GetAllJobSites())
+                            foreach (Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel jobsites in DatabaseUtility.GetAllSites())
                             {
 
                                 if (((Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel)jobsites).Label.ToLower() == Jobsite.Label.ToLower())
@@ -159,7 +159,7 @@ namespace HydraCrossPlatform.ViewModels
 
                             newPanel = test;
                         }
-                        else if (MoreInfoPanel.PanelTypeVariant != PanelVariant.Hydra)
+                        else if (MoreInfoPanel.PanelTypeVariant != PanelVariant.MorleyDXc)
                         {
                             try
                             {
@@ -213,7 +213,7 @@ namespace HydraCrossPlatform.ViewModels
                             Jobsite.Label = joobsitemodel.SiteName;
                             Jobsite.SiteType = joobsitemodel.ProjectType;
                             var siteId = 0;
-                            foreach (Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel jobsites in DatabaseUtility.GetAllJobSites())
+                            foreach (Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel jobsites in DatabaseUtility.GetAllSites())
                             {
 
                                 if (((Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel)jobsites).Label.ToLower() == Jobsite.Label.ToLower())
@@ -293,7 +293,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             foreach (var jobsitegroup in ListofPanelsGroupedJobsite)
                             {
-                                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                                 {
 
 
@@ -318,7 +318,7 @@ namespace HydraCrossPlatform.ViewModels
                                     {
                                         foreach (PanelSiteViewModel panel in jobsitegroup)
                                         {
-                                            if (panel.PanelTypeVariant != PanelVariant.Hydra)
+                                            if (panel.PanelTypeVariant != PanelVariant.MorleyDXc)
                                             {
                                                 if (panel.PanelPlutoModel.Label.ToLower() == MoreInfoPanel.PanelPlutoModel.Label.ToLower())
                                                 {
@@ -437,7 +437,7 @@ namespace HydraCrossPlatform.ViewModels
                                             // Within one site group, non-Hydra entries are
                                             // compared by label and Hydra entries by panel name.
                                             // Both comparisons ignore case.
-                                            if (panel.PanelTypeVariant != PanelVariant.Hydra)
+                                            if (panel.PanelTypeVariant != PanelVariant.MorleyDXc)
                                             {
                                                 if (panel.PanelPlutoModel.Label.ToLower() == nwpanel.Label.ToLower())
                                                 {
@@ -563,7 +563,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             // Hydra panels go through the paid export. When in-app billing is on and no
             // subscription has been confirmed, only the subscription view is shown.
-            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
             {
                 if (IsInAppBillingEnabled)
                 {

@@ -77,7 +77,7 @@ namespace HydraCrossPlatform.ViewModels
             var fileName = string.Empty;
             var projectId = 0;
 
-            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
             {
                 var exporter = new Honeywell.EVVOTRO.Tools.WelnoTec.Export.PanelModelExporter();
                 projectId = MoreInfoPanel.PanelHydraModel.Id;
@@ -151,7 +151,7 @@ namespace HydraCrossPlatform.ViewModels
                 var siteModel = DataPersistence.PersistenceInstance.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess),
                     BaseDataAccess.GET, MoreInfoPanel.PanelPlutoModel.SiteId) as SiteModel;
                 await
-                    exporter.ExportModelAsync(projectId, applicationVersion, currentDatabaseVersion, siteModel, ApplicationType.Pluto)
+                    exporter.ExportModelAsync(projectId, applicationVersion, currentDatabaseVersion, siteModel, ApplicationType.MobileApp)
                         .ContinueWith(async task =>
                         {
                             var model = task.Result;
@@ -689,7 +689,7 @@ namespace HydraCrossPlatform.ViewModels
             try
             {
                 SwitchBluetooth = false;
-                Access accessType = Access.BLUETOOTH_LE;
+                Access accessType = Access.BLUETOOTH;
 
                 if (DependencyService.Get<IConnectivity>().CheckPermission(accessType))
                 {

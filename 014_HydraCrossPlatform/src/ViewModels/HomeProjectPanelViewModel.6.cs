@@ -38,7 +38,7 @@ namespace HydraCrossPlatform.ViewModels
             // assignment finishes.
             await Task.Run(() => IsLoadingText = true);
 
-            if (item.PanelTypeVariant == PanelVariant.HYDRA)
+            if (item.PanelTypeVariant == PanelVariant.MorleyDXc)
             {
                 // Hydra panels open the Hydra details page, and every other variant opens the
                 // Pluto page. Both get the device picked earlier, which is still null if no device
@@ -181,9 +181,9 @@ namespace HydraCrossPlatform.ViewModels
                     requestBuilder,
                     responseParser,
                     requestor);
-            // Hydra requests name the Morley Bluetooth communicator explicitly, while the Pluto
+            // Hydra requests name the Zenrerio Bluetooth communicator explicitly, while the Pluto
             // requests pass null.
-            mGetSerialNoProfileRequest = DeviceCommInstance.command(commObject, MorleyBluetoothCommunicator.COMMUNICATOR_NAME);
+            mGetSerialNoProfileRequest = DeviceCommInstance.command(commObject, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             IsBusy = true;
             FetchingActivityLabel = "Fetching Panel Serial Number";
         }
@@ -209,7 +209,7 @@ namespace HydraCrossPlatform.ViewModels
                         {PayloadBuilder.DEVICE, ConnectedDeviceobj},
                         { PayloadBuilder.REQUEST_DATA, PassCodeChar},
                         
-                            {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PROFILE_ACTION_READ }
+                            {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.LEVEL3_LOGIN }
                         
                     });
                 var requestor = new GetAccessCodeRequestor<bool>(this);
@@ -222,7 +222,7 @@ namespace HydraCrossPlatform.ViewModels
                         responseParser,
                         requestor);
                 mGetLevel3AccessRequest =
-                DeviceCommInstance.command(commObject, MorleyBluetoothCommunicator.COMMUNICATOR_NAME);
+                DeviceCommInstance.command(commObject, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             }
             else
                 DialogService.ShowAlertAsync("Please enter valid access code", "Failure", "OK");
@@ -331,7 +331,7 @@ namespace HydraCrossPlatform.ViewModels
                     // A Hydra panel only lists devices whose name contains "Morley", and any other
                     // panel type only lists names containing "Pluto" or "HONBLE". The match is
                     // case-sensitive, and devices with no name are skipped.
-                    if (MoreInfoPanel.PanelTypeVariant == PanelVariant.HYDRA)
+                    if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                     {
                         if (((IConnectedDevice)value).Name!=null)
                         {

@@ -50,7 +50,7 @@ namespace HydraCrossPlatform.ViewModels
 
             if (response != null)
             {
-                if (response.LoopProtocol == LoopDriverProtocol.MorleyIAS)
+                if (response.LoopProtocol == LoopDriverProtocol.MorelyIAS)
                 {
                     if (response.IsConfigProtocolSupported)
                     {
@@ -136,7 +136,7 @@ namespace HydraCrossPlatform.ViewModels
             {
                 // Pluto panels accept three loop protocols, but the rejection alert further down
                 // still names only MorleyIAS.
-                if (plutoresponse.LoopProtocol == LoopDriverProtocol.MorleyIAS || plutoresponse.LoopProtocol ==LoopDriverProtocol.MorleyZX || plutoresponse.LoopProtocol == LoopDriverProtocol.ESP)
+                if (plutoresponse.LoopProtocol == LoopDriverProtocol.MorelyIAS || plutoresponse.LoopProtocol ==LoopDriverProtocol.MIAS_UL || plutoresponse.LoopProtocol == LoopDriverProtocol.Honeywell)
                 {
                     // A non-null MoreInfoPanel means the connection targets a panel already saved
                     // in the project. Variant and loop count must then both match the saved panel

@@ -45,7 +45,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             if (IsSimulation != true)
             {
-                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
                     SyncConfigPanelVisible = false;
                     IsBusy = true;
@@ -72,7 +72,7 @@ namespace HydraCrossPlatform.ViewModels
                             new Dictionary<string, object>
                             {
                                 { PayloadBuilder.DEVICE, ConnectedDeviceobj },
-                                { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.Level3_Enable_Status }
+                                { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK }
                             });
 
                     // CheckPanelLevel3Enabled receives this view model, so the reply comes back
@@ -110,7 +110,7 @@ namespace HydraCrossPlatform.ViewModels
                         ExportedPanel = GetPanelModelFromPanelID(MoreInfoPanel.PanelPlutoModel.Id);
                         KeyValpair.Add(PlutoCommissioningProfile.PANEL_MODEL, ExportedPanel);
 
-                        KeyValpair.Add(PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.Initiate);
+                        KeyValpair.Add(PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_INITIATE_CONFIG);
                         IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(KeyValpair);
 
                         // The reply is parsed as a bool through the access code parser and handed
@@ -160,7 +160,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             if (IsSimulation != true)
             {
-                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {
@@ -188,7 +188,7 @@ namespace HydraCrossPlatform.ViewModels
                                new Dictionary<string, object>
                                {
                                 { PayloadBuilder.DEVICE, ConnectedDeviceobj },
-                                { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.Level3_Enable_Status }
+                                { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK }
                                });
 
                         IRequestor<PanelCapabilities> requester = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
@@ -222,7 +222,7 @@ namespace HydraCrossPlatform.ViewModels
                                  new Dictionary<string, object> {
                                { PayloadBuilder.DEVICE,ConnectedDeviceobj },
                                { PayloadBuilder.REQUEST_DATA,DateTime.Now },
-                               { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.Get },
+                               { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.RECEIVE_CONFIG },
                                { "FCTTEST",IsForFctTest },
                     });
 
@@ -253,7 +253,7 @@ namespace HydraCrossPlatform.ViewModels
                                     new Dictionary<string, object> {
                                         { PayloadBuilder.DEVICE,ConnectedDeviceobj },
                                         { PayloadBuilder.REQUEST_DATA,DateTime.Now },
-                                        { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.Get },
+                                        { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.RECEIVE_CONFIG },
                                     });
 
                                 IRequestor<PanelModel> requestor = new GetReceiveConfigRequestor<PanelModel>(this);
@@ -298,7 +298,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             try
             {
-                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                 {
                     IsBusy = false;
                     Panelname = MoreInfoPanel.PanelHydraModel.PanelName;
@@ -327,7 +327,7 @@ namespace HydraCrossPlatform.ViewModels
                     Dictionary<string, object> KeyValpair = new Dictionary<string, object>
                         {
                             { PayloadBuilder.DEVICE, ConnectedDeviceobj },
-                            { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.Write_Configuration },
+                            { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG },
                             { SendCommissioningProfile.LEVEL3ACCESS_CODE, PassCodeChar }
                         };
                     // Loads the stored commissioning profile for this panel id from persistence.
@@ -350,7 +350,7 @@ namespace HydraCrossPlatform.ViewModels
                         new Dictionary<string, object> {
                             { PayloadBuilder.DEVICE,ConnectedDeviceobj },
                             { PayloadBuilder.REQUEST_DATA,DateTime.Now },
-                            { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.Write_Configuration },
+                            { PlutoCommissioningProfile.PROFILE_ACTION,ProfileAction.SEND_CONFIG },
                     });
 
                     IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
@@ -448,7 +448,7 @@ namespace HydraCrossPlatform.ViewModels
                     new Dictionary<string, object>
                     {
                 { PayloadBuilder.DEVICE, ConnectedDeviceobj },
-                { ReceiveCommissioningProfile.PROFILE_ACTION, ProfileAction.Get },
+                { ReceiveCommissioningProfile.PROFILE_ACTION, ProfileAction.RECEIVE_CONFIG },
                 { ReceiveCommissioningProfile.LEVEL3ACCESS_CODE, AccessCode },
                 { PayloadBuilder.REQUEST_DATA, panelId },
                     });

@@ -521,7 +521,7 @@ namespace HydraCrossPlatform.ViewModels
                     var Pnlgrpcollection = new List<PanelbasedonJobGroupCollection>();
                     var tempListofPanelsGroupedJobsite = new List<PanelbasedonJobGroupCollection>();
 
-                    var hydraPanelData = DatabaseUtility.GetAllJobSites();
+                    var hydraPanelData = DatabaseUtility.GetAllSites();
 
                     // Each site adds its view model to Listofprojectnames. Only sites with at
                     // least one Hydra or Pluto panel are added to ListofJobsSites and to the
@@ -532,7 +532,7 @@ namespace HydraCrossPlatform.ViewModels
 
                         JobSiteViewModel job = new JobSiteViewModel(jobSite as SiteModel);
                         Listofprojectnames.Add(job);
-                        var HydraList = DatabaseUtility.GetHydraListOfPanels(jobSite.Id);
+                        var HydraList = DatabaseUtility.GetListOfPanels(jobSite.Id);
                         List<PanelSiteViewModel> groupCollection = new List<PanelSiteViewModel>();
 
                         // The panel count is the sum of the two panel kinds. For example, 3 Hydra
@@ -551,7 +551,7 @@ namespace HydraCrossPlatform.ViewModels
                                 foreach (var jobSitePanels in HydraList)
                                 {
                                     ((PanelDetailsModel)jobSitePanels).jobSiteModel = jobSite;
-                                    PanelSiteViewModel panelHydra = DatabaseUtility.GetUpdatedPanelDetailsForHomePage((PanelDetailsModel)jobSitePanels);
+                                    PanelSiteViewModel panelHydra = DatabaseUtility.GetUpdatedPanelDetails((PanelDetailsModel)jobSitePanels);
                                     panelHydra.JobSiteName = ((SiteModel)jobSite).Label;
                                     panelHydra.PanelHydraModel.jobSiteModel = jobSite as SiteModel;
                                     // Inserting at index 0 reverses the database order. For
@@ -568,7 +568,7 @@ namespace HydraCrossPlatform.ViewModels
                                 foreach (var jobSitePanels in PlutoList)
                                 {
                                     ((PanelModel)jobSitePanels).Site = jobSite as SiteModel;
-                                    PanelSiteViewModel panelPluto = DatabaseUtility.GetUpdatedPanelDetailsForHomePage((PanelModel)jobSitePanels);
+                                    PanelSiteViewModel panelPluto = DatabaseUtility.GetUpdatedPanelDetails((PanelModel)jobSitePanels);
                                     panelPluto.JobSiteName = ((SiteModel)jobSite).Label;
                                     panelPluto.PanelPlutoModel.Site = jobSite as SiteModel;
                                     job.ListOfJobSitePanels.Insert(0, panelPluto);
@@ -620,7 +620,7 @@ namespace HydraCrossPlatform.ViewModels
                             // undone.
                             if (Application.Current.Properties.Keys.Skip(1).First() != null && (Application.Current.Properties.Keys.Skip(1).First() != string.Empty))
                             {
-                                if (panelVariant == PanelVariant.Hydra)
+                                if (panelVariant == PanelVariant.MorleyDXc)
                                 {
                                     // Matches by the text form of the panel id against the stored
                                     // key, so the key must be the id's ToString() output.
@@ -640,7 +640,7 @@ namespace HydraCrossPlatform.ViewModels
                         // again by id. If it is no longer in the list, MoreInfoPanel becomes null.
                         if (MoreInfoPanel != null)
                         {
-                            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.Hydra)
+                            if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                             {
                                 MoreInfoPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelHydraModel.Id == MoreInfoPanel.PanelHydraModel.Id);
                             }
@@ -651,7 +651,7 @@ namespace HydraCrossPlatform.ViewModels
                         }
                         if (SelectedPanelFromSendReceive != null)
                         {
-                            if (SelectedPanelFromSendReceive.PanelTypeVariant == PanelVariant.Hydra)
+                            if (SelectedPanelFromSendReceive.PanelTypeVariant == PanelVariant.MorleyDXc)
                             {
                                 // The serial number is taken from the old instance before the
                                 // lookup, then written onto the new instance. A serial read from

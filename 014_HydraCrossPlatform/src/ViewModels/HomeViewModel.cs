@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
-using PCLStorage;
+using XamStorage;
 
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
@@ -774,8 +774,8 @@ namespace HydraCrossPlatform.ViewModels
             backupFilename = backupFilename.Replace(':', '_');
 			IFile backupFile = await backupFolder.CreateFileAsync(backupFilename, CreationCollisionOption.ReplaceExisting);
 
-            Stream readStream = await dbFile.OpenAsync(PCLStorage.FileAccess.Read);
-			Stream writeStream = await backupFile.OpenAsync(PCLStorage.FileAccess.ReadAndWrite);
+            Stream readStream = await dbFile.OpenAsync(XamStorage.FileAccess.Read);
+			Stream writeStream = await backupFile.OpenAsync(XamStorage.FileAccess.ReadAndWrite);
 
             ZipOutputStream zipout = new ZipOutputStream(writeStream);
             ZipEntry entry = new ZipEntry(dbFile.Name);
@@ -1190,7 +1190,7 @@ namespace HydraCrossPlatform.ViewModels
                 SwitchBluetooth = false;
                 // Bluetooth is enabled directly if BLUETOOTH_ADMIN is granted; otherwise
                 // permission is requested, and the user has to tap again.
-                Access access = Access.BLUETOOTH_ADMIN;
+                Access access = Access.BLUETOOTH;
                 if (DependencyService.Get<IConnectivity>().CheckPermission(access))
                 {
                     DependencyService.Get<IConnectivity>().EnableBluetooth();
@@ -1355,7 +1355,7 @@ namespace HydraCrossPlatform.ViewModels
             IRequestor<LicenseSetting> requestor = new GetSerialNumberRequestor<LicenseSetting>(this);
             IResponseParser<LicenseSetting> responseParser = new GetLicenseSettingResParser();
             CommunicationCommand<LicenseSetting> getPanelSerialNumber = new CommunicationCommand<LicenseSetting>(GET_SERIALNO, payloadBuilder, responseParser, requestor);
-            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(getPanelSerialNumber);
+            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(getPanelSerialNumber, BraneRen.Communicator.ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             IsBusy = true;
             ActivityLabel = "Checking Panel Compatibility";
         }
@@ -1472,7 +1472,7 @@ namespace HydraCrossPlatform.ViewModels
             bool choice = await DialogService.ConfirmAlertAsync("Enable Bluetooth?", error.Data.Message, "ENABLE", "CANCEL");
             if (choice)
             {
-                var access = Access.BLUETOOTH_ADMIN;
+                var access = Access.BLUETOOTH;
                 if (DependencyService.Get<IConnectivity>().CheckPermission(access))
                 {
                     DependencyService.Get<IConnectivity>().EnableBluetooth();
@@ -1499,7 +1499,7 @@ namespace HydraCrossPlatform.ViewModels
             // A panel is accepted only if it uses the Zenrerio loop protocol and supports the
             // config protocol. In both rejection branches the panel is disconnected after the
             // alert, so an incompatible panel is never left connected.
-            if (response.LoopProtocol == LoopDriverProtocol.Zenrerio)
+            if (response.LoopProtocol == LoopDriverProtocol.MorelyIAS)
             {
                 if (response.IsConfigProtocolSupported)
                 {

@@ -1,5 +1,6 @@
 #region Usings
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
+using Honeywell.EVVOTRO.Tools.DataAccess;
 using HydraCrossPlatform.Controls;
 using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
@@ -50,7 +51,7 @@ namespace HydraCrossPlatform.ViewModels
         bool isSensorsVisible = false;
         bool isModulesVisible = false;
         int selectedDeviceIndex;
-        BaseType selectedDeviceType = BaseType.Optical;
+        BaseType selectedDeviceType = BaseType.OPT;
         string selectedDeviceLabelText = string.Empty;
         string selectedDeviceAddress = string.Empty;
         bool isDeviceTypeLabelVisible = false;
@@ -210,38 +211,38 @@ namespace HydraCrossPlatform.ViewModels
             switch (sensorType)
             {
                 case "OPTICAL":
-                    SelectedDeviceType = BaseType.Optical;
+                    SelectedDeviceType = BaseType.OPT;
                     
                     break;
                 case "LASER":
-                    SelectedDeviceType = BaseType.Laser;
+                    SelectedDeviceType = BaseType.LSR;
                     break;
                 case "HEAT":
-                    SelectedDeviceType = BaseType.Heat;
+                    SelectedDeviceType = BaseType.TMP;
                     break;
                 case "MULTI":
-                    SelectedDeviceType = BaseType.Multisensor;
+                    SelectedDeviceType = BaseType.MLT;
                     break;
                 case "SOUNDER":
-                    SelectedDeviceType = BaseType.Sounder;
+                    SelectedDeviceType = BaseType.SND;
                     break;
                 case "INPUTCALL":
-                    SelectedDeviceType = BaseType.InputUnit;
+                    SelectedDeviceType = BaseType.MCP;
                     break;
                 case "CONTROL":
-                    SelectedDeviceType = BaseType.ControlModule;
+                    SelectedDeviceType = BaseType.CTL;
                     break;
                 case "ZONE":
-                    SelectedDeviceType = BaseType.ZoneMonitor;
+                    SelectedDeviceType = BaseType.ZMX;
                     break;
                 case "RELAY":
-                    SelectedDeviceType = BaseType.Relay;
+                    SelectedDeviceType = BaseType.RLY;
                     break;
                 case "FAASTLT":
                     SelectedDeviceType = BaseType.FAASTLTChannel;
                     break;
                 case "IOUNIT":
-                    SelectedDeviceType = BaseType.IOUnit;
+                    SelectedDeviceType = BaseType.IO;
                     break;
             }
         }
@@ -571,35 +572,35 @@ namespace HydraCrossPlatform.ViewModels
                 selectedDeviceType = value;
                 switch (value)
                 {
-                    case BaseType.Optical:
+                    case BaseType.OPT:
                         TextColor01 = "#606060";
                         TextColor02 = "#606060";
                         TextColor03 = "#606060";
                         TextColor04 = "White";
                         SelectedDeviceVM.MDeviceType = AppResources.opticalsensor;
                         break;
-                    case BaseType.Heat:
+                    case BaseType.TMP:
                         TextColor01 = "#606060";
                         TextColor02 = "#606060";
                         TextColor03 = "White";
                         TextColor04 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.heatsensor;
                         break;
-                    case BaseType.Multisensor:
+                    case BaseType.MLT:
                         TextColor01 = "White";
                         TextColor02 = "#606060";
                         TextColor03 = "#606060";
                         TextColor04 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.multisensor;
                         break;
-                    case BaseType.Laser:
+                    case BaseType.LSR:
                         TextColor01 = "#606060";
                         TextColor02 = "White";
                         TextColor03 = "#606060";
                         TextColor04 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.lasersensor;
                         break;
-                    case BaseType.Sounder:
+                    case BaseType.SND:
                         TextColor05 = "White";
                         TextColor06 = "#606060";
                         TextColor07 = "#606060";
@@ -608,7 +609,7 @@ namespace HydraCrossPlatform.ViewModels
                         TextColor10 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.sounders;
                         break;
-                    case BaseType.InputUnit:
+                    case BaseType.MCP:
                         TextColor05 = "#606060";
                         TextColor06 = "White";
                         TextColor07 = "#606060";
@@ -617,7 +618,7 @@ namespace HydraCrossPlatform.ViewModels
                         TextColor10 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.callinputunit;
                         break;
-                    case BaseType.ControlModule:
+                    case BaseType.CTL:
                         TextColor05 = "#606060";
                         TextColor06 = "#606060";
                         TextColor07 = "White";
@@ -626,7 +627,7 @@ namespace HydraCrossPlatform.ViewModels
                         TextColor10 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.controlmodule;
                         break;
-                    case BaseType.ZoneMonitor:
+                    case BaseType.ZMX:
                         TextColor05 = "#606060";
                         TextColor06 = "#606060";
                         TextColor07 = "#606060";
@@ -635,7 +636,7 @@ namespace HydraCrossPlatform.ViewModels
                         TextColor10 = "#606060";
                         SelectedDeviceVM.MDeviceType = AppResources.zonemonitor;
                         break;
-                    case BaseType.Relay:
+                    case BaseType.RLY:
                         TextColor05 = "#606060";
                         TextColor06 = "#606060";
                         TextColor07 = "#606060";
@@ -655,7 +656,7 @@ namespace HydraCrossPlatform.ViewModels
                         break;
                     // ModuleUnspecified only clears the module highlights. It leaves MDeviceType
                     // untouched, so a placeholder module keeps its "choose" text.
-                    case BaseType.ModuleUnspecified:
+                    case BaseType.UNASSIGNED:
                         TextColor05 = "#606060";
                         TextColor06 = "#606060";
                         TextColor07 = "#606060";
@@ -1161,7 +1162,7 @@ namespace HydraCrossPlatform.ViewModels
 
                             // These four base types count as sensors. Every other base type on the
                             // loop is treated as a module, both when counting and when removing.
-                            List<BaseType> sensorItemsList = new List<BaseType>() { BaseType.Optical, BaseType.Laser, BaseType.Multisensor, BaseType.Heat };
+                            List<BaseType> sensorItemsList = new List<BaseType>() { BaseType.OPT, BaseType.LSR, BaseType.MLT, BaseType.TMP };
 
                             // sensorStartIndex is the list position just after the last sensor, or
                             // 0 if there are no sensors. For example, with sensors at positions 0,
@@ -1197,7 +1198,7 @@ namespace HydraCrossPlatform.ViewModels
                                     device.DeviceModel.DeviceAddress = SetDeviceAddress(deviceIndx);
                                     device.DeviceCount = item.NumberOfDevices;
                                     device.DeviceIndex = deviceIndx;
-                                    device.BaseType = BaseType.Optical;
+                                    device.BaseType = BaseType.OPT;
                                     device.IsEditLabelVisible = false;
                                     // This red label colour marks an entry as not yet labelled.
                                     // EnableContinue looks for a different colour to decide
@@ -1241,7 +1242,7 @@ namespace HydraCrossPlatform.ViewModels
                                     // New modules start as ModuleUnspecified with PatternID 1.
                                     // Until the engineer picks a type, ContinueCommandAsync blocks
                                     // moving on to zones.
-                                    device.BaseType = BaseType.ModuleUnspecified;
+                                    device.BaseType = BaseType.UNASSIGNED;
                                     device.DeviceIndex = tempSensorStartIndex + i;
                                     device.IsEditLabelVisible = false;
                                     device.LabelColor = "#B9261C";
@@ -1276,7 +1277,7 @@ namespace HydraCrossPlatform.ViewModels
                                 device.DeviceModel.DeviceAddress = SetDeviceAddress(indexTemp);
                                 device.DeviceIndex = i;
                                 device.DeviceCount = item.NumberOfDevices;
-                                device.BaseType = BaseType.Optical;
+                                device.BaseType = BaseType.OPT;
                                 device.IsEditLabelVisible = false;
                                 device.LabelColor = "#B9261C";
                                 device.SensorList = sensorList;
@@ -1292,7 +1293,7 @@ namespace HydraCrossPlatform.ViewModels
                                 device.DeviceModel.DeviceAddress = SetDeviceAddress(moduleIndexTemp);
                                 device.DeviceIndex = sensorCount + j;
                                 device.DeviceCount = item.NumberOfDevices;
-                                device.BaseType = BaseType.ModuleUnspecified;
+                                device.BaseType = BaseType.UNASSIGNED;
                                 device.IsEditLabelVisible = false;
                                 device.LabelColor = "#B9261C";
                                 device.SensorList = moduleList;
@@ -1353,7 +1354,7 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDeviceVM.IsEditLabelVisible = true;
             // The picked SelectedType text is looked up in the sensor or module type table to find
             // its base type. The first table key whose list contains it wins.
-            Dictionary<BaseType, List<string>> list = SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensor ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
+            Dictionary<BaseType, List<string>> list = SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensors ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
 
             foreach (BaseType baseType in list.Keys)
             {
@@ -1398,7 +1399,7 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDeviceVM = null;
             SelectedDeviceVM = DeviceviewModels.Where(dev => Convert.ToInt32(dev.DeviceIndex) == Convert.ToInt32(SelectedDeviceIndex)).ToList().FirstOrDefault();
             SelectedDeviceVM.IsEditLabelVisible = true;
-            Dictionary<BaseType, List<string>> list = SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensor ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
+            Dictionary<BaseType, List<string>> list = SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensors ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
 
             foreach (BaseType baseType in list.Keys)
             {
@@ -1446,7 +1447,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 // A sensor still showing the module placeholder text gets the module list instead
                 // of the sensor list.
-                if (SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensor && SelectedDeviceVM.MDeviceType != "Choose Module Type")
+                if (SelectedDeviceVM.DeviceModel.DeviceCategory == DevCategory.Sensors && SelectedDeviceVM.MDeviceType != "Choose Module Type")
                 {
                     IsSensorsVisible = true;
                     IsModulesVisible = false;
@@ -1535,7 +1536,7 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDeviceAddress = obj.DeviceModel.DeviceAddress;
             SelectedDeviceIndex = obj.DeviceIndex;
             SelectedDeviceType = obj.DeviceModel.BaseType;
-            if (obj.DeviceModel.DeviceCategory == DevCategory.Sensor && obj.MDeviceType != "Choose Module Type")
+            if (obj.DeviceModel.DeviceCategory == DevCategory.Sensors && obj.MDeviceType != "Choose Module Type")
             {
                 IsSensorsVisible = true;
                 IsModulesVisible = false;
@@ -1569,7 +1570,7 @@ namespace HydraCrossPlatform.ViewModels
             EnableContinue();
             seleteDeviceDetailsViewModel.IsEditLabelVisible = false;
             IsDeviceTypeLabelVisible = false;
-            Dictionary<BaseType, List<string>> list = seleteDeviceDetailsViewModel.DeviceModel.DeviceCategory == DevCategory.Sensor ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
+            Dictionary<BaseType, List<string>> list = seleteDeviceDetailsViewModel.DeviceModel.DeviceCategory == DevCategory.Sensors ? DatabaseUtility.GetDeviceSensorType : DatabaseUtility.GetDeviceModuleType;
 
             foreach (BaseType baseType in list.Keys)
             {

@@ -8,7 +8,7 @@ namespace HydraCrossPlatform.ViewModels
    /// </summary>
    public class List:ViewModelBase
     {
-        DaysofWeek dayLabel = DaysofWeek.NA;
+        DaysofWeek dayLabel = DaysofWeek.None;
         public DaysofWeek DayLabel
         {
             get { return dayLabel; }

@@ -20,7 +20,7 @@ using BraneRen.Communicator.ResponseParsers;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
-using PCLStorage;
+using XamStorage;
 using HydraCrossPlatform.PopupControl;
 using System.Threading.Tasks;
 using Plugin.Permissions;
@@ -872,14 +872,14 @@ namespace HydraCrossPlatform.ViewModels
                 var payload = new Dictionary<string, object>() {
                     {PayloadBuilder.DEVICE,ConnectedDeviceobj},
                     {PayloadBuilder.REQUEST_DATA, PassCodeChar},
-                    {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.GET_LEVEL3_ACCESS_STATUS}
+                    {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.LEVEL3_LOGIN}
                 };
 
                 IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
                 IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
                 IResponseParser<bool> resParser = new GetAccessCodeResParser();
                 CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             }
             else
                 DialogService.ShowAlertAsync("Please enter valid access code.", "Warning", "OK");
@@ -1095,14 +1095,14 @@ namespace HydraCrossPlatform.ViewModels
             Dictionary<string, object> payload = new Dictionary<string, object>()
             {
                 {PayloadBuilder.DEVICE,ConnectedDeviceobj},
-                {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.GET_PANEL_CAPABILITIES}
+                {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK}
             };
 
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<PanelCapabilities> requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<PanelCapabilities> comm = new CommunicationCommand<PanelCapabilities>(request, pBuilder, resParser, requestor);
-            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
         /// <summary>
         /// This method is to read configuration from the panel.
@@ -1125,7 +1125,7 @@ namespace HydraCrossPlatform.ViewModels
             Dictionary<string, object> payload = new Dictionary<string, object>()
             {
                 {PayloadBuilder.DEVICE,ConnectedDeviceobj},
-                {SendCommissioningProfile.PROFILE_ACTION,  ProfileAction.GET_PANEL_CAPABILITIES}
+                {SendCommissioningProfile.PROFILE_ACTION,  ProfileAction.PANEL_LEVEL3_CHECK}
             };
 
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
@@ -1133,7 +1133,7 @@ namespace HydraCrossPlatform.ViewModels
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<PanelCapabilities> resParser = new GetPanelCapabilitiesResParser();
 
             var comm = new CommunicationCommand<PanelCapabilities>(request, pBuilder, resParser, requestor);
-            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
         #endregion
 
@@ -1164,7 +1164,7 @@ namespace HydraCrossPlatform.ViewModels
                 Dictionary<string, object> payloadDictionary = new Dictionary<string, object>()
                 {
                     {PayloadBuilder.DEVICE,ConnectedDeviceobj},
-                    {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIGURATION},
+                    {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG},
                     {SendCommissioningProfile.LEVEL3ACCESS_CODE, PassCodeChar}
                 };
 
@@ -1175,7 +1175,7 @@ namespace HydraCrossPlatform.ViewModels
                 Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<CommissioningProfile> requestor = new CommissionProfileRequestor<CommissioningProfile>(this);
                 Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<CommissioningProfile> resParser = new GetGeneralOptionResParser();
                 Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<CommissioningProfile> comm = new CommunicationCommand<CommissioningProfile>(request, pBuilder, resParser, requestor);
-                mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<CommissioningProfile>(comm);
+                mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<CommissioningProfile>(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             }
             catch (Exception e)
             {
@@ -1246,7 +1246,7 @@ namespace HydraCrossPlatform.ViewModels
             Dictionary<string, object> payload = new Dictionary<string, object>()
             {
                 {PayloadBuilder.DEVICE,ConnectedDeviceobj},
-                {ReceiveCommissioningProfile.PROFILE_ACTION,  ProfileAction.RECEIVE_CONFIGURATION},
+                {ReceiveCommissioningProfile.PROFILE_ACTION,  ProfileAction.RECEIVE_CONFIG},
                 {ReceiveCommissioningProfile.LEVEL3ACCESS_CODE,level3AccessCode},
                 {Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.PayloadBuilder.REQUEST_DATA,PanelId}
             };
@@ -1255,7 +1255,7 @@ namespace HydraCrossPlatform.ViewModels
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request.IRequestor<bool> requestor = new ReceiveCommissioningProfileRequestor<bool>(this);
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response.IResponseParser<bool> resParser = new GetAccessCodeResParser();
             Honeywell.EVVOTRO.Tools.DeviceCommunicator.CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
 
         #region
@@ -1469,7 +1469,7 @@ namespace HydraCrossPlatform.ViewModels
             IRequestor<LicenseSetting> requestor = new GetSerialNumberRequestor<LicenseSetting>(this);
             IResponseParser<LicenseSetting> resParser = new GetLicenseSettingResParser();
             CommunicationCommand<LicenseSetting> comm = new CommunicationCommand<LicenseSetting>(request, pBuilder, resParser, requestor);
-            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mGetSerialNoProfileRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
 
         /// <summary>
@@ -1536,7 +1536,7 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         private void ConnectedDevice(LicenseSetting response)
         {
-            if (response.LoopProtocol == LoopDriverProtocol.ZenrerioIAS)
+            if (response.LoopProtocol == LoopDriverProtocol.MorelyIAS)
             {
                 if (response.IsConfigProtocolSupported)
                 {
@@ -1546,7 +1546,7 @@ namespace HydraCrossPlatform.ViewModels
                     EditedPanel.SerialNumber = Convert.ToString(response.SerialNumber);
                     EditedPanel.LastConnected = DateTime.Now;
                     DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "UpdateSerialNumber",
-                        EditedPanel.SerialNumber, EditedPanel.LastConnected, EditedPanel.Id);
+                        EditedPanel.SerialNumber, EditedPanel.LastConnected, EditedPanel.LastModifiedTimeStamp, EditedPanel.Id);
                     licensesettings = response;
                     ShowPairedDevicesList = false;
                     IsBusy = false;
@@ -1817,7 +1817,7 @@ namespace HydraCrossPlatform.ViewModels
             bool onyes = await DialogService.ConfirmAlertAsync("Enable Bluetooth?", error.Data.Message, "ENABLE", "CANCEL");
             if (onyes)
             {
-                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.BLUETOOTH;
                 if (DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
                 {
                     DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();
@@ -1900,14 +1900,14 @@ namespace HydraCrossPlatform.ViewModels
                 {PayloadBuilder.DEVICE,ConnectedDeviceobj},
                 {PayloadBuilder.REQUEST_DATA, DateTime.Now},
                 {SendCommissioningProfile.LEVEL3ACCESS_CODE,EditedPanel.Level3AccessCode},
-                {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.RESET_PANEL_DATE_AND_TIME}
+                {SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SET_DATETIME}
             };
 
             IPayloadBuilder pBuilder = new GenericPayloadBuilder(payload);
             IRequestor<bool> requestor = new GetAccessCodeRequestor<bool>(this);
             IResponseParser<bool> resParser = new GetAccessCodeResParser();
             CommunicationCommand<bool> comm = new CommunicationCommand<bool>(request, pBuilder, resParser, requestor);
-            mSetDataTimeRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm);
+            mSetDataTimeRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(comm, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
 
         private void EditPanel()
@@ -2021,7 +2021,7 @@ namespace HydraCrossPlatform.ViewModels
             string fileName = "Hydra_" + EditedPanel.PanelName + "_" + DateTime.Now.ToString("s") + ".txt";
             fileName = fileName.Replace(' ', '_').Replace(':', '_');
 
-            await exporter.ExportModelAsync(EditedPanel.Id, appVersion, dbVersion)
+            await exporter.ExportModelAsync(EditedPanel.Id, appVersion, dbVersion, SelectedJobSites)
                 .ContinueWith(async (task) =>
                 {
                     ExportModel model = task.Result;
@@ -2072,7 +2072,7 @@ namespace HydraCrossPlatform.ViewModels
             try
             {
                 SwitchBluetooth = false;
-                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.TURN_ON_BLUETOOTH;
+                Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.Access access = Access.BLUETOOTH;
                 if (DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().CheckPermission(access))
                 {
                     DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IConnectivity>().EnableBluetooth();

@@ -547,19 +547,19 @@ namespace HydraCrossPlatform.ViewModels
                 var userZoneInputIds = LogicZone.InputZones.Select(i => i.Id).ToList();
                 var userLogicZoneImputIds = LogicZone.InputLogicZones.Select(i => i.Id).ToList();
 
-                var dbInputZoneIds = dbInputModels.Where(i => i.InputType == InputCategoryType.ZONE).Select(i => i.SelectedInput).ToList();
-                var dbInputLogicZoneIds = dbInputModels.Where(i => i.InputType == InputCategoryType.LOGICZONE).Select(i => i.SelectedInput).ToList();
+                var dbInputZoneIds = dbInputModels.Where(i => i.InputType == InputCategoryType.Zone).Select(i => i.SelectedInput).ToList();
+                var dbInputLogicZoneIds = dbInputModels.Where(i => i.InputType == InputCategoryType.LogicZone).Select(i => i.SelectedInput).ToList();
 
                 // Removed inputs are the stored rows whose selected zone or logic zone is no
                 // longer chosen, matched per input type so the same number in both types does not
                 // mix.
-                var removedInputIds = dbInputModels.Where(i => (i.InputType == InputCategoryType.ZONE && !userZoneInputIds.Contains(i.SelectedInput))
-                || (i.InputType == InputCategoryType.LOGICZONE && !userLogicZoneImputIds.Contains(i.SelectedInput))).Select(i => i.Id).ToArray();
+                var removedInputIds = dbInputModels.Where(i => (i.InputType == InputCategoryType.Zone && !userZoneInputIds.Contains(i.SelectedInput))
+                || (i.InputType == InputCategoryType.LogicZone && !userLogicZoneImputIds.Contains(i.SelectedInput))).Select(i => i.Id).ToArray();
 
                 // New inputs are the user's choices not already stored for the same type;
                 // unchanged inputs are kept as they are instead of being rewritten.
-                var newInputs = LogicZone.Inputs.Where(i => (i.InputType == InputCategoryType.ZONE && !dbInputZoneIds.Contains(i.Id))
-                || (i.InputType == InputCategoryType.LOGICZONE && !dbInputLogicZoneIds.Contains(i.Id))).Select(i => new LogicZoneInputModel()
+                var newInputs = LogicZone.Inputs.Where(i => (i.InputType == InputCategoryType.Zone && !dbInputZoneIds.Contains(i.Id))
+                || (i.InputType == InputCategoryType.LogicZone && !dbInputLogicZoneIds.Contains(i.Id))).Select(i => new LogicZoneInputModel()
                 {
                     InputType = i.InputType,
                     PanelId = PanelDetails.PanelPlutoModel.Id,
@@ -581,22 +581,22 @@ namespace HydraCrossPlatform.ViewModels
                 var userFanControlOutputIds = LogicZone.OutputFanControls.Select(i => i.Id).ToList();
                 var userRelayOutputIds = LogicZone.OutputRelays.Select(i => i.Id).ToList();
 
-                var dbDeviceIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.DEVICE).Select(i => i.SelectedOutput).ToList();
-                var dbModuleIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.ONBOARDMODULE).Select(i => i.SelectedOutput).ToList();
-                var dbFanControlIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.FANCONTROL).Select(i => i.SelectedOutput).ToList();
-                var dbRelayIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.RELAY).Select(i => i.SelectedOutput).ToList();
+                var dbDeviceIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.LoopDevice).Select(i => i.SelectedOutput).ToList();
+                var dbModuleIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.OnboardOutput).Select(i => i.SelectedOutput).ToList();
+                var dbFanControlIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.FanControl).Select(i => i.SelectedOutput).ToList();
+                var dbRelayIds = dbOutputModels.Where(i => i.OutputType == OutputCategoryType.RelayIOCardOutput).Select(i => i.SelectedOutput).ToList();
 
                 // Outputs use the same diff as inputs across the four output types, each compared
                 // only against stored rows of its own type.
-                var removedOutputIds = dbOutputModels.Where(i => (i.OutputType == OutputCategoryType.DEVICE && !userDeviceOutputIds.Contains(i.SelectedOutput))
-                || (i.OutputType == OutputCategoryType.ONBOARDMODULE && !userModuleOutputIds.Contains(i.SelectedOutput))
-                || (i.OutputType == OutputCategoryType.FANCONTROL && !userFanControlOutputIds.Contains(i.SelectedOutput))
-                || (i.OutputType == OutputCategoryType.RELAY && !userRelayOutputIds.Contains(i.SelectedOutput))).Select(i => i.Id).ToArray();
+                var removedOutputIds = dbOutputModels.Where(i => (i.OutputType == OutputCategoryType.LoopDevice && !userDeviceOutputIds.Contains(i.SelectedOutput))
+                || (i.OutputType == OutputCategoryType.OnboardOutput && !userModuleOutputIds.Contains(i.SelectedOutput))
+                || (i.OutputType == OutputCategoryType.FanControl && !userFanControlOutputIds.Contains(i.SelectedOutput))
+                || (i.OutputType == OutputCategoryType.RelayIOCardOutput && !userRelayOutputIds.Contains(i.SelectedOutput))).Select(i => i.Id).ToArray();
 
-                var newOutputs = LogicZone.Outputs.Where(i => (i.OutputType == OutputCategoryType.DEVICE && !dbDeviceIds.Contains(i.Id))
-                || (i.OutputType == OutputCategoryType.ONBOARDMODULE && !dbModuleIds.Contains(i.Id))
-                || (i.OutputType == OutputCategoryType.FANCONTROL && !dbFanControlIds.Contains(i.Id))
-                || (i.OutputType == OutputCategoryType.RELAY && !dbRelayIds.Contains(i.Id))).Select(i => new LogicZoneOutputModel()
+                var newOutputs = LogicZone.Outputs.Where(i => (i.OutputType == OutputCategoryType.LoopDevice && !dbDeviceIds.Contains(i.Id))
+                || (i.OutputType == OutputCategoryType.OnboardOutput && !dbModuleIds.Contains(i.Id))
+                || (i.OutputType == OutputCategoryType.FanControl && !dbFanControlIds.Contains(i.Id))
+                || (i.OutputType == OutputCategoryType.RelayIOCardOutput && !dbRelayIds.Contains(i.Id))).Select(i => new LogicZoneOutputModel()
                 {
                     OutputType = i.OutputType,
                     PanelId = PanelDetails.PanelPlutoModel.Id,
@@ -667,10 +667,10 @@ namespace HydraCrossPlatform.ViewModels
             // Outputs of all logic zones of the panel are flattened so each target can be looked
             // up by id and type.
             var logicZoneOutpurs = logicZones?.SelectMany(lz => lz.Outputs).ToList();
-            var logicZoneDeviceOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.DEVICE).ToList();
-            var logicZoneModuleOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.ONBOARDMODULE).ToList();
-            var logicZoneRelayOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.RELAY).ToList();
-            var logicZoneFanControlOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.FANCONTROL).ToList();
+            var logicZoneDeviceOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.LoopDevice).ToList();
+            var logicZoneModuleOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.OnboardOutput).ToList();
+            var logicZoneRelayOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.RelayIOCardOutput).ToList();
+            var logicZoneFanControlOutpurs = logicZoneOutpurs?.Where(o => o.OutputType == OutputCategoryType.FanControl).ToList();
 
             // Holds fan start and stop modules already set by their fan control, so the module
             // loop below does not overwrite them.
@@ -690,7 +690,7 @@ namespace HydraCrossPlatform.ViewModels
                     var logicZoneNumber = logicZone?.LogicZoneNumber ?? 0;
                     // A fan control whose function is not LOGICZONE always clears the number on
                     // its modules, even if a logic zone points at it.
-                    if (fanControl.FanFunction != FanFunction.LOGICZONE)
+                    if (fanControl.FanFunction != FanFunction.FanControl)
                     {
                         logicZoneNumber = 0;
                     }
@@ -792,12 +792,12 @@ namespace HydraCrossPlatform.ViewModels
             var logicZones = DataPersistence.PersistenceInstance.PerformOperation(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", new object[] { panelId }) as List<BaseDataModel>;
             var logicZoneCbeOutputIds = logicZones
                                   .Select(b => b as LogicZoneModel)
-                                  .SelectMany(lz => lz.Outputs).Where(lz => lz.OutputType == OutputCategoryType.FANCONTROL)
+                                  .SelectMany(lz => lz.Outputs).Where(lz => lz.OutputType == OutputCategoryType.FanControl)
                                   .Select(o => o.SelectedOutput).ToList();
 
             var logicZoneModuleOutputs = logicZones
                                         .Select(b => b as LogicZoneModel)
-                                        .SelectMany(lz => lz.Outputs).Where(lz => lz.OutputType == OutputCategoryType.DEVICE).ToList();
+                                        .SelectMany(lz => lz.Outputs).Where(lz => lz.OutputType == OutputCategoryType.LoopDevice).ToList();
 
             foreach (var fanControl in fanControls)
             {
@@ -830,10 +830,10 @@ namespace HydraCrossPlatform.ViewModels
 
                 if (isMatched)
                 {
-                    DataPersistence.PersistenceInstance.PerformOperation(typeof(FanControlDataAccess), "UpdateCBEZone", new object[] { FanCBEZone.LOGICZONECBE, fanControl.Id });
+                    DataPersistence.PersistenceInstance.PerformOperation(typeof(FanControlDataAccess), "UpdateCBEZone", new object[] { FanCBEZone.LogicZone, fanControl.Id });
                     // On the change from zone CBE to logic zone CBE, existing mappings of the
                     // start and stop modules are kept but reset to Zone type.
-                    if (fanControl.FanCBEZone == FanCBEZone.ZONECBE)
+                    if (fanControl.FanCBEZone == FanCBEZone.ProgrammableZones)
                     {
                         var startModule = DataPersistence.PersistenceInstance.PerformOperation(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", new object[] { fanControl.FanONLoopId, fanControl.FanONAddress.ToString() }) as ModulesModel;
                         var stopModule = DataPersistence.PersistenceInstance.PerformOperation(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", new object[] { fanControl.FanOFFLoopId, fanControl.FanOFFAddress.ToString() }) as ModulesModel;
@@ -862,7 +862,7 @@ namespace HydraCrossPlatform.ViewModels
                 }
                 else
                 {
-                    DataPersistence.PersistenceInstance.PerformOperation(typeof(FanControlDataAccess), "UpdateCBEZone", new object[] { FanCBEZone.ZONECBE, fanControl.Id });
+                    DataPersistence.PersistenceInstance.PerformOperation(typeof(FanControlDataAccess), "UpdateCBEZone", new object[] { FanCBEZone.ProgrammableZones, fanControl.Id });
                     var startModule = DataPersistence.PersistenceInstance.PerformOperation(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", new object[] { fanControl.FanONLoopId, fanControl.FanONAddress.ToString() }) as ModulesModel;
                     var stopModule = DataPersistence.PersistenceInstance.PerformOperation(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", new object[] { fanControl.FanOFFLoopId, fanControl.FanOFFAddress.ToString() }) as ModulesModel;
 
@@ -872,7 +872,7 @@ namespace HydraCrossPlatform.ViewModels
                         var stopModuleProgZone = DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess), "GetProgZoneByModuleId", new object[] { stopModule.Id });
                         // On the change back to zone CBE, the start and stop modules lose their
                         // mappings and are mapped to every zone of the panel.
-                        if (fanControl.FanCBEZone == FanCBEZone.LOGICZONECBE)
+                        if (fanControl.FanCBEZone == FanCBEZone.LogicZone)
                         {
                             DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess), "DeleteByModuleId", new object[] { startModule.Id });
                             DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess), "DeleteByModuleId", new object[] { stopModule.Id });

@@ -495,7 +495,7 @@ namespace HydraCrossPlatform.ViewModels
                             {
                                 switch (outputItem.OutputType)
                                 {
-                                    case OutputCategoryType.OutputDevices:
+                                    case OutputCategoryType.LoopDevice:
                                         var addOutputModel = (ModulesModel)DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), BaseDataAccess.GET, new object[] { outputItem.SelectedOutput });
                                         if (addOutputModel != null)
                                         {
@@ -507,7 +507,7 @@ namespace HydraCrossPlatform.ViewModels
                                         }
                                         break;
 
-                                    case OutputCategoryType.OnboardOutputs:
+                                    case OutputCategoryType.OnboardOutput:
                                         var addModel = (OnboardOutputModel)DataPersistence.PersistenceInstance.PerformOperation<OnBoardIODataAccess>(typeof(OnBoardIODataAccess), "GetOutputModule", new object[] { outputItem.SelectedOutput });
                                         if (addModel != null)
                                         {

@@ -415,7 +415,7 @@ namespace HydraCrossPlatform.ViewModels
                     var modules = DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), "GetModulesByLoopId", new object[] {loop.Id}) as List<ModulesModel>;
                     foreach (var model in modules) 
                     {
-                        if (model != null && model.ModulesCategory == ModuleCategory.AddressableDevice)
+                        if (model != null && model.ModulesCategory == ModuleCategory.Output_Modules)
                         {
                             // The fan addresses are numbers and DeviceAddress is a string, so the
                             // match is on the text form. For example, FanONAddress 5 matches a
@@ -427,7 +427,7 @@ namespace HydraCrossPlatform.ViewModels
                                 // Only the first output row pointing at this module is used. If
                                 // two zones list the same module, the device shows the first one
                                 // only.
-                                var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.Module && o.SelectedOutput == model.Id);
+                                var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.LoopDevice && o.SelectedOutput == model.Id);
                                 if (output != null)
                                 {
                                     var logicZone = DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), BaseDataAccess.GET, new object[] { output.LogicZoneId }) as LogicZoneModel;
@@ -466,12 +466,12 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     // Supervisory wall-mount relays are left out. Every other onboard output type
                     // is listed whatever its supervisory flag.
-                    if(model.OnboardOutputTypeId != OnBoardOutput.WALLMOUNTRELAY || !model.IsSupervisory)
+                    if(model.OnboardOutputTypeId != OnBoardOutput.ProgRelay || !model.IsSupervisory)
                     {
                         var moduleVM = new LogicZoneOutputOnboardModuleListViewModel(model);
                         moduleVM.IsChecked = outputIds.Contains(moduleVM.Id);
 
-                        var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.Onboard && o.SelectedOutput == model.Id);
+                        var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.OnboardOutput && o.SelectedOutput == model.Id);
                         if (output != null)
                         {
                             var logicZone = DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), BaseDataAccess.GET, new object[] { output.LogicZoneId }) as LogicZoneModel;
@@ -501,7 +501,7 @@ namespace HydraCrossPlatform.ViewModels
                 // Only fan controls whose function is LogicZone can be chosen as a logic zone
                 // output.
                 if (fanControlModels.Any())
-                    fanControlModels = fanControlModels.Where(s => s.FanFunction == FanFunction.LogicZone)
+                    fanControlModels = fanControlModels.Where(s => s.FanFunction == FanFunction.FanControl)
                                                        .ToList();
                 
                 foreach (var fc in fanControlModels)
@@ -575,7 +575,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         var relayVM = new LogicZoneOutputRelayViewModel(model);
                         relayVM.IsChecked = outputIds.Contains(relayVM.Id);
-                        var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.OnboardRelay && o.SelectedOutput == model.Id);
+                        var output = logicZoneOutputModels.FirstOrDefault(o => o.OutputType == OutputCategoryType.RelayIOCardOutput && o.SelectedOutput == model.Id);
                         if (output != null)
                         {
                             var logicZone = DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), BaseDataAccess.GET, new object[] { output.LogicZoneId }) as LogicZoneModel;

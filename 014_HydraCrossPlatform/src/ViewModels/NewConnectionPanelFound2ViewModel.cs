@@ -292,7 +292,7 @@ namespace HydraCrossPlatform.ViewModels
                 Dictionary<string, dynamic> profileContents = new Dictionary<string, dynamic>();
                 profileContents.Add(PayloadBuilder.DEVICE, ConnectedPanel);
                 profileContents.Add(PayloadBuilder.REQUEST_DATA, PassCodeChar);
-                profileContents.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.LEVEL3ACCESS_CMD);
+                profileContents.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.LEVEL3_LOGIN);
 
 
                 IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(profileContents);
@@ -424,7 +424,7 @@ namespace HydraCrossPlatform.ViewModels
             string commandName = SendCommissioningProfile.SEND_COMMISSIONING_PROFILE;
             Dictionary<string, dynamic> profileContents = new Dictionary<string, dynamic>();
             profileContents.Add(PayloadBuilder.DEVICE, ConnectedPanel);
-            profileContents.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.GET_CAPABILITIES_CMD);
+            profileContents.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK);
 
 
             IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(profileContents);

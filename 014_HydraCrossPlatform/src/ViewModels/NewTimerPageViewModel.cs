@@ -277,7 +277,7 @@ namespace HydraCrossPlatform.ViewModels
                 if (subRepeatMode.Count == 0)
                 {
                     subRepeatMode.Add(RepeatMode.Daily);
-                    subRepeatMode.Add(RepeatMode.MondayToFriday);
+                    subRepeatMode.Add(RepeatMode.MontoFri);
                     subRepeatMode.Add(RepeatMode.Custom);
                 }
                 return subRepeatMode;
@@ -509,7 +509,7 @@ namespace HydraCrossPlatform.ViewModels
         void MonToFriCommandAsync()
         {
             IsRepeatModeVisible = false;
-            SelectedRepeatMode = RepeatMode.MondayToFriday;
+            SelectedRepeatMode = RepeatMode.MontoFri;
         }
 
         /// <summary>

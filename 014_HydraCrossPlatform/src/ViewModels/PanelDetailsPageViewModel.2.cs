@@ -897,13 +897,13 @@ namespace HydraCrossPlatform.ViewModels
 				switch (this.Selectedeventfilter)
 				{
 					case EventFilters.Fault:
-						if (eventLog.EventCategory != EventCategory.Fire)
+						if (eventLog.EventCategory != EventCategory.ev_cat_FIRE_ALARM)
 						{
 							filteredEvents.Add(eventLog);
 						}
 						break;
 					case EventFilters.Fire:
-						if (eventLog.EventCategory == EventCategory.Fire)
+						if (eventLog.EventCategory == EventCategory.ev_cat_FIRE_ALARM)
 						{
 							filteredEvents.Add(eventLog);
 						}

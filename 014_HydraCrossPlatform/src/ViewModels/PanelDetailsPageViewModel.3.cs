@@ -187,7 +187,7 @@ namespace HydraCrossPlatform.ViewModels
                 parser = new GetEventLogEntriesResParser();
                 consumerCommand = new CommunicationCommand<Dictionary<int, EventDetails>>(cmd, payload, parser, requestor);
                 // The returned handle is kept so that BackCommandAsync can cancel this request.
-                mGetEventsRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+                mGetEventsRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
             }
 
         }
@@ -390,7 +390,7 @@ namespace HydraCrossPlatform.ViewModels
             }
             Dictionary<string, Object> dict = new Dictionary<string, Object>();
             dict.Add(PayloadBuilder.DEVICE, ConnectedDeviceobj);
-            dict.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SENDCONFIGURATIONTOTHEPANEL);
+            dict.Add(SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG);
             dict.Add(SendCommissioningProfile.LEVEL3ACCESS_CODE, PanelDetails.Level3AccessCode);
             // The stored profile of this panel is loaded and sent as the request data.
             var temp = (CommissioningProfile)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, new object[] { PanelDetails.Id });
@@ -407,7 +407,7 @@ namespace HydraCrossPlatform.ViewModels
             requestor = new CommissionProfileRequestor<CommissioningProfile>(this);
             parser = new GetGeneralOptionResParser();
             consumerCommand = new CommunicationCommand<CommissioningProfile>(cmd, payload, parser, requestor);
-            mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mSendCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
 
         public void PopulateConfirmationdMessageToUI(PanelCapabilities pc)
@@ -525,11 +525,11 @@ namespace HydraCrossPlatform.ViewModels
 
             // The capabilities check uses the send-profile command with the CHECKLEVEL3ENABLED
             // action. It carries no access code or profile data.
-            payload = new GenericPayloadBuilder(new Dictionary<string, Object>() { { PayloadBuilder.DEVICE, ConnectedDeviceobj }, { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.CHECKLEVEL3ENABLED } });
+            payload = new GenericPayloadBuilder(new Dictionary<string, Object>() { { PayloadBuilder.DEVICE, ConnectedDeviceobj }, { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK } });
             requestor = new CheckPanelLevel3Enabled<PanelCapabilities>(this);
             parser = new GetPanelCapabilitiesResParser();
             consumerCommand = new CommunicationCommand<PanelCapabilities>(cmd, payload, parser, requestor);
-            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
         private void ReceiveConfigurationToPanel()
         {
@@ -579,13 +579,13 @@ namespace HydraCrossPlatform.ViewModels
             // REQUEST_DATA carries the panel Id so that the received configuration is stored
             // against this panel.
             payload = new GenericPayloadBuilder(new Dictionary<string, Object>() { { PayloadBuilder.DEVICE, ConnectedDeviceobj },
-                { ReceiveCommissioningProfile.PROFILE_ACTION, ProfileAction.RECEIVECONFIGURATIONFROMPANEL },
+                { ReceiveCommissioningProfile.PROFILE_ACTION, ProfileAction.RECEIVE_CONFIG },
                 { ReceiveCommissioningProfile.LEVEL3ACCESS_CODE, PanelDetails.Level3AccessCode},
                 { PayloadBuilder.REQUEST_DATA, PanelDetails.Id}});
             requestor = new ReceiveCommissioningProfileRequestor<bool>(this);
             parser = new GetAccessCodeResParser();
             consumerCommand = new CommunicationCommand<bool>(cmd, payload, parser, requestor);
-            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand);
+            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(consumerCommand, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
         }
 
         private async void AddCommandAsync()
@@ -619,7 +619,7 @@ namespace HydraCrossPlatform.ViewModels
                 }
                 else if (IsDevicePageVisible)
                 {
-                    var deviceCount = ListOfDevices.Sum(json => json.DeviceCount);
+                    var deviceCount = ListOfDevices.Sum(json => json.Count);
                     // Adding is blocked at 792 devices in total, or when every loop is full at 198
                     // devices each. For example, 2 loops allow 396 devices. 792 equals 4 loops ×
                     // 198.

@@ -32,7 +32,7 @@ namespace HydraCrossPlatform.ViewModels
             set
             {
                 selectedPatternMode = value;
-                if (value == PatternMode.On)
+                if (value == PatternMode.ON)
                 {
                     //Text Color
                     TextColor01 = "White";
@@ -49,7 +49,7 @@ namespace HydraCrossPlatform.ViewModels
                     BackColor05 = "White";
                     IsDelayPatternVisible = false;
                 }
-                else if (value == PatternMode.Off)
+                else if (value == PatternMode.OFF)
                 {
                     //Text Color
                     TextColor02 = "White";
@@ -66,7 +66,7 @@ namespace HydraCrossPlatform.ViewModels
                     BackColor05 = "White";
                     IsDelayPatternVisible = false;
                 }
-                else if (value == PatternMode.Delayed)
+                else if (value == PatternMode.DELAYED)
                 {
                     //Text Color
                     TextColor03 = "White";
@@ -83,7 +83,7 @@ namespace HydraCrossPlatform.ViewModels
                     BackColor05 = "White";
                     IsDelayPatternVisible = true;
                 }
-                else if (value == PatternMode.Coincidence)
+                else if (value == PatternMode.COINCIDENCE)
                 {
                     //Text Color
                     TextColor04 = "White";
@@ -100,7 +100,7 @@ namespace HydraCrossPlatform.ViewModels
                     BackColor05 = "White";
                     IsDelayPatternVisible = false;
                 }
-                else if (value == PatternMode.CoincidenceX3)
+                else if (value == PatternMode.COINCIDENCEX3)
                 {
                     //Text Color
                     TextColor05 = "White";
@@ -319,7 +319,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             zonename = "Zone " + zoneitem.ZoneNumber;
                         }
-                        if (zoneitem.patternMode == PatternMode.Delayed)
+                        if (zoneitem.patternMode == PatternMode.DELAYED)
                         {
                             isDelayed = true;
                             // PatternDelayTime is shared by the whole view model, so every delayed
@@ -476,7 +476,7 @@ namespace HydraCrossPlatform.ViewModels
             {
                 foreach (var item in (PatternViewModel)obj)
                 {
-                    item.SelectedPatternMode = PatternMode.On;
+                    item.SelectedPatternMode = PatternMode.ON;
 
                     PatternZoneMapping patternzonemap = new PatternZoneMapping();
                     patternzonemap.PanelID = item.PanelID;
@@ -485,7 +485,7 @@ namespace HydraCrossPlatform.ViewModels
                     patternzonemap.PatternID = Convert.ToInt32(((PatternViewModel)obj).PatternNumber);
                     patternzonemap.ZoneID = item.ZoneNumber;
                     item.IsDelayedVisible = false;
-                    patternzonemap.patternMode = PatternMode.On;
+                    patternzonemap.patternMode = PatternMode.ON;
                     DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
 
                 }
@@ -510,14 +510,14 @@ namespace HydraCrossPlatform.ViewModels
             {
                 foreach (var item in (PatternViewModel)obj)
                 {
-                    item.SelectedPatternMode = PatternMode.Off;
+                    item.SelectedPatternMode = PatternMode.OFF;
 
                     PatternZoneMapping patternzonemap = new PatternZoneMapping();
                     patternzonemap.PanelID = item.PanelID;
                     patternzonemap.PatternID = Convert.ToInt32(((PatternViewModel)obj).PatternNumber);
                     patternzonemap.ZoneID = item.ZoneNumber;
                     item.IsDelayedVisible = false;
-                    patternzonemap.patternMode = PatternMode.Off;
+                    patternzonemap.patternMode = PatternMode.OFF;
                     DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), "UpdatePatternMode", patternzonemap);
 
                 }
@@ -582,7 +582,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         // This check reads the zone's loaded mode, not the one just picked; the
                         // edited zone is handled again below with the new mode.
-                        if (zone.patternMode == PatternMode.Delayed)
+                        if (zone.patternMode == PatternMode.DELAYED)
                         {
                             zone.IsDelayedVisible = true;
                             zone.PatternZoneDelayTime = PatternDelayTime;
@@ -617,7 +617,7 @@ namespace HydraCrossPlatform.ViewModels
                             patternzonemap.PatternID = Convert.ToInt32(item.PatternNumber);
                             patternzonemap.ZoneID = zone.ZoneNumber;
                             patternzonemap.patternMode = SelectedPatternMode;
-                            if (SelectedPatternMode == PatternMode.Delayed)
+                            if (SelectedPatternMode == PatternMode.DELAYED)
                             {
                                 zone.IsDelayedVisible = true;
                             }
@@ -673,19 +673,19 @@ namespace HydraCrossPlatform.ViewModels
             switch (patternObj)
             {
                 case "ON":
-                    SelectedPatternMode = PatternMode.On;
+                    SelectedPatternMode = PatternMode.ON;
                     break;
                 case "OFF":
-                    SelectedPatternMode = PatternMode.Off;
+                    SelectedPatternMode = PatternMode.OFF;
                     break;
                 case "DELAYED":
-                    SelectedPatternMode = PatternMode.Delayed;
+                    SelectedPatternMode = PatternMode.DELAYED;
                     break;
                 case "COINCIDENCE":
-                    SelectedPatternMode = PatternMode.Coincidence;
+                    SelectedPatternMode = PatternMode.COINCIDENCE;
                     break;
                 case "COINCIDENCE - X3":
-                    SelectedPatternMode = PatternMode.CoincidenceX3;
+                    SelectedPatternMode = PatternMode.COINCIDENCEX3;
                     break;
             }
         }

@@ -69,7 +69,7 @@ namespace HydraCrossPlatform.ViewModels
                                             filter =>
                                                 filter is ConfigStatusFilter &&
                                                 ((ConfigStatusFilter)filter).IsConfiguredDevices ==
-                                                a.device.MyModel.IsValid) ||
+                                                !a.device.IsInvalid) ||
                                         Filters.Any(
                                             filter =>
                                                 filter is ConfigStatusFilter &&
@@ -341,7 +341,7 @@ namespace HydraCrossPlatform.ViewModels
                 var listofDevices = new List<MoreDevicesUIViewModel>();
                 var listofZones = HydraCrossPlatform.Utils.DatabaseUtility.GetAllZoneDetails(PanelDetails.Id);
 
-                foreach (var zone in listofZones)
+                foreach (ZoneDetailsModel zone in listofZones)
                 {
                     // Zone 161 is never listed in the zone view.
                     if (zone.ZoneNumber == 161)
@@ -414,11 +414,11 @@ namespace HydraCrossPlatform.ViewModels
                            {
                                foreach (DeviceDetailsViewModel deviceDetailsViewModel in moreDevicesUiViewModel)
                                {
-                                   var typeDesc = GetDeviceType(deviceDetailsViewModel.MyModel.Type);
+                                   var typeDesc = GetDeviceType(deviceDetailsViewModel.DeviceModel.BaseType);
 
-                                   var dd = new DeviceDetailsViewModel(deviceDetailsViewModel.MyModel)
+                                   var dd = new DeviceDetailsViewModel(deviceDetailsViewModel.DeviceModel)
                                    {
-                                       IsSelected = deviceDetailsViewModel.IsSelected,
+                                       IsDeviceSelected = deviceDetailsViewModel.IsDeviceSelected,
                                        BytesLengthReceived = deviceDetailsViewModel.BytesLengthReceived,
                                        LastResponseDateTime = deviceDetailsViewModel.LastResponseDateTime,
                                        IsInvalid = deviceDetailsViewModel.IsInvalid
@@ -464,34 +464,34 @@ namespace HydraCrossPlatform.ViewModels
             var descVal = string.Empty;
             switch (baseType)
             {
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.OPTICAL:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.OPT:
                     descVal = AppResources.opticalsensor;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.HEAT:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.TMP:
                     descVal = AppResources.heatsensor;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MULTI:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MLT:
                     descVal = AppResources.multisensor;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.LASER:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.LSR:
                     descVal = AppResources.lasersensor;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.SOUNDER:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.SND:
                     descVal = AppResources.sounders;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.CALLPOINT:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MCP:
                     descVal = AppResources.callinputunit;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MODULE:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.CTL:
                     descVal = AppResources.controlmodule;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.MONITOR:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.ZMX:
                     descVal = AppResources.zonemonitor;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.RELAY:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.RLY:
                     descVal = AppResources.relay;
                     break;
-                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.BEAM:
+                case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.FAASTLTChannel:
                     descVal = AppResources.faastltchanl;
                     break;
                 case Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.UNASSIGNED:

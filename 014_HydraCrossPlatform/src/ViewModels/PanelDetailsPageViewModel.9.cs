@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using PCLStorage;
 using Xamarin.Forms;
 using Acr.UserDialogs;
 using BraneRen;
@@ -478,7 +477,7 @@ namespace HydraCrossPlatform.ViewModels
 						EventDetailsViewModel events = new EventDetailsViewModel();
 						events.EventName = eventDetailsObject.EventString;
 
-						if (eventDetailsObject.EventCategroy == EventCategory.EVENT_CATEGORY_FIRE)
+						if (eventDetailsObject.EventCategroy == EventCategory.ev_cat_FIRE_ALARM)
 						{
 							events.EventImage = "Fire.png";
 						}

@@ -655,7 +655,7 @@ namespace HydraCrossPlatform.ViewModels
                     Xamarin.Forms.Application.Current.Properties.Clear();
                     if (ConnectedDeviceobj != null)
                     {
-                        Morley.Hydra.ExceptionHandling.Error error = null;
+                        Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error = null;
                         ConnectedDeviceobj.Disconnect(out error);
                     }
                     // Unsubscribes only itself after the first "TurnedOff", so a second adapter

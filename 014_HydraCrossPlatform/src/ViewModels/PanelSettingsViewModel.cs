@@ -43,7 +43,7 @@ namespace HydraCrossPlatform.ViewModels
         private string detectionExpandCollapseIcon = "Expand.png";
         private ObservableCollection<DetectionTimerDetailsViewModel> listOfTimers = new ObservableCollection<DetectionTimerDetailsViewModel>();
         private List<DetectionMode> subDetectionMode = new List<DetectionMode>();
-        private DetectionMode selectedDetectionMode = DetectionMode.Day;
+        private DetectionMode selectedDetectionMode = DetectionMode.Sensitivity;
         private int delayedT1 = 60;
         private int verificationT2 = 60;
         private int delayedT2 = 120;
@@ -58,7 +58,7 @@ namespace HydraCrossPlatform.ViewModels
         private DateTime lastModifiedTimeStamp = DateTime.Now;
         private DateTime minimumServiceDate = DateTime.Now;
         private DateTime nextServiceDate = DateTime.Now;
-        private PanelLanguage _enuPanelLanguage = PanelLanguage.English1;
+        private PanelLanguage _enuPanelLanguage = PanelLanguage.English;
         private string softwareVersion = string.Empty;
         private int accessTimeout;
         private int noRepeaters;
@@ -78,7 +78,7 @@ namespace HydraCrossPlatform.ViewModels
         private List<SysIOSounder2> subSysIOList = new List<SysIOSounder2>();
         private List<PanelLanguage> subPanellaunList = new List<PanelLanguage>();
         private SysIOSounder2 selectedSubSysIOType;
-        private PanelLanguage selectedPanelLanguage = PanelLanguage.English1;
+        private PanelLanguage selectedPanelLanguage = PanelLanguage.English;
         private List<DateFormatType> subDateFormat = new List<DateFormatType>();
         private DateFormatType selectedDateFormat;
         private List<StageVales> subStageVales = new List<StageVales>();
@@ -149,17 +149,17 @@ namespace HydraCrossPlatform.ViewModels
                     // day-month-year. SelectedDateFormat writes the bool back when set.
                     if (!DateFormat)
                     {
-                        SelectedDateFormat = DateFormatType.Mdy;
+                        SelectedDateFormat = DateFormatType.MMDDYYYY;
                     }
                     else
                     {
-                        SelectedDateFormat = DateFormatType.Dmy;
+                        SelectedDateFormat = DateFormatType.DDMMYYYY;
                     }
                     // Assigning enumLoops also sets NumberOfLoops and the three loop text colours,
                     // so the loop selector highlights the loaded count.
                     enumLoops = GeneralOptionSettings.enumLoops;
                     SelectedDetectionMode = GeneralOptionSettings.Detectionmode;
-                    if (SelectedDetectionMode == DetectionMode.DelayedAlarm)
+                    if (SelectedDetectionMode == DetectionMode.Delayed)
                     {
                         // T1 is assigned before T2, so T2 is clamped against the loaded T1 and not
                         // against the default. For example, loading 500 then 200 stores 500 then
@@ -169,7 +169,7 @@ namespace HydraCrossPlatform.ViewModels
                         DelayedT1 = GeneralOptionSettings.DelayT1;
                         DelayedT2 = GeneralOptionSettings.DelayT2;
                     }
-                    else if (SelectedDetectionMode == DetectionMode.VerificationAlarm)
+                    else if (SelectedDetectionMode == DetectionMode.Verification)
                     {
                         // Verification timers are loaded only in VerificationAlarm mode and,
                         // unlike the delay pair, are not capped.
@@ -226,15 +226,15 @@ namespace HydraCrossPlatform.ViewModels
                     FromJob = false;
                     if ((int)navigationData2 == 1)
                     {
-                        enumLoops = Loops.T1;
+                        enumLoops = Loops.OneLoop;
                     }
                     else if ((int)navigationData2 == 2)
                     {
-                        enumLoops = Loops.T2;
+                        enumLoops = Loops.TwoLoop;
                     }
                     else
                     {
-                        enumLoops = Loops.T4;
+                        enumLoops = Loops.FourLoop;
                     }
                 }
                 else
@@ -340,10 +340,10 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
-                subDetectionMode.Add(DetectionMode.Manual);
-                subDetectionMode.Add(DetectionMode.Day);
-                subDetectionMode.Add(DetectionMode.DelayedAlarm);
-                subDetectionMode.Add(DetectionMode.VerificationAlarm);
+                subDetectionMode.Add(DetectionMode.NoAction);
+                subDetectionMode.Add(DetectionMode.Sensitivity);
+                subDetectionMode.Add(DetectionMode.Delayed);
+                subDetectionMode.Add(DetectionMode.Verification);
                 return subDetectionMode;
             }
             set
@@ -364,25 +364,25 @@ namespace HydraCrossPlatform.ViewModels
                 // Each detection mode sets all three visibility flags. Manual hides every timer
                 // and sensitivity section. Day shows sensitivity only. DelayedAlarm adds the delay
                 // timers and VerificationAlarm adds the verification timers.
-                if (value == DetectionMode.Manual)
+                if (value == DetectionMode.NoAction)
                 {
                     IsVerificationVisible = false;
                     IsSensitivityVisible = false;
                     IsDelayedVisible = false;
                 }
-                else if (value == DetectionMode.Day)
+                else if (value == DetectionMode.Sensitivity)
                 {
                     IsSensitivityVisible = true;
                     IsVerificationVisible = false;
                     IsDelayedVisible = false;
                 }
-                else if (value == DetectionMode.DelayedAlarm)
+                else if (value == DetectionMode.Delayed)
                 {
                     IsDelayedVisible = true;
                     IsVerificationVisible = false;
                     IsSensitivityVisible = true;
                 }
-                else if (value == DetectionMode.VerificationAlarm)
+                else if (value == DetectionMode.Verification)
                 {
                     IsVerificationVisible = true;
                     IsSensitivityVisible = true;
@@ -802,15 +802,15 @@ namespace HydraCrossPlatform.ViewModels
                 #region number of loops
                 // Only T1, T2 and T4 map to a count. Any other Loops value leaves NumberOfLoops
                 // and the highlight unchanged.
-                if (value == Loops.T1)
+                if (value == Loops.OneLoop)
                 {
                     NumberOfLoops = 1;
                 }
-                else if (value == Loops.T2)
+                else if (value == Loops.TwoLoop)
                 {
                     NumberOfLoops = 2;
                 }
-                else if (value == Loops.T4)
+                else if (value == Loops.FourLoop)
                 {
                     NumberOfLoops = 4;
                 }
@@ -854,8 +854,8 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
-                subSysIOList.Add(SysIOSounder2.Monitor);
-                subSysIOList.Add(SysIOSounder2.Sounder2);
+                subSysIOList.Add(SysIOSounder2.AUX);
+                subSysIOList.Add(SysIOSounder2.SND);
                 return subSysIOList;
             }
             set
@@ -880,35 +880,35 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
-                subPanellaunList.Add(PanelLanguage.English1);
-                subPanellaunList.Add(PanelLanguage.German2);
-                subPanellaunList.Add(PanelLanguage.French3);
-                subPanellaunList.Add(PanelLanguage.Italian4);
-                subPanellaunList.Add(PanelLanguage.Spanish5);
-                subPanellaunList.Add(PanelLanguage.Dutch6);
-                subPanellaunList.Add(PanelLanguage.Portuguese7);
-                subPanellaunList.Add(PanelLanguage.Swedish8);
-                subPanellaunList.Add(PanelLanguage.Chinese9);
-                subPanellaunList.Add(PanelLanguage.Norwegian10);
-                subPanellaunList.Add(PanelLanguage.Danish11);
-                subPanellaunList.Add(PanelLanguage.Czech12);
-                subPanellaunList.Add(PanelLanguage.Finnish13);
-                subPanellaunList.Add(PanelLanguage.Greek14);
-                subPanellaunList.Add(PanelLanguage.Hungarian15);
-                subPanellaunList.Add(PanelLanguage.Japanese16);
-                subPanellaunList.Add(PanelLanguage.Polish17);
-                subPanellaunList.Add(PanelLanguage.Russian18);
-                subPanellaunList.Add(PanelLanguage.Turkish19);
-                subPanellaunList.Add(PanelLanguage.Arabic20);
-                subPanellaunList.Add(PanelLanguage.Farsi21);
-                subPanellaunList.Add(PanelLanguage.Hebrew22);
-                subPanellaunList.Add(PanelLanguage.Urdu23);
-                subPanellaunList.Add(PanelLanguage.Vietnamese24);
-                subPanellaunList.Add(PanelLanguage.Macedonian25);
-                subPanellaunList.Add(PanelLanguage.Croatian26);
-                subPanellaunList.Add(PanelLanguage.Romanian27);
-                subPanellaunList.Add(PanelLanguage.Slovenian28);
-                subPanellaunList.Add(PanelLanguage.Serbian29);
+                subPanellaunList.Add(PanelLanguage.English);
+                subPanellaunList.Add(PanelLanguage.German);
+                subPanellaunList.Add(PanelLanguage.French);
+                subPanellaunList.Add(PanelLanguage.Italian);
+                subPanellaunList.Add(PanelLanguage.Spanish);
+                subPanellaunList.Add(PanelLanguage.Dutch);
+                subPanellaunList.Add(PanelLanguage.Portuguese);
+                subPanellaunList.Add(PanelLanguage.Swedish);
+                subPanellaunList.Add(PanelLanguage.Chinese);
+                subPanellaunList.Add(PanelLanguage.Norwegian);
+                subPanellaunList.Add(PanelLanguage.Danish);
+                subPanellaunList.Add(PanelLanguage.Czech);
+                subPanellaunList.Add(PanelLanguage.Finnish);
+                subPanellaunList.Add(PanelLanguage.Greek);
+                subPanellaunList.Add(PanelLanguage.Hungarian);
+                subPanellaunList.Add(PanelLanguage.Japanese);
+                subPanellaunList.Add(PanelLanguage.Polish);
+                subPanellaunList.Add(PanelLanguage.Russian);
+                subPanellaunList.Add(PanelLanguage.Turkish);
+                subPanellaunList.Add(PanelLanguage.Arabic);
+                subPanellaunList.Add(PanelLanguage.Farsi);
+                subPanellaunList.Add(PanelLanguage.Hebrew);
+                subPanellaunList.Add(PanelLanguage.Urdu);
+                subPanellaunList.Add(PanelLanguage.Vietnamese);
+                subPanellaunList.Add(PanelLanguage.Macedonian);
+                subPanellaunList.Add(PanelLanguage.Croatian);
+                subPanellaunList.Add(PanelLanguage.Romanian);
+                subPanellaunList.Add(PanelLanguage.Sloverian);
+                subPanellaunList.Add(PanelLanguage.Serbian);
                 return subPanellaunList;
             }
             set
@@ -933,8 +933,8 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
-                subDateFormat.Add(DateFormatType.Mdy);
-                subDateFormat.Add(DateFormatType.Dmy);
+                subDateFormat.Add(DateFormatType.MMDDYYYY);
+                subDateFormat.Add(DateFormatType.DDMMYYYY);
                 return subDateFormat;
             }
             set
@@ -953,7 +953,7 @@ namespace HydraCrossPlatform.ViewModels
             {
                 selectedDateFormat = value;
                 // Any value other than Mdy is treated as day-month-year.
-                if (value == DateFormatType.Mdy)
+                if (value == DateFormatType.MMDDYYYY)
                 {
                     DateFormat = false;
                 }
@@ -1162,12 +1162,12 @@ namespace HydraCrossPlatform.ViewModels
 
             // Only the timer pair for the active mode is written. In Manual or Day mode, both
             // pairs keep the defaults of the new model.
-            if (SelectedDetectionMode == DetectionMode.DelayedAlarm)
+            if (SelectedDetectionMode == DetectionMode.Delayed)
             {
                 GeneralOptionSettings.DelayT1 = DelayedT1;
                 GeneralOptionSettings.DelayT2 = DelayedT2;
             }
-            else if (SelectedDetectionMode == DetectionMode.VerificationAlarm)
+            else if (SelectedDetectionMode == DetectionMode.Verification)
             {
                 GeneralOptionSettings.VerificationT1 = VerificationT1;
                 GeneralOptionSettings.VerificationT2 = VerificationT2;
@@ -1199,7 +1199,7 @@ namespace HydraCrossPlatform.ViewModels
                         // Repeat days are kept only for DaysOfWeek repeat mode. For any other mode
                         // they are cleared to an empty string, so stale day selections are not
                         // saved.
-                        if (item.Repeatmode == RepeatMode.DaysOfWeek)
+                        if (item.Repeatmode == RepeatMode.Custom)
                         {
                             timer.RepeatDays = item.RepeatDays;
                         }
@@ -1282,17 +1282,17 @@ namespace HydraCrossPlatform.ViewModels
             // enumLoops, so the second assignment leaves the same value.
             if (loops == "01")
             {
-                enumLoops = Loops.T1;
+                enumLoops = Loops.OneLoop;
                 NumberOfLoops = 1;
             }
             else if (loops == "02")
             {
-                enumLoops = Loops.T2;
+                enumLoops = Loops.TwoLoop;
                 NumberOfLoops = 2;
             }
             else if (loops == "04")
             {
-                enumLoops = Loops.T4;
+                enumLoops = Loops.FourLoop;
                 NumberOfLoops = 4;
             }
         }

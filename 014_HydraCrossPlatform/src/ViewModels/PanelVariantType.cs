@@ -26,7 +26,7 @@ namespace HydraCrossPlatform.ViewModels
         /// The variant and the description start with separate defaults; setting one never updates
         /// the other.
         /// </summary>
-        private PanelVariant panelTypeName = PanelVariant.Pluto;
+        private PanelVariant panelTypeName = PanelVariant.SmartXEN;
 
         /// <summary>
         /// Raises a change notification on every set, even when the value is unchanged.

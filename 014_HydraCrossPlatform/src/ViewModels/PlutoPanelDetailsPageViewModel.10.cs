@@ -28,13 +28,13 @@ namespace HydraCrossPlatform.ViewModels
 
             switch (type)
             {
-                case DeviceType.OpticalSensor:
+                case DeviceType.Optical_Smoke:
                     deviceType = StringResources.AppResources.opticalsensor;
                     break;
-                case DeviceType.HeatSensor:
+                case DeviceType.Heat_Sensor:
                     deviceType = StringResources.AppResources.heatsensor;
                     break;
-                case DeviceType.MultiSensor:
+                case DeviceType.Multi_Sensor:
                     deviceType = StringResources.AppResources.multisensor;
                     break;
                 case DeviceType.Sounder:
@@ -43,22 +43,22 @@ namespace HydraCrossPlatform.ViewModels
                 case DeviceType.CallPoint:
                     deviceType = StringResources.AppResources.callinputunit;
                     break;
-                case DeviceType.Duct:
+                case DeviceType.Duct_Sensor:
                     deviceType = "DUCT SENSOR";
                     break;
                 case DeviceType.Relay:
                     deviceType = StringResources.AppResources.relay;
                     break;
-                case DeviceType.AirSampling:
+                case DeviceType.Beam_Sensor:
                     deviceType = "BEAM SENSOR";
                     break;
-                case DeviceType.GDControlModule:
+                case DeviceType.CTRL:
                     deviceType = StringResources.AppResources.controlmodule;
                     break;
-                case DeviceType.TypeAZoneMonitor:
+                case DeviceType.ZoneMonitor:
                     deviceType = StringResources.AppResources.zonemonitor;
                     break;
-                case DeviceType.MonitorInput:
+                case DeviceType.MON:
                     deviceType = StringResources.AppResources.mon;
                     break;
                 default:
@@ -668,9 +668,9 @@ namespace HydraCrossPlatform.ViewModels
 
                     // I2 offers Fire Trip and Fault; on AUS panels I4 offers only Isolated Read
                     // Only; every other input offers Fire Trip and Fire Trip Latching.
-                    if (this.DeviceInfoName.Equals(OnBoardInput.I2.GetDescription()))
+                    if (this.DeviceInfoName.Equals(OnBoardInput.MonitoredInput1.GetDescription()))
                     {
-                        this.InputActionList.Add(OnboardIOAction.FireTrip.GetDescription());
+                        this.InputActionList.Add(OnboardIOAction.Fire.GetDescription());
                         this.InputActionList.Add(OnboardIOAction.Fault.GetDescription());
                     }
                     else if (BrandConfiguration.IsAUSPanel(this.PanelDetails.PanelTypeVariant) && this.DeviceInfoName.Equals(OnBoardInput.I4.GetDescription()))
@@ -679,7 +679,7 @@ namespace HydraCrossPlatform.ViewModels
                     }
                     else
                     {
-                        this.InputActionList.Add(OnboardIOAction.FireTrip.GetDescription());
+                        this.InputActionList.Add(OnboardIOAction.Fire.GetDescription());
                         this.InputActionList.Add(OnboardIOAction.Fire_Trip_Latching.GetDescription());
                     }
 
@@ -786,7 +786,7 @@ namespace HydraCrossPlatform.ViewModels
             this.SelectedOnboardOutputModules = (OnBoardOutputModulesViewModel)sender;
 
             // Only output O3 shows the relay mode controls.
-            this.IsRelayMode = this.SelectedOnboardOutputModules.PanelOnBoardOutput.OnboardOutputTypeId == OnBoardOutput.O3;
+            this.IsRelayMode = this.SelectedOnboardOutputModules.PanelOnBoardOutput.OnboardOutputTypeId == OnBoardOutput.ProgRelay;
             this.IsAreMode = false;
 
             this.IsPulseChecked = this.SelectedOnboardOutputModules.PanelOnBoardOutput.Pulse;

@@ -193,10 +193,10 @@ namespace HydraCrossPlatform.ViewModels
 
                     switch (events.EventCategroy)
                     {
-                        case PlutoEventCategory.Fire:
+                        case PlutoEventCategory.ev_cat_FIRE_ALARM:
                             details.EventImage = "Fire.png";
                             break;
-                        case PlutoEventCategory.Fault:
+                        case PlutoEventCategory.ev_cat_FAULT:
                             details.EventImage = "Fault.png";
                             break;
                         case PlutoEventCategory.System:
@@ -216,7 +216,7 @@ namespace HydraCrossPlatform.ViewModels
                                     break;
                             }
                             break;
-                        case PlutoEventCategory.Disablements:
+                        case PlutoEventCategory.ev_cat_DISABLEMENT:
                             details.EventImage = "Disabled.png";
                             break;
                         case PlutoEventCategory.Signals:
@@ -227,7 +227,7 @@ namespace HydraCrossPlatform.ViewModels
                             break;
                     }
 
-                    details.EventCategory = events.EventCategroy;
+                    details.EventCategory = (EventCategory)events.EventCategroy;
 
                     // The time uses a 24-hour clock, so 2:05 pm shows as "14:05". The date is kept
                     // in a separate field from the time.
@@ -444,7 +444,7 @@ namespace HydraCrossPlatform.ViewModels
                             // types, and inputs whose lookup returns null, are left out.
                             switch (input.InputType)
                             {
-                                case InputCategoryType.PlutoZone:
+                                case InputCategoryType.Zone:
                                     var zoneDetail = (ZoneModel)DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), BaseDataAccess.GET, input.SelectedInput);
                                     if (zoneDetail != null)
                                     {
@@ -466,7 +466,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             switch (output.OutputType)
                             {
-                                case OutputCategoryType.Device:
+                                case OutputCategoryType.LoopDevice:
                                     var deviceDetail = (ModulesModel)DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), BaseDataAccess.GET, output.SelectedOutput);
                                     if (deviceDetail != null)
                                     {
@@ -478,14 +478,14 @@ namespace HydraCrossPlatform.ViewModels
                                         logicZoneViewModel.OutputDevices.Add(new LogicZoneOutputDeviceViewModel(deviceDetail));
                                     }
                                     break;
-                                case OutputCategoryType.OnBoard:
+                                case OutputCategoryType.OnboardOutput:
                                     var moduleDetail = (OnboardOutputModel)DataPersistence.PersistenceInstance.PerformOperation<OnBoardIODataAccess>(typeof(OnBoardIODataAccess), "GetOutputModule", output.SelectedOutput);
                                     if (moduleDetail != null)
                                     {
                                         logicZoneViewModel.OutputOnboardModules.Add(new LogicZoneOutputOnboardModuleListViewModel(moduleDetail));
                                     }
                                     break;
-                                case OutputCategoryType.FAC:
+                                case OutputCategoryType.FanControl:
                                     // The loop list is rebuilt for each fan-control output. It
                                     // maps stored loop ids to the loop numbers shown to the user.
                                     var loopList = PanelDetails.ListofLoops.Select(l => l.LoopPlutoModel)
@@ -528,7 +528,7 @@ namespace HydraCrossPlatform.ViewModels
                                         logicZoneViewModel.OutputFanControls.Add(outputFanControl);
                                     }
                                     break;
-                                case OutputCategoryType.Relay:
+                                case OutputCategoryType.RelayIOCardOutput:
                                     // Relay outputs are listed only when the panel reports a relay
                                     // card fitted. Otherwise they are skipped even if they are
                                     // stored.

@@ -48,7 +48,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         switch (input.InputType)
                         {
-                            case InputCategoryType.ZoneInput:
+                            case InputCategoryType.Zone:
                                 var zone = (ZoneModel)DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), ZoneDataAccess.GET, input.SelectedInput);
                                 if (zone != null)
                                 {
@@ -72,7 +72,7 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         switch (output.OutputType)
                         {
-                            case OutputCategoryType.Device:
+                            case OutputCategoryType.LoopDevice:
                                 var module = (ModulesModel)DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), ModulesDataAccess.GET, output.SelectedOutput);
 
                                 if (module != null)
@@ -86,7 +86,7 @@ namespace HydraCrossPlatform.ViewModels
 
                                 break;
 
-                            case OutputCategoryType.Onboard:
+                            case OutputCategoryType.OnboardOutput:
                                 var onboard = (OnboardOutputModel)DataPersistence.PersistenceInstance.PerformOperation<OnBoardIODataAccess>(typeof(OnBoardIODataAccess), "GetOutputModule", output.SelectedOutput);
                                 if (onboard != null)
                                 {
@@ -136,7 +136,7 @@ namespace HydraCrossPlatform.ViewModels
 
                                 break;
 
-                            case OutputCategoryType.Relay:
+                            case OutputCategoryType.RelayIOCardOutput:
                                 // Relay outputs are listed only when the panel reports a relay
                                 // card fitted. If the panel record is missing, relays are skipped.
                                 if (_panelModel?.IsRelayCardFitted == true)

@@ -146,5 +146,22 @@ namespace HydraCrossPlatform.ViewModels
                 throw;
             }
         }
+
+        /// <summary>
+        /// Puts each edited device back in its loop group, at the place of the row it replaces,
+        /// matched by DeviceAddress and the detector and module Ids. The groups here are loops, so
+        /// a device never moves to another group of ListofViewModels.
+        /// </summary>
+        private void UpdateMoreDeviceVM(List<DeviceDetailsViewModel> listOfDevices, MoreDevicesUIViewModel moreDeviceViewList, IList<MoreDevicesUIViewModel> ListofViewModels, IEnumerable<DeviceDetailsViewModel> deviceModified)
+        {
+            foreach (var device in deviceModified.ToList())
+            {
+                var index = moreDeviceViewList.IndexOf(device);
+                moreDeviceViewList.Remove(device);
+                var matchingDevice = listOfDevices.First(x => x.DeviceAddress == device.DeviceAddress && x.DetectorDeviceModel.Id == device.DetectorDeviceModel.Id && x.ModulesDeviceModel.Id == device.ModulesDeviceModel.Id);
+                matchingDevice.IsDeviceSelected = false;
+                moreDeviceViewList.Insert(index, matchingDevice);
+            }
+        }
     }
 }

@@ -898,9 +898,9 @@ namespace HydraCrossPlatform.ViewModels
         /// False when PanelDetails is null. True only for the two listed variants. All three
         /// availability flags currently share this same rule.
         /// </summary>
-        public bool IsRelayIOCardAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPAGEASIA || PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPGECA;
-        public bool IsProgrammableGroupsAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPAGEASIA || PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPGECA;
-        public bool IsLogicZonesAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPAGEASIA || PanelDetails?.PanelTypeVariant == PanelVariant.VariantESSPGECA;
+        public bool IsRelayIOCardAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.StartXEN || PanelDetails?.PanelTypeVariant == PanelVariant.SmartXEN;
+        public bool IsProgrammableGroupsAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.StartXEN || PanelDetails?.PanelTypeVariant == PanelVariant.SmartXEN;
+        public bool IsLogicZonesAvailable => PanelDetails?.PanelTypeVariant == PanelVariant.StartXEN || PanelDetails?.PanelTypeVariant == PanelVariant.SmartXEN;
 
         public bool IsLogZonePageVisible
         {

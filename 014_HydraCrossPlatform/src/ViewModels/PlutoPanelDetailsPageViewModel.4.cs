@@ -137,7 +137,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     { PayloadBuilder.DEVICE, ConnectedDeviceobj },
                     { PayloadBuilder.REQUEST_DATA, PanelDetails.PanelPlutoModel.Id },
-                    { PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.RetrieveLogs }
+                    { PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.GET_EVENT_DETAILS }
                 });
  
                 // The requestor is given this view model, so results and errors come back through
@@ -283,31 +283,31 @@ namespace HydraCrossPlatform.ViewModels
                     switch (Selectedeventfilter)
                     {
                         case EventFilters.Fire:
-                            if (obj.EventCategory == PlutoEventCategory.Fire)
+                            if ((PlutoEventCategory)obj.EventCategory == PlutoEventCategory.ev_cat_FIRE_ALARM)
                             {
                                 events.Add(obj);
                             }
                             break;
                         case EventFilters.Fault:
-                            if (obj.EventCategory == PlutoEventCategory.Fault)
+                            if ((PlutoEventCategory)obj.EventCategory == PlutoEventCategory.ev_cat_FAULT)
                             {
                                 events.Add(obj);
                             }
                             break;
                         case EventFilters.Disablement:
-                            if (obj.EventCategory == PlutoEventCategory.Disablement)
+                            if ((PlutoEventCategory)obj.EventCategory == PlutoEventCategory.ev_cat_DISABLEMENT)
                             {
                                 events.Add(obj);
                             }
                             break;
                         case EventFilters.Supervisory:
-                            if (obj.EventCategory == PlutoEventCategory.Supervisory)
+                            if ((PlutoEventCategory)obj.EventCategory == PlutoEventCategory.ev_cat_SUPERVISORY)
                             {
                                 events.Add(obj);
                             }
                             break;
                         case EventFilters.Test:
-                            if (obj.EventCategory == PlutoEventCategory.Test)
+                            if ((PlutoEventCategory)obj.EventCategory == PlutoEventCategory.ev_cat_WALK_TEST)
                             {
                                 events.Add(obj);
                             }

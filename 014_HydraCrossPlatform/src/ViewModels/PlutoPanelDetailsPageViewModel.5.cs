@@ -403,6 +403,43 @@ namespace HydraCrossPlatform.ViewModels
         }
 
         /// <summary>
+        /// Sets the module's ProgZonesText from its programmable zones, one line per kind, and
+        /// grows its row by 20 for each line after the first.
+        /// </summary>
+        private void AssignProgZonesTextandHeight(DeviceDetailsViewModel module)
+        {
+            module.ProgZonesText = GetProgZonesText(module.ListOfProgZonesTypes);
+            module.ProgZoneDeviceGridHeight = 70 + (20 * module.ProgZonesText.Split('\n').Length);
+        }
+
+        /// <summary>
+        /// Handles "OutPutModuleEdited": the module's programmable zones were just saved.
+        /// </summary>
+        private void OnOutPutModuleEdited(DeviceDetailsViewModel module)
+        {
+            AssignProgZonesTextandHeight(module);
+        }
+
+        /// <summary>
+        /// Shows the programmable zones of the selected onboard output, when it is opened and
+        /// after "OnBoardOutPutModuleEdited" saved them.
+        /// </summary>
+        private void OnBoardOutPutModuleEdited(List<ProgZoneMapModel> progZones)
+        {
+            ProgZonesText = GetProgZonesText(progZones);
+            ProgZoneDeviceGridHeight = 30 + (20 * ProgZonesText.Split('\n').Length);
+        }
+
+        /// <summary>
+        /// Lists programmable zones by kind, e.g. "ON : 1, 2", or "No Prg Zone assigned " for none.
+        /// </summary>
+        private static string GetProgZonesText(IEnumerable<ProgZoneMapModel> progZones)
+        {
+            var lines = progZones.GroupBy(zone => zone.ProgZonesType).Select(kind => kind.Key + " : " + string.Join(", ", kind.Select(zone => zone.ProgZonesNumber)));
+            return lines.Any() ? string.Join("\n", lines) : "No Prg Zone assigned ";
+        }
+
+        /// <summary>
         /// This hides the programmable-zone, device, events and grid views and shows the add image,
         /// so only the zones content remains visible.
         /// </summary>

@@ -42,9 +42,9 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         inputModule.Action = OnboardIOAction.Evacuation;
                     }
-                    else if (AssignedInputAction == OnboardIOAction.None.GetDescription())
+                    else if (AssignedInputAction == OnboardIOAction.NoAction.GetDescription())
                     {
-                        inputModule.Action = OnboardIOAction.None;
+                        inputModule.Action = OnboardIOAction.NoAction;
                     }
                     else if (AssignedInputAction == OnboardIOAction.Bridge.GetDescription())
                     {
@@ -111,7 +111,7 @@ namespace HydraCrossPlatform.ViewModels
                     // Latching is stored as true only when the latching option is shown for this
                     // output. A stale checked box on a hidden option is saved as false.
                     outputmod.IsFireTripLatching = IsFireTripLatchingVisible && this.IsFireTripLatchingChecked;
-                    if (outputmod.OnboardOutputTypeId == OnBoardOutput.LogicOutput && outputmod.IsSupervisory && outputmod.LogicZone_No > 0)
+                    if (outputmod.OnboardOutputTypeId == OnBoardOutput.ProgRelay && outputmod.IsSupervisory && outputmod.LogicZone_No > 0)
                     {
                         var progZoneIds = DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(
                             typeof(LogicZoneDataAccess),
@@ -120,7 +120,7 @@ namespace HydraCrossPlatform.ViewModels
                         // Collects the ids of ProgZone outputs, across every logic zone of this
                         // panel, that point at this onboard output. They are removed so no logic
                         // zone keeps driving an output that has become supervisory.
-                        var output = progZoneIds.Select(lz => lz as LogicZoneModel).SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.ProgZone && o.SelectedOutput == outputmod.Id).Select(o => o.Id).ToArray();
+                        var output = progZoneIds.Select(lz => lz as LogicZoneModel).SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.OnboardOutput && o.SelectedOutput == outputmod.Id).Select(o => o.Id).ToArray();
                         if (output.Length > 0)
                         {
                             DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(

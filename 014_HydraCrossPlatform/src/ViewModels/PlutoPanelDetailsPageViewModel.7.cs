@@ -201,14 +201,14 @@ namespace HydraCrossPlatform.ViewModels
                     if (obj != null && obj.ToString() == "changezone")
                     {
                         // Only detector devices are considered for zone change, because modules
-                        // are filtered out by the null check on DetectorDeviceModel.
-                        var selectedDeviceList = GetListOfDevices(ListOfViewDevices).Where(device => device.DetectorDeviceModel != null)
-                                                            ?.Where(device => device.DetectorDeviceModel.IsDeviceSelected);
+                        // are filtered out by the check on the detector's address.
+                        var selectedDeviceList = GetListOfDevices(ListOfViewDevices).Where(device => !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress))
+                                                            ?.Where(device => device.IsDeviceSelected);
                         if (selectedDeviceList == null || selectedDeviceList.Count() <= 0)
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
-                                UserDialogs.Instance.Alert(AppResource.ErrorMessage_ChooseDeviceForChangeZone);
+                                UserDialogs.Instance.Alert(StringResources.AppResources.ErrorMessage_ChooseDeviceForChangeZone);
                             });
                             return;
                         }
@@ -255,7 +255,7 @@ namespace HydraCrossPlatform.ViewModels
             // Only IN_OUT modules are handled, because only those can be the selected output of a
             // logic-zone relay or a fan-control address. An empty list skips the background work
             // entirely.
-            var modules = devices.Where(d => d.ModulesDeviceModel != null && d.ModulesDeviceModel.ModulesCategory == ModuleCategory.IN_OUT).Select(d => d.ModulesDeviceModel).ToList();
+            var modules = devices.Where(d => d.ModulesDeviceModel != null && d.ModulesDeviceModel.ModulesCategory == ModuleCategory.IO_Modules).Select(d => d.ModulesDeviceModel).ToList();
             await Task.Run(() =>
             {
                 foreach (var module in modules)
@@ -267,7 +267,7 @@ namespace HydraCrossPlatform.ViewModels
                     // the module Id, and only outputs of type Relays are matched.
                     int[] deletableLzList = zonesForPanel.Select(m => m as LogicZoneModel)
                         .SelectMany(lz => lz.Outputs)
-                        .Where(o => o.OutputType == OutputCategoryType.Relays && o.SelectedOutput == module.Id)
+                        .Where(o => o.OutputType == OutputCategoryType.RelayIOCardOutput && o.SelectedOutput == module.Id)
                         .Select(o => o.Id).ToArray();
 
                     if (deletableLzList != null && deletableLzList.Length > 0)

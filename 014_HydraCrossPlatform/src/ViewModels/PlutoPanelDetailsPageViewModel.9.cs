@@ -157,7 +157,7 @@ namespace HydraCrossPlatform.ViewModels
                                 this.AssignProgZonesTextandHeight(deviceModel);
                                 // Only output modules can be candidates for programmable zone
                                 // assignment.
-                                if (deviceModel.ModulesDeviceModel.ModulesCategory == ModuleCategory.OutPutModule)
+                                if (deviceModel.ModulesDeviceModel.ModulesCategory == ModuleCategory.Output_Modules)
                                 {
                                     progZonesDevices.Add(deviceModel);
                                 }

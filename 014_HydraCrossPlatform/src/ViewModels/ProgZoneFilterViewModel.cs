@@ -24,7 +24,7 @@ namespace HydraCrossPlatform.ViewModels
         List<ProgZoneTypeFilter> byProgZoneTypeList = new List<ProgZoneTypeFilter>();
         List<OutputDeviceFilter> byOutputDeviceTypeFilterList;
         private string numberOfDevices = "0 output modules";
-        private PanelVariant panelTypeVariant = PanelVariant.NotRecognized;
+        private PanelVariant panelTypeVariant = PanelVariant.None;
         
         public override async Task InitializeAsync(object navigationData1, object navigationData2 = null, object navigationData3 = null)
         {

@@ -25,7 +25,7 @@ namespace HydraCrossPlatform.ViewModels
         private FanControlViewModel originalSelectedFanControl;
 
         private List<FanControlViewModel> fanControlViewModels = new List<FanControlViewModel>();
-        private List<FanFunction> fanControlFunctions = new List<FanFunction> { FanFunction.NoFanControl, FanFunction.FanControl };
+        private List<FanFunction> fanControlFunctions = new List<FanFunction> { FanFunction.None, FanFunction.FanControl };
         #endregion
 
         #region Constructor
@@ -239,7 +239,7 @@ namespace HydraCrossPlatform.ViewModels
         public FanFunction SelectedFanFunction
         {
             // With no selected group, the page shows NoFanControl.
-            get => SelectedFanControl?.FanFunction ?? FanFunction.NoFanControl;
+            get => SelectedFanControl?.FanFunction ?? FanFunction.None;
             set
             {
                 // Only a real change is written, so the FanFunction change handler does not mark
@@ -391,16 +391,16 @@ namespace HydraCrossPlatform.ViewModels
                     PanelId = fanControl.PanelId,
                     FanNumber = fanControl.FanNumber,
                     FanFunction = fanControl.FanFunction,
-                    FanONLoopId = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanONLoopId ?? 0),
-                    FanONAddress = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanONAddress ?? 0),
-                    FanOFFLoopId = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanOFFLoopId ?? 0),
-                    FanOFFAddress = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanOFFAddress ?? 0),
-                    FanFBLoopId = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanFBLoopId ?? 0),
-                    FanFBAddress = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanFBAddress ?? 0),
-                    FanFaultLoopId = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanFaultLoopId ?? 0),
-                    FanFaultAddress = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.FanFaultAddress ?? 0),
+                    FanONLoopId = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanONLoopId ?? 0),
+                    FanONAddress = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanONAddress ?? 0),
+                    FanOFFLoopId = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanOFFLoopId ?? 0),
+                    FanOFFAddress = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanOFFAddress ?? 0),
+                    FanFBLoopId = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanFBLoopId ?? 0),
+                    FanFBAddress = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanFBAddress ?? 0),
+                    FanFaultLoopId = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanFaultLoopId ?? 0),
+                    FanFaultAddress = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.FanFaultAddress ?? 0),
                     FanOperationInAlaram = fanControl.FanOperationInAlaram ?? Honeywell.EVVOTRO.Tools.DataAccess.FanOperationInAlaram.None,
-                    DuctDetectorZone = fanControl.FanFunction == FanFunction.NoFanControl ? 0 : (fanControl.DuctDetectorZoneNumber ?? 0),
+                    DuctDetectorZone = fanControl.FanFunction == FanFunction.None ? 0 : (fanControl.DuctDetectorZoneNumber ?? 0),
                 };
 
                 if (fanControlModel.FanFunction == FanFunction.FanControl)
@@ -530,7 +530,7 @@ namespace HydraCrossPlatform.ViewModels
 
                         // Clears the stored CBE flag. The new value is worked out below and
                         // written with the final update.
-                        DataPersistence.PersistenceInstance.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "UpdateCBEZone", FanCBEZone.No, savedFanControl.Id);
+                        DataPersistence.PersistenceInstance.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "UpdateCBEZone", FanCBEZone.ProgrammableZones, savedFanControl.Id);
                     }
                 }
 
@@ -539,21 +539,21 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     var logicZones = DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", panelId) as List<BaseDataModel>;
 
-                    fanControl.FanCBEZone = FanCBEZone.No;
+                    fanControl.FanCBEZone = FanCBEZone.ProgrammableZones;
 
-                    fanControlModel.FanCBEZone = FanCBEZone.No;
+                    fanControlModel.FanCBEZone = FanCBEZone.ProgrammableZones;
 
                     // The group counts as CBE when some logic zone output of type LogicZone points
                     // at this fan control's id. A new group has no id yet, so it is never CBE.
                     if (fanControl.Id != null && logicZones.Select(b => b as LogicZoneModel).SelectMany(lz => lz.Outputs)
-                        .Where(o => o.OutputType == OutputCategoryType.LogicZone)
+                        .Where(o => o.OutputType == OutputCategoryType.FanControl)
                         .Where(fo => fo.SelectedOutput == fanControl.Id).Any())
                     {
-                        fanControlModel.FanCBEZone = FanCBEZone.Yes;
-                        fanControl.FanCBEZone = FanCBEZone.Yes;
+                        fanControlModel.FanCBEZone = FanCBEZone.LogicZone;
+                        fanControl.FanCBEZone = FanCBEZone.LogicZone;
                     }
 
-                    var inputs = logicZones.Select(b => b as LogicZoneModel).SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.Input).ToList();
+                    var inputs = logicZones.Select(b => b as LogicZoneModel).SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.LoopDevice).ToList();
                     // The event numbers for this fan number come from GetFanControlEvents. If
                     // there is no entry, modules get event 0.
                     var fanControlEvent = (DataPersistence.PersistenceInstance.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlEvents") as List<FanControlEventModel>).FirstOrDefault(e => e.FanNumber == fanControl.FanNumber);
@@ -660,7 +660,7 @@ namespace HydraCrossPlatform.ViewModels
 
                     // Without CBE, the group's programmable zones are mapped onto both the start
                     // module and the stop module.
-                    if (fanControl.FanCBEZone == FanCBEZone.No)
+                    if (fanControl.FanCBEZone == FanCBEZone.ProgrammableZones)
                     {
                         // Looks modules up by the stored loop id and address. Zero values from
                         // NoFanControl cannot reach here, because this block runs only for
@@ -709,7 +709,7 @@ namespace HydraCrossPlatform.ViewModels
                             }
                         }
                     }
-                    else if (fanControl.FanCBEZone == FanCBEZone.Yes)
+                    else if (fanControl.FanCBEZone == FanCBEZone.LogicZone)
                     {
                         var onModule = DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", fanControlModel.FanONLoopId, fanControlModel.FanONAddress.ToString()) as ModulesModel;
                         var offModule = DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), "GetModuleByLoopIdAndAdress", fanControlModel.FanOFFLoopId, fanControlModel.FanOFFAddress.ToString()) as ModulesModel;
@@ -718,7 +718,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             // When a group switches to CBE, its existing zone mappings are
                             // dropped. A group that was already CBE keeps them.
-                            if (oldCBEZone == null || oldCBEZone == FanCBEZone.No)
+                            if (oldCBEZone == null || oldCBEZone == FanCBEZone.ProgrammableZones)
                             {
                                 DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "DeleteByModuleId", onModule.Id);
                                 DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "DeleteByModuleId", offModule.Id);
@@ -766,7 +766,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             string error = null;
 
-            bool startPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.NoFanControl &&
+            bool startPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.None &&
                                                         (
                                                             (fc.FanNumber != fanControl.FanNumber && fc.FanONLoopId == fanControl.FanONLoopId && fc.FanONAddress == fanControl.FanONAddress) ||
                                                             (fc.FanOFFLoopId == fanControl.FanONLoopId && fc.FanOFFAddress == fanControl.FanONAddress)
@@ -781,7 +781,7 @@ namespace HydraCrossPlatform.ViewModels
                 return error;
             }
 
-            bool stopPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.NoFanControl &&
+            bool stopPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.None &&
                                                            (
                                                                (fc.FanNumber != fanControl.FanNumber && fc.FanOFFLoopId == fanControl.FanOFFLoopId && fc.FanOFFAddress == fanControl.FanOFFAddress) ||
                                                                (fc.FanONLoopId == fanControl.FanOFFLoopId && fc.FanONAddress == fanControl.FanOFFAddress)
@@ -795,7 +795,7 @@ namespace HydraCrossPlatform.ViewModels
             }
 
 
-            bool statusPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.NoFanControl &&
+            bool statusPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.None &&
                                                             (
                                                                 (fc.FanNumber != fanControl.FanNumber && fc.FanFBLoopId == fanControl.FanFBLoopId && fc.FanFBAddress == fanControl.FanFBAddress) ||
                                                                 (fc.FanFaultLoopId == fanControl.FanFBLoopId && fc.FanFaultAddress == fanControl.FanFBAddress)
@@ -808,7 +808,7 @@ namespace HydraCrossPlatform.ViewModels
                 return error;
             }
 
-            bool faultPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.NoFanControl &&
+            bool faultPointConflict = fanControls.Any(fc => fc.FanFunction != FanFunction.None &&
                                                             (
                                                                 (fc.FanNumber != fanControl.FanNumber && fc.FanFaultLoopId == fanControl.FanFaultLoopId && fc.FanFaultAddress == fanControl.FanFaultAddress) ||
                                                                 (fc.FanFBLoopId == fanControl.FanFaultLoopId && fc.FanFBAddress == fanControl.FanFaultAddress)
@@ -852,8 +852,8 @@ namespace HydraCrossPlatform.ViewModels
                 var loops = ((List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<LoopDataAccess>(typeof(LoopDataAccess), "GetLoopsByPanelId", panelId)).Select(l => l as LoopModel).ToList();
                 var zones = (DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZonesByPanelIdApp", panelId) as List<BaseDataModel>).Select(l => l as ZoneModel).ToList();
                 var logicZones = (DataPersistence.PersistenceInstance.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", panelId) as List<BaseDataModel>).Select(l => l as LogicZoneModel).ToList();
-                var logicZoneOutputsForProgZones = logicZones.SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.LogicZone).ToList();
-                var logicZoneOutputsForInputs = logicZones.SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.Input).ToList();
+                var logicZoneOutputsForProgZones = logicZones.SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.FanControl).ToList();
+                var logicZoneOutputsForInputs = logicZones.SelectMany(lz => lz.Outputs).Where(o => o.OutputType == OutputCategoryType.LoopDevice).ToList();
                 
                 foreach (var fanControlModel in savedFanControls)
                 {
@@ -900,7 +900,7 @@ namespace HydraCrossPlatform.ViewModels
 
                         // Zone mappings are read from the start module, because saving writes the
                         // same set to the start and stop modules.
-                        if (fanControlViewModel.FanCBEZone == FanCBEZone.No)
+                        if (fanControlViewModel.FanCBEZone == FanCBEZone.ProgrammableZones)
                         {
                             var progZones = (List<ProgZoneMapModel>)DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "GetProgZoneByModuleId", startModule.Id);
                             fanControlViewModel.ProgZoneMapModels = progZones;
@@ -919,7 +919,7 @@ namespace HydraCrossPlatform.ViewModels
                     // Finds the logic zone linked to this group through its own output or through
                     // its start or stop module. The first logic zone matching any of these is
                     // shown.
-                    if (fanControlViewModel.FanCBEZone == FanCBEZone.Yes)
+                    if (fanControlViewModel.FanCBEZone == FanCBEZone.LogicZone)
                     {
                         var fanControlOutput = logicZoneOutputsForProgZones.Where(o => o.SelectedOutput == fanControlModel.Id).FirstOrDefault();
                         var startPointOutput = logicZoneOutputsForInputs.Where(o => o.SelectedOutput == startModule?.Id).FirstOrDefault();

@@ -2,11 +2,17 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using HydraCrossPlatform.Helpers;
 using HydraCrossPlatform.Controls;
+using HydraCrossPlatform.StringResources;
 
 namespace HydraCrossPlatform.Views
 {
     public partial class HomePage : CustomContentPage
     {
+        public HomePage()
+        {
+            InitializeComponent();
+        }
+
         //xaml code start
         public object LoadDataTemplate()
         {

@@ -22,7 +22,7 @@ namespace HydraCrossPlatform.Views
             // Each lookup is by the exact x:Name string in the markup. Renaming an element there
             // without regenerating leaves its field null, and later code touching it throws a
             // NullReferenceException rather than failing here.
-            PlutoPanelDetailsPageView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::HydraCrossPlatform.Controls.CustomContentPage>(this, "PlutoPanelDetailsPageView");
+            PlutoPanelDetailsPageView = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::HydraCrossPlatform.Views.CustomContentPage>(this, "PlutoPanelDetailsPageView");
             ContentPanel = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "ContentPanel");
             Headergrid = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "Headergrid");
             Btnback = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::HydraCrossPlatform.Controls.AnimatedImageButton>(this, "Btnback");

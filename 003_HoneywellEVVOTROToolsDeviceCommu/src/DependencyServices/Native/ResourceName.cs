@@ -15,6 +15,10 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native{
 		EXTERNAL_DRIVE_PATH=09,
         APPLICATION_NAME=10,
 		Activity,
-		AndroidFilePath
+		AndroidFilePath,
+		ApplicationSharedPreference,
+		ActivitySharedPreference,
+		ApplicationCacheDirectory,
+		ActivityCacheDirectory
 	}
 }

@@ -41,6 +41,24 @@ namespace HydraCrossPlatform.ViewModels.UIModels
             }
         }
 
+        /// <summary>
+        /// The configuration status this filter selects, which is the status it shows.
+        /// </summary>
+        public string FilterType
+        {
+            get { return FilterText; }
+        }
+
+        /// <summary>
+        /// The configured state this filter selects; null when it does not filter on it.
+        /// </summary>
+        public bool? IsConfiguredDevices { get; set; }
+
+        /// <summary>
+        /// The requires-service state this filter selects; null when it does not filter on it.
+        /// </summary>
+        public bool? IsRequiresService { get; set; }
+
         #endregion Properties
     }
 }

@@ -54,7 +54,7 @@ namespace HydraCrossPlatform.ViewModels.UIModels
             }
         }
 
-        RepeatMode selectedRepeatMode = RepeatMode.NONE;
+        RepeatMode selectedRepeatMode = RepeatMode.None;
         /// <summary>
         /// Also writes Repeatmode and RepeatDays on the base model. For SEVERALDAYS the
         /// display text and days both come from Selecteddays, so set Selecteddays first; other
@@ -66,7 +66,7 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                 
                 selectedRepeatMode = value;
                 Repeatmode = value;
-                if (value == RepeatMode.SEVERALDAYS) {
+                if (value == RepeatMode.Custom) {
                     SelectedRepeatModestr = Selecteddays;
                     RepeatDays = SelectedRepeatModestr;
                 } else {

@@ -4,8 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
+using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model; 
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Xamarin.Forms;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
@@ -48,6 +50,151 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         {
             this.DeviceModel = DeviceModel;
         }
+
+        private DetectorsModel detectorDeviceModel = new DetectorsModel();
+        private ModulesModel modulesDeviceModel = new ModulesModel();
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DeviceDetailsViewModel"/> class for a Pluto
+        /// detector or module.
+        /// </summary>
+        /// <param name="plutoDevice">The DetectorsModel or ModulesModel.</param>
+        public DeviceDetailsViewModel(BaseDataModel plutoDevice)
+        {
+            this.DetectorDeviceModel = plutoDevice as DetectorsModel ?? this.DetectorDeviceModel;
+            this.ModulesDeviceModel = plutoDevice as ModulesModel ?? this.ModulesDeviceModel;
+        }
+
+        /// <summary>
+        /// Gets or sets the Pluto detector this row shows; a row holds a detector when its
+        /// DeviceAddress is set.
+        /// </summary>
+        public DetectorsModel DetectorDeviceModel
+        {
+            get { return this.detectorDeviceModel; }
+            set { this.detectorDeviceModel = value; this.OnPropertyChanged("DetectorDeviceModel"); }
+        }
+
+        /// <summary>
+        /// Gets or sets the Pluto module this row shows; a row holds a module when its
+        /// DeviceAddress is set.
+        /// </summary>
+        public ModulesModel ModulesDeviceModel
+        {
+            get { return this.modulesDeviceModel; }
+            set { this.modulesDeviceModel = value; this.OnPropertyChanged("ModulesDeviceModel"); }
+        }
+
+        private bool IsPlutoDetector { get { return !string.IsNullOrEmpty(this.DetectorDeviceModel.DeviceAddress); } }
+
+        private bool IsPlutoModule { get { return !string.IsNullOrEmpty(this.ModulesDeviceModel.DeviceAddress); } }
+
+        /// <summary>
+        /// Gets the device address of the Pluto detector or module, else of the Hydra device.
+        /// </summary>
+        public string DeviceAddress
+        {
+            get { return this.IsPlutoDetector ? this.DetectorDeviceModel.DeviceAddress : this.IsPlutoModule ? this.ModulesDeviceModel.DeviceAddress : this.DeviceModel.DeviceAddress; }
+        }
+
+        /// <summary>
+        /// Gets the loop number of the Pluto detector or module, else of the Hydra device.
+        /// </summary>
+        public int LoopNumber
+        {
+            get { return this.IsPlutoDetector ? this.DetectorDeviceModel.LoopNumber : this.IsPlutoModule ? this.ModulesDeviceModel.LoopNumber : this.DeviceModel.LoopNumber; }
+        }
+
+        /// <summary>
+        /// Gets or sets the type of the Pluto detector or module; setting it also sets the image
+        /// and the type text.
+        /// </summary>
+        public DeviceType PlutoModulesBaseType
+        {
+            get
+            {
+                return this.IsPlutoDetector ? this.DetectorDeviceModel.DeviceTypeId : this.ModulesDeviceModel.DeviceTypeId;
+            }
+            set
+            {
+                if (this.IsPlutoDetector)
+                {
+                    this.DetectorDeviceModel.DeviceTypeId = value;
+                }
+                else
+                {
+                    this.ModulesDeviceModel.DeviceTypeId = value;
+                }
+                this.ChangeImage(value);
+                this.OnPropertyChanged("PlutoModulesBaseType");
+            }
+        }
+
+        private ObservableCollection<ProgZoneMapModel> listOfProgZonesTypes = new ObservableCollection<ProgZoneMapModel>();
+        private string progZonesText = string.Empty;
+        private int progZoneDeviceGridHeight = 90;
+        private object selectedControl;
+
+        /// <summary>
+        /// Gets or sets the programmable zones assigned to the Pluto module.
+        /// </summary>
+        public ObservableCollection<ProgZoneMapModel> ListOfProgZonesTypes
+        {
+            get { return this.listOfProgZonesTypes; }
+            set { this.listOfProgZonesTypes = value; this.OnPropertyChanged("ListOfProgZonesTypes"); }
+        }
+
+        /// <summary>
+        /// Gets or sets the text listing the module's programmable zones.
+        /// </summary>
+        public string ProgZonesText
+        {
+            get { return this.progZonesText; }
+            set { this.progZonesText = value; this.OnPropertyChanged("ProgZonesText"); }
+        }
+
+        /// <summary>
+        /// Gets or sets the height of the module's row in the programmable zone list.
+        /// </summary>
+        public int ProgZoneDeviceGridHeight
+        {
+            get { return this.progZoneDeviceGridHeight; }
+            set { this.progZoneDeviceGridHeight = value; this.OnPropertyChanged("ProgZoneDeviceGridHeight"); }
+        }
+
+        /// <summary>
+        /// Gets or sets the control the row was tapped on, where its menu opens.
+        /// </summary>
+        public object SelectedControl
+        {
+            get { return this.selectedControl; }
+            set { this.selectedControl = value; this.OnPropertyChanged("SelectedControl"); }
+        }
+
+        /// <summary>
+        /// Gets or sets the configuration status a status filter matches; empty matches none.
+        /// </summary>
+        public string ExpectedBasedeviceStatus { get; set; } = string.Empty;
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the device requires service.
+        /// </summary>
+        public bool IsRequiresService { get; set; }
+
+        /// <summary>
+        /// Gets or sets the number of bytes last received for the device.
+        /// </summary>
+        public int BytesLengthReceived { get; set; }
+
+        /// <summary>
+        /// Gets or sets when the device last answered.
+        /// </summary>
+        public System.DateTime LastResponseDateTime { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the device's configuration is invalid.
+        /// </summary>
+        public bool IsInvalid { get; set; }
 
         /// <summary>
         /// Gets or sets the type of the base.
@@ -245,11 +392,11 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                 this.DeviceModel.DeviceCategory =
                   ((MasterDeviceTypes)SelectedMasterDeviceType.ToList()[0]).DeviceCategory;
                 this.BaseType =
-                    ((MasterDeviceTypes)SelectedMasterDeviceType.ToList()[0]).BaseType;
+                    System.Enum.Parse<BaseType>(((MasterDeviceTypes)SelectedMasterDeviceType.ToList()[0]).BaseType);
 
 
-                if (this.DeviceModel.DeviceCategory == DevCategory.Alarm ||
-                    this.DeviceModel.DeviceCategory == DevCategory.NonAlarm)
+                if (this.DeviceModel.DeviceCategory == DevCategory.OutputModules ||
+                    this.DeviceModel.DeviceCategory == DevCategory.IOModules)
                 {
                     this.DeviceModel.PatternID = this.DeviceModel.PatternID <= 0 ? 1 : this.DeviceModel.PatternID;
                 }
@@ -264,31 +411,31 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         {
             switch (type)
             {
-                case BaseType.OpticalSmoke:
+                case BaseType.OPT:
                     this.DeviceImage = "OpticalSmokeSensor.png";
                     break;
 
-                case BaseType.Heat:
+                case BaseType.TMP:
                     this.DeviceImage = "HeatSensor.png";
                     break;
 
-                case BaseType.MultiSensor:
+                case BaseType.MLT:
                     this.DeviceImage = "MultiSensor.png";
                     break;
 
-                case BaseType.Laser:
+                case BaseType.LSR:
                     this.DeviceImage = "LaserSensor.png";
                     break;
 
-                case BaseType.Sounder:
+                case BaseType.SND:
                     this.DeviceImage = "Sounder.png";
                     break;
 
-                case BaseType.BeamPir:
+                case BaseType.MCP:
                     this.DeviceImage = "MCP.png";
                     break;
 
-                case BaseType.InputOutput:
+                case BaseType.IO:
                     this.DeviceImage = "IOUnit.png";
                     break;
 
@@ -296,24 +443,84 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                     this.DeviceImage = "IOUnit.png";
                     break;
 
-                case BaseType.GeneralPanelRelay:
+                case BaseType.RLY:
                     this.DeviceImage = "Relay.png";
                     break;
 
-                case BaseType.GeneralPanelInput:
+                case BaseType.MON:
                     this.DeviceImage = "InputUnit.png";
                     break;
 
-                case BaseType.ControlPanel:
+                case BaseType.CTL:
                     this.DeviceImage = "ControlModule.png";
                     break;
-                case BaseType.ControlMonitorPanel:
+                case BaseType.ZMX:
                     this.DeviceImage = "ZoneMonitor.png";
                     break;
-                case BaseType.SensorUndefined:
+                case BaseType.UNASSIGNED:
                     this.DeviceImage = "GenericModule.png";
                     break;
                 default:
+                    this.DeviceImage = "GenericModule.png";
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Changes the type text and then the image for a Pluto device type (setting the text
+        /// looks the type up in the Hydra type table, which may set another image).
+        /// </summary>
+        /// <param name="type">The type.</param>
+        private void ChangeImage(DeviceType type)
+        {
+            switch (type)
+            {
+                case DeviceType.Optical_Smoke:
+                    this.MDeviceType = AppResources.opticalsensor;
+                    this.DeviceImage = "OpticalSmokeSensor.png";
+                    break;
+                case DeviceType.Heat_Sensor:
+                    this.MDeviceType = AppResources.heatsensor;
+                    this.DeviceImage = "HeatSensor.png";
+                    break;
+                case DeviceType.Multi_Sensor:
+                    this.MDeviceType = AppResources.multisensor;
+                    this.DeviceImage = "MultiSensor.png";
+                    break;
+                case DeviceType.Sounder:
+                    this.MDeviceType = AppResources.sounders;
+                    this.DeviceImage = "Sounder.png";
+                    break;
+                case DeviceType.CallPoint:
+                    this.MDeviceType = AppResources.callinputunit;
+                    this.DeviceImage = "MCP.png";
+                    break;
+                case DeviceType.Duct_Sensor:
+                    this.MDeviceType = "DUCT SENSOR";
+                    this.DeviceImage = "IOUnit.png";
+                    break;
+                case DeviceType.Relay:
+                    this.MDeviceType = AppResources.relay;
+                    this.DeviceImage = "Relay.png";
+                    break;
+                case DeviceType.Beam_Sensor:
+                    this.MDeviceType = "BEAM SENSOR";
+                    this.DeviceImage = "InputUnit.png";
+                    break;
+                case DeviceType.CTRL:
+                    this.MDeviceType = AppResources.controlmodule;
+                    this.DeviceImage = "ControlModule.png";
+                    break;
+                case DeviceType.ZoneMonitor:
+                    this.MDeviceType = AppResources.zonemonitor;
+                    this.DeviceImage = "ZoneMonitor.png";
+                    break;
+                case DeviceType.MON:
+                    this.MDeviceType = AppResources.mon;
+                    this.DeviceImage = "MCP.png";
+                    break;
+                default:
+                    this.MDeviceType = "GENERIC MODULE";
                     this.DeviceImage = "GenericModule.png";
                     break;
             }
@@ -356,17 +563,43 @@ namespace HydraCrossPlatform.ViewModels.UIModels
             }
         }
 
+        /// <summary>
+        /// The label of the Pluto detector or module, else of the Hydra device.
+        /// </summary>
+        private string Description
+        {
+            get
+            {
+                return this.IsPlutoDetector ? this.DetectorDeviceModel.Description : this.IsPlutoModule ? this.ModulesDeviceModel.Description : this.DeviceModel.Description;
+            }
+            set
+            {
+                if (this.IsPlutoDetector)
+                {
+                    this.DetectorDeviceModel.Description = value;
+                }
+                else if (this.IsPlutoModule)
+                {
+                    this.ModulesDeviceModel.Description = value;
+                }
+                else
+                {
+                    this.DeviceModel.Description = value;
+                }
+            }
+        }
+
         public string DeviceDescription
         {
             get
             {
-                if (string.IsNullOrWhiteSpace(this.DeviceModel.Description))
+                if (string.IsNullOrWhiteSpace(this.Description))
                 {
                     return "Unassigned Label";
                 }
                 else
                 {
-                    return this.DeviceModel.Description;
+                    return this.Description;
                 }
             }
 
@@ -374,12 +607,12 @@ namespace HydraCrossPlatform.ViewModels.UIModels
             {
                 if (string.IsNullOrWhiteSpace(value) || value.Contains("Unassigned"))
                 {
-                    this.DeviceModel.Description = string.Empty;
+                    this.Description = string.Empty;
                     this.LabelColor = "#B9261C";
                 }
                 else
                 {
-                    this.DeviceModel.Description = value;
+                    this.Description = value;
                     this.LabelColor = ((Color)Application.Current.Resources["GrayShade6"]).ToHexString();
                 }
 
@@ -398,7 +631,7 @@ namespace HydraCrossPlatform.ViewModels.UIModels
                 if (string.IsNullOrWhiteSpace(this.DeviceModel.DeviceType))
                 {
                     // Return default dropdown option if Optical Smoke Sensor
-                    if (BaseType != BaseType.SensorUndefined)
+                    if (BaseType != BaseType.UNASSIGNED)
                     {
                         return "Optical Smoke";
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 
@@ -23,6 +24,24 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         /// Job site option settings
         /// </summary>
         private GeneralOptionsDataModel jobSiteGeneralSettings = new GeneralOptionsDataModel();
+        private SiteModel siteModel;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="JobSiteViewModel"/> class.
+        /// </summary>
+        public JobSiteViewModel()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="JobSiteViewModel"/> class for a stored site.
+        /// </summary>
+        /// <param name="siteModel">The site.</param>
+        public JobSiteViewModel(SiteModel siteModel)
+        {
+            this.SiteModel = siteModel;
+        }
+
         #region Public Fields
 
         #region INPC Pattern
@@ -135,6 +154,11 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         /// The next service date.
         /// </value>
         public DateTime NextServiceDate { get { return this.JobSiteGeneralSettings.NextServiceDate; } set { this.JobSiteGeneralSettings.NextServiceDate = value; this.OnPropertyChanged("NextServiceDate"); } }
+
+        /// <summary>
+        /// Gets or sets the stored site (project) this entry shows.
+        /// </summary>
+        public SiteModel SiteModel { get { return this.siteModel; } set { this.siteModel = value; this.OnPropertyChanged("SiteModel"); } }
 
         #endregion Public Properties
         #endregion Public Fields

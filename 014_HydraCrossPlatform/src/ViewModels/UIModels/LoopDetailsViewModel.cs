@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace HydraCrossPlatform.ViewModels.UIModels
@@ -12,6 +15,51 @@ namespace HydraCrossPlatform.ViewModels.UIModels
     /// <seealso cref="System.ComponentModel.INotifyPropertyChanged" />
     public class LoopDetailsViewModel : LoopDetailsModel, INotifyPropertyChanged
     {
+        private LoopModel loopPlutoModel;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LoopDetailsViewModel"/> class.
+        /// </summary>
+        public LoopDetailsViewModel()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="LoopDetailsViewModel"/> class for a Pluto
+        /// loop, named by its description.
+        /// </summary>
+        /// <param name="loop">The loop.</param>
+        public LoopDetailsViewModel(LoopModel loop)
+        {
+            this.LoopPlutoModel = loop;
+            this.LoopName = loop.LoopDescription;
+        }
+
+        /// <summary>
+        /// Gets or sets the stored Pluto loop this entry shows; null for a Hydra loop.
+        /// </summary>
+        public LoopModel LoopPlutoModel
+        {
+            get { return this.loopPlutoModel; }
+            set { this.loopPlutoModel = value; this.OnPropertyChanged("LoopPlutoModel"); }
+        }
+
+        /// <summary>
+        /// Gets the loop's rows that hold a Pluto detector.
+        /// </summary>
+        public List<DeviceDetailsViewModel> DetectorDevices
+        {
+            get { return this.ListofDevices.Where(device => !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress)).ToList(); }
+        }
+
+        /// <summary>
+        /// Gets the loop's rows that hold a Pluto module.
+        /// </summary>
+        public List<DeviceDetailsViewModel> ModulesDevices
+        {
+            get { return this.ListofDevices.Where(device => !string.IsNullOrEmpty(device.ModulesDeviceModel.DeviceAddress)).ToList(); }
+        }
+
         #region Public Field
         #region INPC Pattern
         public event PropertyChangedEventHandler PropertyChanged;

@@ -3,6 +3,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using HydraCrossPlatform.StringResources;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 
@@ -30,6 +32,8 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         private ObservableCollection<LoopDetailsViewModel> listofLoops;
         public ObservableCollection<EventDetailsViewModel>  listOfEventLogs;
         private GeneralOptionsDataModel panelGeneralSettings = new GeneralOptionsDataModel();
+        private PanelDetailsModel panelHydraModel;
+        private PanelModel panelPlutoModel;
         #endregion
 
 
@@ -263,6 +267,28 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         /// The panel general settings.
         /// </value>
         public GeneralOptionsDataModel PanelGeneralSettings { get { return this.panelGeneralSettings; } set { this.panelGeneralSettings = value; this.OnPropertyChanged("PanelGeneralSettings"); } }
+
+        /// <summary>
+        /// Gets or sets the stored Hydra panel this entry shows; null for a Pluto panel.
+        /// </summary>
+        public PanelDetailsModel PanelHydraModel { get { return this.panelHydraModel; } set { this.panelHydraModel = value; this.OnPropertyChanged("PanelHydraModel"); } }
+
+        /// <summary>
+        /// Gets or sets the stored Pluto panel this entry shows; null for a Hydra panel.
+        /// </summary>
+        public PanelModel PanelPlutoModel { get { return this.panelPlutoModel; } set { this.panelPlutoModel = value; this.OnPropertyChanged("PanelPlutoModel"); } }
+
+        /// <summary>
+        /// Gets the variant that picks the panel's screens and protocol: the Pluto panel's own
+        /// variant, or PanelVariant.MorleyDXc (the Hydra panel) when the entry holds no Pluto panel.
+        /// </summary>
+        public PanelVariant PanelTypeVariant
+        {
+            get
+            {
+                return this.PanelPlutoModel != null ? this.PanelPlutoModel.Variant : PanelVariant.MorleyDXc;
+            }
+        }
         #endregion
 
         #region INPC Pattern

@@ -13,6 +13,35 @@ namespace HydraCrossPlatform.ViewModels.UIModels
     /// <seealso cref="WelnoTec.Model.ZoneDetailsModel" />
     public class ZoneDetailsViewModel : ZoneDetailsModel, INotifyPropertyChanged
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ZoneDetailsViewModel"/> class.
+        /// </summary>
+        public ZoneDetailsViewModel()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ZoneDetailsViewModel"/> class for a zone
+        /// row of a panel.
+        /// </summary>
+        /// <param name="id">The zone's Id, 0 for a new zone.</param>
+        /// <param name="panelID">The panel's Id.</param>
+        public ZoneDetailsViewModel(int id, int panelID)
+        {
+            this.Id = id;
+            this.PanelID = panelID;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ZoneDetailsViewModel"/> class for a Pluto
+        /// zone.
+        /// </summary>
+        /// <param name="zone">The zone.</param>
+        public ZoneDetailsViewModel(ZoneModel zone)
+        {
+            this.ZoneDetailsPlutoModel = zone;
+        }
+
         #region Public Properties
 
         #region Private Fields

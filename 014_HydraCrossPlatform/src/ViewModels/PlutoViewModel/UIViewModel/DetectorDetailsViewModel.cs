@@ -166,17 +166,17 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
         {
             switch (type)
             {
-                case DeviceType.OpticalSmokeSensor:
+                case DeviceType.Optical_Smoke:
                     DeviceImage = "OpticalSmokeSensor.png";
                     MDeviceType = AppResources.opticalsensor;
                     break;
 
-                case DeviceType.HeatSensor:
+                case DeviceType.Heat_Sensor:
                     DeviceImage = "HeatSensor.png";
                     MDeviceType = AppResources.heatsensor;
                     break;
 
-                case DeviceType.MultipointSensor:
+                case DeviceType.Multi_Sensor:
                     DeviceImage = "MultiSensor.png";
                     MDeviceType = AppResources.multisensor;
                     break;
@@ -186,11 +186,11 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                     MDeviceType = AppResources.sounders;
                     break;
 
-                case DeviceType.CallInputUnit:
+                case DeviceType.CallPoint:
                     DeviceImage = "MCP.png";
                     MDeviceType = AppResources.callinputunit;
                     break;
-                case DeviceType.IOUnit:
+                case DeviceType.Duct_Sensor:
                     DeviceImage = "IOUnit.png";
                     MDeviceType = AppResources.ductsensor;
                     break;
@@ -199,12 +199,12 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                     MDeviceType = AppResources.relay;
                     break;
 
-                case DeviceType.InputUnit:
+                case DeviceType.Beam_Sensor:
                     DeviceImage = "InputUnit.png";
                     MDeviceType = AppResources.beamsensor;
                     break;
 
-                case DeviceType.ControlModule:
+                case DeviceType.CTRL:
                     DeviceImage = "ControlModule.png";
                     MDeviceType = AppResources.controlmodule;
                     break;
@@ -214,7 +214,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                     MDeviceType = AppResources.zonemonitor;
                     break;
 
-                case DeviceType.MonitorModule:
+                case DeviceType.MON:
                     // MonitorModule reuses the call input unit picture but keeps its own type
                     // name.
                     DeviceImage = "MCP.png";

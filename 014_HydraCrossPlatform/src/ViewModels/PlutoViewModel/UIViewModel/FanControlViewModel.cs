@@ -384,7 +384,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 if (IsUpdated) {
                     if (FanFunction == FanFunction.None) {
                         return true;
-                    } else if (FanFunction == FanFunction.OnOffFeedback) {
+                    } else if (FanFunction == FanFunction.FanControl) {
                         return (FanONLoopId.HasValue && FanONAddress.HasValue &&
                             FanOFFLoopId.HasValue && FanOFFAddress.HasValue &&
                             FanFBLoopId.HasValue && FanFBAddress.HasValue);
@@ -500,7 +500,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
             {
                 string text = this.FanCBEZone.HasValue ? EnumsHelper.GetDescription((FanCBEZone)this.FanCBEZone.Value) : string.Empty;
                 string cbeText = string.Empty;
-                if (this.fanCBEZone == Honeywell.EVVOTRO.Tools.DataAccess.FanCBEZone.Off)
+                if (this.fanCBEZone == Honeywell.EVVOTRO.Tools.DataAccess.FanCBEZone.ProgrammableZones)
                 {
 					if (this.ProgZoneMapModels != null && this.ProgZoneMapModels.Any())
 					{
@@ -549,7 +549,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
 									progPulseOnZones = progPulseOnZones + "," + prg.ProgZonesNumber.ToString();
 								}
                             }
-                            if (prg.ProgZonesType == ProgZoneType.DELAY)
+                            if (prg.ProgZonesType == ProgZoneType.DELAYED)
                             {
 								// Despite the names, min holds the leftover seconds and sec holds
 								// whole minutes. For example, 125 gives "2 M 5 S", 120 gives "2
@@ -581,7 +581,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
 									progDelayOnZones = progDelayOnZones + "," + prg.ProgZonesNumber.ToString();
 								}
                             }
-                            if (prg.ProgZonesType == ProgZoneType.COINCIDENT)
+                            if (prg.ProgZonesType == ProgZoneType.COINCIDENCE)
                             {
                                 if (string.IsNullOrEmpty(progCoincZones))
                                 {
@@ -594,7 +594,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
 									progCoincZones = progCoincZones + "," + prg.ProgZonesNumber.ToString();
 								}
                             }
-                            if (prg.ProgZonesType == ProgZoneType.CoIncidentX3)
+                            if (prg.ProgZonesType == ProgZoneType.COINCIDENCEX3)
                             {
                                 if (string.IsNullOrEmpty(progCoincX3Zones))
                                 {
@@ -742,7 +742,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
 					}
                     
                 }
-                else if(this.fanCBEZone == Honeywell.EVVOTRO.Tools.DataAccess.FanCBEZone.LZ)
+                else if(this.fanCBEZone == Honeywell.EVVOTRO.Tools.DataAccess.FanCBEZone.LogicZone)
                 {
 					if (this.LogicZoneNumber.HasValue )
 					{

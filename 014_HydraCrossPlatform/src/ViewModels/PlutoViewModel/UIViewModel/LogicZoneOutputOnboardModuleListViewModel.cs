@@ -16,7 +16,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
         /// <summary>
         /// Tags these rows as onboard outputs in mixed output lists.
         /// </summary>
-        public override OutputCategoryType OutputType => OutputCategoryType.OnBoardOutput;
+        public override OutputCategoryType OutputType => OutputCategoryType.OnboardOutput;
 
         public LogicZoneOutputOnboardModuleListViewModel(OnboardOutputModel model)
         {

@@ -29,7 +29,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
             }
         }
 
-        public override OutputCategoryType OutputType => OutputCategoryType.Relay;
+        public override OutputCategoryType OutputType => OutputCategoryType.RelayIOCardOutput;
 
         public override string Title => RelayCardType.GetDescription();
 

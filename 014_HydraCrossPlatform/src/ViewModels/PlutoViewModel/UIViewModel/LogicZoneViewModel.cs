@@ -202,7 +202,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
         /// Returns a lazy sequence of zone inputs followed by logic-zone inputs. It is evaluated
         /// again each time it is enumerated.
         /// </summary>
-        public IEnumerable<LogicZoneInputViewModel> Inputs => InputZones.Select(i => i).Concat(InputLogicZones.Select(i => i));
+        public IEnumerable<LogicZoneInputViewModel> Inputs => InputZones.Select(i => (LogicZoneInputViewModel)i).Concat(InputLogicZones.Select(i => i));
 
         public List<LogicZoneOutputDeviceViewModel> OutputDevices
         {
@@ -264,7 +264,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
             }
         }
 
-        public IEnumerable<LogicZoneOutputViewModel> Outputs => OutputDevices.Select(o => o).Concat(OutputOnboardModules.Select(o => o)).Concat(OutputFanControls.Select(o => o)).Concat(OutputRelays.Select(o => o));
+        public IEnumerable<LogicZoneOutputViewModel> Outputs => OutputDevices.Select(o => (LogicZoneOutputViewModel)o).Concat(OutputOnboardModules.Select(o => o)).Concat(OutputFanControls.Select(o => o)).Concat(OutputRelays.Select(o => o));
 
         /// <summary>
         /// Builds a rich-text summary such as "ZONE (001, 004) LOGIC ZONE (002)". A group is added

@@ -175,69 +175,69 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
         {
             switch (type)
             {
-                case DeviceType.OPTICAL_SMOKE_SENSOR:
+                case DeviceType.Optical_Smoke:
                     DeviceImage = "OpticalSmokeSensor.png";
 
                     MDeviceType = AppResources.opticalsensor;
 
                     break;
 
-                case DeviceType.HEAT_SENSOR:
+                case DeviceType.Heat_Sensor:
                     DeviceImage = "HeatSensor.png";
 
                     MDeviceType = AppResources.heatsensor;
 
                     break;
 
-                case DeviceType.MULTI_SENSOR:
+                case DeviceType.Multi_Sensor:
                     DeviceImage = "MultiSensor.png";
 
                     MDeviceType = AppResources.multisensor;
 
                     break;
 
-                case DeviceType.SOUNDER:
+                case DeviceType.Sounder:
                     DeviceImage = "Sounder.png";
 
                     MDeviceType = AppResources.sounders;
 
                     break;
 
-                case DeviceType.MCP:
+                case DeviceType.CallPoint:
                     DeviceImage = "MCP.png";
 
                     MDeviceType = AppResources.callinputunit;
 
                     break;
 
-                case DeviceType.DUCT_SENSOR:
+                case DeviceType.Duct_Sensor:
                     DeviceImage = "IOUnit.png";
 
                     MDeviceType = "DUCT SENSOR";
 
                     break;
 
-                case DeviceType.RELAY:
+                case DeviceType.Relay:
                     DeviceImage = "Relay.png";
 
                     MDeviceType = AppResources.relay;
 
                     break;
 
-                case DeviceType.BEAM_SENSOR:
+                case DeviceType.Beam_Sensor:
                     DeviceImage = "InputUnit.png";
 
                     MDeviceType = "BEAM SENSOR";
 
                     break;
 
-                case DeviceType.IO_UNIT:
+                case DeviceType.CTRL:
                     DeviceImage = "ControlModule.png";
                     MDeviceType = AppResources.controlmodule;
 
                     break;
 
-                case DeviceType.ZONE_MONITOR:
+                case DeviceType.ZoneMonitor:
                     DeviceImage = "ZoneMonitor.png";
 
                     MDeviceType = AppResources.zonemonitor;
