@@ -96,7 +96,7 @@ namespace HydraCrossPlatform.Droid.Activities
 
 				//LoggerInitialization
 				Dictionary<string, object> config = new Dictionary<string, object>();
-				config.Add(LoggerConstants.SERVICE_URL_KEY, "http://203.0.113.10:3064/PublishLog");
+				config.Add(LoggerConstants.SERVICE_URL_KEY, ConfigurationManager.AppSettings["logServiceUrl"]);
 				config.Add(LoggerConstants.LOGGER_PERSISTANCE_NAME, "Logs.db3");
 				config.Add(LoggerConstants.ENABLED, Settings.LoggerEnabled);
 				config.Add(LoggerConstants.LOGGER_PERSISTANCE_PATH, sLogfolderPath);
@@ -239,7 +239,7 @@ namespace HydraCrossPlatform.Droid.Activities
 
                 Error error = null;
                 String loggerPath = Xamarin.Forms.DependencyService.Get<IGetNativeResources>()
-                                                            .GetResource<String>(ResourceName.DEVELOPMENT_FOLDER, out error);
+                                                            .GetResource<String>(ResourceName.APPLICATION_FOLDER_PATH, out error);
 
                 // If the development folder cannot be resolved, a hidden folder on external
                 // storage is used instead.

@@ -94,6 +94,8 @@ namespace HydraCrossPlatform.Droid.Activities
 
                 //Global dialog
                 Acr.UserDialogs.UserDialogs.Init(this);
+                // The start-up steps name the app folder after the app, read through the current activity.
+                Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this, bundle);
 
                 // This work runs off the UI thread. Permission prompts and the final navigation
                 // are marshalled back with Device.BeginInvokeOnMainThread.
@@ -537,7 +539,7 @@ namespace HydraCrossPlatform.Droid.Activities
             {
                 var e = args.Exception;
                 Error error;
-                var path = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.ROOT, out error);
+                var path = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.APPLICATION_FOLDER_PATH, out error);
                 // If the root resource cannot be resolved, a fixed folder on external storage is
                 // used instead.
                 if (error != null)

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Picker = Xamarin.Forms.Picker;
 
-[assembly: ExportRenderer(typeof(NoBorderPicker), typeof(CustomPicker))]
+[assembly: ExportRenderer(typeof(NoBorderPicker), typeof(HydraCrossPlatform.Droid.ControlRenderers.CustomPicker))]
 namespace HydraCrossPlatform.Droid.ControlRenderers
 {
     /// <summary>

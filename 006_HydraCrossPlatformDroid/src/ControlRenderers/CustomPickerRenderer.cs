@@ -13,7 +13,7 @@ namespace HydraCrossPlatform.Droid.ControlRenderers
     public class CustomPickerRenderer :PickerRenderer
     {
        
-        private CustomPicker element;
+        private HydraCrossPlatform.Controls.CustomPicker element;
         public CustomPickerRenderer(Context context) : base(context)
         {
 

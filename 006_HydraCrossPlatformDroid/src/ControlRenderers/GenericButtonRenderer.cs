@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android.AppCompat;
 using Xamarin.Forms.Platform.Android;
 using Android.Content;
 using Android.Graphics.Drawables;

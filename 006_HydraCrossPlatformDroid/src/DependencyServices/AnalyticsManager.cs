@@ -1,8 +1,8 @@
 using Android.App;
 using Android.Content;
 using LocalyticsXamarin.Android;
-using WelnoTec.Model;
-using WelnoTec.Model.GeneralOptions;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -8,7 +8,7 @@ using Android.Widget;
 using HydraCrossPlatform.Droid;
 using HydraCrossPlatform.DependencyServices;
 
-[assembly: Xamarin.Forms.Dependency(typeof(AutoAdjustKeyboard))]
+[assembly: Xamarin.Forms.Dependency(typeof(HydraCrossPlatform.Droid.DependencyServices.AutoAdjustKeyboard))]
 namespace HydraCrossPlatform.Droid.DependencyServices
 {
     public class AutoAdjustKeyboard : IAdjustKeyboard

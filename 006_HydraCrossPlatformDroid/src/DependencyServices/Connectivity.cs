@@ -55,7 +55,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
         {
             switch (access)
             {
-                case Access.Bluetooth:
+                case Access.BLUETOOTH:
                     // From API 23 on, Bluetooth scanning also needs a location permission, so both
                     // location permissions join the Bluetooth group.
                     if(Build.VERSION.SdkInt >= BuildVersionCodes.M)
@@ -72,7 +72,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
                               Manifest.Permission.Bluetooth,
                               Manifest.Permission.BluetoothAdmin,
                     };
-                case Access.ReadWriteExtStorage:
+                case Access.EXTERNAL_STORAGE:
                     return new string[] {
                             Manifest.Permission.ReadExternalStorage,
                             Manifest.Permission.WriteExternalStorage,

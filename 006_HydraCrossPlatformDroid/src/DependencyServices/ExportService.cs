@@ -9,7 +9,6 @@ using Android.Support.V4.Content;
 using HydraCrossPlatform.Services.Interfaces;
 using Android.Content;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
-using Java.Interop;
 using Xamarin.Essentials;
 using HydraCrossPlatform.Droid.DependencyServices;
 using Android.Net;
@@ -36,7 +35,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
             {
                 Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error;
 
-                var path = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.ApplicationFolderPath, out error);
+                var path = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.APPLICATION_FOLDER_PATH, out error);
                 // The folder path from ApplicationFolderPath already ends in "/", so the file name
                 // is simply appended.
                 var finalPath = path + fileName;
@@ -62,8 +61,8 @@ namespace HydraCrossPlatform.Droid.DependencyServices
                 var finalPath = string.Empty;
                 Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error;
 
-                var path = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.AppFolder, out error);
-                var appName = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.AppName, out error);
+                var path = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.APPLICATION_DATA_FILDER_PATH, out error);
+                var appName = DependencyService.Get<Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.IGetNativeResources>().GetResource<string>(Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native.ResourceName.APPLICATION_NAME, out error);
                 // This builds "<Personal>/.<AppName>/<fileName>". The directory is not created
                 // here, so it must already exist. Only the AppName lookup's error is checked,
                 // because that call reuses the same out variable.

@@ -1,6 +1,5 @@
 using System;
 using Android.OS;
-using HydraCrossPlatform.Droid.DependencyServices.Droid.DependencyServices;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.DependencyServices.Native;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Plugin.CurrentActivity;
@@ -34,14 +33,14 @@ namespace HydraCrossPlatform.Droid.DependencyServices
             // Uses a hidden folder named "." plus the app name on shared external storage.
             try
             {
-                var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.AppName, out Error error);
+                var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.APPLICATION_NAME, out Error error);
                 return SharedFolder().CreateFolderAsync("." + appName, CreationCollisionOption.OpenIfExists).Result;
             }
             catch (Exception)
             {
                 // If the shared storage location cannot be used, the same hidden folder is created
                 // in internal storage instead.
-                var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.AppName, out Error error);
+                var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.APPLICATION_NAME, out Error error);
 
                 return InternalFolder().CreateFolderAsync("." + appName, CreationCollisionOption.OpenIfExists).Result;
             }
@@ -54,7 +53,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
         public XamStorage.IFolder InternalAppFolder()
         {
             // Always uses internal storage and skips the shared storage attempt.
-            var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.AppName, out Error error);
+            var appName = DependencyService.Get<IGetNativeResources>().GetResource<string>(ResourceName.APPLICATION_NAME, out Error error);
             return InternalFolder().CreateFolderAsync("." + appName, CreationCollisionOption.OpenIfExists).Result;
         }
 

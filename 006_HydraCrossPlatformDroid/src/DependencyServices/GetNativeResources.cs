@@ -28,7 +28,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
             error = null;
             switch (name)
             {
-                case ResourceName.ApplicationContext:
+                case ResourceName.ROOT_CONTEXT:
                     resource = (T)(object)Android.App.Application.Context;
                     break;
                 case ResourceName.Activity:
@@ -54,21 +54,21 @@ namespace HydraCrossPlatform.Droid.DependencyServices
                     error.ErrorCode = ErrorCode.ResourceNotFound;
                     error.Data = new Exception("Resource not found!");
                     break;
-                case ResourceName.AppFolder:
+                case ResourceName.APPLICATION_DATA_FILDER_PATH:
                     resource = (T)(object)System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                     break;
-                case ResourceName.DocumentsStorageLocation:
+                case ResourceName.DOCUMENT_FOLDER_PATH:
                     resource = (T)(object)System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                     break;
-                case ResourceName.Folder:
+                case ResourceName.EXTERNAL_DRIVE_PATH:
                     resource = (T)(object)Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
                     break;
-                case ResourceName.AppName:
+                case ResourceName.APPLICATION_NAME:
                     // LoadLabel returns an ICharSequence, so the cast to string relies on the
                     // Java-to-.NET string conversion.
                     resource =(T)(object) Application.Context.ApplicationInfo.LoadLabel((CrossCurrentActivity.Current.Activity as Activity).PackageManager);
                     break;
-                case ResourceName.ApplicationFolderPath:
+                case ResourceName.APPLICATION_FOLDER_PATH:
                     var folderpath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
                     var appName = Application.Context.ApplicationInfo.LoadLabel((CrossCurrentActivity.Current.Activity as Activity).PackageManager);
                     // This gives a hidden folder, for example "/storage/emulated/0/.MyApp/". The

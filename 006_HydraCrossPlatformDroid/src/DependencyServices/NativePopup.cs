@@ -10,7 +10,6 @@ using Xamarin.Forms.Platform.Android;
 using View = Xamarin.Forms.View;
 using Plugin.CurrentActivity;
 using Android.Runtime;
-using Android.Media;
 using Android.App;
 using Android.Text.Style;
 using AndroidNative = Android.Views;
@@ -27,7 +26,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
     {
         public void DisplayNativePopup(View viewRoot, Dictionary<string, Action> menus)
         {
-            var activity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.CurrentActiivty, out var error);
+            var activity = DependencyService.Get<IGetNativeResources>().GetResource<Activity>(ResourceName.Activity, out var error);
 
             // Nothing is shown when the current activity cannot be resolved.
             if (error == null)

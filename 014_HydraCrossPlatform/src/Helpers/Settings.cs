@@ -39,7 +39,7 @@ namespace HydraCrossPlatform.Helpers
 
         static string FilePath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), FileName); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), FileName); }
         }
 
         static Dictionary<string, string> Read()
