@@ -60,6 +60,7 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
             }
             AndroidHost.Start(args[0]);
             main = new Handler(Looper.MainLooper);
+            BleLibrary.Library.Register();
             PutPanelsInRange();
             CrossStoreReview.Current.StoreReviewPageRequested += id => screen.Note("app store: review page of " + id + " opened");
             var launcher = FindMainLauncher();
