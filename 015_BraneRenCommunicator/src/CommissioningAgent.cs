@@ -1430,9 +1430,11 @@ namespace BraneRen.Communicator
                                 }
                                 else
                                 {
+                                    // Only the details pass tells a used address; a description
+                                    // for an address it left out belongs to no device.
                                     device = new DeviceDetailModel();
                                     device.UpdateDeviceDetials(IsDeviceDetails, data);
-                                    if (device.BaseType != BaseType.NOT_USED)
+                                    if (IsDeviceDetails && device.BaseType != BaseType.NOT_USED)
                                         masterDevices[loopnumber].Add(devAddress, device);
                                 }
                             }

@@ -23,13 +23,18 @@ namespace Honeywell.EVVOTRO.Tools.ExceptionHandling
         USER_CANCELLED,
         ECC_USER_CANCELLED_CMD,
         ERROR_USER_APPLICATION_CANCEL,
-        BluetoothOff,
-        BLUETOOTH_OFF,
-        BLUETOOTH_DISABLED,
         BLUETOOTH_NOT_ENABLED,
         BLUETOOTH_ADAPTER_NOT_AVAILABLE,
         NO_DEVICES_FOUND,
         NO_DEVICES_NEARBY,
-        VERIFY_PANEL_LICENSE_KEY_FAILURE
+        VERIFY_PANEL_LICENSE_KEY_FAILURE,
+
+        /// <summary>
+        /// The names the homes and the panel list read for Bluetooth being off, which discovery
+        /// reports as BLUETOOTH_NOT_ENABLED.
+        /// </summary>
+        BluetoothOff = BLUETOOTH_NOT_ENABLED,
+        BLUETOOTH_OFF = BLUETOOTH_NOT_ENABLED,
+        BLUETOOTH_DISABLED = BLUETOOTH_NOT_ENABLED
     }
 }

@@ -37,6 +37,7 @@ choose also take the text shown):
                      a snackbar's action
   list <t> <from>    show a long list from its item <from> on
   back               the phone's Back key (closes an open dialog or menu first)
+  bluetooth on|off   the phone's Bluetooth setting
   screen             print the screen again
   wait <seconds>     let the app run a while (changes are printed)
   launch             start the app again from the launcher once it has closed
@@ -231,6 +232,10 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
                     return true;
                 case "answer":
                     return Answer(rest);
+                case "bluetooth":
+                    AndroidHost.BluetoothOn = rest != "off";
+                    Console.WriteLine("(Bluetooth " + (AndroidHost.BluetoothOn ? "on" : "off") + ")");
+                    return false;
             }
             if (!new[] { "tap", "choose", "type", "enter", "pick", "toggle", "list" }.Contains(command))
                 return Fail("unknown action '" + command + "' (help lists them)");

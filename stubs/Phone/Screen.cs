@@ -281,8 +281,15 @@ namespace Phone
             for (var g = 0; g < (list.IsGroupingEnabled ? groups.Count : 1); g++)
             {
                 var cells = list.IsGroupingEnabled ? groups.GetGroup(g) : groups;
-                if (list.IsGroupingEnabled && number + cells.Count > first && number < first + ListPage)
-                    s.Line(indent + "  -- " + (CellText(cells.HeaderContent) ?? cells.ItemsSource?.ToString()));
+                if (list.IsGroupingEnabled && number + cells.Count >= first && number < first + ListPage)
+                {
+                    // A group's header shows, with its buttons, even while the group has no rows
+                    // (a collapsed group is expanded from its header).
+                    var header = (cells.HeaderContent as ViewCell)?.View;
+                    s.Line(indent + "  -- " + (CellText(cells.HeaderContent) ?? (header != null ? "" : cells.ItemsSource?.ToString())));
+                    if (header != null)
+                        Walk(s, header, indent + "    ", true);
+                }
                 for (var i = 0; i < cells.Count; i++, number++)
                 {
                     if (number < first || number >= first + ListPage)
@@ -374,7 +381,8 @@ namespace Phone
             var parts = new List<string>
             {
                 target.Action == Intent.ActionSend ? "share" : target.Action == Intent.ActionSendto ? "mail"
-                    : target.Action == Intent.ActionDial ? "call" : target.Action == Intent.ActionView ? "view" : target.Action,
+                    : target.Action == Intent.ActionDial ? "call" : target.Action == Intent.ActionView ? "view"
+                    : target.Action == Android.Bluetooth.BluetoothAdapter.ActionRequestEnable ? "turn Bluetooth on" : target.Action,
             };
             if (target != intent)
                 parts.Add("chooser " + Quote(intent.GetStringExtra(Intent.ExtraTitle)));

@@ -18,6 +18,7 @@ namespace Hydra.Tests
     /// The Hydra panel's exchanges through the BraneRen implementors, answered by TestPanel with
     /// replies laid out as a Hydra panel lays them out.
     /// </summary>
+    [Collection("Android host")]
     public class BraneRenProtocolTests
     {
         /// <summary>

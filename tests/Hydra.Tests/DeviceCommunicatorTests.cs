@@ -12,6 +12,7 @@ namespace Hydra.Tests
     /// The process-wide router: a command goes to the communicator registered under the name the
     /// caller gives, or under the default name, and an unknown name fails through the requestor.
     /// </summary>
+    [Collection("Android host")]
     public class DeviceCommunicatorTests
     {
         class RecordingCommunicator : DeviceCommunicatorBase

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Honeywell.EVVOTRO.Tools.DataAccess;
@@ -22,32 +20,27 @@ using Xunit;
 namespace Hydra.Tests
 {
     /// <summary>
-    /// The Hydra store (HydraDB.db3 with 011's access classes) opened as LoadSetup opens it, in a
-    /// temporary folder, and used through PerformOperation as the view models use it.
+    /// The Hydra store (HydraDB.db3 with 011's access classes) as LoadSetup opens it on each
+    /// start, used through PerformOperation as the view models use it.
     /// </summary>
-    [Collection("Stores")]
-    public class HydraStoreTests : IDisposable
+    [Collection("Android host")]
+    public class HydraStoreTests
     {
-        readonly string folder = Path.Combine(Path.GetTempPath(), "hydra-store-" + Guid.NewGuid().ToString("N"));
-
-        public HydraStoreTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
         static List<MasterDeviceTypes> MasterTypes(DataPersistence store) =>
             ((List<BaseDataModel>)store.PerformOperation<MasterDeviceTypeAccess>(typeof(MasterDeviceTypeAccess), BaseDataAccess.GET_ALL)).Cast<MasterDeviceTypes>().ToList();
 
         [Fact]
         public void OpeningSeedsTheDeviceTypesByTheVersionOneScriptOnce()
         {
-            var store = StoreSetup.OpenHydra(folder);
+            using var phone = new TestPhone();
+            phone.Start();
+            var store = DataPersistence.HydraPersistenceInstance;
             Assert.Equal(1, store.GetDBVersion());
             var types = MasterTypes(store);
-            Assert.Contains(types, t => t.DType == "Optical Smoke" && t.BaseType == nameof(BaseType.OPT) && t.DeviceCategory == DevCategory.Sensors);
-            Assert.Contains(types, t => t.DType == "Sounder" && t.DeviceCategory == DevCategory.OutputModules && t.DXSilenceable);
+            Assert.Contains(types, t => t.DType == "Optical sensor" && t.BaseType == nameof(BaseType.OPT) && t.DeviceCategory == DevCategory.Sensors);
+            Assert.Contains(types, t => t.DType == "Sounders" && t.DeviceCategory == DevCategory.OutputModules && t.DXSilenceable);
 
-            store = StoreSetup.OpenHydra(folder);
+            phone.Start();
             Assert.Equal(types.Count, MasterTypes(store).Count);
         }
 
@@ -65,7 +58,9 @@ namespace Hydra.Tests
         [Fact]
         public async Task JobSiteWithPanelLoopsDevicesZonesAndPatternsIsSavedAndReadBack()
         {
-            var store = StoreSetup.OpenHydra(folder);
+            using var phone = new TestPhone();
+            phone.Start();
+            var store = DataPersistence.HydraPersistenceInstance;
             store.PerformOperation<UserRegistrationAccess>(typeof(UserRegistrationAccess), BaseDataAccess.SAVE, new UserDetailsModel { UserName = "Installer", EmailID = "installer@example.com" });
             var users = (List<BaseDataModel>)store.PerformOperation<UserRegistrationAccess>(typeof(UserRegistrationAccess), BaseDataAccess.GET_ALL);
             int optionsId = (int)store.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.SAVE, new GeneralOptionsDataModel());
@@ -93,7 +88,7 @@ namespace Hydra.Tests
             };
             int panelId = await (Task<int>)store.PerformOperation<QuickConfigAccess>(typeof(QuickConfigAccess), BaseDataAccess.SAVE, panel);
 
-            store = StoreSetup.OpenHydra(folder);
+            phone.Start();
             var job = (JobSiteModel)store.PerformOperation<JobSiteAccess>(typeof(JobSiteAccess), BaseDataAccess.GET, jobId);
             Assert.Equal(("Depot", "North yard", optionsId), (job.SiteName, job.SiteLocation, job.GeneralOptionsID));
             var panels = (List<BaseDataModel>)store.PerformOperation<PanelAccess>(typeof(PanelAccess), "GetAllObjectsBasedonID", jobId);
@@ -126,15 +121,6 @@ namespace Hydra.Tests
             var record = new byte[] { 5, 6, 24, 10, 30, 0, (byte)HistoryLogEventCode.ev_FIRE_ALARM, 0x01, 12, 0, 3, 0, 0, 0 };
             var details = new EventDetails(record, ref i);
             Assert.Equal(("FIRE ALARM", EventCategory.ev_cat_FIRE_ALARM, 14), (details.EventString, details.EventCategroy, i));
-        }
-
-        public void Dispose()
-        {
-            DataPersistence.HydraPersistenceInstance.ReleaseConnection();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
         }
     }
 }

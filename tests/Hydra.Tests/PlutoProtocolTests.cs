@@ -147,24 +147,19 @@ namespace Hydra.Tests
     /// The Pluto exchanges: framing and escaping, the zip the configuration travels in, the key
     /// exchange and session, and the jobs' replies as a panel lays them out.
     /// </summary>
-    [Collection("Stores")]
+    [Collection("Android host")]
     public class PlutoProtocolTests : IDisposable
     {
         static readonly byte[] Iv = Encoding.ASCII.GetBytes("0123456789012345");
         static readonly byte[] Aad = Encoding.ASCII.GetBytes("Pluto_BLE_Secure");
-        readonly string folder = Path.Combine(Path.GetTempPath(), "pluto-protocol-" + Guid.NewGuid().ToString("N"));
-
         public PlutoProtocolTests()
         {
-            Directory.CreateDirectory(folder);
             VerifySessionIdModel.IsSessionIdAuthenticated = false;
         }
 
         public void Dispose()
         {
             VerifySessionIdModel.IsSessionIdAuthenticated = false;
-            Honeywell.EVVOTRO.Tools.DataAccess.DataPersistence.PersistenceInstance.ReleaseConnection();
-            try { Directory.Delete(folder, true); } catch (IOException) { }
         }
 
         static object Run(ICommandImplementor implementor, TestPanel panel, params (string, object)[] entries)
@@ -362,7 +357,8 @@ namespace Hydra.Tests
         [Fact]
         public void AnEncryptedConfigurationGoesToThePanelAndComesBack()
         {
-            StoreSetup.OpenPluto(folder);
+            using var phone = new TestPhone();
+            phone.Start();
             var (panelPair, agree) = PanelKeys();
             var toolXY = new PanelPublicKey().GetBytes().Skip(1).ToArray();
             byte[] key = agree(toolXY);

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
@@ -10,25 +8,27 @@ using Xunit;
 namespace Hydra.Tests
 {
     /// <summary>
-    /// The Pluto store (PlutoDB.db3 with 007's access classes) opened as LoadSetup opens it, in a
-    /// temporary folder, and used through PerformOperation as the view models and the panel
-    /// import use it.
+    /// The Pluto store (PlutoDB.db3 with 007's access classes) as LoadSetup opens it on each
+    /// start, used through PerformOperation as the view models and the panel import use it.
     /// </summary>
-    [Collection("Stores")]
-    public class PlutoStoreTests : IDisposable
+    [Collection("Android host")]
+    public class PlutoStoreTests
     {
-        readonly string folder = Path.Combine(Path.GetTempPath(), "pluto-store-" + Guid.NewGuid().ToString("N"));
-
-        public PlutoStoreTests()
+        /// <summary>
+        /// Starts the app, which opens the store; a second start in the same phone opens it again.
+        /// </summary>
+        static DataPersistence Open(TestPhone phone)
         {
-            Directory.CreateDirectory(folder);
+            phone.Start();
+            return DataPersistence.PersistenceInstance;
         }
 
         [Fact]
         public void OpeningLoadsTheMasterRowsAndReferenceDataWithoutRepeatingThem()
         {
-            StoreSetup.OpenPluto(folder);
-            var store = StoreSetup.OpenPluto(folder);
+            using var phone = new TestPhone();
+            Open(phone);
+            var store = Open(phone);
             Assert.Equal(2, store.GetDBVersion());
 
             var types = ((List<BaseDataModel>)store.PerformOperation<DeviceTypesDataAccess>(typeof(DeviceTypesDataAccess), BaseDataAccess.GET_ALL)).Cast<DeviceTypesModel>().ToList();
@@ -36,12 +36,12 @@ namespace Hydra.Tests
             Assert.Equal(types.Count, types.Select(t => t.DeviceType).Distinct().Count());
             Assert.Equal(6, ((List<BaseDataModel>)store.PerformOperation<ProgZoneTypesDataAccess>(typeof(ProgZoneTypesDataAccess), BaseDataAccess.GET_ALL)).Count);
 
-            var json = Newtonsoft.Json.JsonConvert.DeserializeObject<StoreSetup.LbcDb>(File.ReadAllText(StoreSetup.LbcDbPath));
+            var json = new HydraCrossPlatform.Utils.ReadJSONToModel();
             var detectors = (List<DetectorMDefaultsModel>)store.PerformOperation<DevicesMasterDefaultsAccess>(typeof(DevicesMasterDefaultsAccess), "GetDetectorMaster");
             var modules = (List<ModuleMDefaultsModel>)store.PerformOperation<DevicesMasterDefaultsAccess>(typeof(DevicesMasterDefaultsAccess), "GetModulesMaster");
-            Assert.Equal(json.Detectors.Select(d => d.DeviceType), detectors.Select(d => d.DeviceType));
-            Assert.Equal(json.Modules.Select(m => m.DeviceType), modules.Select(m => m.DeviceType));
-            Assert.Equal(json.FANControlEvents.Count, ((List<FanControlEventModel>)store.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlEvents")).Count);
+            Assert.Equal(json.GetDetectorsMaster().Select(d => d.DeviceType), detectors.Select(d => d.DeviceType));
+            Assert.Equal(json.GetModulesMaster().Select(m => m.DeviceType), modules.Select(m => m.DeviceType));
+            Assert.Equal(json.GetFanControlEventsMaster().Count, ((List<FanControlEventModel>)store.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlEvents")).Count);
         }
 
         /// <summary>
@@ -89,11 +89,12 @@ namespace Hydra.Tests
         [Fact]
         public void SiteWithPanelLoopsDevicesZonesProgrammableAndLogicZonesIsSavedAndReadBack()
         {
-            var store = StoreSetup.OpenPluto(folder);
+            using var phone = new TestPhone();
+            var store = Open(phone);
             int siteId = (int)store.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), BaseDataAccess.SAVE, new SiteModel { Label = "Warehouse", City = "Leeds" });
             int panelId = ImportPanel(store, siteId);
 
-            store = StoreSetup.OpenPluto(folder);
+            store = Open(phone);
             Assert.Equal("Warehouse", ((SiteModel)store.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), BaseDataAccess.GET, siteId)).Label);
             var panel = (PanelModel)store.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), BaseDataAccess.GET, panelId);
             Assert.Equal(("Panel 1", siteId), (panel.Label, panel.SiteId));
@@ -124,7 +125,8 @@ namespace Hydra.Tests
         [Fact]
         public void DeletingAPanelRemovesItsZonesLogicZonesAndOnboardPoints()
         {
-            var store = StoreSetup.OpenPluto(folder);
+            using var phone = new TestPhone();
+            var store = Open(phone);
             int siteId = (int)store.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), BaseDataAccess.SAVE, new SiteModel { Label = "Annex" });
             int panelId = ImportPanel(store, siteId);
 
@@ -134,15 +136,6 @@ namespace Hydra.Tests
             Assert.Empty((List<BaseDataModel>)store.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", panelId));
             Assert.Empty((List<OnboardInputModel>)store.PerformOperation<OnBoardIODataAccess>(typeof(OnBoardIODataAccess), "GetAppOnBoardInputByPanelId", panelId));
             Assert.Empty((List<BaseDataModel>)store.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), BaseDataAccess.GET_ALL));
-        }
-
-        public void Dispose()
-        {
-            DataPersistence.PersistenceInstance.ReleaseConnection();
-            if (Directory.Exists(folder))
-            {
-                Directory.Delete(folder, true);
-            }
         }
     }
 }

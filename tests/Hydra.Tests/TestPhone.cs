@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.App;
 using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.Logger;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
 using HydraCrossPlatform.Droid;
 using HydraCrossPlatform.Droid.Activities;
 using HydraCrossPlatform.ViewModels;
@@ -26,7 +29,11 @@ namespace Hydra.Tests
 
         static readonly FieldInfo PlutoStore = typeof(DataPersistence).GetField("_Plutoinstance", BindingFlags.NonPublic | BindingFlags.Static);
 
-        readonly object otherTestsStore = PlutoStore.GetValue(null);
+        static readonly FieldInfo Loggers = typeof(CustomLogger).Assembly.GetType("Honeywell.EVVOTRO.Tools.Logger.LoggerFactory").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+
+        static readonly FieldInfo AppConfigRead = typeof(PCLAppConfig.ConfigurationManager).GetField("initialised", BindingFlags.NonPublic | BindingFlags.Static);
+
+        static readonly FieldInfo Services = typeof(DependencyService).GetField("DependencyImplementations", BindingFlags.NonPublic | BindingFlags.Static);
 
         public string Root { get; } = Path.Combine(Path.GetTempPath(), "hydra-phone-" + Guid.NewGuid().ToString("N"));
 
@@ -60,11 +67,20 @@ namespace Hydra.Tests
         /// <summary>
         /// Starts the app from the launcher and returns its first page. Each start is a new
         /// process, as the app's exit kills it: the Pluto store, whose models LoadSetup registers
-        /// once per process, starts out empty.
+        /// once per process, starts out empty; app.config is read again, the loggers and the
+        /// services DependencyService made are made anew, no view model of an earlier start
+        /// listens for messages, and no Pluto session of an earlier start is remembered.
         /// </summary>
         public Page Start()
         {
             PlutoStore.SetValue(null, null);
+            Loggers.SetValue(null, null);
+            AppConfigRead.SetValue(null, false);
+            PlutoLicenseSetting.IsEncryptionSupported = false;
+            VerifySessionIdModel.IsSessionIdAuthenticated = false;
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            foreach (var service in ((IDictionary)Services.GetValue(null)).Values)
+                service?.GetType().GetProperty("GlobalInstance", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, null);
             AndroidHost.Start(Root);
             BleLibrary.Library.Register();
             AndroidHost.PutInRange(Pluto);
@@ -101,7 +117,6 @@ namespace Hydra.Tests
         {
             DataPersistence.PersistenceInstance.ReleaseConnection();
             DataPersistence.HydraPersistenceInstance.ReleaseConnection();
-            PlutoStore.SetValue(null, otherTestsStore);
             try
             {
                 Directory.Delete(Root, true);

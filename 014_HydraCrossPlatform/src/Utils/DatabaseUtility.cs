@@ -252,6 +252,8 @@ namespace HydraCrossPlatform.Utils
                         {
                             foreach (DeviceDetailModel device in devices)
                             {
+                                // The device pages find a device's loop by its name.
+                                device.LoopDetails = loopDetailsVM;
                                 DeviceDetailsViewModel deviceVM = new DeviceDetailsViewModel(device);
                                 // Zone is filled from the stored zone description first. The
                                 // following call can then replace ZoneDetails and the formatted
@@ -1316,12 +1318,43 @@ namespace HydraCrossPlatform.Utils
                 List<DetectorsModel> detectors = listOfDevices.Where(device => !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress)).Select(device => device.DetectorDeviceModel).ToList();
                 List<ModulesModel> modules = listOfDevices.Where(device => !string.IsNullOrEmpty(device.ModulesDeviceModel.DeviceAddress)).Select(device => device.ModulesDeviceModel).ToList();
                 DataPersistence.PersistenceInstance.PerformOperation<DetectorsDataAccess>(typeof(DetectorsDataAccess), operation, detectors);
-                DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), operation, modules);
+                if (dbOperation == DatabaseOperation.Delete)
+                {
+                    // The app's delete takes an output module's programmable zones with it.
+                    DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), "DeleteApp", new object[] { modules.Select(module => (object)module.Id).ToArray() });
+                }
+                else
+                {
+                    DataPersistence.PersistenceInstance.PerformOperation<ModulesDataAccess>(typeof(ModulesDataAccess), operation, modules);
+                }
                 return 0;
             }
             catch (Exception ex)
             {
                 DependencyService.Get<ILogger>().Error(TAG, "PerformDeviceCUDOperation failed", ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Saves a Pluto Zone, or updates it when it is stored; returns its Id.
+        /// </summary>
+        /// <param name="zone"></param>
+        /// <returns></returns>
+        public static int SaveZoneDetails(ZoneModel zone)
+        {
+            try
+            {
+                if (zone.Id > 0)
+                {
+                    DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), BaseDataAccess.UPDATE, zone);
+                    return zone.Id;
+                }
+                return (int)DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), BaseDataAccess.SAVE, zone);
+            }
+            catch (Exception ex)
+            {
+                DependencyService.Get<ILogger>().Error(TAG, "SaveZoneDetails failed", ex);
                 throw;
             }
         }

@@ -446,13 +446,13 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     d.IsDeviceSelected = false;
                     // The empty branches exclude devices. For a pattern, they exclude devices
-                    // already in it and devices that are not smoke detectors. For a zone, they
+                    // already in it and devices that are not output modules. For a zone, they
                     // exclude devices already in it, matched by zone number or by zone id. Only
                     // devices that reach the else branch are offered.
                     if (isPatternSelected && d.DeviceModel.PatternID == SelectedPattern.Id)
                     {
                     }
-                    else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.Sensors)
+                    else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.OutputModules)
                     {
                     }
                     else if (!isPatternSelected && d.DeviceModel.ZoneDetails!=null && d.DeviceModel.ZoneDetails.ZoneNumber == SelectedZone.ZoneNumber)
@@ -509,7 +509,7 @@ namespace HydraCrossPlatform.ViewModels
                             {
 
                             }
-                            else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.Sensors)
+                            else if (isPatternSelected && d.DeviceModel.DeviceCategory != DevCategory.OutputModules)
                             {
                             }
                             else if (!isPatternSelected && d.DeviceModel.ZoneDetails != null && d.DeviceModel.ZoneDetails.ZoneNumber == SelectedZone.ZoneNumber)

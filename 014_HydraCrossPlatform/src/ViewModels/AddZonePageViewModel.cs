@@ -58,8 +58,9 @@ namespace HydraCrossPlatform.ViewModels
             if (navigationData != null && navigationData is ZoneDetailsViewModel)
             {
                 viewModel = navigationData as ZoneDetailsViewModel;
-                ZoneNumber = viewModel.ZoneNumber;
-                ZoneDescription = viewModel.ZoneDescription;
+                // A Pluto panel's zone carries its number and description in its Pluto model.
+                ZoneNumber = viewModel.ZoneDetailsPlutoModel?.ZoneNumber ?? viewModel.ZoneNumber;
+                ZoneDescription = viewModel.ZoneDetailsPlutoModel != null ? viewModel.ZoneDetailsPlutoModel.ZoneDescription : viewModel.ZoneDescription;
 
                 if (viewModel.ListOfDevices == null)
                 {
@@ -307,6 +308,16 @@ namespace HydraCrossPlatform.ViewModels
             try
             {
                 canClose = true;
+                if (viewModel.ZoneDetailsPlutoModel != null)
+                {
+                    // A Pluto panel's zone is kept in the Pluto store.
+                    viewModel.ZoneDetailsPlutoModel.PanelId = PanelDetails.PanelPlutoModel.Id;
+                    viewModel.ZoneDetailsPlutoModel.ZoneNumber = ZoneNumber;
+                    viewModel.ZoneDetailsPlutoModel.ZoneDescription = ZoneDescription;
+                    viewModel.ZoneDetailsPlutoModel.IsAvailable = true;
+                    UpdateViewModel(DatabaseUtility.SaveZoneDetails(viewModel.ZoneDetailsPlutoModel));
+                    return true;
+                }
                 var zone = new ZoneDetailsModel();
                 zone.PanelID = PanelDetails.Id;
                 zone.ZoneDescription = ZoneDescription;

@@ -18,8 +18,8 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Response;
 namespace HydraCrossPlatform.ViewModels
 {
     /// <summary>
-    /// Routes a panel capabilities reply back to whichever of three page view models started the
-    /// check. Only one of the three fields is set; if the constructor gets any other type, all stay
+    /// Routes a panel capabilities reply back to whichever of four page view models started the
+    /// check. Only one of the four fields is set; if the constructor gets any other type, all stay
     /// null and both callbacks do nothing.
     /// </summary>
     class CheckPanelLevel3Enabled<T> : IRequestor<PanelCapabilities>, IProgress<object>
@@ -27,6 +27,7 @@ namespace HydraCrossPlatform.ViewModels
         PanelDetailsPageViewModel panelDetailsPageViewModel;
         ListOfPanelsPageViewModel listOfPanelsPageViewModel;
         NewConnectionPanelFound2ViewModel newconnectionPageViewModel;
+        HomeProjectPanelViewModel homeProjectPanelViewModel;
         /// <summary>
         /// The first matching type wins, so the order of these checks decides which page receives
         /// the callbacks.
@@ -44,6 +45,10 @@ namespace HydraCrossPlatform.ViewModels
             else if (PageViewModel is NewConnectionPanelFound2ViewModel)
             {
                 this.newconnectionPageViewModel = (NewConnectionPanelFound2ViewModel)PageViewModel;
+            }
+            else if (PageViewModel is HomeProjectPanelViewModel)
+            {
+                this.homeProjectPanelViewModel = (HomeProjectPanelViewModel)PageViewModel;
             }
         }
 
@@ -67,6 +72,11 @@ namespace HydraCrossPlatform.ViewModels
             {
                 newconnectionPageViewModel.ActivityLabelVisible = false;
                 newconnectionPageViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Error");
+            }
+            else if (homeProjectPanelViewModel != null)
+            {
+                homeProjectPanelViewModel.IsBusy = false;
+                homeProjectPanelViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Error");
             }
         }
 
@@ -142,6 +152,42 @@ namespace HydraCrossPlatform.ViewModels
                     if (response != null)
                     {
                         listOfPanelsPageViewModel.GetConfigurationCommandAsync();
+                    }
+                }
+            }
+            else if (homeProjectPanelViewModel != null)
+            {
+                // The home checks its selected panel as the list of panels checks its edited one.
+                if (requestId == homeProjectPanelViewModel.mCheckLevel3Request)
+                {
+                    if (response != null)
+                    {
+                        if (response.IsLevel3)
+                        {
+                            if (response.listLangSupported.Count > 0)
+                            {
+                                if (!response.listLangSupported.Contains(homeProjectPanelViewModel.MoreInfoPanel.PanelGeneralSettings.enuPanelLanguage))
+                                {
+                                    homeProjectPanelViewModel.PopulateConfirmationdMessageToUI(response);
+                                }
+                                else
+                                {
+                                    if (response.NoOfLoopsUsed != homeProjectPanelViewModel.MoreInfoPanel.NumberOfLoops)
+                                        homeProjectPanelViewModel.PopulateLoopConfirmationdMessageToUI(response);
+                                    else
+                                        homeProjectPanelViewModel.PreConfigCheck(response);
+                                }
+                            }
+                        }
+                        else
+                            homeProjectPanelViewModel.PopulateMessageToUI("Panel is not in Commission menu ! please goto commission menu and retry", "Warning");
+                    }
+                }
+                else if (requestId == homeProjectPanelViewModel.mReceiveCheckLevel3Request)
+                {
+                    if (response != null)
+                    {
+                        homeProjectPanelViewModel.GetConfigurationCommandAsync();
                     }
                 }
             }

@@ -80,6 +80,8 @@ namespace HydraCrossPlatform.ViewModels
         private string textColor02 = "#9D9D9D";
         private string textColor04 = "#9D9D9D";
         private string panelSerialNumber = AppResources.notconnected;
+        private string siteName = string.Empty;
+        private ObservableCollection<JobSiteViewModel> listofProjects;
         #endregion
 
 
@@ -197,13 +199,21 @@ namespace HydraCrossPlatform.ViewModels
             if (navigationData2 != null)
             {
                 this.SelectedJob = navigationData2 as JobSiteViewModel;
+                // The new home passes its projects instead of one: the project is named on this page.
+                this.ListofProjects = navigationData2 as ObservableCollection<JobSiteViewModel>;
                 // Only new panels take over the job site settings and loop count. An edited panel
                 // keeps the settings it was given in the branch above.
-                if (this.IsCreated)
+                if (this.IsCreated && this.SelectedJob != null)
                 {
                     this.PanelGeneralSettings = this.SelectedJob.JobSiteGeneralSettings;
                     this.enumLoops = this.SelectedJob.JobSiteGeneralSettings.enumLoops;
                 }
+            }
+
+            // An edited panel stays in its own project when none is passed (new home).
+            if (this.SelectedJob == null && this.EditedPanel != null)
+            {
+                this.SelectedJob = this.EditedPanel.jobSiteModel as JobSiteViewModel ?? new JobSiteViewModel(this.EditedPanel.jobSiteModel as Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel);
             }
 
             // ListofPanels is only replaced when the third argument is a panel collection.
@@ -253,6 +263,63 @@ namespace HydraCrossPlatform.ViewModels
         /// Selected job from job view
         /// </summary>
         public JobSiteViewModel SelectedJob { get; set; }
+
+        /// <summary>
+        /// The projects to choose from when no project was given (new home)
+        /// </summary>
+        public ObservableCollection<JobSiteViewModel> ListofProjects
+        {
+            get
+            {
+                return this.listofProjects;
+            }
+
+            set
+            {
+                this.listofProjects = value;
+                this.RaisePropertyChanged(() => ListofProjects);
+                this.RaisePropertyChanged(() => IsProjectNameVisible);
+            }
+        }
+
+        /// <summary>
+        /// The project is named on this page only when none was given
+        /// </summary>
+        public bool IsProjectNameVisible
+        {
+            get
+            {
+                return this.listofProjects != null;
+            }
+        }
+
+        /// <summary>
+        /// Name of the project the new panel goes to, when no project was given
+        /// </summary>
+        public string SiteName
+        {
+            get
+            {
+                return this.siteName;
+            }
+
+            set
+            {
+                this.siteName = value;
+                this.RaisePropertyChanged(() => SiteName);
+            }
+        }
+
+        /// <summary>
+        /// Takes the name of a listed project tapped on the page
+        /// </summary>
+        public System.Windows.Input.ICommand SelectProjectCommand
+        {
+            get
+            {
+                return new Command<JobSiteViewModel>(job => this.SiteName = job.SiteName);
+            }
+        }
 
         /// <summary>
         /// Selected panel from panel Selection - Only in the editable mode
@@ -807,6 +874,11 @@ namespace HydraCrossPlatform.ViewModels
                 return;
             }
 
+            if (await this.ChooseProject() == false)
+            {
+                return;
+            }
+
             // panelView is built once by ValidatePanelDetails(false), which writes nothing to the
             // database. Later presses reuse it and only adjust its loops.
             if (this.panelView == null)
@@ -894,6 +966,11 @@ namespace HydraCrossPlatform.ViewModels
                 return;
             }
 
+            if (await this.ChooseProject() == false)
+            {
+                return;
+            }
+
             bool NavigateToBack = await this.ValidatePanelDetails(true);
             if (NavigateToBack == true)
             {
@@ -910,6 +987,38 @@ namespace HydraCrossPlatform.ViewModels
                 await NavigationService.NavigateBackAsync();
             }
         }
+        /// <summary>
+        /// With no project given (new home), the panel goes to the listed project of the name
+        /// entered, or to a new site of that name, as an imported panel does.
+        /// </summary>
+        private async Task<bool> ChooseProject()
+        {
+            if (this.SelectedJob != null)
+            {
+                return true;
+            }
+
+            if (string.IsNullOrWhiteSpace(SiteName))
+            {
+                await DialogService.ShowAlertAsync("Please enter project name to proceed ahead", "Enter Project Details", "OK");
+                return false;
+            }
+
+            this.SelectedJob = this.ListofProjects.FirstOrDefault(job => job.SiteName.ToLower() == SiteName.Trim().ToLower());
+            if (this.SelectedJob == null)
+            {
+                Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel site = new Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel();
+                site.Label = SiteName.Trim();
+                site.SiteType = "Commercial";
+                site.LastModifiedDate = DateTime.Now;
+                DataPersistence.PersistenceInstance.PerformOperation<Honeywell.EVVOTRO.Tools.PlutoModels.Access.SiteDataAccess>(typeof(Honeywell.EVVOTRO.Tools.PlutoModels.Access.SiteDataAccess), BaseDataAccess.SAVE, site);
+                this.SelectedJob = new JobSiteViewModel(site);
+                this.ListofProjects.Add(this.SelectedJob);
+            }
+
+            return true;
+        }
+
         /// <summary>
         /// This method builds the storage model (panel) and the view model (panelView) for the
         /// panel. It returns true on every path. When saveDataOnValid is false nothing is written,

@@ -118,7 +118,7 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             Homeviewmodel.PopulateToastMessageToUI("Session ID Authentication Failed !!!");
 
-                            Error error = null;
+                            Error error = new Error();
                             error.Data = new Exception("Failed to retrieve Panel Public Key/ Session Id. Please try again.");
                             this.Homeviewmodel.OnAuthenticationFail(error);
                         }

@@ -2,6 +2,7 @@ using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using HydraCrossPlatform.Views;
 using BraneRen;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
 using Newtonsoft.Json;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
@@ -12,24 +13,29 @@ using static Honeywell.EVVOTRO.Tools.ExceptionHandling.Error;
 namespace HydraCrossPlatform.ViewModels
 {
     /// <summary>
-    /// Routes the serial-number reply to exactly one of two screens, fixed at construction; the
-    /// other field stays null.
+    /// Routes the serial-number reply to exactly one of three screens, fixed at construction; the
+    /// other fields stay null.
     /// </summary>
     class GetSerialNumberRequestor<T> : IRequestor<T>, IProgress<object>
     {
 
         private HomeViewModel Homeviewmodel;
         private ListOfPanelsPageViewModel ListofPanleviewmodel;
+        private HomeProjectPanelViewModel HomeProjectviewmodel;
 
         /// <summary>
-        /// Anything that is not a HomeViewModel is cast to ListOfPanelsPageViewModel, so passing
-        /// any other type throws InvalidCastException here.
+        /// Anything that is not a HomeViewModel or HomeProjectPanelViewModel is cast to
+        /// ListOfPanelsPageViewModel, so passing any other type throws InvalidCastException here.
         /// </summary>
         public GetSerialNumberRequestor(Object viewmodel)
         {
             if (viewmodel is HomeViewModel)
             {
                 Homeviewmodel = (HomeViewModel)viewmodel;
+            }
+            else if (viewmodel is HomeProjectPanelViewModel)
+            {
+                HomeProjectviewmodel = (HomeProjectPanelViewModel)viewmodel;
             }
             else
             {
@@ -47,6 +53,12 @@ namespace HydraCrossPlatform.ViewModels
                 if (error.Data == null)
                     error.Data = new Exception("Failed to retrieve Panel Serial number. Please try again.");
                 Homeviewmodel.onDeviceConnectionFailed(error);
+            }
+            else if (HomeProjectviewmodel != null)
+            {
+                if (error.Data == null)
+                    error.Data = new Exception("Failed to retrieve Panel Serial number. Please try again.");
+                HomeProjectviewmodel.onDeviceConnectionFailed(error);
             }
             else
             {
@@ -67,6 +79,23 @@ namespace HydraCrossPlatform.ViewModels
                     LicenseSetting fsetting = (response as LicenseSetting);
                     Homeviewmodel.onDeviceConnected(fsetting);
                     
+                }
+            }
+            else if (HomeProjectviewmodel != null)
+            {
+                // The Pluto reply is kept for the end of the secure session chain, which an
+                // encryption-capable panel starts before the connection is reported.
+                if (requestId == HomeProjectviewmodel.mGetSerialNoProfileRequest && response is PlutoLicenseSetting)
+                {
+                    HomeProjectviewmodel.PlutoPanelCapabilty = response;
+                    if (PlutoLicenseSetting.IsEncryptionSupported)
+                        HomeProjectviewmodel.OnEcryptSupportSuccess(response);
+                    else
+                        HomeProjectviewmodel.onDeviceConnected(response);
+                }
+                else if (requestId == HomeProjectviewmodel.mGetSerialNoProfileRequest && response is LicenseSetting)
+                {
+                    HomeProjectviewmodel.onDeviceConnected(response);
                 }
             }
             else

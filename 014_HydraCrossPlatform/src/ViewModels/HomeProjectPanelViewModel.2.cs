@@ -685,7 +685,7 @@ namespace HydraCrossPlatform.ViewModels
                         }
                         else if (receivedpanel.Site.Id == 0 && receivedpanel.Site.Label != String.Empty)
                         {
-                            SelectedJobsite.Label = receivedpanel.Site.Label;
+                            SelectedJobsite.Label = receivedpanel.Site.Label.Replace("\0", "");
                             SelectedJobsite.SiteType = "Commercial";
                             SelectedJobsite.LastModifiedDate = DateTime.Now;
                             siteid = (int)DataPersistence.PersistenceInstance.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), SiteDataAccess.SAVE, new object[] { SelectedJobsite });

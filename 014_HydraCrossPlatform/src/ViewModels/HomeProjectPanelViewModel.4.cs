@@ -72,15 +72,19 @@ namespace HydraCrossPlatform.ViewModels
                 }
 
                 var panelMismath = false;
-                string tmpCode = await RequestFilePasscode("Please enter passcode");
-                PlutoFileExportToUsb fileAuthenticator = new PlutoFileExportToUsb();
                 var jsonData = fileData.DataArray;
 
                 // The passcode is checked against the raw file bytes before any parsing, so a
-                // wrong passcode stops the import before anything is written.
-                if (!fileAuthenticator.AuthenticateImportedFile(jsonData, tmpCode))
+                // wrong passcode stops the import before anything is written. Hydra files are
+                // exported as plain JSON (PaidExportConfig), with no passcode to check.
+                if (!fileData.FileName.StartsWith("Hydra", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    throw new Exception(string.Format("Incorrect passcode"));
+                    string tmpCode = await RequestFilePasscode("Please enter passcode");
+                    PlutoFileExportToUsb fileAuthenticator = new PlutoFileExportToUsb();
+                    if (!fileAuthenticator.AuthenticateImportedFile(jsonData, tmpCode))
+                    {
+                        throw new Exception(string.Format("Incorrect passcode"));
+                    }
                 }
 
                 // The import runs on a worker task so the loading overlay stays responsive while

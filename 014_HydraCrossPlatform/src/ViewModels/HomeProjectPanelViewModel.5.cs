@@ -398,7 +398,9 @@ namespace HydraCrossPlatform.ViewModels
                     if (CreateProjEnabled)
                     {
                         CreateProjEnabled = false;
-                        await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel),true, Listofprojectnames, ListofPanelsForSelectedJobsite);
+                        // The wizard starts on the quick-config page, as from a project's panel list: the
+                        // panel details page it ends on replaces the pages above the home.
+                        await NavigationService.NavigateToAsync(typeof(QuickConfigurePageViewModel), Listofprojectnames);
                         CreateProjEnabled = true;
                     }
                 }

@@ -405,12 +405,11 @@ namespace HydraCrossPlatform.ViewModels
                     panel.Loops.Add((LoopModel)loop);
                 }
 
+                // Each loop's detectors and modules are loaded with their zones and programmed
+                // zones.
                 if (panel.Loops.Any())
                 {
-                    panel.Loops.ForEach(delegate (LoopModel loop)
-                    {
-
-                    });
+                    TestLoopsAndDevices(panel);
                 }
 
                 // On-board inputs are loaded from storage only when the panel came back with none.
@@ -443,7 +442,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     panel.OnBoardOutput.ForEach(delegate (OnboardOutputModel op)
                     {
-
+                        TestOnboardIO(panel, op);
                     });
                 }
 
@@ -456,6 +455,7 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     panel.RelayModels.ForEach(delegate (RelayModel relay)
                     {
+                        TestRelayModule(panel, relay);
                     });
                 }
 

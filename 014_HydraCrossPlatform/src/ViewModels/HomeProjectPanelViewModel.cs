@@ -624,13 +624,13 @@ namespace HydraCrossPlatform.ViewModels
                                 {
                                     // Matches by the text form of the panel id against the stored
                                     // key, so the key must be the id's ToString() output.
-                                    var Panel = ListofPanelsForSelectedJobsite.Where(row => row.PanelHydraModel.Id.ToString().Equals(Application.Current.Properties.Keys.Skip(1).First())).FirstOrDefault();
+                                    var Panel = ListofPanelsForSelectedJobsite.Where(row => row.PanelHydraModel?.Id.ToString().Equals(Application.Current.Properties.Keys.Skip(1).First()) == true).FirstOrDefault();
                                     if (Panel != null)
                                         Panel.IsPanelConnected = (bool)Application.Current.Properties.Values.Skip(1).First();
                                 }
                                 else
                                 {
-                                    var Panel = ListofPanelsForSelectedJobsite.Where(row => row.PanelPlutoModel.Id.ToString().Equals(Application.Current.Properties.Keys.Skip(1).First())).FirstOrDefault();
+                                    var Panel = ListofPanelsForSelectedJobsite.Where(row => row.PanelPlutoModel?.Id.ToString().Equals(Application.Current.Properties.Keys.Skip(1).First()) == true).FirstOrDefault();
                                     if (Panel != null)
                                         Panel.IsPanelConnected = (bool)Application.Current.Properties.Values.Skip(1).First();
                                 }
@@ -642,11 +642,11 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             if (MoreInfoPanel.PanelTypeVariant == PanelVariant.MorleyDXc)
                             {
-                                MoreInfoPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelHydraModel.Id == MoreInfoPanel.PanelHydraModel.Id);
+                                MoreInfoPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelHydraModel?.Id == MoreInfoPanel.PanelHydraModel.Id);
                             }
                             else
                             {
-                                MoreInfoPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelPlutoModel.Id == MoreInfoPanel.PanelPlutoModel.Id);
+                                MoreInfoPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelPlutoModel?.Id == MoreInfoPanel.PanelPlutoModel.Id);
                             }
                         }
                         if (SelectedPanelFromSendReceive != null)
@@ -661,14 +661,14 @@ namespace HydraCrossPlatform.ViewModels
                                 // The lambda reads SelectedPanelFromSendReceive while the
                                 // assignment is still pending, so it compares against the old
                                 // selection's id.
-                                SelectedPanelFromSendReceive = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelHydraModel.Id == SelectedPanelFromSendReceive.PanelHydraModel.Id);
+                                SelectedPanelFromSendReceive = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelHydraModel?.Id == SelectedPanelFromSendReceive.PanelHydraModel.Id);
                                 if (SelectedPanelFromSendReceive != null)
                                     SelectedPanelFromSendReceive.PanelHydraModel.SerialNumber = selectedPanelFromSendReceiveSerialNumber;
                             }
                             else
                             {
                                 var selectedPanelFromSendReceiveSerialNumber = SelectedPanelFromSendReceive.PanelPlutoModel.SerialNumber;
-                                SelectedPanelFromSendReceive = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelPlutoModel.Id == SelectedPanelFromSendReceive.PanelPlutoModel.Id);
+                                SelectedPanelFromSendReceive = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.PanelPlutoModel?.Id == SelectedPanelFromSendReceive.PanelPlutoModel.Id);
                                 if (SelectedPanelFromSendReceive != null)
                                     SelectedPanelFromSendReceive.PanelPlutoModel.SerialNumber = selectedPanelFromSendReceiveSerialNumber;
                             }

@@ -69,6 +69,11 @@ namespace HydraCrossPlatform.ViewModels
         GridLength loop4Width;
         bool isContinueVisible = false;
         bool isSkipVisible = false;
+        /// <summary>
+        /// True when a stored panel's page opens the view for a quick label of the devices it has,
+        /// false in the new-panel wizard.
+        /// </summary>
+        bool isQuickLabel;
 
         #endregion Private Variables
 
@@ -83,6 +88,7 @@ namespace HydraCrossPlatform.ViewModels
 
         public override async Task InitializeAsync(object navigationData, object navigationData2 = null, object navigationData3 = null)
         {
+            isQuickLabel = navigationData2 is bool && (bool)navigationData2;
             await LoadData(navigationData);
         }
 
@@ -1139,6 +1145,12 @@ namespace HydraCrossPlatform.ViewModels
             {
                 if (Loops == null || Loops.Count == 0)
                     return;
+                // A stored panel's devices are labelled as they are.
+                if (isQuickLabel)
+                {
+                    DeviceviewModels = PanelDetails.ListofLoops[0].ListofDevices;
+                    return;
+                }
 
                 ObservableCollection<string> sensorList = DatabaseUtility.GetDeviceSensorTypes();
                 ObservableCollection<string> moduleList = DatabaseUtility.GetDeviceModuleTypes();
@@ -1533,7 +1545,7 @@ namespace HydraCrossPlatform.ViewModels
         private void OnSelectItem(HydraCrossPlatform.ViewModels.UIModels.DeviceDetailsViewModel obj)
         {
             SelectedDeviceVM = obj;
-            SelectedDeviceAddress = obj.DeviceModel.DeviceAddress;
+            SelectedDeviceAddress = obj.DeviceAddress;
             SelectedDeviceIndex = obj.DeviceIndex;
             SelectedDeviceType = obj.DeviceModel.BaseType;
             if (obj.DeviceModel.DeviceCategory == DevCategory.Sensors && obj.MDeviceType != "Choose Module Type")
@@ -1619,6 +1631,14 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         private async void ContinueCommandAsync()
         {
+            if (isQuickLabel)
+            {
+                // The quick label is saved to the panel's store and the panel's page shown again.
+                var devices = PanelDetails.ListofLoops.Where(loop => loop.ListofDevices != null).SelectMany(loop => loop.ListofDevices).ToList();
+                await Task.Run(() => DatabaseUtility.PerformDeviceCUDOperation(ref devices, DatabaseUtility.DatabaseOperation.Update, PanelDetails.PanelTypeVariant));
+                await NavigationService.NavigateBackAsync();
+                return;
+            }
             int deviceAddress = -1;
             // This finds every device with a numeric address of 101 or more whose MDeviceType
             // still reads "choose module type", ignoring case and surrounding spaces. Devices

@@ -301,7 +301,7 @@ namespace HydraCrossPlatform.ViewModels
                 CommunicationCommand<bool> commandObj = new CommunicationCommand<bool>(commandName, payloadBuilder, responseParser, requestor);
                 // The returned id is kept so the requestor can tell this reply apart from replies
                 // to other commands; it must be stored before a reply can be matched against it.
-                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<bool>(commandObj, null);
+                mGetLevel3AccessRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<bool>(commandObj, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
 
             }
             else
@@ -434,7 +434,7 @@ namespace HydraCrossPlatform.ViewModels
             // The capabilities reply goes to CheckPanelLevel3Enabled, which checks its id against
             // mReceiveCheckLevel3Request, so this assignment is needed for that reply to be
             // handled.
-            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<PanelCapabilities>(commandObj, null);
+            mReceiveCheckLevel3Request = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command<PanelCapabilities>(commandObj, ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
 
         }
 
@@ -748,6 +748,22 @@ namespace HydraCrossPlatform.ViewModels
         /// <returns></returns>
         public override async Task InitializeAsync(object navigationData, object navigationData2 = null,object navigationData3=null)
         {
+            // The home opens this page with its projects, their panels and the found panel's
+            // device and serial number first in a list.
+            if (navigationData3 is List<object> values)
+            {
+                ConnectedPanel = values[0] as IConnectedDevice;
+                PanelName = ConnectedPanel.Name;
+                SerialNumber = Convert.ToString(values[1]);
+                SelectedJobSite = (navigationData as ObservableCollection<JobSiteViewModel>)?.FirstOrDefault();
+                SelectedJobSitename = SelectedJobSite?.SiteName;
+                foreach (PanelSiteViewModel panel in (navigationData2 as IEnumerable<PanelSiteViewModel>) ?? new PanelSiteViewModel[0])
+                {
+                    ListOfPanels.Add(panel);
+                }
+                IsConnectEnabled = false;
+                return;
+            }
             // navigationData must be the earlier connection view model; any other type gives a
             // null and this line throws.
             SelectedJobSite = (navigationData as NewConnectionPanelFoundViewModel).SelectedJob;

@@ -603,18 +603,14 @@ namespace HydraCrossPlatform.ViewModels
                         // The subscription is made before the popup opens so that the popup's
                         // "PatternsDetails" message is received when it closes.
                         MessagingCenter.Subscribe<PatternsDetailsViewModel>(this, "PatternsDetails", PatternsUpdate);
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            NavigationService.NavigateToPopupAsync(typeof(AddNewPatternPageViewModel), new PatternsDetailsViewModel(0, panelDetails.Id), PanelDetails, null, true);
-                        });
+                        // The new pattern takes the next free number and the panel's devices.
+                        Device.BeginInvokeOnMainThread(OnAddPattern);
                     }
                     else
                     {
                         MessagingCenter.Subscribe<ZoneDetailsViewModel>(this, "ZoneDetails", UpdateZone);
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            NavigationService.NavigateToPopupAsync(typeof(AddZonePageViewModel), new ZoneDetailsViewModel(0, panelDetails.Id), PanelDetails, false, true);
-                        });
+                        // The new zone takes the next free number and the panel's devices.
+                        Device.BeginInvokeOnMainThread(OnAddZone);
                     }
                 }
                 else if (IsDevicePageVisible)

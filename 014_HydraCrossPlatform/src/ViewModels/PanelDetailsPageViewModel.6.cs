@@ -384,10 +384,11 @@ namespace HydraCrossPlatform.ViewModels
                         return;
                     }
 
-                    // Marks the matching instances in PanelDetails loops as selected, because that
-                    // object is what is handed to SelectZonePageViewModel.
+                    // Marks the matching devices in PanelDetails loops as selected, because that
+                    // object is what is handed to SelectZonePageViewModel. The list shows copies of
+                    // them, so they are matched by their stored Id.
                     foreach (var matchedDevice in PanelDetails.ListofLoops.Where(l => l != null && l.ListofDevices != null)
-                        .SelectMany(l => l.ListofDevices, (l, device) => new { l, device }).Where(a => selectedDeviceList.Contains(a.device)).Select( a => a.device))
+                        .SelectMany(l => l.ListofDevices, (l, device) => new { l, device }).Where(a => selectedDeviceList.Any(d => d.DeviceModel.Id == a.device.DeviceModel.Id)).Select( a => a.device))
                     {
                         matchedDevice.IsDeviceSelected = true;
                     }

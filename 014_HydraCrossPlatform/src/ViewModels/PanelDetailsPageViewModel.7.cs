@@ -58,9 +58,9 @@ namespace HydraCrossPlatform.ViewModels
                         {
 
                             // A device matches when any filter applies to it (an OR across
-                            // filters): config status, requires-service, unassigned zone label,
-                            // unassigned description, or search text. The matches are passed to
-                            // RemoveListOfDevices with ListOfViewDevices.
+                            // filters): config status, requires-service, device type, unassigned
+                            // zone label, unassigned description, or search text. The matches are
+                            // passed to RemoveListOfDevices with ListOfViewDevices.
                             var updateDeviceList =
                                 PreFilterDeviceviewModels.SelectMany(moredevicelist => moredevicelist,
                                     (moredevicelist, device) => new { moredevicelist, device })
@@ -75,6 +75,10 @@ namespace HydraCrossPlatform.ViewModels
                                                 filter is ConfigStatusFilter &&
                                                 ((ConfigStatusFilter)filter).IsRequiresService ==
                                                 a.device.IsRequiresService)
+                                        || Filters.Any(
+                                            filter =>
+                                                (filter is InputDeviceFilter || filter is OutputDeviceFilter) &&
+                                                filter.FilterText == a.device.MDeviceType)
                                         || IsZoneTobeFiltered(a.device.FormattedZoneDescription, true)
                                         || IsZoneTobeFiltered(a.device.DeviceDescription, false)
                                         || IsSearchFiltered(a.device, searchFilter, ignoreSearch))
@@ -277,6 +281,13 @@ namespace HydraCrossPlatform.ViewModels
 
                         var viewDevice = new MoreDevicesUIViewModel(loopNew, loopNew.LoopName, $"Devices : {count}", "Loop",
                                                                   false);
+                        // The group holds the loop's devices, with their zones, which the list shows
+                        // under it.
+                        foreach (DeviceDetailsViewModel deviceView in loopNew.ListofDevices)
+                        {
+                            DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(deviceView, PanelDetails.Id);
+                            viewDevice.Add(deviceView);
+                        }
 
                         DvList.Add(viewDevice);
                         await Task.Yield();
@@ -293,6 +304,8 @@ namespace HydraCrossPlatform.ViewModels
                 // title: "Loop 10" gives 10. A title that is not "Loop" plus an integer throws
                 // here, and the catch below logs it.
                 ListOfDevices = DvList.OrderBy(d => int.Parse(d.Title.Replace("Loop", "").Trim())).ToList();
+                // The search and the filters pick their matches out of the full list.
+                PreFilterDeviceviewModels = ListOfDevices;
 
                 // After initialization, the display is rebuilt with copies and filters are
                 // reapplied. Before that, the original group objects are put straight into
@@ -303,6 +316,9 @@ namespace HydraCrossPlatform.ViewModels
                     return;
                 }
 
+                // The bound list is changed on the main thread, where the page replays its changes.
+                await Device.InvokeOnMainThreadAsync(() =>
+                {
                 ListOfViewDevices.Clear();
 
                 foreach (MoreDevicesUIViewModel c in ListOfDevices)
@@ -314,6 +330,7 @@ namespace HydraCrossPlatform.ViewModels
                     };
                     ListOfViewDevices.Add(c);
                 }
+                });
             }
             catch (System.Exception ex)
             {
@@ -379,8 +396,9 @@ namespace HydraCrossPlatform.ViewModels
 
                 // The display groups are new copies of each group and device, with selection, byte
                 // count, response time and invalid state carried over. Removing items from
-                // ListOfViewDevices during filtering therefore leaves ListOfDevices whole.
-                await Task.Run(() =>
+                // ListOfViewDevices during filtering therefore leaves ListOfDevices whole. The bound
+                // list is changed on the main thread, where the page replays its changes.
+                await Device.InvokeOnMainThreadAsync(() =>
                {
                    if (ListOfViewDevices == null)
                    {
@@ -419,6 +437,7 @@ namespace HydraCrossPlatform.ViewModels
                                    var dd = new DeviceDetailsViewModel(deviceDetailsViewModel.DeviceModel)
                                    {
                                        IsDeviceSelected = deviceDetailsViewModel.IsDeviceSelected,
+                                       FormattedZoneDescription = deviceDetailsViewModel.FormattedZoneDescription,
                                        BytesLengthReceived = deviceDetailsViewModel.BytesLengthReceived,
                                        LastResponseDateTime = deviceDetailsViewModel.LastResponseDateTime,
                                        IsInvalid = deviceDetailsViewModel.IsInvalid

@@ -187,9 +187,10 @@ namespace HydraCrossPlatform.ViewModels
 	{
 		private PanelDetailsPageViewModel panelDetailsPageViewModel;
 		private ListOfPanelsPageViewModel listOfPanelsPageViewModel;
+		private HomeProjectPanelViewModel homeProjectPanelViewModel;
 
 		/// <summary>
-		/// Only one of the two page fields is ever set. A view model of any other type leaves both
+		/// Only one of the three page fields is ever set. A view model of any other type leaves all
 		/// null, and every callback then does nothing.
 		/// </summary>
 		public CommissionProfileRequestor(Object PageViewModel)
@@ -201,6 +202,10 @@ namespace HydraCrossPlatform.ViewModels
 			else if (PageViewModel is ListOfPanelsPageViewModel)
 			{
 				listOfPanelsPageViewModel = (ListOfPanelsPageViewModel)PageViewModel;
+			}
+			else if (PageViewModel is HomeProjectPanelViewModel)
+			{
+				homeProjectPanelViewModel = (HomeProjectPanelViewModel)PageViewModel;
 			}
 		}
 
@@ -245,6 +250,15 @@ namespace HydraCrossPlatform.ViewModels
 					}
 				}
 			}
+			else if (homeProjectPanelViewModel != null)
+			{
+				if (homeProjectPanelViewModel.mSendCommissionRequest == requestId)
+				{
+					homeProjectPanelViewModel.mSendCommissionRequest = 0;
+					homeProjectPanelViewModel.SendVisible = false;
+					homeProjectPanelViewModel.PopulateMessageToUI(response == null ? "Failed to communicate with panel. Please turn off bluetooth, turn it on and try again." : "Successfully sent Commissioning Profile!!!", response == null ? "Error" : "Success");
+				}
+			}
 
 		}
 
@@ -260,6 +274,11 @@ namespace HydraCrossPlatform.ViewModels
 				listOfPanelsPageViewModel.IsBusy = false;
 				listOfPanelsPageViewModel.SendVisible = false;
 				listOfPanelsPageViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Error");
+			}
+			else if (homeProjectPanelViewModel != null)
+			{
+				homeProjectPanelViewModel.SendVisible = false;
+				homeProjectPanelViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Error");
 			}
 		}
 
@@ -287,6 +306,14 @@ namespace HydraCrossPlatform.ViewModels
 				}
 
 			}
+			else if (homeProjectPanelViewModel != null)
+			{
+				string progress = report as string;
+				if (report != null && !progress.Contains("Receiv"))
+				{
+					homeProjectPanelViewModel.ReceivingActivityLabel = progress;
+				}
+			}
 		}
 
 	}
@@ -298,6 +325,7 @@ namespace HydraCrossPlatform.ViewModels
 	{
 		private PanelDetailsPageViewModel panelDetailsPageViewModel;
 		private ListOfPanelsPageViewModel listOfPanelsPageViewModel;
+		private HomeProjectPanelViewModel homeProjectPanelViewModel;
 
 		public ReceiveCommissioningProfileRequestor(Object PageViewModel)
 		{
@@ -309,6 +337,10 @@ namespace HydraCrossPlatform.ViewModels
 			else if (PageViewModel is ListOfPanelsPageViewModel)
 			{
 				listOfPanelsPageViewModel = (ListOfPanelsPageViewModel)PageViewModel;
+			}
+			else if (PageViewModel is HomeProjectPanelViewModel)
+			{
+				homeProjectPanelViewModel = (HomeProjectPanelViewModel)PageViewModel;
 			}
 
 		}
@@ -326,6 +358,11 @@ namespace HydraCrossPlatform.ViewModels
 				listOfPanelsPageViewModel.IsBusy = false;
 				listOfPanelsPageViewModel.ReadVisible = false;
 				listOfPanelsPageViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Warning");
+			}
+			else if (homeProjectPanelViewModel != null)
+			{
+				homeProjectPanelViewModel.ReadVisible = false;
+				homeProjectPanelViewModel.PopulateMessageToUI("Failed to communicate with panel. Please turn off bluetooth, turn it on and try again.", "Warning");
 			}
 
 		}
@@ -400,6 +437,16 @@ namespace HydraCrossPlatform.ViewModels
 				}
 
 			}
+			else if (homeProjectPanelViewModel != null && requestId == homeProjectPanelViewModel.mReceiveCommissionRequest)
+			{
+				// The home reads into its selected panel as the list of panels reads into its own.
+				homeProjectPanelViewModel.ReadVisible = false;
+				homeProjectPanelViewModel.PopulateMessageToUI(response ? "Reading Configuration from panel was successful" : "Something went wrong. Please try again", response ? "Success" : "Failure");
+				if (response)
+				{
+					homeProjectPanelViewModel.ReceiveConfigCallback();
+				}
+			}
 		}
 
 		public void Report(object report)
@@ -419,6 +466,14 @@ namespace HydraCrossPlatform.ViewModels
 				if (report != null && progress.Contains("Receiv"))
 				{
 					listOfPanelsPageViewModel.ReceivingActivityLabel = progress;
+				}
+			}
+			else if (homeProjectPanelViewModel != null)
+			{
+				string progress = report as string;
+				if (report != null && progress.Contains("Receiv"))
+				{
+					homeProjectPanelViewModel.ReceivingActivityLabel = progress;
 				}
 			}
 		}

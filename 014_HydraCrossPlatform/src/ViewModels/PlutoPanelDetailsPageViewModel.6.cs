@@ -33,7 +33,7 @@ namespace HydraCrossPlatform.ViewModels
                 if (inputModule != null)
                 {
                     // The action is chosen by comparing against each enum's description text. Text
-                    // that matches none of the four leaves the stored action unchanged.
+                    // that matches no action leaves the stored action unchanged.
                     if (AssignedInputAction == OnboardIOAction.Silence.GetDescription())
                     {
                         inputModule.Action = OnboardIOAction.Silence;
@@ -49,6 +49,18 @@ namespace HydraCrossPlatform.ViewModels
                     else if (AssignedInputAction == OnboardIOAction.Bridge.GetDescription())
                     {
                         inputModule.Action = OnboardIOAction.Bridge;
+                    }
+                    else
+                    {
+                        // The other actions the picker offers (Fire, Fault, Fire Trip Latching,
+                        // Isolated Read Only).
+                        foreach (OnboardIOAction action in Enum.GetValues(typeof(OnboardIOAction)))
+                        {
+                            if (AssignedInputAction == action.GetDescription())
+                            {
+                                inputModule.Action = action;
+                            }
+                        }
                     }
 
                     ZoneModel selectedZone;

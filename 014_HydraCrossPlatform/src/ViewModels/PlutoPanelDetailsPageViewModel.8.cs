@@ -532,6 +532,8 @@ namespace HydraCrossPlatform.ViewModels
                                 {
                                     RemoveListOfDevices(_filterList, true, PreFilterDeviceviewModels);
                                 }
+                                // The device list shows the filtered groups.
+                                Device.BeginInvokeOnMainThread(() => ListOfViewDevices = new ObservableCollection<MoreDevicesUIViewModel>(PreFilterDeviceviewModels));
                             }
                         }
                         else

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Windows.Input;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Xamarin.Forms;
@@ -11,9 +12,14 @@ namespace HydraCrossPlatform.ViewModels
             // The `as` cast leaves SelectedJobSites null when the navigation data is not a
             // JobSiteViewModel, and that null is passed on by Continue.
             SelectedJobSites = navigationData as JobSiteViewModel;
+            // The new home passes its projects instead of one; the panel's project is then named
+            // on the new-panel page.
+            Projects = navigationData as ObservableCollection<JobSiteViewModel>;
         }
 
         public JobSiteViewModel SelectedJobSites { get; private set; }
+
+        public ObservableCollection<JobSiteViewModel> Projects { get; private set; }
 
         public ICommand ContinueToNextPageCommand
         {
@@ -36,7 +42,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             // Passes the job site received in InitializeAsync to the new-panel page as its
             // navigation data.
-            await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), true, SelectedJobSites, null);
+            await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), true, (object)SelectedJobSites ?? Projects, null);
         }
 
         private async void CancelAsync()

@@ -201,6 +201,12 @@ namespace HydraCrossPlatform.ViewModels
                         this.zoneID = DatabaseUtility.UpdateZoneDetails(z as ZoneDetailsModel);
                     }
                 }
+                if (IsPlutoPanel)
+                {
+                    var zone = PlutoZones().FirstOrDefault(z => z.ZoneNumber == number) ?? new Honeywell.EVVOTRO.Tools.PlutoModels.Model.ZoneModel { PanelId = PanelDetails.PanelPlutoModel.Id, ZoneNumber = number, IsAvailable = true };
+                    zone.ZoneDescription = NewZoneDescription;
+                    this.zoneID = DatabaseUtility.SaveZoneDetails(zone);
+                }
                 NewZoneNumber = string.Empty;
                 NewZoneDescription = string.Empty;
                 IsNewZone = false;
@@ -509,6 +515,13 @@ namespace HydraCrossPlatform.ViewModels
                     {
                         selectedDevices = new List<DeviceDetailsViewModel>();
                     }
+                    if (IsPlutoPanel)
+                    {
+                        AssignPlutoZone(selectedDevices.ToList());
+                        ExecuteDoneCommand = false;
+                        await NavigationService.NavigateBackAsync();
+                        return;
+                    }
                     // Reloads the saved id for the chosen number. If none is found, zoneID keeps
                     // its earlier value from save, update or selection.
                     var arr = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id).Where(z => (z as ZoneDetailsModel).ZoneNumber == SelectedZone.Address);
@@ -566,6 +579,43 @@ namespace HydraCrossPlatform.ViewModels
         }
 
         /// <summary>
+        /// Whether the panel is a Pluto panel, whose zones and devices are in the Pluto store.
+        /// </summary>
+        private bool IsPlutoPanel => PanelDetails.PanelTypeVariant != PanelVariant.MorleyDXc;
+
+        /// <summary>
+        /// The Pluto panel's zones in the Pluto store.
+        /// </summary>
+        private IEnumerable<Honeywell.EVVOTRO.Tools.PlutoModels.Model.ZoneModel> PlutoZones()
+        {
+            return DatabaseUtility.GetAllZoneDetails(PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant).Cast<Honeywell.EVVOTRO.Tools.PlutoModels.Model.ZoneModel>();
+        }
+
+        /// <summary>
+        /// Gives the selected devices of a Pluto panel the selected zone and hands them to the
+        /// panel page, which stores them.
+        /// </summary>
+        private void AssignPlutoZone(List<DeviceDetailsViewModel> selectedDevices)
+        {
+            var zone = PlutoZones().First(z => z.ZoneNumber == SelectedZone.Address);
+            foreach (var device in selectedDevices)
+            {
+                if (string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress))
+                {
+                    device.ModulesDeviceModel.ZoneId = zone.Id;
+                    device.ModulesDeviceModel.ZoneDetails = zone;
+                }
+                else
+                {
+                    device.DetectorDeviceModel.ZoneId = zone.Id;
+                    device.DetectorDeviceModel.ZoneDetails = zone;
+                }
+                device.FormattedZoneDescription = DatabaseUtility.FormatZoneDesciption(zone, false);
+            }
+            MessagingCenter.Send(selectedDevices, "ZoneAssigned");
+        }
+
+        /// <summary>
         /// This method is used to get list of selected devices from the panel.
         /// </summary>       
         private IEnumerable<DeviceDetailsViewModel> GetListOfSelectedDevices()
@@ -603,6 +653,16 @@ namespace HydraCrossPlatform.ViewModels
 
             List<BaseDataModel> zoneDetails = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id);
             ZoneDetailList.Clear();
+            if (IsPlutoPanel)
+            {
+                // A Pluto panel's zones, its devices' zones among them, are in the Pluto store.
+                foreach (var zone in PlutoZones().Where(z => z.ZoneNumber != 161).OrderBy(z => z.ZoneNumber))
+                {
+                    ZoneDetailList.Add(new Zone { Address = zone.ZoneNumber, Description = string.IsNullOrWhiteSpace(zone.ZoneDescription) ? "Zone " + zone.ZoneNumber : zone.ZoneDescription });
+                }
+                IsNewZoneNumberEntryEnabled = false;
+                return;
+            }
             if (zoneDetails != null && zoneDetails.Count > 0)
             {
                 foreach (var z in zoneDetails)

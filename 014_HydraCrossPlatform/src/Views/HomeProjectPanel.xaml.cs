@@ -1,3 +1,4 @@
+using HydraCrossPlatform.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace HydraCrossPlatform.Views
@@ -11,6 +12,27 @@ namespace HydraCrossPlatform.Views
         public HomeProjectPanel()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The Back key on the home closes an open panel session or overlay, else asks to close
+        /// the app (HomeProjectPanelViewModel.CloseApplication).
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            ((HomeProjectPanelViewModel)BindingContext).CloseApplication();
+            return true;
+        }
+
+        /// <summary>
+        /// A panel row's menu opens at its "..." button: the panel is given the button it shows in.
+        /// </summary>
+        void MoreButtonBindingContextChanged(object sender, System.EventArgs e)
+        {
+            if (sender is Xamarin.Forms.Button button && button.BindingContext is ViewModels.UIModels.PanelSiteViewModel panel)
+            {
+                panel.SelectedControl = button;
+            }
         }
     }
 }

@@ -12,5 +12,17 @@ namespace HydraCrossPlatform.Views
 		{
 			InitializeComponent();
 		}
+
+		/// <summary>
+		/// A module's copy and paste menu opens at its "..." button: the module is given the button
+		/// it shows in.
+		/// </summary>
+		void ProgZoneMoreButtonBindingContextChanged(object sender, System.EventArgs e)
+		{
+			if (sender is Button button && button.BindingContext is ViewModels.UIModels.DeviceDetailsViewModel module)
+			{
+				module.SelectedControl = button;
+			}
+		}
 	}
 }

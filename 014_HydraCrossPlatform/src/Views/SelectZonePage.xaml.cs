@@ -15,6 +15,7 @@ namespace HydraCrossPlatform.Views
         public SelectZonePage()
         {
             InitializeComponent();
+            lstZones.ItemTemplate = new DataTemplate(LoadDataTemplate);
         }
 
         /// <summary>

@@ -75,6 +75,17 @@ namespace Android.App
 
         public static bool ProcessKilled { get; private set; }
 
+        /// <summary>
+        /// The phone's Bluetooth setting (on at Start). An app's request to turn it on
+        /// (BluetoothAdapter.ActionRequestEnable) turns it on when the user allows, as
+        /// UserAllowsPermissions says.
+        /// </summary>
+        public static bool BluetoothOn
+        {
+            get => Radio.Enabled;
+            set => Radio.Enabled = value;
+        }
+
         public static Application App { get; private set; } = new Application();
 
         /// <summary>
@@ -291,6 +302,8 @@ namespace Android.App
         {
             if (intent.Component == null || !typeof(Activity).IsAssignableFrom(intent.Component))
             {
+                if (intent.Action == BluetoothAdapter.ActionRequestEnable && AndroidHost.UserAllowsPermissions)
+                    AndroidHost.BluetoothOn = true;
                 AndroidHost.StartExternal(intent);
                 return;
             }

@@ -116,6 +116,11 @@ namespace Android.Bluetooth
         static readonly Dictionary<string, BluetoothDevice> known = new Dictionary<string, BluetoothDevice>(StringComparer.OrdinalIgnoreCase);
         internal static BluetoothAdapter Adapter { get; private set; } = new BluetoothAdapter();
 
+        /// <summary>
+        /// The phone's Bluetooth setting, on at start.
+        /// </summary>
+        internal static bool Enabled { get; set; } = true;
+
         internal static void Reset()
         {
             lock (gate)
@@ -123,6 +128,7 @@ namespace Android.Bluetooth
                 inRange.Clear();
                 known.Clear();
                 Adapter = new BluetoothAdapter();
+                Enabled = true;
             }
         }
 
@@ -196,7 +202,7 @@ namespace Android.Bluetooth
 
         public static BluetoothAdapter DefaultAdapter => Radio.Adapter;
 
-        public bool IsEnabled => true;
+        public bool IsEnabled => Radio.Enabled;
 
         public bool IsDiscovering { get; private set; }
 

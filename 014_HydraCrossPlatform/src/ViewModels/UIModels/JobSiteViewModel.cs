@@ -40,6 +40,12 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         public JobSiteViewModel(SiteModel siteModel)
         {
             this.SiteModel = siteModel;
+            // The Hydra pages read the project under its job site names; a Hydra panel's ProjectID
+            // is its site's id (PanelAccess.UpdateSiteID).
+            this.Id = siteModel.Id;
+            this.SiteName = siteModel.Label;
+            this.ProjectType = siteModel.SiteType;
+            this.LastModifiedTimeStamp = siteModel.LastModifiedDate;
         }
 
         #region Public Fields

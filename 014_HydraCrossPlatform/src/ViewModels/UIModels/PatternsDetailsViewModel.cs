@@ -21,18 +21,6 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         {
         }
 
-        /// <summary>
-        /// Initializes a new instance of the <see cref="PatternsDetailsViewModel"/> class for a
-        /// pattern row of a panel.
-        /// </summary>
-        /// <param name="id">The pattern's Id, 0 for a new pattern.</param>
-        /// <param name="panelID">The panel's Id.</param>
-        public PatternsDetailsViewModel(int id, int panelID)
-        {
-            this.Id = id;
-            this.PanelID = panelID;
-        }
-
         #region Public Properties
 
         private ObservableCollection<DeviceDetailsViewModel> listOfDevices;

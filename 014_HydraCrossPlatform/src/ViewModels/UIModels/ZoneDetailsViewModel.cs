@@ -21,18 +21,6 @@ namespace HydraCrossPlatform.ViewModels.UIModels
         }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ZoneDetailsViewModel"/> class for a zone
-        /// row of a panel.
-        /// </summary>
-        /// <param name="id">The zone's Id, 0 for a new zone.</param>
-        /// <param name="panelID">The panel's Id.</param>
-        public ZoneDetailsViewModel(int id, int panelID)
-        {
-            this.Id = id;
-            this.PanelID = panelID;
-        }
-
-        /// <summary>
         /// Initializes a new instance of the <see cref="ZoneDetailsViewModel"/> class for a Pluto
         /// zone.
         /// </summary>

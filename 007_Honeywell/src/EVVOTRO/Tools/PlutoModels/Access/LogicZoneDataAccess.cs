@@ -154,8 +154,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     lstZoneOutputsToDel.ForEach(o => rowsUpdated += Delete(dbConnection, o));
                     lstZonesToDel.ForEach(z => rowsUpdated += Delete(dbConnection, z));
 
-                    // remove Inputs in Zones
-                    var lstInputsSelectedInLogicZone = dbConnection.Table<LogicZoneInputModel>().Where(item => zoneIds.Contains(item.SelectedInput)).ToList();
+                    // remove Inputs in Zones: the other logic zones' inputs that are a deleted logic
+                    // zone (a zone input's SelectedInput is a zone's Id, which may be equal).
+                    var lstInputsSelectedInLogicZone = dbConnection.Table<LogicZoneInputModel>().Where(item => item.InputType == InputCategoryType.LogicZone && zoneIds.Contains(item.SelectedInput)).ToList();
                     lstInputsSelectedInLogicZone.ForEach(i => rowsUpdated += Delete(dbConnection, i));
 
                     // Modules and onboard outputs refer to zones by zone number, not by Id, so the

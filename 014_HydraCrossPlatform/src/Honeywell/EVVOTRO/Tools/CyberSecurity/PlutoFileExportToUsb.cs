@@ -22,8 +22,10 @@ namespace Honeywell.EVVOTRO.Tools.CyberSecurity
 
                 Byte[] HashPasscodenew = sha256.ComputeHash(HashPasscode);
 
-                var remainingdata = new Byte[PanelData.Length - PanelData[1]];
-                System.Buffer.BlockCopy(PanelData, PanelData[1], remainingdata, 0, remainingdata.Length);
+                // The hash covers the configuration after the 35-byte file header, as
+                // AuthenticateImportedFile reads it back.
+                var remainingdata = new Byte[PanelData.Length - 35];
+                System.Buffer.BlockCopy(PanelData, 35, remainingdata, 0, remainingdata.Length);
 
                 Byte[] AppendPassCodeSalt = new byte[remainingdata.Length + HashPasscodenew.Length + salt.Length];
 
