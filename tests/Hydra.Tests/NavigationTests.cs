@@ -1,4 +1,7 @@
 using Android.App;
+using Honeywell.EVVOTRO.Tools.DataAccess;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using HydraCrossPlatform.Navigation;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.ViewModels.Base;
@@ -46,6 +49,28 @@ namespace Hydra.Tests
             Device.BeginInvokeOnMainThread(async () => await service.NavigateBackAsync());
             Assert.True(AndroidHost.RunUntil(() => Current == home, TestPhone.Timeout));
             Assert.Single(navigation.Navigation.NavigationStack);
+        }
+
+        /// <summary>
+        /// A view model the locator does not register is made with its parameterless constructor
+        /// and initialised with the navigation argument: the relay card page reads the panel's
+        /// relay-card flag from the Pluto store.
+        /// </summary>
+        [Fact]
+        public void UnregisteredViewModelOpensItsPage()
+        {
+            using var phone = new TestPhone();
+            phone.StartAtHome();
+            var store = DataPersistence.PersistenceInstance;
+            int panelId = (int)store.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), BaseDataAccess.SAVE, new PanelModel { Label = "Panel 1" });
+            store.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), "UpdateIsRelayCardFitted", panelId, true);
+            var service = ViewModelLocator.Instance.Resolve<INavigationService>();
+            Assert.Null(ViewModelLocator.Instance.Resolve(typeof(ConfigurableRelayPageViewModel)));
+
+            Device.BeginInvokeOnMainThread(async () => await service.NavigateToAsync(typeof(ConfigurableRelayPageViewModel), panelId));
+            Assert.True(AndroidHost.RunUntil(() => Current is ConfigurableRelayPage, TestPhone.Timeout));
+            var viewModel = Assert.IsType<ConfigurableRelayPageViewModel>(Current.BindingContext);
+            Assert.True(AndroidHost.RunUntil(() => viewModel.IsRelayCardFitted, TestPhone.Timeout));
         }
     }
 }
