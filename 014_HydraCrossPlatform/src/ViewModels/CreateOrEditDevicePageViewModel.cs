@@ -1980,16 +1980,10 @@ namespace HydraCrossPlatform.ViewModels
             if (zone != null)
             {
                 if (string.IsNullOrEmpty(SelectedDevice.DetectorDeviceModel.DeviceAddress))
-                {
                     SelectedDevice.ModulesDeviceModel.ZoneId = zone.Id;
-                    SelectedDevice.ModulesDeviceModel.ZoneDetails = zone;
-                }
                 else
-                {
                     SelectedDevice.DetectorDeviceModel.ZoneId = zone.Id;
-                    SelectedDevice.DetectorDeviceModel.ZoneDetails = zone;
-                }
-                SelectedDevice.FormattedZoneDescription = AssignedZone;
+                DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(SelectedDevice, PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant, zone);
             }
             List<DeviceDetailsViewModel> listOfDevices = new List<DeviceDetailsViewModel> { SelectedDevice };
             await Task.Run(() =>

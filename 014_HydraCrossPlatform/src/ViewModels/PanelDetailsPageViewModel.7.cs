@@ -319,17 +319,17 @@ namespace HydraCrossPlatform.ViewModels
                 // The bound list is changed on the main thread, where the page replays its changes.
                 await Device.InvokeOnMainThreadAsync(() =>
                 {
-                ListOfViewDevices.Clear();
+                    ListOfViewDevices.Clear();
 
-                foreach (MoreDevicesUIViewModel c in ListOfDevices)
-                {
-                    var ci = new MoreDevicesUIViewModel(c.Miscobj, c.Title, c.SubTitle, c.ShortName, c.Expanded)
+                    foreach (MoreDevicesUIViewModel c in ListOfDevices)
                     {
-                        ZoneCount = c.Count,
-                        IsGroupSelected = c.IsGroupSelected,
-                    };
-                    ListOfViewDevices.Add(c);
-                }
+                        var ci = new MoreDevicesUIViewModel(c.Miscobj, c.Title, c.SubTitle, c.ShortName, c.Expanded)
+                        {
+                            ZoneCount = c.Count,
+                            IsGroupSelected = c.IsGroupSelected,
+                        };
+                        ListOfViewDevices.Add(c);
+                    }
                 });
             }
             catch (System.Exception ex)

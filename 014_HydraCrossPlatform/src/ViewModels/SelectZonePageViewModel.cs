@@ -601,16 +601,10 @@ namespace HydraCrossPlatform.ViewModels
             foreach (var device in selectedDevices)
             {
                 if (string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress))
-                {
                     device.ModulesDeviceModel.ZoneId = zone.Id;
-                    device.ModulesDeviceModel.ZoneDetails = zone;
-                }
                 else
-                {
                     device.DetectorDeviceModel.ZoneId = zone.Id;
-                    device.DetectorDeviceModel.ZoneDetails = zone;
-                }
-                device.FormattedZoneDescription = DatabaseUtility.FormatZoneDesciption(zone, false);
+                DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(device, PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant, zone);
             }
             MessagingCenter.Send(selectedDevices, "ZoneAssigned");
         }
