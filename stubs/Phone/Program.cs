@@ -13,6 +13,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Threading;
 using Android.App;
+using Android.Bluetooth;
 using Android.Content;
 using Android.OS;
 using Panel;
@@ -48,6 +49,10 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
         static readonly TimeSpan MostSettle = TimeSpan.FromSeconds(5);
         static readonly TimeSpan Tick = TimeSpan.FromMilliseconds(50);
         static readonly Screen screen = new Screen();
+        /// <summary>
+        /// The panels the user stands next to: one of each family.
+        /// </summary>
+        static readonly IRemoteDevice[] Panels = { new PlutoPanel(), new HydraPanel() };
         static Handler main;
         static Snapshot shown;
 
@@ -59,20 +64,19 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
                 Console.WriteLine(Help);
                 return 2;
             }
-            AndroidHost.Start(args[0]);
+            AppProcess.Start(args[0], Panels);
             main = new Handler(Looper.MainLooper);
-            BleLibrary.Library.Register();
-            PutPanelsInRange();
             CrossStoreReview.Current.StoreReviewPageRequested += id => screen.Note("app store: review page of " + id + " opened");
             var launcher = FindMainLauncher();
             var input = ReadInput();
             Console.WriteLine("Phone storage: " + AndroidHost.StorageRoot + "  (`help` lists the actions)");
+            var code = 0;
             try
             {
                 AndroidHost.Launch(launcher);
                 Print(Settle());
                 string line;
-                while (!AndroidHost.ProcessKilled && (line = WaitForLine(input)) != null)
+                while ((line = WaitForLine(input)) != null)
                 {
                     if (Console.IsInputRedirected)
                         Console.WriteLine("> " + line);
@@ -90,18 +94,11 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
             {
                 // What the app left unhandled on its main thread ends it, as on a phone.
                 Console.WriteLine("!!! The app has stopped: " + e);
-                return 1;
+                code = 1;
             }
-            return 0;
-        }
-
-        /// <summary>
-        /// The panels the user stands next to: one of each family.
-        /// </summary>
-        static void PutPanelsInRange()
-        {
-            AndroidHost.PutInRange(new PlutoPanel());
-            AndroidHost.PutInRange(new HydraPanel());
+            // The app's threads end with the phone.
+            System.Environment.Exit(code);
+            return code;
         }
 
         /// <summary>
@@ -153,7 +150,7 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
             {
                 if (input.TryTake(out var line))
                     return line;
-                if (input.IsCompleted || AndroidHost.ProcessKilled)
+                if (input.IsCompleted)
                     return null;
                 AndroidHost.RunUntil(() => input.Count > 0 || input.IsCompleted, TimeSpan.FromMilliseconds(250));
                 if (screen.Render().ToString() != shown.ToString())
@@ -228,6 +225,9 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
                 case "launch":
                     if (AndroidHost.CurrentActivity != null)
                         return Fail("the app is running");
+                    // After the app ended its process, the launcher starts a new one.
+                    if (AndroidHost.ProcessKilled)
+                        AppProcess.Start(AndroidHost.StorageRoot, Panels);
                     AndroidHost.Launch(launcher);
                     return true;
                 case "answer":

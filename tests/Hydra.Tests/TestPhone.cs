@@ -1,17 +1,13 @@
 using System;
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using Android.App;
-using Honeywell.EVVOTRO.Tools.DataAccess;
-using Honeywell.EVVOTRO.Tools.Logger;
-using Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels;
 using HydraCrossPlatform.Droid;
 using HydraCrossPlatform.Droid.Activities;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.Views;
 using Panel;
+using Phone;
 using Xamarin.Forms;
 using Xunit;
 using Application = Xamarin.Forms.Application;
@@ -26,14 +22,6 @@ namespace Hydra.Tests
     public sealed class TestPhone : IDisposable
     {
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
-
-        static readonly FieldInfo PlutoStore = typeof(DataPersistence).GetField("_Plutoinstance", BindingFlags.NonPublic | BindingFlags.Static);
-
-        static readonly FieldInfo Loggers = typeof(CustomLogger).Assembly.GetType("Honeywell.EVVOTRO.Tools.Logger.LoggerFactory").GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-
-        static readonly FieldInfo AppConfigRead = typeof(PCLAppConfig.ConfigurationManager).GetField("initialised", BindingFlags.NonPublic | BindingFlags.Static);
-
-        static readonly FieldInfo Services = typeof(DependencyService).GetField("DependencyImplementations", BindingFlags.NonPublic | BindingFlags.Static);
 
         public string Root { get; } = Path.Combine(Path.GetTempPath(), "hydra-phone-" + Guid.NewGuid().ToString("N"));
 
@@ -66,25 +54,11 @@ namespace Hydra.Tests
 
         /// <summary>
         /// Starts the app from the launcher and returns its first page. Each start is a new
-        /// process, as the app's exit kills it: the Pluto store, whose models LoadSetup registers
-        /// once per process, starts out empty; app.config is read again, the loggers and the
-        /// services DependencyService made are made anew, no view model of an earlier start
-        /// listens for messages, and no Pluto session of an earlier start is remembered.
+        /// process (AppProcess), as the app's exit kills it.
         /// </summary>
         public Page Start()
         {
-            PlutoStore.SetValue(null, null);
-            Loggers.SetValue(null, null);
-            AppConfigRead.SetValue(null, false);
-            PlutoLicenseSetting.IsEncryptionSupported = false;
-            VerifySessionIdModel.IsSessionIdAuthenticated = false;
-            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            foreach (var service in ((IDictionary)Services.GetValue(null)).Values)
-                service?.GetType().GetProperty("GlobalInstance", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(service, null);
-            AndroidHost.Start(Root);
-            BleLibrary.Library.Register();
-            AndroidHost.PutInRange(Pluto);
-            AndroidHost.PutInRange(Hydra);
+            AppProcess.Start(Root, Pluto, Hydra);
             AndroidHost.Launch(typeof(SplashActivity));
             Assert.True(AndroidHost.RunUntil(() => Current != null, Timeout));
             return Current;
@@ -113,10 +87,14 @@ namespace Hydra.Tests
             return home;
         }
 
+        /// <summary>
+        /// The app's process ends before its storage goes: its services stop their threads; its
+        /// store connections are left to the next start, as the app's worker threads may still
+        /// be using them.
+        /// </summary>
         public void Dispose()
         {
-            DataPersistence.PersistenceInstance.ReleaseConnection();
-            DataPersistence.HydraPersistenceInstance.ReleaseConnection();
+            Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
             try
             {
                 Directory.Delete(Root, true);

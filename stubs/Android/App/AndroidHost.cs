@@ -464,10 +464,15 @@ namespace Android.App
             }
         }
 
+        /// <summary>
+        /// The process ends: the stand-in cannot stop the app's threads, so each service is
+        /// destroyed and its OnDestroy stops the threads it started (the Bluetooth writer).
+        /// </summary>
         public void Clear()
         {
             lock (records)
-                records.Clear();
+                foreach (var record in records.Values.ToList())
+                    Destroy(record);
         }
 
         Record Get(Type type, bool create)

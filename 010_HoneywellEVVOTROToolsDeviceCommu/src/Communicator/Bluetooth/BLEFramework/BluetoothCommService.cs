@@ -413,21 +413,23 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             while (self != null && self.writeLock.Get())
             {
                 byte[] bytes = null;
-                if (self.mTxDataQueue == null)
+                // Read once: stopWriteThread nulls the field from another thread.
+                var queue = self.mTxDataQueue;
+                if (queue == null)
                     return;
                 lock (mWriteBufferLock)
                 {
                     // Sends at most one MTU payload per write. For example, 1200 queued bytes with
                     // mBleAppMtu 509 go out as 509, 509 and 182.
-                    var count = self.mTxDataQueue.Count <= self.mBleAppMtu
-                        ? self.mTxDataQueue.Count
+                    var count = queue.Count <= self.mBleAppMtu
+                        ? queue.Count
                         : self.mBleAppMtu;
                     if (count > 0)
                     {
                         bytes = new byte[count];
                         var i = 0;
                         byte data;
-                        while (i < count && self.mTxDataQueue.TryDequeue(out data)) bytes[i++] = data;
+                        while (i < count && queue.TryDequeue(out data)) bytes[i++] = data;
                     }
                 }
 
