@@ -362,6 +362,26 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 20, filter by type: with Optical sensor and Relay ticked on FilterDeviceListPage the
+        /// panel lists only the two optical detectors and the relay.
+        /// </summary>
+        [Fact]
+        public void TheDeviceListIsFilteredByDeviceType()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.FilterDevicesCommand.Execute(null));
+            Until(() => TestPhone.Current is FilterDeviceListPage);
+            var filter = TestPhone.Current.BindingContext;
+            Do(filter, "ByInputDeviceItemSelectedCommand", Get<IEnumerable<InputDeviceFilter>>(filter, "ByInputDeviceTypeFilterList").Single(f => f.FilterText == "Optical sensor"));
+            Do(filter, "ByOutputDeviceItemSelectedCommand", Get<IEnumerable<OutputDeviceFilter>>(filter, "ByOutputDeviceTypeFilterList").Single(f => f.FilterText == "Relay"));
+            Do(filter, "ApplyFilterCommand");
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Until(() => panel.ListOfViewDevices.Sum(g => g.Count) == 3);
+            Assert.Equal(new[] { "1", "3", "162" }, panel.ListOfViewDevices.SelectMany(g => g).Select(d => d.DeviceAddress).OrderBy(a => a.Length).ThenBy(a => a));
+        }
+
+        /// <summary>
         /// Job 21: a zone added on AddZonePage (refused first without a description) and a zone
         /// edited there are kept in PlutoDB, where the panel reads its zones.
         /// </summary>

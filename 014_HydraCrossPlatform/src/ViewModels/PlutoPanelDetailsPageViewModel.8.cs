@@ -466,7 +466,8 @@ namespace HydraCrossPlatform.ViewModels
                                 IEnumerable<DeviceDetailsViewModel> _filterList = null;
                                 // When a config status filter is combined with an input or output
                                 // filter, a device matches the status clause only if its expected
-                                // status equals one of the selected statuses. The third
+                                // status equals one of the selected statuses and its type one of
+                                // the selected types. The third
                                 // alternative is already covered by the first two.
                                 if ((isConfigFilter == true && isInputFilter == true) || (isConfigFilter == true && isOutputFilter == true) || (isConfigFilter == true && isOutputFilter == true && isInputFilter == true))
                                 {
@@ -476,19 +477,17 @@ namespace HydraCrossPlatform.ViewModels
                                     _filterList = from moredevicelist in BasedeviceList
                                                   from device in moredevicelist
                                                   where (Filters.Any(a => a is ConfigStatusFilter && ((a as ConfigStatusFilter).FilterType.ToLower()).Equals(device.ExpectedBasedeviceStatus.ToLower()))
-                                                             && (Filters.Any(a => a is InputDeviceFilter) || Filters.Any(a => a is OutputDeviceFilter)))
+                                                             && Filters.Any(a => (a is InputDeviceFilter || a is OutputDeviceFilter) && a.FilterText == device.MDeviceType))
                                                         || IsZoneTobeFiltered(device.FormattedZoneDescription, true) || IsZoneTobeFiltered(device.DeviceDescription, false)
                                                         || IsSearchFiltered(device, searchFilter, ingoreSearch)
                                                   select device;
                                 }
                                 else
                                 {
-                                    // In this branch, the mere presence of an input or output
-                                    // filter makes the whole where clause true for every device.
                                     _filterList = from moredevicelist in BasedeviceList
                                                   from device in moredevicelist
                                                   where Filters.Any(a => a is ConfigStatusFilter && ((a as ConfigStatusFilter).FilterType.ToLower()).Equals(device.ExpectedBasedeviceStatus.ToLower()))
-                                                      || (Filters.Any(a => a is InputDeviceFilter) || Filters.Any(a => a is OutputDeviceFilter))
+                                                      || Filters.Any(a => (a is InputDeviceFilter || a is OutputDeviceFilter) && a.FilterText == device.MDeviceType)
                                                       || IsZoneTobeFiltered(device.FormattedZoneDescription, true) || IsZoneTobeFiltered(device.DeviceDescription, false)
                                                       || IsSearchFiltered(device, searchFilter, ingoreSearch)
                                                   select device;
