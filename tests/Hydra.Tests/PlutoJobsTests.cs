@@ -382,6 +382,32 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 20, quick label: a device is labelled, "&gt;" moves to the next device of its loop,
+        /// which is labelled and closed with Done; both labels are saved to PlutoDB.
+        /// </summary>
+        [Fact]
+        public void QuickLabelMovesToTheNextDevice()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.QuickLabelCommand.Execute(null));
+            Until(() => TestPhone.Current is LabelDeviceView);
+            var label = TestPhone.Current.BindingContext;
+            var devices = Get<IList<DeviceDetailsViewModel>>(label, "DeviceviewModels");
+            Until(() => devices.Count == 9);
+            Do(label, "ItemSelectedCommand", devices[0]);
+            label.GetType().GetProperty("SelectedDeviceLabelText").SetValue(label, "Reception");
+            Do(label, "BtnNextCommand");
+            Assert.Equal(("2", "Kitchen heat"), (Get<string>(label, "SelectedDeviceAddress"), Text(Get<string>(label, "SelectedDeviceLabelText"))));
+            label.GetType().GetProperty("SelectedDeviceLabelText").SetValue(label, "Canteen");
+            Do(label, "CloseCommand");
+            Do(label, "ContinueToNextPageCommand");
+            Shown<PlutoPanelDetailsPageViewModel>();
+
+            Assert.Equal(new[] { "Reception", "Canteen" }, devices.Take(2).Select(d => Detectors(PanelId(panel)).Single(s => s.Id == d.DetectorDeviceModel.Id).Description));
+        }
+
+        /// <summary>
         /// Job 21: a zone added on AddZonePage (refused first without a description) and a zone
         /// edited there are kept in PlutoDB, where the panel reads its zones.
         /// </summary>

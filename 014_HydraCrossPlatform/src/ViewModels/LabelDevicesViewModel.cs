@@ -1145,9 +1145,13 @@ namespace HydraCrossPlatform.ViewModels
             {
                 if (Loops == null || Loops.Count == 0)
                     return;
-                // A stored panel's devices are labelled as they are.
+                // A stored panel's devices are labelled as they are, each indexed by its place in
+                // its loop for the previous and next buttons.
                 if (isQuickLabel)
                 {
+                    foreach (UIModels.LoopDetailsViewModel item in Loops)
+                        for (int i = 0; i < item.ListofDevices.Count; i++)
+                            item.ListofDevices[i].DeviceIndex = i;
                     DeviceviewModels = PanelDetails.ListofLoops[0].ListofDevices;
                     return;
                 }
@@ -1453,7 +1457,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             if (SelectedDeviceVM != null)
             {
-                SelectedDeviceAddress = SelectedDeviceVM.DeviceModel.DeviceAddress;
+                SelectedDeviceAddress = SelectedDeviceVM.DeviceAddress;
                 SelectedDeviceType = SelectedDeviceVM.DeviceModel.BaseType;
                 SelectedDeviceLabelText = SelectedDeviceVM.LabelText;
 
