@@ -408,6 +408,37 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 21, add devices: on zone 2's page two devices of zone 1 are added from
+        /// AddMoreDevices; the zone is saved and PlutoDB holds them in zone 2.
+        /// </summary>
+        [Fact]
+        public void DevicesAreAddedToAZone()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            Loop1(panel);
+            OnMain(() => panel.ZonesTabCommand.Execute(null));
+            Until(() => panel.ListOfZones.Count == 2);
+            OnMain(() => panel.ZoneItemSelectedCommand.Execute(panel.ListOfZones[1]));
+            var zone = Shown<AddZonePageViewModel>();
+            OnMain(() => zone.AddMoreCommand.Execute(null));
+            var add = Shown<AddMoreDevicesViewModel>();
+            var offered = add.ListOfDevices.SelectMany(g => g).ToList();
+            Assert.DoesNotContain(offered, d => d.DeviceAddress == "2");
+            foreach (var address in new[] { "1", "161" })
+                OnMain(() => add.ItemSelectedCommand.Execute(offered.Single(d => d.DeviceAddress == address && d.LoopNumber == 1)));
+            OnMain(() => add.AddDevicesCommand.Execute(null));
+            Shown<AddZonePageViewModel>();
+            Assert.Equal(2, zone.DeviceList.Count);
+            OnMain(() => zone.DoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+
+            int zone2 = Zones(PanelId(panel))[1].Id;
+            Assert.Equal(zone2, Detectors(PanelId(panel)).Single(d => d.DeviceAddress == "1" && d.LoopNumber == 1).ZoneId);
+            Assert.Equal(zone2, Modules(PanelId(panel)).Single(m => m.DeviceAddress == "161").ZoneId);
+        }
+
+        /// <summary>
         /// Job 21: a zone added on AddZonePage (refused first without a description) and a zone
         /// edited there are kept in PlutoDB, where the panel reads its zones.
         /// </summary>

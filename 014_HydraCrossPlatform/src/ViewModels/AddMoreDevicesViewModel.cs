@@ -426,10 +426,10 @@ namespace HydraCrossPlatform.ViewModels
             var devicesList = new ObservableCollection<MoreDevicesUIViewModel>();
             var groupeddevices=new List<IGrouping<int, DeviceDetailsViewModel>>();
             // The candidates come from the zone's or the pattern's full device list, grouped by
-            // LoopID.
+            // LoopID (a Pluto panel's by loop number).
             if (!isPatternSelected)
             {
-                groupeddevices = SelectedZone.ListOfAllDevicesViewModel.GroupBy(a => a.DeviceModel.LoopID).ToList();
+                groupeddevices = SelectedZone.ListOfAllDevicesViewModel.GroupBy(a => PanelDetails.PanelPlutoModel != null ? a.LoopNumber : a.DeviceModel.LoopID).ToList();
             }
             else
             {
@@ -457,12 +457,12 @@ namespace HydraCrossPlatform.ViewModels
                     }
                     else if (!isPatternSelected && d.DeviceModel.ZoneDetails!=null && d.DeviceModel.ZoneDetails.ZoneNumber == SelectedZone.ZoneNumber)
                     { }
-                    else if (!isPatternSelected && d.DeviceModel.ZoneID == SelectedZone.Id)
+                    else if (!isPatternSelected && (d.DeviceModel.ZoneID == SelectedZone.Id || d.DetectorDeviceModel.ZoneId == SelectedZone.Id || d.ModulesDeviceModel.ZoneId == SelectedZone.Id))
                     { }
                     else
                     {
                         listOfObjects.Add(d);
-                        DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(d, PanelDetails.Id);
+                        DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(d, PanelDetails.PanelPlutoModel?.Id ?? PanelDetails.Id, PanelDetails.PanelTypeVariant);
                     }
                 }
                 devicesList.Add(listOfObjects);
@@ -666,6 +666,14 @@ namespace HydraCrossPlatform.ViewModels
                     device.DeviceModel.LastModifiedTimeStamp = PanelDetails.LastModifiedTimeStamp;
                     device.DeviceModel.ZoneDetails = zoneDetailsModel;
                     device.DeviceModel.ZoneID = SelectedZone.Id;
+                    if (PanelDetails.PanelPlutoModel != null)
+                    {
+                        // A Pluto device keeps its zone in its detector or module, in PlutoDB.
+                        device.DetectorDeviceModel.ZoneId = device.ModulesDeviceModel.ZoneId = SelectedZone.Id;
+                        var plutoDevice = new List<DeviceDetailsViewModel> { device };
+                        DatabaseUtility.PerformDeviceCUDOperation(ref plutoDevice, DatabaseUtility.DatabaseOperation.Update, PanelDetails.PanelTypeVariant);
+                        DatabaseUtility.UpdateSelectedDeviceFormattedZoneLabel(device, PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant);
+                    }
                     // The device's own model instance is stored, so the zone assignment made above
                     // goes straight into the list that is saved.
                     deviceDetailModel = device.DeviceModel;

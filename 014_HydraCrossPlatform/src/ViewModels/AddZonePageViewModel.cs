@@ -465,9 +465,10 @@ namespace HydraCrossPlatform.ViewModels
             isDeviceAdded = true;
             foreach (var model in obj.ListOfDevicesViewModel)
             {
-                // A device is added only when its DeviceModel.Id is not already in the list, so
-                // repeated returns from the add-devices page do not create duplicates.
-                if(!DeviceList.Any(d=>d.DeviceModel.Id == model.DeviceModel.Id))
+                // A device is added only when its DeviceModel.Id (with a Pluto device's detector
+                // or module id) is not already in the list, so repeated returns from the
+                // add-devices page do not create duplicates.
+                if(!DeviceList.Any(d=>d.DeviceModel.Id == model.DeviceModel.Id && d.DetectorDeviceModel.Id == model.DetectorDeviceModel.Id && d.ModulesDeviceModel.Id == model.ModulesDeviceModel.Id))
                 {
                     DeviceList.Add(model);
                     model.FormattedZoneDescription = model.DeviceModel?.LoopDetails?.LoopName;

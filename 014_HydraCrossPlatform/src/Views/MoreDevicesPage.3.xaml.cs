@@ -50,7 +50,7 @@ namespace HydraCrossPlatform.Views
 
 				var header = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center };
 				var lblDeviceAddress = new CustomLabel { HorizontalOptions = LayoutOptions.Start, VerticalOptions = LayoutOptions.Center, Style = FindStyle("BoldAndLargeLabelStyle") };
-				lblDeviceAddress.SetBinding(Label.TextProperty, new Binding("DeviceModel.DeviceAddress", stringFormat: "D{0}"));
+				lblDeviceAddress.SetBinding(Label.TextProperty, new Binding("DeviceAddress", stringFormat: "D{0}"));
 				header.Children.Add(lblDeviceAddress);
 				var lblDeviceType = new CustomLabel { HorizontalOptions = LayoutOptions.Start, VerticalOptions = LayoutOptions.Center, Style = FindStyle("LightAndLargeLabelStyle") };
 				lblDeviceType.SetBinding(Label.TextProperty, new Binding("MDeviceType", BindingMode.TwoWay));
