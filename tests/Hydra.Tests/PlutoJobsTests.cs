@@ -524,6 +524,36 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 22, filter by kind: with "Delay" applied only the module with a delayed zone is
+        /// listed, with "Off" only the module with a zone off.
+        /// </summary>
+        [Fact]
+        public void ProgrammableZoneModulesAreFilteredByKind()
+        {
+            using var phone = new TestPhone();
+            ReadPanel(phone.StartAtHome(), "North wing");
+            foreach (var (address, kind) in new[] { ("161", ProgZoneType.DELAYED), ("163", ProgZoneType.OFF) })
+                Store.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "SaveAll", new List<ProgZoneMapModel> { new ProgZoneMapModel { ModuleID = Modules(1).Single(m => m.DeviceAddress == address).Id, ZoneID = Zones(1)[0].Id, ProgZonesNumber = 1, ProgZonesType = kind, ProgOutPutType = OutputType.Module } });
+            var home = Home(phone, 1);
+            OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite[0][0]));
+            var panel = Shown<PlutoPanelDetailsPageViewModel>();
+            Until(() => !panel.IsLoadingText && panel.ListOfViewDevices.Count == 2);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4);
+            foreach (var (kind, address) in new[] { ("Delay ", "161"), ("Off ", "163") })
+            {
+                OnMain(() => panel.FilterProZoneDeviceCommand.Execute(null));
+                var filter = Shown<ProgZoneFilterViewModel>();
+                OnMain(() => filter.ClearFilterCommand.Execute(null));
+                OnMain(() => filter.ByConfigStatusItemSelectedCommand.Execute(filter.ByProgZoneTypeList.Single(f => f.FilterText == kind)));
+                OnMain(() => filter.ApplyFilterCommand.Execute(null));
+                Shown<PlutoPanelDetailsPageViewModel>();
+                Until(() => panel.ListOfProgZonesDevices.Count == 1);
+                Assert.Equal(address, panel.ListOfProgZonesDevices.Single().ModulesDeviceModel.DeviceAddress);
+            }
+        }
+
+        /// <summary>
         /// Job 23: an onboard input's action (one the picker offers) and zone, and the flags of
         /// two onboard outputs, are saved to PlutoDB.
         /// </summary>

@@ -431,11 +431,20 @@ namespace HydraCrossPlatform.ViewModels
         }
 
         /// <summary>
-        /// Lists programmable zones by kind, e.g. "ON : 1, 2", or "No Prg Zone assigned " for none.
+        /// Lists programmable zones by kind, in the words the filter looks for, e.g. "ON : 1, 2" or
+        /// "Delay : 4", or "No Prg Zone assigned " for none.
         /// </summary>
         private static string GetProgZonesText(IEnumerable<ProgZoneMapModel> progZones)
         {
-            var lines = progZones.GroupBy(zone => zone.ProgZonesType).Select(kind => kind.Key + " : " + string.Join(", ", kind.Select(zone => zone.ProgZonesNumber)));
+            var lines = progZones.GroupBy(zone => zone.ProgZonesType).Select(kind => (kind.Key switch
+            {
+                ProgZoneType.PULSE => "Pulse",
+                ProgZoneType.DELAYED => "Delay",
+                ProgZoneType.COINCIDENCE => "Coincide",
+                ProgZoneType.COINCIDENCEX3 => "Coincidex3",
+                ProgZoneType.OFF => "Off",
+                _ => kind.Key.ToString()
+            }) + " : " + string.Join(", ", kind.Select(zone => zone.ProgZonesNumber)));
             return lines.Any() ? string.Join("\n", lines) : "No Prg Zone assigned ";
         }
 
