@@ -724,6 +724,39 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 26, a second logic zone: with one logic zone listed the tab still shows Create, and
+        /// a second zone made from it is kept next to the first.
+        /// </summary>
+        [Fact]
+        public void ASecondLogicZoneIsCreatedWhileOneIsListed()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.LogZoneTabCommand.Execute(null));
+            Until(() => panel.IsLogZonePageVisible);
+            foreach (var (name, zone) in new[] { ("Door release", 0), ("Lift recall", 1) })
+            {
+                var create = (XF.View)TestPhone.Current.FindByName("BtnCreate");
+                for (XF.Element e = create; e is XF.VisualElement v; e = e.Parent)
+                    Assert.True(v.IsVisible, name + ": hidden " + e);
+                OnMain(() => ((HydraCrossPlatform.Controls.AnimatedImageButton)create).Command.Execute(null));
+                var details = Shown<LogicZoneDetailsPageViewModel>();
+                details.LogicZone.Description = name;
+                OnMain(() => details.InputCommand.Execute(null));
+                var inputs = Shown<LogicZoneInputPageViewModel>();
+                Until(() => inputs.FilteredZones?.Count == 2);
+                OnMain(() => inputs.InputItemSelectedCommand.Execute(inputs.FilteredZones[zone]));
+                OnMain(() => inputs.SaveCommand.Execute(null));
+                Shown<LogicZoneDetailsPageViewModel>();
+                OnMain(() => details.SaveCommand.Execute(null));
+                Shown<PlutoPanelDetailsPageViewModel>();
+                Until(() => panel.LogicZonesList.Any(z => z.Title.Contains(name)));
+            }
+            var stored = ((List<BaseDataModel>)Store.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", PanelId(panel))).Cast<LogicZoneModel>();
+            Assert.Equal(new[] { "Door release", "Lift recall" }, stored.Select(z => z.Description).OrderBy(d => d));
+        }
+
+        /// <summary>
         /// Job 30: of two panels in one project, the first deleted from the home's menu leaves the
         /// project; deleting the second removes the project and every row of the panels.
         /// </summary>
