@@ -362,6 +362,83 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 20, filter by type: with Optical sensor and Relay ticked on FilterDeviceListPage the
+        /// panel lists only the two optical detectors and the relay.
+        /// </summary>
+        [Fact]
+        public void TheDeviceListIsFilteredByDeviceType()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.FilterDevicesCommand.Execute(null));
+            Until(() => TestPhone.Current is FilterDeviceListPage);
+            var filter = TestPhone.Current.BindingContext;
+            Do(filter, "ByInputDeviceItemSelectedCommand", Get<IEnumerable<InputDeviceFilter>>(filter, "ByInputDeviceTypeFilterList").Single(f => f.FilterText == "Optical sensor"));
+            Do(filter, "ByOutputDeviceItemSelectedCommand", Get<IEnumerable<OutputDeviceFilter>>(filter, "ByOutputDeviceTypeFilterList").Single(f => f.FilterText == "Relay"));
+            Do(filter, "ApplyFilterCommand");
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Until(() => panel.ListOfViewDevices.Sum(g => g.Count) == 3);
+            Assert.Equal(new[] { "1", "3", "162" }, panel.ListOfViewDevices.SelectMany(g => g).Select(d => d.DeviceAddress).OrderBy(a => a.Length).ThenBy(a => a));
+        }
+
+        /// <summary>
+        /// Job 20, quick label: a device is labelled, "&gt;" moves to the next device of its loop,
+        /// which is labelled and closed with Done; both labels are saved to PlutoDB.
+        /// </summary>
+        [Fact]
+        public void QuickLabelMovesToTheNextDevice()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.QuickLabelCommand.Execute(null));
+            Until(() => TestPhone.Current is LabelDeviceView);
+            var label = TestPhone.Current.BindingContext;
+            var devices = Get<IList<DeviceDetailsViewModel>>(label, "DeviceviewModels");
+            Until(() => devices.Count == 9);
+            Do(label, "ItemSelectedCommand", devices[0]);
+            label.GetType().GetProperty("SelectedDeviceLabelText").SetValue(label, "Reception");
+            Do(label, "BtnNextCommand");
+            Assert.Equal(("2", "Kitchen heat"), (Get<string>(label, "SelectedDeviceAddress"), Text(Get<string>(label, "SelectedDeviceLabelText"))));
+            label.GetType().GetProperty("SelectedDeviceLabelText").SetValue(label, "Canteen");
+            Do(label, "CloseCommand");
+            Do(label, "ContinueToNextPageCommand");
+            Shown<PlutoPanelDetailsPageViewModel>();
+
+            Assert.Equal(new[] { "Reception", "Canteen" }, devices.Take(2).Select(d => Detectors(PanelId(panel)).Single(s => s.Id == d.DetectorDeviceModel.Id).Description));
+        }
+
+        /// <summary>
+        /// Job 21, add devices: on zone 2's page two devices of zone 1 are added from
+        /// AddMoreDevices; the zone is saved and PlutoDB holds them in zone 2.
+        /// </summary>
+        [Fact]
+        public void DevicesAreAddedToAZone()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            Loop1(panel);
+            OnMain(() => panel.ZonesTabCommand.Execute(null));
+            Until(() => panel.ListOfZones.Count == 2);
+            OnMain(() => panel.ZoneItemSelectedCommand.Execute(panel.ListOfZones[1]));
+            var zone = Shown<AddZonePageViewModel>();
+            OnMain(() => zone.AddMoreCommand.Execute(null));
+            var add = Shown<AddMoreDevicesViewModel>();
+            var offered = add.ListOfDevices.SelectMany(g => g).ToList();
+            Assert.DoesNotContain(offered, d => d.DeviceAddress == "2");
+            foreach (var address in new[] { "1", "161" })
+                OnMain(() => add.ItemSelectedCommand.Execute(offered.Single(d => d.DeviceAddress == address && d.LoopNumber == 1)));
+            OnMain(() => add.AddDevicesCommand.Execute(null));
+            Shown<AddZonePageViewModel>();
+            Assert.Equal(2, zone.DeviceList.Count);
+            OnMain(() => zone.DoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+
+            int zone2 = Zones(PanelId(panel))[1].Id;
+            Assert.Equal(zone2, Detectors(PanelId(panel)).Single(d => d.DeviceAddress == "1" && d.LoopNumber == 1).ZoneId);
+            Assert.Equal(zone2, Modules(PanelId(panel)).Single(m => m.DeviceAddress == "161").ZoneId);
+        }
+
+        /// <summary>
         /// Job 21: a zone added on AddZonePage (refused first without a description) and a zone
         /// edited there are kept in PlutoDB, where the panel reads its zones.
         /// </summary>
@@ -444,6 +521,36 @@ namespace Hydra.Tests
             Shown<PlutoPanelDetailsPageViewModel>();
             Until(() => panel.ListOfProgZonesDevices.Count == 1);
             Assert.Equal("162", panel.ListOfProgZonesDevices.Single().ModulesDeviceModel.DeviceAddress);
+        }
+
+        /// <summary>
+        /// Job 22, filter by kind: with "Delay" applied only the module with a delayed zone is
+        /// listed, with "Off" only the module with a zone off.
+        /// </summary>
+        [Fact]
+        public void ProgrammableZoneModulesAreFilteredByKind()
+        {
+            using var phone = new TestPhone();
+            ReadPanel(phone.StartAtHome(), "North wing");
+            foreach (var (address, kind) in new[] { ("161", ProgZoneType.DELAYED), ("163", ProgZoneType.OFF) })
+                Store.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "SaveAll", new List<ProgZoneMapModel> { new ProgZoneMapModel { ModuleID = Modules(1).Single(m => m.DeviceAddress == address).Id, ZoneID = Zones(1)[0].Id, ProgZonesNumber = 1, ProgZonesType = kind, ProgOutPutType = OutputType.Module } });
+            var home = Home(phone, 1);
+            OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite[0][0]));
+            var panel = Shown<PlutoPanelDetailsPageViewModel>();
+            Until(() => !panel.IsLoadingText && panel.ListOfViewDevices.Count == 2);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4);
+            foreach (var (kind, address) in new[] { ("Delay ", "161"), ("Off ", "163") })
+            {
+                OnMain(() => panel.FilterProZoneDeviceCommand.Execute(null));
+                var filter = Shown<ProgZoneFilterViewModel>();
+                OnMain(() => filter.ClearFilterCommand.Execute(null));
+                OnMain(() => filter.ByConfigStatusItemSelectedCommand.Execute(filter.ByProgZoneTypeList.Single(f => f.FilterText == kind)));
+                OnMain(() => filter.ApplyFilterCommand.Execute(null));
+                Shown<PlutoPanelDetailsPageViewModel>();
+                Until(() => panel.ListOfProgZonesDevices.Count == 1);
+                Assert.Equal(address, panel.ListOfProgZonesDevices.Single().ModulesDeviceModel.DeviceAddress);
+            }
         }
 
         /// <summary>
@@ -614,6 +721,39 @@ namespace Hydra.Tests
             var left = ((List<BaseDataModel>)Store.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", PanelId(panel))).Cast<LogicZoneModel>().Single();
             Assert.Equal(("Lobby doors", 2), (left.Description, left.Inputs.Count));
             Assert.Equal(0, Modules(PanelId(panel)).Single(m => m.DeviceAddress == "162").LogicZone_No);
+        }
+
+        /// <summary>
+        /// Job 26, a second logic zone: with one logic zone listed the tab still shows Create, and
+        /// a second zone made from it is kept next to the first.
+        /// </summary>
+        [Fact]
+        public void ASecondLogicZoneIsCreatedWhileOneIsListed()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.LogZoneTabCommand.Execute(null));
+            Until(() => panel.IsLogZonePageVisible);
+            foreach (var (name, zone) in new[] { ("Door release", 0), ("Lift recall", 1) })
+            {
+                var create = (XF.View)TestPhone.Current.FindByName("BtnCreate");
+                for (XF.Element e = create; e is XF.VisualElement v; e = e.Parent)
+                    Assert.True(v.IsVisible, name + ": hidden " + e);
+                OnMain(() => ((HydraCrossPlatform.Controls.AnimatedImageButton)create).Command.Execute(null));
+                var details = Shown<LogicZoneDetailsPageViewModel>();
+                details.LogicZone.Description = name;
+                OnMain(() => details.InputCommand.Execute(null));
+                var inputs = Shown<LogicZoneInputPageViewModel>();
+                Until(() => inputs.FilteredZones?.Count == 2);
+                OnMain(() => inputs.InputItemSelectedCommand.Execute(inputs.FilteredZones[zone]));
+                OnMain(() => inputs.SaveCommand.Execute(null));
+                Shown<LogicZoneDetailsPageViewModel>();
+                OnMain(() => details.SaveCommand.Execute(null));
+                Shown<PlutoPanelDetailsPageViewModel>();
+                Until(() => panel.LogicZonesList.Any(z => z.Title.Contains(name)));
+            }
+            var stored = ((List<BaseDataModel>)Store.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", PanelId(panel))).Cast<LogicZoneModel>();
+            Assert.Equal(new[] { "Door release", "Lift recall" }, stored.Select(z => z.Description).OrderBy(d => d));
         }
 
         /// <summary>
