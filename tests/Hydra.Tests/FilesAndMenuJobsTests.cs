@@ -106,6 +106,18 @@ namespace Hydra.Tests
         /// </summary>
         static void ReadPlutoPanel(HomeProjectPanelViewModel home)
         {
+            var agent = new CommonCommissioningProfileAgent();
+            var read = new PanelModel();
+            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(PlutoPanel())), read);
+            home.LoadPanelDatafromConfigfile(read, true).Wait();
+        }
+
+        /// <summary>
+        /// A Pluto panel with two loops, its first zone, a smoke sensor, onboard inputs and
+        /// outputs and two relay cards.
+        /// </summary>
+        static PanelModel PlutoPanel()
+        {
             var panel = new PanelModel { Label = "North wing", NoOfLoops = 2, Variant = PanelVariant.SmartXEN, NextServiceDate = new DateTime(2030, 1, 2), Site = new SiteModel { Label = "Warehouse" } };
             panel.Zones = Enumerable.Range(1, 160).Select(z => new ZoneModel { ZoneNumber = z, ZoneDescription = z == 1 ? "Office" : "Zone " + z, IsAvailable = z == 1 }).ToList();
             var loop = new LoopModel { LoopNumber = 1 };
@@ -118,10 +130,7 @@ namespace Hydra.Tests
                 panel.OnBoardOutput.Add(new OnboardOutputModel { OnboardOutputTypeId = output, OnBoardIOProgZones = { new ProgZoneMapModel { Zone = panel.Zones[0], ProgZonesType = ProgZoneType.ON } } });
             foreach (var card in new[] { RelayCard.ARE, RelayCard.Relay8 })
                 panel.RelayModels.Add(new RelayModel { RelayCardType = card, Label = card.ToString(), RelayProgZones = { new ProgZoneMapModel { Zone = panel.Zones[0], ProgZonesType = ProgZoneType.ON } } });
-            var agent = new CommonCommissioningProfileAgent();
-            var read = new PanelModel();
-            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(panel)), read);
-            home.LoadPanelDatafromConfigfile(read, true).Wait();
+            return panel;
         }
 
         /// <summary>
@@ -138,10 +147,13 @@ namespace Hydra.Tests
         /// <summary>
         /// Imports the file put in the Download folder from the home's menu, as a user picks it.
         /// </summary>
-        static void Import(HomeProjectPanelViewModel home, string file, byte[] data, string passcode)
+        static void Import(HomeProjectPanelViewModel home, string file, byte[] data, string passcode, bool homeButton = false)
         {
             File.WriteAllBytes(Path.Combine(AndroidHost.DownloadPath, file), data);
-            SettingsMenu(home, "Open Saved Configuration");
+            if (homeButton)
+                OnMain(() => home.OpenConfigfilehere.Execute(null));
+            else
+                SettingsMenu(home, "Open Saved Configuration");
             var picker = Dialog("Download");
             OnMain(() => picker.PerformItemClick(picker.Items.ToList().IndexOf(file)));
             if (passcode != null)
@@ -236,6 +248,33 @@ namespace Hydra.Tests
                 var zones = (System.Collections.Generic.List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneAccess>(typeof(ZoneAccess), "GetZonesforPanel", imported.Id);
                 Assert.Equal("Lobby", zones.Cast<ZoneDetailsModel>().Single(z => z.ZoneNumber == 3).ZoneDescription);
             }
+        }
+
+        /// <summary>
+        /// The home's "Open saved file" adds the file's panel whichever panel's menu was opened
+        /// before: after a Hydra panel's menu, a Hydra file and then a Pluto file each add one.
+        /// </summary>
+        [Fact]
+        public void OpenSavedFileAddsThePanelAfterAPanelMenu()
+        {
+            using var phone = new TestPhone();
+            phone.StartAtHome();
+            SaveHydraPanel();
+            phone.Start();
+            var home = (HomeProjectPanelViewModel)TestPhone.Current.BindingContext;
+            Assert.True(AndroidHost.RunUntil(() => home.ListofPanelsGroupedJobsite.Count == 1, TestPhone.Timeout));
+            var hydraFile = new Honeywell.EVVOTRO.Tools.WelnoTec.Export.PanelModelExporter().ExportModelAsync(home.ListofPanelsGroupedJobsite[0][0].PanelHydraModel.Id, "1.0", DataPersistence.HydraPersistenceInstance.GetDBVersion(), new JobSiteModel { SiteName = "Annex" }).Result.GetJsonString();
+            var plutoFile = new Honeywell.EVVOTRO.Tools.CyberSecurity.PlutoFileExportToUsb().WriteBytesToFile(new CommonCommissioningProfileAgent().FillCommStructWithPanelData(PlutoPanel()), "12345678");
+            foreach (var (file, data, passcode) in new[] { ("Hydra_East_block.txt", System.Text.Encoding.UTF8.GetBytes(hydraFile), null), ("SmartConfig_101010.txt", plutoFile, "12345678") })
+            {
+                PanelMenu(home);
+                OnMain(() => AndroidHost.PopupMenus.Last().Dismiss());
+                Import(home, file, data, passcode, homeButton: true);
+                Answer("Configuration has been successfully imported", DialogButtonType.Positive);
+            }
+            var panels = home.ListofPanelsGroupedJobsite.SelectMany(group => group).ToList();
+            Assert.Equal(2, panels.Count(p => p.PanelHydraModel != null));
+            Assert.Equal("North wing", panels.Single(p => p.PanelPlutoModel != null).PanelPlutoModel.Label);
         }
 
         /// <summary>

@@ -562,6 +562,7 @@ namespace HydraCrossPlatform.ViewModels
 
         private async Task OpenConfigfilehereAsync()
         {
+            MoreInfoPanel = null;
             try
             {
                await  ImportConfig();                    
