@@ -85,6 +85,11 @@ Files for the app's file picker go in <folder>/sdcard/Download.";
                         continue;
                     if (words[0] == "quit")
                         break;
+                    // The action goes to what is on the screen now: a list filled again with the
+                    // same rows since it was printed shows new rows, not the printed ones.
+                    var now = screen.Render();
+                    if (now.ToString() == shown.ToString())
+                        shown = now;
                     screen.MarkAction();
                     if (Do(words[0].ToLowerInvariant(), words.Length > 1 ? words[1].Trim() : "", launcher))
                         Print(Settle());
