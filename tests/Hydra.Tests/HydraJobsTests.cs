@@ -80,7 +80,7 @@ namespace Hydra.Tests
         /// mistakes, first leaves out the project name and the sounder's type, which the pages
         /// refuse.
         /// </summary>
-        static object Wizard(HomeProjectPanelViewModel home, string project, string panel, bool mistakes = false)
+        static object Wizard(HomeProjectPanelViewModel home, string project, string panel, bool mistakes = false, Action<object> advance = null)
         {
             OnMain(() => home.CreatePanelCommand.Execute(null));
             Do(On("QuickConfigurePage"), "ContinueToNextPageCommand");
@@ -94,6 +94,7 @@ namespace Hydra.Tests
                 Answer("Enter Project Details", DialogButtonType.Positive);
             }
             Set(create, "SiteName", project);
+            advance?.Invoke(create);
             Do(create, "ContinueToNextPageCommand");
 
             var addDevices = On("AddDevicesPage");
@@ -167,6 +168,35 @@ namespace Hydra.Tests
 
         static IEnumerable<Element> Elements(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Elements));
+
+        /// <summary>
+        /// The advance settings page opened from the panel page, once its settings have loaded.
+        /// </summary>
+        static object Settings(object create)
+        {
+            Do(create, "PanelAdvanceSettingsCommand");
+            var settings = On("PanelSettings");
+            Assert.True(AndroidHost.RunUntil(() => Get<object>(settings, "GeneralOptionSettings") != null && !Get<bool>(settings, "IsBusy"), TestPhone.Timeout));
+            return settings;
+        }
+
+        /// <summary>
+        /// A new timer made on the settings page: its times, repeat mode and custom days.
+        /// </summary>
+        static void NewTimer(object settings, string repeat, int start, int stop, params string[] days)
+        {
+            Do(settings, "NewTimerPageCommand");
+            var timer = On("NewTimerPage");
+            Set(timer, "SelectedStartTime", TimeSpan.FromHours(start));
+            Set(timer, "SelectedStopTime", TimeSpan.FromHours(stop));
+            Do(timer, repeat);
+            foreach (var day in days)
+                Do(timer, "CheckboxButtonTapCommand", Get<ObservableCollection<ListOfDays>>(timer, "ListOfCustomDays").Single(d => d.DayLabel.ToString() == day));
+            if (days.Length > 0)
+                Do(timer, "OkDayCommand");
+            Do(timer, "SaveDeviceCommand");
+            On("PanelSettings");
+        }
 
         /// <summary>
         /// Opens a panel's "..." menu on the home and taps one of its entries.
@@ -264,28 +294,11 @@ namespace Hydra.Tests
             On("HomeProjectPanel");
             Menu(home, "Panel A", "Edit Panel");
             var edit = On("CreateNewPanelPage");
-            Do(edit, "PanelAdvanceSettingsCommand");
-            var settings = On("PanelSettings");
-            Assert.True(AndroidHost.RunUntil(() => Get<object>(settings, "GeneralOptionSettings") != null && !Get<bool>(settings, "IsBusy"), TestPhone.Timeout));
+            var settings = Settings(edit);
             Set(settings, "AccessTimeout", 15);
-
-            void NewTimer(string repeat, int start, int stop, params string[] days)
-            {
-                Do(settings, "NewTimerPageCommand");
-                var timer = On("NewTimerPage");
-                Set(timer, "SelectedStartTime", TimeSpan.FromHours(start));
-                Set(timer, "SelectedStopTime", TimeSpan.FromHours(stop));
-                Do(timer, repeat);
-                foreach (var day in days)
-                    Do(timer, "CheckboxButtonTapCommand", Get<ObservableCollection<ListOfDays>>(timer, "ListOfCustomDays").Single(d => d.DayLabel.ToString() == day));
-                if (days.Length > 0)
-                    Do(timer, "OkDayCommand");
-                Do(timer, "SaveDeviceCommand");
-                On("PanelSettings");
-            }
-            NewTimer("DailyCommand", 8, 18);
-            NewTimer("MonToFriCommand", 9, 17);
-            NewTimer("CustomRepeatCommand", 10, 14, "Saturday", "Sunday");
+            NewTimer(settings, "DailyCommand", 8, 18);
+            NewTimer(settings, "MonToFriCommand", 9, 17);
+            NewTimer(settings, "CustomRepeatCommand", 10, 14, "Saturday", "Sunday");
             var timers = Get<ObservableCollection<DetectionTimerDetailsViewModel>>(settings, "ListOfTimers");
             Assert.Equal(3, timers.Count);
 
@@ -312,6 +325,35 @@ namespace Hydra.Tests
             Assert.Equal(new[] { (RepeatMode.Daily, TimeSpan.FromHours(8), TimeSpan.FromHours(20)), (RepeatMode.Custom, TimeSpan.FromHours(10), TimeSpan.FromHours(14)) },
                 stored.Select(t => (t.Repeatmode, t.StartTime, t.EndTime)));
             Assert.Equal("Saturday, Sunday", stored[1].RepeatDays);
+        }
+
+        /// <summary>
+        /// Timers made on the wizard's own advance settings page are saved with the new panel and
+        /// listed when its settings are opened again from Edit Panel.
+        /// </summary>
+        [Fact]
+        public void DetectionTimersSetInTheWizardAreSavedWithThePanel()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            Wizard(home, "Office Tower", "Panel A", advance: create =>
+            {
+                var settings = Settings(create);
+                NewTimer(settings, "DailyCommand", 8, 18);
+                NewTimer(settings, "CustomRepeatCommand", 10, 14, "Saturday", "Sunday");
+                Do(settings, "BackCommand");
+                On("CreateNewPanelPage");
+            });
+            var panel = StoredPanel("Panel A");
+            var stored = Rows<DetectionTimerDetailsModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", panel.GeneralOptionsID).OrderBy(t => t.StartTime).ToList();
+            Assert.Equal(new[] { (RepeatMode.Daily, TimeSpan.FromHours(8), TimeSpan.FromHours(18), ""), (RepeatMode.Custom, TimeSpan.FromHours(10), TimeSpan.FromHours(14), "Saturday, Sunday") },
+                stored.Select(t => (t.Repeatmode, t.StartTime, t.EndTime, t.RepeatDays)));
+
+            OnMain(() => AndroidHost.PressBack());
+            On("HomeProjectPanel");
+            Menu(home, "Panel A", "Edit Panel");
+            var reopened = Settings(On("CreateNewPanelPage"));
+            Assert.Equal(2, Get<ObservableCollection<DetectionTimerDetailsViewModel>>(reopened, "ListOfTimers").Count);
         }
 
         /// <summary>

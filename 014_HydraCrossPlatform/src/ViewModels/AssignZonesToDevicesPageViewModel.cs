@@ -769,6 +769,12 @@ namespace HydraCrossPlatform.ViewModels
                     }
 
                     var panelGenearlSettingID = DatabaseUtility.PerformPanelGeneralSettingOperation(PanelDetails.PanelGeneralSettings, DatabaseUtility.DatabaseOperation.Save);
+                    // The timers set on the wizard's settings page go with the settings, as Edit
+                    // Panel stores them.
+                    if (PanelDetails.PanelGeneralSettings.ListofTimers != null && PanelDetails.PanelGeneralSettings.ListofTimers.Count > 0)
+                    {
+                        CreateNewPanelPageViewModel.SaveDetectionTimers(PanelDetails.PanelGeneralSettings, panelGenearlSettingID);
+                    }
                     panelDetailsModel.GeneralOptionsID = panelGenearlSettingID;
                     panelDetailsModel.NextServiceDate = PanelDetails.PanelGeneralSettings.NextServiceDate;
 

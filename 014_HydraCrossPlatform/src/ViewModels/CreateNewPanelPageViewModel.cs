@@ -1136,38 +1136,7 @@ namespace HydraCrossPlatform.ViewModels
                 // The timers it writes are taken from PanelGeneralSettings.
                 if (saveDataOnValid && EditedPanel.PanelGeneralSettings.ListofTimers != null && EditedPanel.PanelGeneralSettings.ListofTimers.Count > 0)
                 {
-                    List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
-
-                    foreach (DetectionTimerDetailsModel detectionTimerobj in tempMultipledetectionTimers)
-                    {
-                        if (PanelGeneralSettings.ListofTimers.Contains(detectionTimerobj) == false)
-                        {
-                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
-                        }
-                    }
-
-                    foreach (DetectionTimerDetailsModel detectionTimerObj in PanelGeneralSettings.ListofTimers)
-                    {
-                        detectionTimerObj.GeneralOptionsID = generalSettingsId;
-                        DetectionTimerDetailsModel detectiontimer = new DetectionTimerDetailsModel();
-                        detectiontimer.Id = detectionTimerObj.Id;
-                        detectiontimer.StartTime = detectionTimerObj.StartTime;
-                        detectiontimer.EndTime = detectionTimerObj.EndTime;
-                        detectiontimer.Repeatmode = detectionTimerObj.Repeatmode;
-                        detectiontimer.RepeatDays = detectionTimerObj.RepeatDays;
-                        detectiontimer.ISDeleted = detectionTimerObj.ISDeleted;
-                        detectiontimer.GeneralOptionsID = detectionTimerObj.GeneralOptionsID;
-                        // An Id of 0 marks a timer that has not yet been stored, so it is saved
-                        // instead of updated.
-                        if (detectionTimerObj.Id != 0)
-                        {
-                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.UPDATE, detectiontimer);
-                        }
-                        else
-                        {
-                            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, detectiontimer);
-                        }
-                    }
+                    SaveDetectionTimers(PanelGeneralSettings, generalSettingsId);
                 }
 
                 this.panel.Id = this.EditedPanel.Id;
@@ -1257,6 +1226,46 @@ namespace HydraCrossPlatform.ViewModels
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// Stores the settings' timers under the settings id: timers stored there that are no
+        /// longer listed are deleted, listed ones are updated, and new ones (Id 0) are saved.
+        /// </summary>
+        internal static void SaveDetectionTimers(GeneralOptionsDataModel PanelGeneralSettings, int generalSettingsId)
+        {
+            List<BaseDataModel> tempMultipledetectionTimers = (List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", new Object[] { generalSettingsId });
+
+            foreach (DetectionTimerDetailsModel detectionTimerobj in tempMultipledetectionTimers)
+            {
+                if (PanelGeneralSettings.ListofTimers.Contains(detectionTimerobj) == false)
+                {
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.DELETE, detectionTimerobj.Id);
+                }
+            }
+
+            foreach (DetectionTimerDetailsModel detectionTimerObj in PanelGeneralSettings.ListofTimers)
+            {
+                detectionTimerObj.GeneralOptionsID = generalSettingsId;
+                DetectionTimerDetailsModel detectiontimer = new DetectionTimerDetailsModel();
+                detectiontimer.Id = detectionTimerObj.Id;
+                detectiontimer.StartTime = detectionTimerObj.StartTime;
+                detectiontimer.EndTime = detectionTimerObj.EndTime;
+                detectiontimer.Repeatmode = detectionTimerObj.Repeatmode;
+                detectiontimer.RepeatDays = detectionTimerObj.RepeatDays;
+                detectiontimer.ISDeleted = detectionTimerObj.ISDeleted;
+                detectiontimer.GeneralOptionsID = detectionTimerObj.GeneralOptionsID;
+                // An Id of 0 marks a timer that has not yet been stored, so it is saved
+                // instead of updated.
+                if (detectionTimerObj.Id != 0)
+                {
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.UPDATE, detectiontimer);
+                }
+                else
+                {
+                    DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), Honeywell.EVVOTRO.Tools.DataAccess.BaseDataAccess.SAVE, detectiontimer);
+                }
+            }
         }
        
 
