@@ -15,6 +15,17 @@ namespace HydraCrossPlatform.Views
             InitializeComponent();
         }
 
+        /// <summary>
+        /// A panel row's menu opens at its "..." button: the panel is given the button it shows in.
+        /// </summary>
+        void MoreButtonBindingContextChanged(object sender, System.EventArgs e)
+        {
+            if (sender is Button button && button.BindingContext is ViewModels.UIModels.PanelSiteViewModel panel)
+            {
+                panel.SelectedControl = button;
+            }
+        }
+
         // Builds one card of the panel list.
         private object LoadDataTemplate()
         {
