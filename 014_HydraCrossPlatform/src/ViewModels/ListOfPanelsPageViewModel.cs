@@ -515,8 +515,9 @@ namespace HydraCrossPlatform.ViewModels
                 SelectedPanelFromSendReceive.LastConnected = DateTime.Now;
                 SelectedPanelFromSendReceive.LastConnectedString = SelectedPanelFromSendReceive.LastConnected.ToString("MM/dd/yyyy");
                 // Properties is cleared before adding, so only one panel is ever recorded as
-                // connected.
+                // connected; the variant goes first, as the home reads it back.
                 Application.Current.Properties.Clear();
+                Application.Current.Properties.Add("PanelVariant", SelectedPanelFromSendReceive.PanelTypeVariant);
                 Application.Current.Properties.Add(Convert.ToString(SelectedPanelFromSendReceive.Id), SelectedPanelFromSendReceive.IsPanelConnected);
                 ReceiveConfig(SelectedPanelFromSendReceive);
             }

@@ -39,6 +39,11 @@ namespace HydraCrossPlatform.ViewModels
 
         public JobSiteViewModel SelectedJobSite { get; set; }
 
+        /// <summary>
+        /// The projects the new home hands over; a new panel is made in one of them or in a new one
+        /// </summary>
+        public ObservableCollection<JobSiteViewModel> ListofProjects { get; set; }
+
         string panelName = string.Empty;
 
         string serialNumber = string.Empty;
@@ -476,12 +481,13 @@ namespace HydraCrossPlatform.ViewModels
 
 
 
-                // The two back-stack removals run after the new page is shown, taking this page
-                // and the one before it off the stack, so Back from the panel list skips the
-                // connection screens.
+                // The back-stack removals run after the new page is shown, taking this page (and,
+                // from the older connect flow, the one before it) off the stack, so Back from the
+                // panel list skips the connection screens and returns to the home.
                 await NavigationService.NavigateToAsync(typeof(ListOfPanelsPageViewModel), SelectedJobSite, SelectedPanel, SendReceiveObj);
                 await NavigationService.RemoveLastFromBackStackAsync();
-                await NavigationService.RemoveLastFromBackStackAsync();
+                if (ListofProjects == null)
+                    await NavigationService.RemoveLastFromBackStackAsync();
 
                 ActivityLabelVisible = false;
             });
@@ -523,6 +529,8 @@ namespace HydraCrossPlatform.ViewModels
                         Application.Current.Properties.Clear();
                     }
 
+                    // The variant goes first, as the home reads it back.
+                    Application.Current.Properties.Add("PanelVariant", SelectedPanel.PanelTypeVariant);
                     Application.Current.Properties.Add(SelectedPanel.Id.ToString(), SelectedPanel.IsPanelConnected);
 
                     // Unlike the read path, the connected device itself is passed as the third
@@ -530,7 +538,8 @@ namespace HydraCrossPlatform.ViewModels
                     // read from an immediate one by the argument's type.
                     await NavigationService.NavigateToAsync(typeof(ListOfPanelsPageViewModel), SelectedJobSite, SelectedPanel, ConnectedPanel);
                     await NavigationService.RemoveLastFromBackStackAsync();
-                    await NavigationService.RemoveLastFromBackStackAsync();
+                    if (ListofProjects == null)
+                        await NavigationService.RemoveLastFromBackStackAsync();
                     ActivityLabelVisible = false;
                     PanelConnectedVisible = false;
                 });
@@ -568,7 +577,7 @@ namespace HydraCrossPlatform.ViewModels
                 // the warning is shown.
                 if (MAXPANELCREATED < MAXPANEL)
                 {
-                    await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), SerialNumber, SelectedJobSite, ListOfPanels);
+                    await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), SerialNumber, (object)ListofProjects ?? SelectedJobSite, ListOfPanels);
                 }
                 else
                 {
@@ -664,6 +673,8 @@ namespace HydraCrossPlatform.ViewModels
             // earlier attempt is not sent again.
             PassCodeChar = string.Empty;
             Level3AccessVisible = true;
+            // The panel list page that follows shows the chosen panel's project.
+            SelectedJobSite = SelectedPanel.jobSiteModel as JobSiteViewModel ?? new JobSiteViewModel(SelectedPanel.jobSiteModel as Honeywell.EVVOTRO.Tools.PlutoModels.Model.SiteModel);
         }
 
         public ICommand CloseCommand
@@ -687,7 +698,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             try
             {
-                await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), false, SelectedJobSite, null);
+                await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), false, (object)ListofProjects ?? SelectedJobSite, ListOfPanels);
             }
             catch (Exception ex)
             {
@@ -755,8 +766,7 @@ namespace HydraCrossPlatform.ViewModels
                 ConnectedPanel = values[0] as IConnectedDevice;
                 PanelName = ConnectedPanel.Name;
                 SerialNumber = Convert.ToString(values[1]);
-                SelectedJobSite = (navigationData as ObservableCollection<JobSiteViewModel>)?.FirstOrDefault();
-                SelectedJobSitename = SelectedJobSite?.SiteName;
+                ListofProjects = navigationData as ObservableCollection<JobSiteViewModel>;
                 foreach (PanelSiteViewModel panel in (navigationData2 as IEnumerable<PanelSiteViewModel>) ?? new PanelSiteViewModel[0])
                 {
                     ListOfPanels.Add(panel);
