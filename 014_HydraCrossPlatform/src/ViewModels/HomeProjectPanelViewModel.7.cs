@@ -34,7 +34,7 @@ namespace HydraCrossPlatform.ViewModels
         /// the newer one. Any other object type leaves both locals null and the method does
         /// nothing.
         /// </summary>
-        private void ConnectedDevice(object obj)
+        internal void ConnectedDevice(object obj)
         {
             LicenseSetting response = null;
             PlutoLicenseSetting plutoresponse = null;
@@ -231,8 +231,9 @@ namespace HydraCrossPlatform.ViewModels
                         {
                             // The parked connection and the panel readings are handed to the
                             // add-panel screen as a positional list. The order is device, serial
-                            // number, loops fitted, variant, log entry size, log position, and the
-                            // receiving view model depends on that order.
+                            // number, loops fitted, variant, log entry size, log position, then
+                            // this home, which stores or connects the panel; the receiving view
+                            // model depends on that order.
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 deviceForCommunication = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator.DeviceParking.DeviceParkingInstance.getParkedDevice("ConnectedPanel");
@@ -244,6 +245,7 @@ namespace HydraCrossPlatform.ViewModels
                                 values.Add(plutoresponse.PanelTypeVariant);
                                 values.Add(plutoresponse.LogEntrySize);
                                 values.Add(plutoresponse.LogPosition);
+                                values.Add(this);
                                 await this.NavigationService.NavigateToAsync(typeof(NewConnectionPanelFound2ViewModel), Listofprojectnames, ListofPanelsForSelectedJobsite, values);
                                 ShowPairedDevicesList = false;
                                 IsBusy = false;

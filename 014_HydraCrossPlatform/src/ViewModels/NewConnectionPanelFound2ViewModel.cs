@@ -14,6 +14,9 @@ using BraneRen.Communicator;
 using BraneRen.Communicator.CommandImplementors;
 using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
+using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
+using PanelModel = Honeywell.EVVOTRO.Tools.PlutoModels.Model.PanelModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -43,6 +46,17 @@ namespace HydraCrossPlatform.ViewModels
         /// The projects the new home hands over; a new panel is made in one of them or in a new one
         /// </summary>
         public ObservableCollection<JobSiteViewModel> ListofProjects { get; set; }
+
+        /// <summary>
+        /// A Pluto panel found from the new home: its serial number, loops fitted, variant and
+        /// event log size and position; null for a Hydra panel
+        /// </summary>
+        public PanelModel PlutoPanelFound { get; set; }
+
+        /// <summary>
+        /// The home that found the Pluto panel, whose code stores and connects it
+        /// </summary>
+        public HomeProjectPanelViewModel Home { get; set; }
 
         string panelName = string.Empty;
 
@@ -412,6 +426,73 @@ namespace HydraCrossPlatform.ViewModels
 
             }
         }
+        /// <summary>
+        /// Takes the configuration read from a Pluto panel found into the store.
+        /// </summary>
+        internal class PlutoReceiveConfigRequestor : IRequestor<PanelModel>, IProgress<System.Object>
+        {
+            NewConnectionPanelFound2ViewModel connectionViewModel;
+            public PlutoReceiveConfigRequestor(NewConnectionPanelFound2ViewModel connectionViewModel)
+            {
+                this.connectionViewModel = connectionViewModel;
+            }
+
+            public void onFailure(int requestId, Error error)
+            {
+                connectionViewModel.PopulateToastMessageToUI("Not able to Receive profile");
+            }
+
+            public void onSuccess(int requestId, PanelModel response)
+            {
+                if (requestId == connectionViewModel.mReceiveCommissionRequest)
+                {
+                    connectionViewModel.SavePlutoPanelFound(response);
+                }
+            }
+
+            public void Report(System.Object value) { }
+        }
+
+        /// <summary>
+        /// Reads the configuration of the Pluto panel found through its open session.
+        /// </summary>
+        private void ReadPlutoPanelFound()
+        {
+            ActivityLabelVisible = true;
+            ActivityLabel = "Receiving Commissioning Profile...";
+            IPayloadBuilder payloadBuilder = new GenericPayloadBuilder(new Dictionary<string, object>
+            {
+                { PayloadBuilder.DEVICE, ConnectedPanel },
+                { PayloadBuilder.REQUEST_DATA, DateTime.Now },
+                { PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.RECEIVE_CONFIG }
+            });
+            CommunicationCommand<PanelModel> command = new CommunicationCommand<PanelModel>(PlutoCommissioningProfile.SEND_GET_COMMISSIONING_PROFILE, payloadBuilder, new GetReceiveConfigParser(), new PlutoReceiveConfigRequestor(this));
+            mReceiveCommissionRequest = Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(command);
+        }
+
+        /// <summary>
+        /// The panel read is stored as a panel not in the store yet (the home's LoadPanelDatafromConfigfile:
+        /// the site of its name or a new one, its label, loops and devices), with the serial
+        /// number, variant and event log the panel gave; the home then shows it connected.
+        /// </summary>
+        public void SavePlutoPanelFound(PanelModel panel)
+        {
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                panel.SerialNumber = PlutoPanelFound.SerialNumber;
+                panel.Variant = PlutoPanelFound.Variant;
+                panel.EventLogSize = PlutoPanelFound.EventLogSize;
+                panel.EventLogPosition = PlutoPanelFound.EventLogPosition;
+                panel.LastConnected = DateTime.Now;
+                await Home.LoadPanelDatafromConfigfile(panel, false);
+                Application.Current.Properties.Clear();
+                Application.Current.Properties.Add("PanelVariant", panel.Variant);
+                Application.Current.Properties.Add(panel.Id.ToString(), true);
+                ActivityLabelVisible = false;
+                await NavigationService.NavigateBackAsync();
+            });
+        }
+
         public ICommand ReadConfigCommand
         {
             get
@@ -667,8 +748,17 @@ namespace HydraCrossPlatform.ViewModels
             }
         }
 
-        private void ConnectCommandAsync()
+        private async void ConnectCommandAsync()
         {
+            // A Pluto panel found needs no level-3 code: the chosen panel takes it as a panel of
+            // the store connects from the home, which then shows it.
+            if (PlutoPanelFound != null)
+            {
+                Home.MoreInfoPanel = SelectedPanel;
+                Home.ConnectedDevice(Home.plutolicensesettings);
+                await NavigationService.NavigateBackAsync();
+                return;
+            }
             // The code field is cleared each time the access popup opens, so a code from an
             // earlier attempt is not sent again.
             PassCodeChar = string.Empty;
@@ -698,6 +788,12 @@ namespace HydraCrossPlatform.ViewModels
         {
             try
             {
+                // A Pluto panel found is read into a new panel of the Pluto store.
+                if (PlutoPanelFound != null)
+                {
+                    ReadPlutoPanelFound();
+                    return;
+                }
                 await NavigationService.NavigateToAsync(typeof(CreateNewPanelPageViewModel), false, (object)ListofProjects ?? SelectedJobSite, ListOfPanels);
             }
             catch (Exception ex)
@@ -760,12 +856,18 @@ namespace HydraCrossPlatform.ViewModels
         public override async Task InitializeAsync(object navigationData, object navigationData2 = null,object navigationData3=null)
         {
             // The home opens this page with its projects, their panels and the found panel's
-            // device and serial number first in a list.
+            // device and serial number first in a list; a Pluto panel's loops fitted, variant,
+            // event log size and position and the home follow.
             if (navigationData3 is List<object> values)
             {
                 ConnectedPanel = values[0] as IConnectedDevice;
                 PanelName = ConnectedPanel.Name;
                 SerialNumber = Convert.ToString(values[1]);
+                if (values.Count > 2)
+                {
+                    PlutoPanelFound = new PanelModel { SerialNumber = SerialNumber, NoOfLoops = Convert.ToInt32(values[2]), Variant = (PanelVariant)values[3], EventLogSize = Convert.ToInt32(values[4]), EventLogPosition = Convert.ToInt32(values[5]) };
+                    Home = values[6] as HomeProjectPanelViewModel;
+                }
                 ListofProjects = navigationData as ObservableCollection<JobSiteViewModel>;
                 foreach (PanelSiteViewModel panel in (navigationData2 as IEnumerable<PanelSiteViewModel>) ?? new PanelSiteViewModel[0])
                 {
