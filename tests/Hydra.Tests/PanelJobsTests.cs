@@ -7,6 +7,7 @@ using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess;
+using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.ViewModels.UIModels;
 using HydraCrossPlatform.Views;
@@ -157,6 +158,33 @@ namespace Hydra.Tests
             Assert.Equal("100200300", ((NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext).SerialNumber);
         }
 
+        /// <summary>
+        /// A new user adds the Pluto panel the home finds: "Create new panel" on the page for a
+        /// panel found reads the panel's own configuration into a new panel of PlutoDB, with its
+        /// site and the serial number and event log its connection gave; the home shows it
+        /// connected and no Hydra login (50) went to the panel.
+        /// </summary>
+        [Fact]
+        public void PlutoPanelFoundFromTheHomeIsAdded()
+        {
+            using var phone = new TestPhone();
+            var home = phone.StartAtHome();
+            home.ConnectPanelCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => home.Devices.Count == 2, TestPhone.Timeout));
+            home.DeviceItemSelectedCommand.Execute(home.Devices.Single(d => d.Address == phone.Pluto.Address));
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is NewConnectionPanelFound2, TestPhone.Timeout));
+            ((NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext).CreatePanelCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is HomeProjectPanel && home.ListofPanelsGroupedJobsite.Count == 1 && home.ListofPanelsGroupedJobsite[0][0].IsPanelConnected, TestPhone.Timeout));
+            Assert.Single(TestPhone.Current.Navigation.NavigationStack);
+            var stored = StoredPluto(home.ListofPanelsGroupedJobsite[0][0]);
+            Assert.Equal(("Reception panel", "Harbour House", "100200300", PanelVariant.SmartXEN, 2), (stored.Label, DatabaseUtility.GetAllSites().Cast<SiteModel>().Single(s => s.Id == stored.SiteId).Label, stored.SerialNumber, stored.Variant, stored.NoOfLoops));
+            Assert.Equal((3, 3), (stored.EventLogSize, stored.EventLogPosition));
+            var loop = ((List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<LoopDataAccess>(typeof(LoopDataAccess), "GetLoopsByPanelId", stored.Id)).Cast<LoopModel>().Single(l => l.LoopNumber == 1);
+            var detectors = (List<DetectorsModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectorsDataAccess>(typeof(DetectorsDataAccess), "GetDetectorsByLoopId", loop.Id);
+            Assert.Equal(new[] { "Entrance smoke", "Kitchen heat", "Stairwell smoke" }, detectors.Select(d => d.Description.TrimEnd('\0')).OrderBy(d => d));
+            Assert.DoesNotContain(phone.Pluto.Requests, r => r[0] == 0x50);
+        }
+
         [Fact]
         public void PlutoConnectsThroughItsSession()
         {
@@ -257,6 +285,50 @@ namespace Hydra.Tests
             Answer("Language Mismatch", "CONTINUE");
             Answer("Loops Mismatch", "CONTINUE");
             Answer("Success", "OK");
+        }
+
+        /// <summary>
+        /// A new user adds the Hydra panel the home finds: the page's "Create new panel" names a
+        /// new project, the panel made is chosen and connected with the level-3 code, and "Do it
+        /// later" opens the project's panel list over the home, where the panel's menu opens; Back
+        /// returns to the home, which shows the panel connected.
+        /// </summary>
+        [Fact]
+        public void HydraPanelFoundFromTheHomeIsAdded()
+        {
+            using var phone = new TestPhone();
+            var home = phone.StartAtHome();
+            home.ConnectPanelCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => home.Devices.Count == 2, TestPhone.Timeout));
+            home.DeviceItemSelectedCommand.Execute(home.Devices.Single(d => d.Address == phone.Hydra.Address));
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is NewConnectionPanelFound2, TestPhone.Timeout));
+            var found = (NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext;
+            found.CreatePanelCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is CreateNewPanelPage, TestPhone.Timeout));
+            var create = TestPhone.Current.BindingContext;
+            foreach (var (name, value) in new[] { ("SiteName", "Depot"), ("PanelName", "Hall panel"), ("PanelLocation", "Ground floor") })
+                create.GetType().GetProperty(name).SetValue(create, value);
+            Command(create, "SelectLoopCommand").Execute("02");
+            Command(create, "CreatePanelCommand").Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is NewConnectionPanelFound2 && found.IsConnectEnabled, TestPhone.Timeout));
+            found.ConnectCommand.Execute(null);
+            found.PassCodeChar = "9898";
+            found.ConnectToPanelCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => found.PanelConnectedVisible, TestPhone.Timeout));
+            found.DoitLaterCommand.Execute(null);
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is ListOfPanelsPage && TestPhone.Current.Navigation.NavigationStack.Count == 2, TestPhone.Timeout));
+            Assert.IsType<HomeProjectPanel>(TestPhone.Current.Navigation.NavigationStack[0]);
+            var list = TestPhone.Current.BindingContext;
+            System.Collections.Generic.IList<PanelSiteViewModel> panels() => (System.Collections.Generic.IList<PanelSiteViewModel>)list.GetType().GetProperty("ListofPanelsForSelectedJobsite").GetValue(list);
+            Assert.True(AndroidHost.RunUntil(() => panels()?.Count == 1, TestPhone.Timeout));
+            Elements(TestPhone.Current).OfType<Xamarin.Forms.ListView>().First(l => l.ItemsSource == panels()).TemplatedItems.ToList();
+            int menus = AndroidHost.PopupMenus.Count;
+            Command(list, "MoreInfoPanelCommand").Execute(panels()[0]);
+            Assert.True(AndroidHost.RunUntil(() => AndroidHost.PopupMenus.Count > menus, TestPhone.Timeout));
+            AndroidHost.PopupMenus.Last().Dismiss();
+            AndroidHost.PressBack();
+            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is HomeProjectPanel && home.ListofPanelsGroupedJobsite.Count == 1 && home.ListofPanelsGroupedJobsite[0][0].IsPanelConnected, TestPhone.Timeout));
+            Assert.Equal(("Depot", "123456"), (home.ListofPanelsGroupedJobsite[0][0].JobSiteName, StoredHydra(home.ListofPanelsGroupedJobsite[0][0]).SerialNumber));
         }
 
         [Fact]
