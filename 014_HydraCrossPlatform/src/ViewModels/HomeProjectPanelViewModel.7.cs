@@ -96,7 +96,7 @@ namespace HydraCrossPlatform.ViewModels
 
                             // Only the device and serial number are passed for the older panel
                             // type. The receiving screen therefore gets a two-item list here,
-                            // against six items in the Pluto branch.
+                            // against seven items in the Pluto branch.
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 // The connection is fetched from device parking under the
