@@ -19,7 +19,7 @@ namespace Android.OS
         internal static readonly Looper Main = new Looper();
         readonly object gate = new object();
         readonly SortedDictionary<(long due, long seq), Action> queue = new SortedDictionary<(long, long), Action>();
-        readonly SynchronizationContext context;
+        SynchronizationContext context;
         long seq;
         int threadId = -1;
 
@@ -46,10 +46,17 @@ namespace Android.OS
             }
         }
 
+        /// <summary>
+        /// The process ends: its pending work goes, and what its awaits still post back (from
+        /// threads that end with the process on a phone) is dropped.
+        /// </summary>
         internal void Clear()
         {
             lock (gate)
+            {
                 queue.Clear();
+                context = new LooperContext(this);
+            }
         }
 
         /// <summary>
@@ -137,11 +144,14 @@ namespace Android.OS
 
             public override void Post(SendOrPostCallback d, object state)
             {
-                looper.Post(() => d(state));
+                if (looper.context == this)
+                    looper.Post(() => d(state));
             }
 
             public override void Send(SendOrPostCallback d, object state)
             {
+                if (looper.context != this)
+                    return;
                 if (looper.IsCurrentThread)
                     d(state);
                 else
