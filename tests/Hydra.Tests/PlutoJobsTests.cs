@@ -190,15 +190,15 @@ namespace Hydra.Tests
             Assert.True(panel.IsRelayIOCardAvailable && panel.IsProgrammableGroupsAvailable && panel.IsLogicZonesAvailable);
 
             OnMain(() => panel.ZonesTabCommand.Execute(null));
-            Until(() => panel.ListOfZones.Count == 2);
+            Until(() => panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
             Assert.Equal(new[] { "8 Devices", "2 Devices" }, panel.ListOfZones.Select(z => z.DeviceCountText));
             OnMain(() => panel.ProgZoneTabCommand.Execute(null));
-            Until(() => panel.ListOfProgZonesDevices.Count == 4);
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && !panel.IsLoadingText);
             OnMain(() => panel.IOModulesExpandCollapseCommand.Execute(null));
             Assert.Equal(3, panel.ListOfOnBoardInputDevices.Count);
             Assert.Equal(3, panel.ListOfOnBoardOutputDevices.Count);
             OnMain(() => panel.LogZoneTabCommand.Execute(null));
-            Until(() => panel.IsLogZonePageVisible);
+            Until(() => panel.IsLogZonePageVisible && !panel.IsLoadingText);
             Assert.Empty(panel.LogicZonesList);
         }
 
@@ -418,7 +418,7 @@ namespace Hydra.Tests
             var panel = OpenPanel(phone);
             Loop1(panel);
             OnMain(() => panel.ZonesTabCommand.Execute(null));
-            Until(() => panel.ListOfZones.Count == 2);
+            Until(() => panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
             OnMain(() => panel.ZoneItemSelectedCommand.Execute(panel.ListOfZones[1]));
             var zone = Shown<AddZonePageViewModel>();
             OnMain(() => zone.AddMoreCommand.Execute(null));
@@ -448,7 +448,7 @@ namespace Hydra.Tests
             using var phone = new TestPhone();
             var panel = OpenPanel(phone);
             OnMain(() => panel.ZonesTabCommand.Execute(null));
-            Until(() => panel.ListOfZones.Count == 2);
+            Until(() => panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
             OnMain(() => panel.AddDevicesCommand.Execute(null));
             var add = Shown<AddZonePageViewModel>();
             Assert.Equal(3, add.ZoneNumber);
@@ -480,7 +480,7 @@ namespace Hydra.Tests
             using var phone = new TestPhone();
             var panel = OpenPanel(phone);
             OnMain(() => panel.ProgZoneTabCommand.Execute(null));
-            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2);
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
             var sounder = panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161");
             OnMain(() => panel.ProgZoneItemSelectedCommand.Execute(sounder));
             var assign = Shown<AssignProgZonesToModulesViewModel>();
@@ -513,7 +513,7 @@ namespace Hydra.Tests
             using var phone = new TestPhone();
             var panel = OpenPanel(phone);
             OnMain(() => panel.ProgZoneTabCommand.Execute(null));
-            Until(() => panel.ListOfProgZonesDevices.Count == 4);
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && !panel.IsLoadingText);
             OnMain(() => panel.FilterProZoneDeviceCommand.Execute(null));
             var filter = Shown<ProgZoneFilterViewModel>();
             OnMain(() => filter.ByOutputDeviceItemSelectedCommand.Execute(filter.ByOutputDeviceTypeFilterList.Single(f => f.FilterText == "Relay")));
@@ -539,7 +539,7 @@ namespace Hydra.Tests
             var panel = Shown<PlutoPanelDetailsPageViewModel>();
             Until(() => !panel.IsLoadingText && panel.ListOfViewDevices.Count == 2);
             OnMain(() => panel.ProgZoneTabCommand.Execute(null));
-            Until(() => panel.ListOfProgZonesDevices.Count == 4);
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && !panel.IsLoadingText);
             foreach (var (kind, address) in new[] { ("Delay ", "161"), ("Off ", "163") })
             {
                 OnMain(() => panel.FilterProZoneDeviceCommand.Execute(null));
@@ -674,6 +674,7 @@ namespace Hydra.Tests
             using var phone = new TestPhone();
             var panel = OpenPanel(phone);
             OnMain(() => panel.LogZoneTabCommand.Execute(null));
+            Until(() => !panel.IsLoadingText);
             OnMain(() => panel.CreateLogicZoneCommand.Execute(null));
             var details = Shown<LogicZoneDetailsPageViewModel>();
             details.LogicZone.Description = "Door release";
@@ -733,7 +734,7 @@ namespace Hydra.Tests
             using var phone = new TestPhone();
             var panel = OpenPanel(phone);
             OnMain(() => panel.LogZoneTabCommand.Execute(null));
-            Until(() => panel.IsLogZonePageVisible);
+            Until(() => panel.IsLogZonePageVisible && !panel.IsLoadingText);
             foreach (var (name, zone) in new[] { ("Door release", 0), ("Lift recall", 1) })
             {
                 var create = (XF.View)TestPhone.Current.FindByName("BtnCreate");
