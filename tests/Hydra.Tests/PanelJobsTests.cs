@@ -142,27 +142,12 @@ namespace Hydra.Tests
             (PanelModel)DataPersistence.PersistenceInstance.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), BaseDataAccess.GET, panel.PanelPlutoModel.Id);
 
         /// <summary>
-        /// The home's own "Connect to panel" lists both families' panels in range; the Pluto
-        /// panel chosen connects through its session and opens the page for a panel found.
-        /// </summary>
-        [Fact]
-        public void HomeConnectFindsBothPanels()
-        {
-            using var phone = new TestPhone();
-            var home = phone.StartAtHome();
-            home.ConnectPanelCommand.Execute(null);
-            Assert.True(AndroidHost.RunUntil(() => home.Devices.Count == 2, TestPhone.Timeout));
-            home.DeviceItemSelectedCommand.Execute(home.Devices.Single(d => d.Address == phone.Pluto.Address));
-            Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is NewConnectionPanelFound2, TestPhone.Timeout));
-            Assert.True(phone.Pluto.Authenticated);
-            Assert.Equal("100200300", ((NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext).SerialNumber);
-        }
-
-        /// <summary>
-        /// A new user adds the Pluto panel the home finds: "Create new panel" on the page for a
-        /// panel found reads the panel's own configuration into a new panel of PlutoDB, with its
-        /// site and the serial number and event log its connection gave; the home shows it
-        /// connected and no Hydra login (50) went to the panel.
+        /// A new user adds the Pluto panel the home finds: the home's own "Connect to panel" lists
+        /// both families' panels in range, the Pluto panel chosen connects through its session
+        /// and opens the page for a panel found, whose "Create new panel" reads the panel's own
+        /// configuration into a new panel of PlutoDB, with its site and the serial number and
+        /// event log its connection gave; the home shows it connected and no Hydra login (50)
+        /// went to the panel.
         /// </summary>
         [Fact]
         public void PlutoPanelFoundFromTheHomeIsAdded()
@@ -173,6 +158,8 @@ namespace Hydra.Tests
             Assert.True(AndroidHost.RunUntil(() => home.Devices.Count == 2, TestPhone.Timeout));
             home.DeviceItemSelectedCommand.Execute(home.Devices.Single(d => d.Address == phone.Pluto.Address));
             Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is NewConnectionPanelFound2, TestPhone.Timeout));
+            Assert.True(phone.Pluto.Authenticated);
+            Assert.Equal("100200300", ((NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext).SerialNumber);
             ((NewConnectionPanelFound2ViewModel)TestPhone.Current.BindingContext).CreatePanelCommand.Execute(null);
             Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is HomeProjectPanel && home.ListofPanelsGroupedJobsite.Count == 1 && home.ListofPanelsGroupedJobsite[0][0].IsPanelConnected, TestPhone.Timeout));
             Assert.Single(TestPhone.Current.Navigation.NavigationStack);
