@@ -155,12 +155,13 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Loop 1's group is opened from its header, as a tap on it does.
+        /// Loop 1's group is opened from its header, as a tap on it does, and has loaded (the
+        /// page counts selections again from none once its rows are in).
         /// </summary>
         static List<DeviceDetailsViewModel> Loop1(PlutoPanelDetailsPageViewModel panel)
         {
             OnMain(() => panel.ItemSelectedCommand.Execute(panel.ListOfViewDevices.First(g => g.Title == "Loop 1")));
-            Until(() => panel.ListOfViewDevices.First(g => g.Title == "Loop 1").Count == 9);
+            Until(() => panel.ListOfViewDevices.First(g => g.Title == "Loop 1").Count == 9 && !panel.IsLoadingText);
             return panel.ListOfViewDevices.First(g => g.Title == "Loop 1").ToList();
         }
 
@@ -296,6 +297,7 @@ namespace Hydra.Tests
             OnMain(() => panel.SelectZoneHeaderCommand.Execute("clear"));
             OnMain(() => panel.ItemSelectedCommand.Execute(detector));
             OnMain(() => panel.ItemSelectedCommand.Execute(module));
+            Assert.Equal(2, panel.SelectedDeviceCount);
             OnMain(() => panel.DeleteDevicesCommand.Execute(null));
             Answer("Do you want to delete the selected devices?", DialogButtonType.Positive);
 
