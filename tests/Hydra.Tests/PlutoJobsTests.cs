@@ -429,7 +429,7 @@ namespace Hydra.Tests
                 OnMain(() => add.ItemSelectedCommand.Execute(offered.Single(d => d.DeviceAddress == address && d.LoopNumber == 1)));
             OnMain(() => add.AddDevicesCommand.Execute(null));
             Shown<AddZonePageViewModel>();
-            Assert.Equal(2, zone.DeviceList.Count);
+            Assert.Equal(4, zone.DeviceList.Count);
             OnMain(() => zone.DoneCommand.Execute(null));
             Shown<PlutoPanelDetailsPageViewModel>();
 
@@ -468,6 +468,23 @@ namespace Hydra.Tests
 
             Assert.Equal(new[] { "Office", "Main stairs", "Plant room" }, Zones(PanelId(panel)).Select(z => Text(z.ZoneDescription)));
             Until(() => panel.ListOfZones.Any(z => z.ZoneFullName == "Zone 2 | Main stairs"));
+        }
+
+        /// <summary>
+        /// Job 21: an existing zone opens on AddZonePage listing its detector and module, each
+        /// with its loop's name, and counts them as the zone list does.
+        /// </summary>
+        [Fact]
+        public void AZonesPageListsItsDevicesWithTheirLoops()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.ZonesTabCommand.Execute(null));
+            Until(() => panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
+            OnMain(() => panel.ZoneItemSelectedCommand.Execute(panel.ListOfZones[1]));
+            var zone = Shown<AddZonePageViewModel>();
+            Assert.Equal(new[] { "2 Loop 1", "1 Loop 2" }, zone.DeviceList.Select(d => d.DeviceAddress + " " + d.FormattedZoneDescription));
+            Assert.Equal(panel.ListOfZones[1].DeviceCountText, zone.DeviceCount);
         }
 
         /// <summary>

@@ -87,6 +87,15 @@ namespace HydraCrossPlatform.ViewModels
                         devicedetails.FormattedZoneDescription = PanelDetails.ListofLoops.Where(l => l.Id == device.LoopID).ToList()[0].LoopName;
                         DeviceList.Add(devicedetails);
                     }
+                    // A Pluto zone's detectors and modules are listed as the Pluto page lists them,
+                    // each with the name of the panel's loop whose id it holds.
+                    var plutoDevices = (viewModel.ZoneDetailsPlutoModel?.Detectors?.Select(d => (Row: new DeviceDetailsViewModel(d) { PlutoModulesBaseType = d.DeviceTypeId }, d.LoopId)) ?? Enumerable.Empty<(DeviceDetailsViewModel Row, int LoopId)>())
+                        .Concat(viewModel.ZoneDetailsPlutoModel?.Modules?.Select(m => (Row: new DeviceDetailsViewModel(m) { PlutoModulesBaseType = m.DeviceTypeId }, m.LoopId)) ?? Enumerable.Empty<(DeviceDetailsViewModel Row, int LoopId)>());
+                    foreach (var plutoDevice in plutoDevices)
+                    {
+                        plutoDevice.Row.FormattedZoneDescription = PanelDetails.ListofLoops.First(l => l.LoopPlutoModel.Id == plutoDevice.LoopId).LoopName;
+                        DeviceList.Add(plutoDevice.Row);
+                    }
                 }
                 // The DeviceCount getter ignores this stored value and always rebuilds the text
                 // from DeviceList.Count, e.g. 3 devices gives "3 Devices" and 1 gives "1 Device".
@@ -467,11 +476,12 @@ namespace HydraCrossPlatform.ViewModels
             {
                 // A device is added only when its DeviceModel.Id (with a Pluto device's detector
                 // or module id) is not already in the list, so repeated returns from the
-                // add-devices page do not create duplicates.
+                // add-devices page do not create duplicates. It shows its loop's name (a Pluto
+                // device's from its detector's or module's loop).
                 if(!DeviceList.Any(d=>d.DeviceModel.Id == model.DeviceModel.Id && d.DetectorDeviceModel.Id == model.DetectorDeviceModel.Id && d.ModulesDeviceModel.Id == model.ModulesDeviceModel.Id))
                 {
                     DeviceList.Add(model);
-                    model.FormattedZoneDescription = model.DeviceModel?.LoopDetails?.LoopName;
+                    model.FormattedZoneDescription = model.DeviceModel?.LoopDetails?.LoopName ?? model.DetectorDeviceModel.LoopDetails?.LoopDescription ?? model.ModulesDeviceModel.LoopDetails?.LoopDescription;
                 }
             }
 
