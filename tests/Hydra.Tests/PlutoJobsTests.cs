@@ -226,6 +226,28 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 20, add: a relay made on CreateOrEditDevicePage from the devices tab (loop 1, a
+        /// free address, label, zone 2) is stored in PlutoDB as a module and listed under loop 1.
+        /// </summary>
+        [Fact]
+        public void ADeviceIsAddedToLoop1AndStoredInPlutoDB()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            Loop1(panel);
+            OnMain(() => panel.AddDevicesCommand.Execute(null));
+            var add = Shown<CreateOrEditDevicePageViewModel>();
+            Assert.Equal(("Loop 1", 4), (add.SelectedLoop, add.DeviceAddressList.First()));
+            OnMain(() => { add.SelectedType = "Relay"; add.SelectedDeviceAddress = 4; add.DeviceLabel = "Lift relay"; add.AssignedZone = add.DeviceZoneList.Single(z => z.StartsWith("Zone 2")); });
+            OnMain(() => add.SaveDeviceCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+
+            var stored = Modules(PanelId(panel)).Single(m => m.DeviceAddress == "4");
+            Assert.Equal((DeviceType.Relay, "Lift relay", Zones(PanelId(panel))[1].Id), (stored.DeviceTypeId, stored.Description, stored.ZoneId));
+            Until(() => panel.ListOfViewDevices[0].SubTitle == "Devices : 10" && panel.ListOfViewDevices[0].Any(d => d.DeviceDescription == "Lift relay"));
+        }
+
+        /// <summary>
         /// Job 20, change zone: two detectors are picked in the change-zone mode and given zone 2
         /// on SelectZonePage; PlutoDB holds their new zone.
         /// </summary>

@@ -1299,7 +1299,7 @@ namespace HydraCrossPlatform.Utils
 
         /// <summary>
         /// Peforms Database Operation on Device Collection in the store of the panel's family;
-        /// Pluto devices are updated or deleted as detectors and modules.
+        /// Pluto devices are saved, updated or deleted as detectors and modules.
         /// </summary>
         /// <param name="listOfDevices"></param>
         /// <param name="dbOperation"></param>
@@ -1313,7 +1313,7 @@ namespace HydraCrossPlatform.Utils
             }
             try
             {
-                // The access classes take typed lists: "UpdateList" and "Delete".
+                // The access classes take typed lists: "Save", "UpdateList" and "Delete".
                 string operation = dbOperation == DatabaseOperation.Update ? "UpdateList" : dbOperation.ToString();
                 List<DetectorsModel> detectors = listOfDevices.Where(device => !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress)).Select(device => device.DetectorDeviceModel).ToList();
                 List<ModulesModel> modules = listOfDevices.Where(device => !string.IsNullOrEmpty(device.ModulesDeviceModel.DeviceAddress)).Select(device => device.ModulesDeviceModel).ToList();

@@ -7,6 +7,7 @@ using HydraCrossPlatform.StringResources;
 using HydraCrossPlatform.Utils;
 using HydraCrossPlatform.ViewModels.UIModels;
 using Honeywell.EVVOTRO.Tools.Logger.DependencyServices;
+using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 using System.Collections.Generic;
@@ -453,6 +454,13 @@ namespace HydraCrossPlatform.ViewModels
             }
             set
             {
+                if (IsPlutoDevice)
+                {
+                    selectedType = value;
+                    RaisePropertyChanged(() => SelectedType);
+                    EnableOrDisableSave();
+                    return;
+                }
                 if (selectedType != value)
                 {
                     var notSameTypeAsPrevious = NotSameTypeAsPrevious(value, selectedType);
@@ -1311,6 +1319,16 @@ namespace HydraCrossPlatform.ViewModels
             }
             set
             {
+                if (IsPlutoDevice)
+                {
+                    if (selectedLoop != value)
+                    {
+                        selectedLoop = value;
+                        ShowFreePlutoAddresses();
+                        RaisePropertyChanged(() => SelectedLoop);
+                    }
+                    return;
+                }
                 if (selectedLoop != value && value != null && selectedLoop != null)
                 {
                     DeviceTypeList = new ObservableCollection<string>();
@@ -1933,47 +1951,105 @@ namespace HydraCrossPlatform.ViewModels
         #endregion
 
         /// <summary>
-        /// Whether the device is a stored detector or module of a Pluto panel.
+        /// The Pluto device types stored as detectors, as a read panel stores them; the others are
+        /// modules.
         /// </summary>
-        private bool IsPlutoDevice => !string.IsNullOrEmpty(SelectedDevice.DetectorDeviceModel.DeviceAddress) || !string.IsNullOrEmpty(SelectedDevice.ModulesDeviceModel.DeviceAddress);
+        private static readonly DeviceType[] PlutoDetectorTypes = { DeviceType.Optical_Smoke, DeviceType.Heat_Sensor, DeviceType.Multi_Sensor, DeviceType.ION_Smoke_Sensor, DeviceType.Beam_Sensor, DeviceType.Duct_Sensor };
 
         /// <summary>
-        /// Shows a device of a Pluto panel: its loop, type and address as they are, its label and
-        /// its zone out of the panel's zones in the Pluto store.
+        /// The Pluto device types a new device can be given, by the type text the panel shows.
+        /// </summary>
+        private readonly Dictionary<string, DeviceType> plutoDeviceTypes = new Dictionary<string, DeviceType>();
+
+        /// <summary>
+        /// Whether the device is one of a Pluto panel: a stored detector or module, or a new one
+        /// the Pluto panel's page hands over.
+        /// </summary>
+        private bool IsPlutoDevice => PanelDetails.PanelPlutoModel != null;
+
+        /// <summary>
+        /// Whether the Pluto device is a new one, not yet stored as a detector or module.
+        /// </summary>
+        private bool IsNewPlutoDevice => string.IsNullOrEmpty(SelectedDevice.DetectorDeviceModel.DeviceAddress) && string.IsNullOrEmpty(SelectedDevice.ModulesDeviceModel.DeviceAddress);
+
+        /// <summary>
+        /// Shows a device of a Pluto panel: a stored one with its loop, type and address as they
+        /// are, a new one with the panel's loops, the Pluto device types and the free addresses of
+        /// its loop; its label and its zone out of the panel's zones in the Pluto store.
         /// </summary>
         private void InitializePlutoDevice(DeviceDetailsViewModel device)
         {
             SelectedDevice = device;
-            HeaderText = "Edit Device";
-            CreateSaveButtonText = AppResources.save;
+            HeaderText = IsNewPlutoDevice ? "New Device" : "Edit Device";
+            CreateSaveButtonText = IsNewPlutoDevice ? AppResources.createproj : AppResources.save;
             bool isDetector = !string.IsNullOrEmpty(device.DetectorDeviceModel.DeviceAddress);
             IsActionVisible = IsLevelVisible = IsModeVisible = IsPatternNoVisible = false;
             IsLatchingVisible = IsSounderVisible = IsSilenceVisible = IsEvacuationVisible = IsPulseVisible = IsMonitorVisible = IsDetectionModeVisible = false;
-            var loop = isDetector ? device.DetectorDeviceModel.LoopDetails : device.ModulesDeviceModel.LoopDetails;
-            LoopList.Add(loop.LoopDescription);
-            selectedLoop = loop.LoopDescription;
-            RaisePropertyChanged(() => SelectedLoop);
-            DeviceTypeList.Add(device.MDeviceType);
-            selectedType = device.MDeviceType;
-            RaisePropertyChanged(() => SelectedType);
-            DeviceAddressList = new ObservableCollection<int> { int.Parse(device.DeviceAddress) };
-            SelectedDeviceAddress = int.Parse(device.DeviceAddress);
-            DeviceAddressEnabled = false;
+            if (IsNewPlutoDevice)
+            {
+                foreach (DeviceType type in Enum.GetValues(typeof(DeviceType)).Cast<DeviceType>().Where(t => t != DeviceType.UNASSIGNED))
+                {
+                    plutoDeviceTypes[new DeviceDetailsViewModel(new ModulesModel()) { PlutoModulesBaseType = type }.MDeviceType] = type;
+                }
+                DeviceTypeList = new ObservableCollection<string>(plutoDeviceTypes.Keys);
+                LoopList = new ObservableCollection<string>(PanelDetails.ListofLoops.Select(l => l.LoopName));
+                DeviceAddressEnabled = true;
+                SelectedLoop = device.DetectorDeviceModel.LoopDetails.LoopDescription;
+            }
+            else
+            {
+                var loop = isDetector ? device.DetectorDeviceModel.LoopDetails : device.ModulesDeviceModel.LoopDetails;
+                LoopList.Add(loop.LoopDescription);
+                selectedLoop = loop.LoopDescription;
+                RaisePropertyChanged(() => SelectedLoop);
+                DeviceTypeList.Add(device.MDeviceType);
+                selectedType = device.MDeviceType;
+                RaisePropertyChanged(() => SelectedType);
+                DeviceAddressList = new ObservableCollection<int> { int.Parse(device.DeviceAddress) };
+                SelectedDeviceAddress = int.Parse(device.DeviceAddress);
+                DeviceAddressEnabled = false;
+            }
             foreach (var zone in DatabaseUtility.GetAllZoneDetails(PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant))
             {
                 DeviceZoneList.Add(DatabaseUtility.FormatZoneDesciption((Honeywell.EVVOTRO.Tools.PlutoModels.Model.ZoneModel)zone, false));
             }
-            AssignedZone = device.FormattedZoneDescription;
+            AssignedZone = IsNewPlutoDevice ? DeviceZoneList.FirstOrDefault() : device.FormattedZoneDescription;
             var wasAnAutoGeneratedLabel = string.IsNullOrWhiteSpace(device.DeviceDescription) || device.DeviceDescription.ToLower().Contains("unassigned");
             DeviceLabel = wasAnAutoGeneratedLabel ? string.Empty : device.DeviceDescription;
         }
 
         /// <summary>
-        /// Saves the label and zone of a Pluto panel's device to the Pluto store.
+        /// Offers the addresses (1 to 199) that no detector or module of the selected loop holds
+        /// in the Pluto store.
+        /// </summary>
+        private void ShowFreePlutoAddresses()
+        {
+            var loop = PanelDetails.ListofLoops.First(l => l.LoopName == SelectedLoop).LoopPlutoModel;
+            var usedAddresses = DatabaseUtility.GetListOfDevices(loop).Select(d => int.Parse((d as DetectorsModel)?.DeviceAddress ?? ((ModulesModel)d).DeviceAddress));
+            DeviceAddressList = new ObservableCollection<int>(Enumerable.Range(1, 199).Except(usedAddresses));
+            selectedDeviceAddress = 0;
+            RaisePropertyChanged(() => SelectedDeviceAddress);
+            EnableOrDisableSave();
+        }
+
+        /// <summary>
+        /// Saves the label and zone of a Pluto panel's device to the Pluto store; a new device is
+        /// stored as a detector or module of the selected loop at the selected address.
         /// </summary>
         private async Task SavePlutoDeviceAsync()
         {
             IsBusy = true;
+            bool isNew = IsNewPlutoDevice;
+            if (isNew)
+            {
+                var loop = PanelDetails.ListofLoops.First(l => l.LoopName == SelectedLoop).LoopPlutoModel;
+                var type = plutoDeviceTypes[SelectedType];
+                if (PlutoDetectorTypes.Contains(type))
+                    SelectedDevice.DetectorDeviceModel = new DetectorsModel { LoopId = loop.Id, LoopDetails = loop, DeviceAddress = SetDeviceAddress(SelectedDeviceAddress) };
+                else
+                    SelectedDevice.ModulesDeviceModel = new ModulesModel { LoopId = loop.Id, LoopDetails = loop, DeviceAddress = SetDeviceAddress(SelectedDeviceAddress) };
+                SelectedDevice.PlutoModulesBaseType = type;
+            }
             var zone = DatabaseUtility.GetAllZoneDetails(PanelDetails.PanelPlutoModel.Id, PanelDetails.PanelTypeVariant).Cast<Honeywell.EVVOTRO.Tools.PlutoModels.Model.ZoneModel>()
                 .FirstOrDefault(z => DatabaseUtility.FormatZoneDesciption(z, false) == AssignedZone);
             SelectedDevice.DeviceDescription = string.IsNullOrWhiteSpace(DeviceLabel) ? "Unassigned Label" : DeviceLabel;
@@ -1988,11 +2064,11 @@ namespace HydraCrossPlatform.ViewModels
             List<DeviceDetailsViewModel> listOfDevices = new List<DeviceDetailsViewModel> { SelectedDevice };
             await Task.Run(() =>
             {
-                DatabaseUtility.PerformDeviceCUDOperation(ref listOfDevices, DatabaseUtility.DatabaseOperation.Update, PanelDetails.PanelTypeVariant);
+                DatabaseUtility.PerformDeviceCUDOperation(ref listOfDevices, isNew ? DatabaseUtility.DatabaseOperation.Save : DatabaseUtility.DatabaseOperation.Update, PanelDetails.PanelTypeVariant);
             });
             await NavigationService.NavigateBackAsync();
 
-            MessagingCenter.Send<List<DeviceDetailsViewModel>>(listOfDevices, "DeviceEdited");
+            MessagingCenter.Send<List<DeviceDetailsViewModel>>(listOfDevices, isNew ? "DeviceAdded" : "DeviceEdited");
             IsBusy = false;
         }
 
