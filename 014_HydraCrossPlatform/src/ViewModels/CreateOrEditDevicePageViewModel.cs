@@ -1965,7 +1965,7 @@ namespace HydraCrossPlatform.ViewModels
         /// Whether the device is one of a Pluto panel: a stored detector or module, or a new one
         /// the Pluto panel's page hands over.
         /// </summary>
-        private bool IsPlutoDevice => PanelDetails.PanelPlutoModel != null;
+        private bool IsPlutoDevice => PanelDetails?.PanelPlutoModel != null;
 
         /// <summary>
         /// Whether the Pluto device is a new one, not yet stored as a detector or module.
