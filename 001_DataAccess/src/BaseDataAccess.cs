@@ -112,10 +112,6 @@ namespace DataAccess
             // A modelId with no matching row deletes nothing and returns 0.
             int i = dbConnection.Delete<T>(modelId);
 
-            // Commit is called even when no transaction was begun by the caller, and any open
-            // transaction on this shared connection is committed along with the delete.
-            dbConnection.Commit(); 
-
             return i;
         }
     }
