@@ -222,8 +222,8 @@ namespace DataAccess
 
                         if (!String.IsNullOrEmpty(query))
                         {
-                            // if it contains END, then it is not a single query, a trigger or function maybe, so add the part with the previous query else add as another query
-                            if (query.ToUpper().Contains("END"))
+                            // if it is the keyword END alone, then it is not a single query, a trigger or function maybe, so add the part with the previous query else add as another query
+                            if (queries.Count > 0 && System.Text.RegularExpressions.Regex.IsMatch(query, @"^END\s*;$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                             {
                                 string lastquery = queries.Last();
                                 queries.RemoveAt(queries.Count() - 1);
@@ -239,12 +239,12 @@ namespace DataAccess
                     }
                 }
 
-                if (code[ind] == '"')
+                if (code[ind] == '"' && !is_string)
                 {
                     is_char = !is_char;
                 }
 
-                if (code[ind] == '\'')
+                if (code[ind] == '\'' && !is_char)
                 {
                     is_string = !is_string;
                 }
