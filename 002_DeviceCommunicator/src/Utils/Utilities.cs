@@ -24,11 +24,11 @@ namespace DeviceCommunicator.Utils
             if (strValue == null)
                 strValue = String.Empty;
 
-            // Writes a length prefix of one byte, then the UTF-8 bytes; the prefix counts chars,
-            // not bytes, and Convert.ToByte throws beyond 255. The caller must size the buffer; i
+            // Writes a length prefix of one byte, then the UTF-8 bytes; the prefix counts UTF-8
+            // bytes, and Convert.ToByte throws beyond 255. The caller must size the buffer; i
             // is left just past the last byte.
-            Req1[i++] = Convert.ToByte(strValue.Length);
             byte[] byteValue = Encoding.UTF8.GetBytes(strValue);
+            Req1[i++] = Convert.ToByte(byteValue.Length);
 
             foreach (byte value in byteValue)
             {
