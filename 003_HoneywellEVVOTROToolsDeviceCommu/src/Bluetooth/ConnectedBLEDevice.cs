@@ -39,6 +39,8 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth
             _IsCancelled = false;
             DependencyService.Get<ILogger>().Debug(TAG, "Entering monitor...");
             System.Threading.Monitor.Enter(monitor);
+            try
+            {
 
             // Cleared so a timeout or error left from an earlier command is not reported for this
             // one.
@@ -47,7 +49,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth
             DependencyService.Get<ILogger>().Debug(TAG, "Writing Packet...");
             WritePacket(packet, out error);
 
-            if (error != null)
+            if (error == null)
             {
                 DependencyService.Get<ILogger>().Debug(TAG, "waiting on monitor...");
                 // Waits without a timeout until another thread pulses the monitor, as
@@ -55,7 +57,11 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Bluetooth
                 System.Threading.Monitor.Wait(monitor);
                 DependencyService.Get<ILogger>().Debug(TAG, "Exiting monitor...");
             }
-            System.Threading.Monitor.Exit(monitor);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(monitor);
+            }
 
             // An error from the write takes precedence over one set later by the read side.
             if (error == null)
