@@ -41,22 +41,23 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.PCLTimers
             IsTimerRunning = true;
             cancellationTokenSource = new CancellationTokenSource();
             cancellationToken = cancellationTokenSource.Token;
+            var token = cancellationToken;
             Task.Run(async () =>
             {
                 // With a zero TargetTime the loop body never runs.
                 while (IsTimerRunning && TargetTime > CurrentTime)
                 {
                     await Task.Delay(Interval);
-                    // The token is never cancelled in the code here, so Stop ends the loop only
-                    // through IsTimerRunning, after the current delay has passed.
-                    if (!cancellationToken.IsCancellationRequested)
+                    // Stop cancels this run's token, which ends the loop after the current
+                    // delay has passed.
+                    if (!token.IsCancellationRequested)
                     {
                         CurrentTime += Interval;
                         IntervalPassed?.Invoke(this, new EventArgs());
                     }
                     else
                     {
-                        IsTimerRunning = false;
+                        break;
                     }
                 }
 
@@ -77,6 +78,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.PCLTimers
             {
                 IsTimerStopped = true;
                 IsTimerRunning = false;
+                cancellationTokenSource?.Cancel();
             }
             catch (Exception ex)
             {
