@@ -17,7 +17,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils
             return (byte)(value & 0xFF);
         }
         /// <summary>
-        /// Writes a one-byte prefix of strValue.Length, then the UTF-8 bytes, and leaves i after
+        /// Writes a one-byte prefix of the UTF-8 byte count, then the UTF-8 bytes, and leaves i after
         /// the last byte. Convert.ToByte throws OverflowException above 255.
         /// </summary>
         public static void SetStringtobyte(ref byte[] Req1, ref int i, string strValue)
@@ -26,8 +26,8 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils
             {
                 strValue = string.Empty;
             }
-            Req1[i++] = Convert.ToByte(strValue.Length);
             byte[] temp = System.Text.Encoding.UTF8.GetBytes(strValue);
+            Req1[i++] = Convert.ToByte(temp.Length);
             for (int j = 0; j < temp.Length; j++)
             {
                 byte tempByte = temp[j];
