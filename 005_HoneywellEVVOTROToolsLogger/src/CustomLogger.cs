@@ -129,9 +129,9 @@ namespace Honeywell.EVVOTRO.Tools.Logger
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
 
             // The comparison uses enum order VERBOSE=0 up to ASSERT=5, so a message is kept when
-            // logLevel is at or above its own level. With the default ERROR, Verbose through Error
-            // all pass.
-            if (_enabled && logLevel >= LogLevel.VERBOSE)
+            // its own level is at or above logLevel. With the default ERROR, only Error and Assert
+            // pass.
+            if (_enabled && LogLevel.VERBOSE >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.VERBOSE, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.VERBOSE);
@@ -143,7 +143,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
 
-            if (_enabled && logLevel >= LogLevel.DEBUG)
+            if (_enabled && LogLevel.DEBUG >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.DEBUG, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.DEBUG);
@@ -155,7 +155,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
 
-            if (_enabled && logLevel >= LogLevel.INFO)
+            if (_enabled && LogLevel.INFO >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.INFO, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.INFO);
@@ -167,7 +167,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
 
-            if (_enabled && logLevel >= LogLevel.WARN)
+            if (_enabled && LogLevel.WARN >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.WARN, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.WARN);
@@ -179,7 +179,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
 
-            if (_enabled && logLevel >= LogLevel.ERROR)
+            if (_enabled && LogLevel.ERROR >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.ERROR, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.ERROR);
@@ -191,7 +191,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
             
-            if (_enabled && logLevel >= LogLevel.ERROR)
+            if (_enabled && LogLevel.ERROR >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.ERROR, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.ERROR);
@@ -205,8 +205,8 @@ namespace Honeywell.EVVOTRO.Tools.Logger
         {
             if (!Initialized)
                 throw new System.Exception("Not initialized! Please call Initialize(parameters) before using!!");
-            // Only an ASSERT setting passes here, since ASSERT is the highest level.
-            if (_enabled && logLevel >= LogLevel.ASSERT)
+            // Every setting passes here, since ASSERT is the highest level.
+            if (_enabled && LogLevel.ASSERT >= logLevel)
             {
                 DependencyService.Get<IPlatformLogger>().Log(LogLevel.ASSERT, tag, message);
                 InsertOrUpdateLogEntry(tag, message, LogLevel.ASSERT);

@@ -49,9 +49,9 @@ namespace Hydra.Tests
             logger.Error("Jobs", "read failed", new InvalidOperationException("no reply"));
 
             var entries = Drain(store);
-            Assert.Equal(new[] { "panel saved", "read failed" }, entries.Take(2).Select(e => e.message));
+            Assert.Equal(new[] { "above the ERROR setting", "read failed" }, entries.Take(2).Select(e => e.message));
             Assert.Equal(3, entries.Length);
-            Assert.Equal(new[] { LogLevel.INFO, LogLevel.ERROR, LogLevel.ERROR }, entries.Select(e => e.level));
+            Assert.Equal(new[] { LogLevel.ASSERT, LogLevel.ERROR, LogLevel.ERROR }, entries.Select(e => e.level));
             Assert.All(entries, e => Assert.Equal("SmartConfig", e.applicationId));
             Assert.Null(store.getOldestLogEntry().Result);
         }
