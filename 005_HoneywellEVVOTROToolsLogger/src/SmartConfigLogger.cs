@@ -45,7 +45,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger
         {
             get
             {
-                return LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).Initialized;
+                return _loggerName != null && LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).Initialized;
             }
         }
 
