@@ -252,6 +252,7 @@ namespace HydraCrossPlatform.Droid.Activities
                         // The message may contain {0}, which receives the parsed threshold. A
                         // message without {0} is shown unchanged.
                         dialog.SetMessage(string.Format(requirement.Message, requiredValue));
+                        dialog.SetCancelable(false);
                         // The chain only continues when the user presses OK. Until then no further
                         // step runs.
                         dialog.SetPositiveButton("OK", (s, p) =>
