@@ -99,7 +99,7 @@ namespace HydraCrossPlatform.Droid.ControlRenderers
                     control.SetTextColor(Element.TextColor.ToAndroid());
 
                 if (e.PropertyName == Xamarin.Forms.Button.BackgroundColorProperty.PropertyName)
-                    control.SetBackgroundColor(Element.BackgroundColor.ToAndroid());
+                    _normal.SetColor(Element.BackgroundColor.ToAndroid());
 
                 if (e.PropertyName == Xamarin.Forms.Button.FontAttributesProperty.PropertyName)
                     UpdateFont();
