@@ -49,10 +49,11 @@ namespace HydraCrossPlatform.Droid.ControlRenderers
         }
 
         /// <summary>
-        /// Base is not called here, so other property changes are not applied by the base renderer.
+        /// Base is called first, so other property changes are applied by the base renderer.
         /// </summary>
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
             switch (e.PropertyName)
             {
                 case "TextColor":
