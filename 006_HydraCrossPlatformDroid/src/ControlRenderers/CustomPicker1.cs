@@ -80,8 +80,9 @@ namespace HydraCrossPlatform.Droid.ControlRenderers
 
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Copies the element's text color to the hint color. No other property change is
-            // handled.
+            base.OnElementPropertyChanged(sender, e);
+            // Copies the element's text color to the hint color. Other property changes are
+            // handled by the base renderer.
             if (e.PropertyName == "TextColor")
                 Control.SetHintTextColor(Element.TextColor.ToAndroid());
         }
