@@ -89,7 +89,7 @@ namespace HydraCrossPlatform.Driod.ControlRenderer
             // Inset by 4 pixels so the outer stroke is not clipped at the view edge.
             canvas.DrawCircle(cx, cy, circleSize - 4, paint);
 
-            paint.Color = Android.Graphics.Color.White;
+            paint.Color = fillCol;
             paint.StrokeWidth = lineWidth;
             paint.AntiAlias = true;
             paint.SetStyle(Android.Graphics.Paint.Style.Fill);
