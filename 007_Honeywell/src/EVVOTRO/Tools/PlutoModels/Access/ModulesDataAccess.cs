@@ -161,8 +161,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         /// </summary>
         public int DeleteApp(SQLiteConnection dbConnection, object[] keys)
         {
+            DataPersistence.PersistenceInstance.BeginTransaction();
+            try
             {
-                DataPersistence.PersistenceInstance.BeginTransaction();
                 var records = dbConnection.Table<ModulesModel>()
                     .Where(item => keys.Contains(item.Id))
                     .ToList();
@@ -188,6 +189,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     });
                 }
 
+            }
+            catch
+            {
+                DataPersistence.PersistenceInstance.RollbackTransaction();
+                throw;
             }
             DataPersistence.PersistenceInstance.CommitTransaction();
             return 1;
