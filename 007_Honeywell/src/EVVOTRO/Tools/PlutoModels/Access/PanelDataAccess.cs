@@ -419,7 +419,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                 {
                                     var startModule = panelModules.FirstOrDefault(m => m.LoopId == f.FanONLoopId && m.DeviceAddress.Equals(f.FanONAddress.ToString()));
                                     var stopModule = panelModules.FirstOrDefault(m => m.LoopId == f.FanOFFLoopId && m.DeviceAddress.Equals(f.FanOFFAddress.ToString()));
-                                    if (startModule != null && stopModule != null)
+                                    if (f.Id != 0 && startModule != null && stopModule != null)
                                     {
                                         var inModuleStartOutput =
                                         lz.Outputs.Where(
@@ -805,11 +805,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     if (moduleModelList != null)
                     {
                         // When modules use a zone above 10, their highest number replaces the one
-                        // found from detectors.
+                        // found from detectors if it is higher.
                         var zoneNumberList = moduleModelList.Select(d => d.ZoneDetails.ZoneNumber).Distinct()?.Where(x => x > 10);
                         if (zoneNumberList != null && zoneNumberList.ToList() != null && zoneNumberList.ToList().Count > 0)
                         {
-                            maxZoneNumber = zoneNumberList.Max();
+                            maxZoneNumber = Math.Max(maxZoneNumber, zoneNumberList.Max());
                         }
                     }
                     List<BaseDataModel> ListofDevices = new List<BaseDataModel>();
