@@ -97,9 +97,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             {
                 int[] zoneArray = dbConnection.Table<ZoneModel>().Where(v => v.PanelId.Equals(panel_Id)).
                                     ToList().Select(z => z.ZoneNumber).ToArray();
-                // Max throws InvalidOperationException when the panel has no zones, so this method
-                // needs at least one zone on the panel. The value itself is not used afterwards.
-                int maxValue = zoneArray.Max();
+                // Max gives 0 when the panel has no zones. The value itself is not used afterwards.
+                int maxValue = zoneArray.DefaultIfEmpty(0).Max();
                 // Stays -1 when all 160 numbers are taken.
                 int zoneNumber = -1;
 
@@ -377,10 +376,10 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
             int zoneId = -1;
             if (dbConnection != null)
             {
-                // SingleOrDefault returns null when no zone matches, and reading .Id then throws
-                // NullReferenceException. It throws InvalidOperationException when a panel has
-                // that number twice. -1 is returned only when there is no connection.
-                zoneId = dbConnection.Table<ZoneModel>().Where(s => s.ZoneNumber == zoneNumber && s.PanelId == panelId).SingleOrDefault().Id;
+                // SingleOrDefault returns null when no zone matches, and -1 is then returned. It
+                // throws InvalidOperationException when a panel has that number twice. -1 is also
+                // returned when there is no connection.
+                zoneId = dbConnection.Table<ZoneModel>().Where(s => s.ZoneNumber == zoneNumber && s.PanelId == panelId).SingleOrDefault()?.Id ?? -1;
             }
 
             return zoneId;
