@@ -34,9 +34,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels
                 this.SoftwareVersion = (((string)SoftwareVersion).Replace('\0', ' ')).TrimEnd(' ');
                 this.MajorProtocolVersion = (int)data[24];
                 this.MinorProtocolVersion = (int)data[25];
-                // Both parts are tested separately, so version 6.3 counts as unsupported because 3
-                // is less than 7.
-                if (this.MajorProtocolVersion >= 5 && this.MinorProtocolVersion >= 7)
+                // The version is compared as major then minor, so version 6.3 counts as supported
+                // and 5.6 does not.
+                if (this.MajorProtocolVersion > 5 || (this.MajorProtocolVersion == 5 && this.MinorProtocolVersion >= 7))
                 {
                     this.IsConfigProtocolSupported = true;
                 }
