@@ -348,12 +348,12 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
                 }
 
                 // if we find a delimiter (SQLite understands several) then toggle whether we are inside a string or not
-                if (code[i] == '\"')
+                if (code[i] == '\"' && !inQuotes)
                 {
                     inDouble = !inDouble;
                 }
 
-                if (code[i] == '\'')
+                if (code[i] == '\'' && !inDouble)
                 {
                     inQuotes = !inQuotes;
                 }
