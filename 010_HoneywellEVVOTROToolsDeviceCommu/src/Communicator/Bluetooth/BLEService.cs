@@ -101,6 +101,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             lock (monitor)
             {
                 error = null;
+                _error = null;
                 if (this.mBluetoothManager == null || this.mBluetoothAdapter == null || this.connectedDeviceAddr == null)
                 {
                     return;
@@ -111,9 +112,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 _BluetoothGatt = _BluetoothDevice.ConnectGatt(this, true, new BleGattCallback(this), transport: BluetoothTransports.Le);
                 if (_BluetoothGatt.Connect())
                 {
-                    // Short pause before service discovery after the connect request.
-                    System.Threading.Thread.Sleep(200);
-                    _BluetoothGatt.DiscoverServices();
+                    // Discovery is requested by OnConnectionStateChange once connected.
                     // A timeout here is not reported separately: if discovery never finishes, both
                     // characteristics stay null and the check below reports ConnectionFailed.
                     System.Threading.Monitor.Wait(monitor, 60 * 1000);
@@ -162,20 +161,25 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 // Taken before writing so that a notification arriving during the write blocks on
                 // the monitor until Wait releases it, and its pulse is not lost.
                 System.Threading.Monitor.Enter(monitor);
-                _error = null;
-                DependencyService.Get<ILogger>().Debug(TAG, "Writing Packet...");
-                WritePacket(packet, out error);
-
-                if (error == null)
+                try
                 {
-                    DependencyService.Get<ILogger>().Debug(TAG, "waiting on monitor...");
-                    // Waits 10 seconds for OnCharacteristicChanged to pulse once at least one
-                    // delimited packet has arrived.
-                    System.Threading.Monitor.Wait(monitor, 10000);
-                    DependencyService.Get<ILogger>().Debug(TAG, "Exiting monitor...");
-                }
+                    _error = null;
+                    DependencyService.Get<ILogger>().Debug(TAG, "Writing Packet...");
+                    WritePacket(packet, out error);
 
-                System.Threading.Monitor.Exit(monitor);
+                    if (error == null)
+                    {
+                        DependencyService.Get<ILogger>().Debug(TAG, "waiting on monitor...");
+                        // Waits 10 seconds for OnCharacteristicChanged to pulse once at least one
+                        // delimited packet has arrived.
+                        System.Threading.Monitor.Wait(monitor, 10000);
+                        DependencyService.Get<ILogger>().Debug(TAG, "Exiting monitor...");
+                    }
+                }
+                finally
+                {
+                    System.Threading.Monitor.Exit(monitor);
+                }
                 // On a retry, any writer blocked on the ack lock is woken before the connection is
                 // torn down.
                 if (count > 1)
@@ -250,9 +254,9 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
                         DependencyService.Get<ILogger>().Debug(TAG, "Sending packet " + (i + 1) + " of " + packetSplitNumber);
                         var smallPacketLength = maximumLength;
-                        // Exact multiples of 20 longer than 20 make the modulo zero, which gives
-                        // an empty last chunk; only a length of exactly 20 is excluded.
-                        if (i == packetSplitNumber - 1 && _currentPacket.Length != 20)
+                        // Exact multiples of 20 keep a full last chunk; otherwise the last chunk
+                        // holds the remainder.
+                        if (i == packetSplitNumber - 1 && _currentPacket.Length % maximumLength != 0)
                             smallPacketLength = _currentPacket.Length % maximumLength;
                         var smallPacket = new byte[smallPacketLength];
                         Array.Copy(_currentPacket, dataIndex, smallPacket, 0, smallPacketLength);
@@ -346,8 +350,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
         protected void ResetReadBuffer()
         {
-            // 2000 bytes of 255. The template is only 500 bytes, so bytes from index 500 onward
-            // stay 0.
+            // 2000 bytes of 255.
             ReadBufferBytes = new byte[2000];
             this.ResetBuffer(ReadBufferBytes);
             bytesRead = 0;
@@ -357,8 +360,12 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         {
             if (buffer != null)
             {
-                // Copies at most the template length, so longer buffers keep zeros past 500 bytes.
+                // Copies at most the template length, and fills any bytes past it with 255.
                 Array.Copy(_defaultBuffer, buffer, Math.Min(buffer.Length, _defaultBuffer.Length));
+                for (var i = _defaultBuffer.Length; i < buffer.Length; i++)
+                {
+                    buffer[i] = 255;
+                }
             }
         }
 
@@ -548,6 +555,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                             }
                         }
                         while (lowerBound != upperIndex);
+                        upperIndex = Array.LastIndexOf(_service.ReadBufferBytes, (byte)253);
 
                     }
                     DependencyService.Get<ILogger>().Debug(TAG, "Complete response received...");
@@ -597,9 +605,13 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
             public override void OnConnectionStateChange(BluetoothGatt gatt, [GeneratedEnum] GattStatus status, [GeneratedEnum] ProfileState newState)
             {
-                // Connection state changes are only broadcast; no waiter here is pulsed on
-                // disconnect.
+                // Connection state changes are broadcast, and discovery is requested once
+                // connected; no waiter here is pulsed on disconnect.
                 BLEStatusBoradcaster.Broadcast(gatt, status, newState);
+                if (newState == ProfileState.Connected && _service._writeCharacterisitc == null)
+                {
+                    gatt.DiscoverServices();
+                }
                 base.OnConnectionStateChange(gatt, status, newState);
             }
         }
