@@ -29,8 +29,8 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         private readonly object _monitor = new object();
         private Error _error;
         /// <summary>
-        /// A field kept across calls. Filters accumulate on every executeCommand run and are never
-        /// cleared, so the Receiver only ever matches the first two entries.
+        /// A field replaced with a fresh list on every executeCommand run, so each Receiver
+        /// matches only the filters from its own run.
         /// </summary>
         private List<string> _deviceIdFilter = new List<string>();
 
@@ -44,6 +44,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         /// </returns>
         public Object executeCommand(IProgress<Object> progressListener, Dictionary<string, Object> payload, out Error error)
         {
+            _deviceIdFilter = new List<string>();
             if (payload != null)
             {
                 object deviceFilter;
