@@ -62,8 +62,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 Receiver receiver = new Receiver(currActivity, this);
 
                 var filter = new IntentFilter(BluetoothDevice.ActionBondStateChanged);
-                // The receiver is never unregistered here, so it keeps receiving bond events after
-                // this call returns.
+                // The receiver stays registered until the wait ends and is then unregistered.
                 currActivity.RegisterReceiver(receiver, filter);
 
                 lock (this._monitor)
@@ -73,12 +72,13 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                     {
                         callerObject.Device.CreateBond();
                         // Untimed wait. It ends only when the receiver pulses for Bonded or None,
-                        // or when CancelCommand runs. A None state with no progress listener never
-                        // pulses.
+                        // or when CancelCommand runs. A None state with no progress listener
+                        // also pulses.
                         System.Threading.Monitor.Wait(this._monitor);
                     }
                     connectedDeviceList.Add((IConnectedDevice)connectedBtDevice);
                 }
+                currActivity.UnregisterReceiver(receiver);
             }
             // A failure or cancel set while waiting overrides the success path, and the list still
             // holds the device.
@@ -143,11 +143,14 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                         {
                             System.Threading.Monitor.Pulse(this._pairBluetoothDevice._monitor);
                         }
-                        else if (device.BondState == Bond.None && _pairBluetoothDevice._progressListener != null)
+                        else if (device.BondState == Bond.None)
                         {
                             // The progress listener receives the raw Bond value before the failure
                             // is recorded.
-                            _pairBluetoothDevice._progressListener.Report(device.BondState);
+                            if (_pairBluetoothDevice._progressListener != null)
+                            {
+                                _pairBluetoothDevice._progressListener.Report(device.BondState);
+                            }
                             _pairBluetoothDevice._error = new Error();
                             _pairBluetoothDevice._error.ErrorCode = ErrorCode.COMMAND_CANCELED;
                             _pairBluetoothDevice._error.Data = new Exception("Failed to connect to bluetooth device.Please try again!");
