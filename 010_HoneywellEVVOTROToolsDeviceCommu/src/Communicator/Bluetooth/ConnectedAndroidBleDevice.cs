@@ -35,13 +35,13 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         }
 
         /// <summary>
-        /// The error is set and the monitor pulsed only when this thread owns the monitor, because
+        /// The error is set and the monitor pulsed while holding the monitor lock, because
         /// Pulse needs ownership.
         /// </summary>
         public override void CancelCurrentCommand()
         {
             _IsCancelled = true;
-            if (System.Threading.Monitor.IsEntered(monitor))
+            lock (monitor)
             {
                 _error = new Error();
                 _error.ErrorCode = ErrorCode.ContentError;
@@ -89,6 +89,10 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             catch (Exception ex)
             {
                 DependencyService.Get<ILogger>().Debug("Fabrikam", "Connecting ex = " + ex.StackTrace);
+                if (System.Threading.Monitor.IsEntered(monitor))
+                {
+                    System.Threading.Monitor.Exit(monitor);
+                }
                 error = new Error();
                 error.Data = ex;
                 return false;
