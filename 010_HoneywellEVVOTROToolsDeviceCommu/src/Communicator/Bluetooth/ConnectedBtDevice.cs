@@ -138,7 +138,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 } while (!valid);
 
                 //Add packet into resonse list
-                responsePackets.Add(this.ReadBufferBytes);
+                responsePackets.Add((byte[])this.ReadBufferBytes.Clone());
 
                 // Errors are checked only after the reply validated. A failed write with a
                 // still-valid old buffer still ends the batch here.
@@ -199,7 +199,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 } while (!valid);
 
                 //Add packet into resonse list
-                responsePackets.Add(this.ReadBufferBytes);
+                responsePackets.Add((byte[])this.ReadBufferBytes.Clone());
 
                 error = _error;
                 if (error != null)
@@ -233,9 +233,9 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
 
             try
             {
-                // The socket is created once and reused. After Disconnect closes it, it stays
-                // non-null, so a later Connect reuses the closed socket.
-                if (mSocket == null)
+                // A new socket is created when none exists or the previous one is not connected,
+                // since a closed socket cannot be connected again.
+                if (mSocket == null || !mSocket.IsConnected)
                     OpenConnection();
                 mSocket.Connect();
                 // Fixed one-second pause after connecting before any packet is sent.
