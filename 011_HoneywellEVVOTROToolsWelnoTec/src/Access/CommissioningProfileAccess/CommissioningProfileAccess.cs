@@ -19,8 +19,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
 
 
         /// <summary>
-        /// Builds the profile for one panel. First() on zone, loop or pattern throws when a device
-        /// points to a row that is missing or flagged deleted.
+        /// Builds the profile for one panel. A device whose zone or pattern row is missing or
+        /// flagged deleted gets an empty one; First() on the loop throws when it is flagged deleted.
         /// </summary>
         public override BaseDataModel Get(SQLiteConnection dbConnection, int PanelId)
         {
@@ -60,7 +60,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
                     TableQuery<ZoneDetailsModel> zone = dbConnection.Table<ZoneDetailsModel>().Where(v => v.Id.Equals(device.ZoneID) && v.ISGrouped.Equals(0) && v.ISDeleted == false);
                     TableQuery<PatternDetailsModel> pattern = dbConnection.Table<PatternDetailsModel>().Where(v => v.Id.Equals(device.PatternID) && v.ISDeleted == false);
                     TableQuery<LoopDetailsModel> eloop = dbConnection.Table<LoopDetailsModel>().Where(v => v.Id.Equals(device.LoopID) && v.ISDeleted == false);
-                    device.ZoneDetails = zone.First();
+                    device.ZoneDetails = zone.FirstOrDefault() ?? new ZoneDetailsModel();
                     device.LoopDetails = eloop.First();
                     // Only monitor modules carry a pattern; other devices keep whatever
                     // PatternDetails they had.
@@ -68,12 +68,12 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
                     {
                         if (device.PatternDetails!=null)
                         {
-                            device.PatternDetails = pattern.First();
+                            device.PatternDetails = pattern.FirstOrDefault() ?? new PatternDetailsModel();
                         }
                         else
                         {
                             device.PatternDetails = new PatternDetailsModel();
-                            device.PatternDetails = pattern.First();
+                            device.PatternDetails = pattern.FirstOrDefault() ?? device.PatternDetails;
                         }
                         
                     }
@@ -120,7 +120,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
 
         }
         /// <summary>
-        /// Runs outside Save's transaction, so rows deleted here stay deleted even if the later
+        /// Save runs this inside its transaction, so rows deleted here come back if the later
         /// inserts roll back.
         /// </summary>
         public void Delete(SQLiteConnection dbConnection, int panelID)
@@ -167,8 +167,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess
                 {
                     var panelSiteModel = new CommissioningProfile();
                     panelSiteModel = panelSiteDataModel;
-                    Delete(dbConnection, panelSiteDataModel.Id);
                     dbConnection.BeginTransaction();
+                    Delete(dbConnection, panelSiteDataModel.Id);
                     int Id;
                     // Zones and patterns are inserted before loops, because SaveDeviceDetails
                     // looks up their new Ids by number.
