@@ -20,9 +20,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess
         {
             try
             {
-                // This reads LoopDetailsModel while the rest of the class works on
-                // DeviceDetailModel, so the id here is a loop key.
-                return dbConnection.Get<LoopDetailsModel>(modelId);
+                // This reads DeviceDetailModel like the rest of the class, so the id here is a
+                // device key.
+                return dbConnection.Get<DeviceDetailModel>(modelId);
             }
             catch (Exception excp)
             {
