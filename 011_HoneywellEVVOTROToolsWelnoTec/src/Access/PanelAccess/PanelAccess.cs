@@ -135,9 +135,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess
                 // 8 loops cut to 6 drops list positions 6 and 7.
                 List<LoopDetailsModel> lstLoop= dbConnection.Table<LoopDetailsModel>().Where(v => v.PanelID.Equals(model.Id)&& v.ISDeleted.Equals(0)).OrderBy(v=>v.Id).ToList();
 
-                // With no existing loops neither branch runs, so a panel with zero loops gets none
-                // added here even if NumberOfLoops is above zero.
-                if (lstLoop != null && lstLoop.Count() > 0)
+                // With no existing loops the append branch runs, so a panel with zero loops gets
+                // NumberOfLoops new loops starting at "Loop 1".
+                if (lstLoop != null)
                 {
                     int existingloops = lstLoop.Count();
                     if (existingloops > panelModel.NumberOfLoops)
