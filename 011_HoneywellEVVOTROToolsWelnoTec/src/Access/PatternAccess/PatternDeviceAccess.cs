@@ -125,15 +125,15 @@ public class PatternDeviceAccess : BaseDataAccess
                 List<BaseDataModel> PatternModel = new List<BaseDataModel>();
 
                 var patterns = dbConnection.Table<PatternDetailsModel>().Where(v => v.PanelID.Equals(modelID)).ToList();
-                IEnumerable<int> ids = from v in patterns select v.Id;
-                // Zones are matched where ZoneNumber equals a pattern's row Id, across all panels;
-                // the query is re-run for each pattern below.
-                var zones = dbConnection.Table<ZoneDetailsModel>().Where(v => ids.Contains(v.ZoneNumber) && v.ISDeleted.Equals(0));
+                // Zones are taken from this panel's PatternZoneMapping rows, which key on zone and
+                // pattern numbers.
+                var mappings = dbConnection.Table<PatternZoneMapping>().Where(v => v.PanelID.Equals(modelID)).ToList();
+                var zones = dbConnection.Table<ZoneDetailsModel>().Where(v => v.PanelID.Equals(modelID) && v.ISDeleted.Equals(0)).ToList();
 
 
                 foreach (var pattern in patterns)
                 {
-                    var zone = zones.Where(v => v.ZoneNumber.Equals(pattern.Id));
+                    var zone = zones.Where(v => mappings.Any(m => m.PatternID.Equals(pattern.PatternNumber) && m.ZoneID.Equals(v.ZoneNumber)));
                     if (zone.Any())
                     {
                         // A pattern with no matching zone keeps whatever ListOfZones it already
