@@ -275,7 +275,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.QuickConfigAccess
                         }
 
                         return 0;
-                    });
+                    }).Unwrap();
 
                     tasks.Add(task);
                 }
