@@ -67,7 +67,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess
             try
             {
                 List<BaseDataModel> ZoneList = new List<BaseDataModel>();
-                var list = dbConnection.Table<ZoneDetailsModel>().Where(v => v.PanelID.Equals(modelId) && v.ISGrouped.Equals(0)).ToList();
+                var list = dbConnection.Table<ZoneDetailsModel>().Where(v => v.PanelID.Equals(modelId) && v.ISGrouped.Equals(0) && v.ISDeleted.Equals(0)).ToList();
 
                 List<int> zonesIds = list.Select(x => x.Id).ToList();
                 // Loads devices for all zones in one query instead of one query per zone.
