@@ -38,7 +38,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
             int deData = 0;
             GetAccessCodeOperation(dataByte[deData++]);
-            // The byte order passed here is the reverse of the MSB-then-LSB order GetBytes writes.
+            // The code bytes arrive in the MSB-then-LSB order GetBytes writes.
             code = Utilities.CombineLSBandMSB(dataByte[deData++], dataByte[deData++]);
             GetUserRight(dataByte[deData++]);
         }
@@ -58,7 +58,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         private void GetAccessCodeOperation(byte data)
         {
             BitArray arr = new BitArray(new byte[] { data });
-            Utilities.extract(codeNumber, 0, 7);
+            codeNumber = (short)(data & 0x7F);
             // Bit 7 of the first byte marks a user code.
             bUserCode = Convert.ToBoolean(arr.Get(7));
         }
