@@ -253,13 +253,13 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
             return json;
         }
         /// <summary>
-        /// The field order must match the byte-array constructor. The 256-byte buffer limits the
-        /// four strings to about 200 bytes in total.
+        /// The field order must match the byte-array constructor. The buffer holds the fixed fields
+        /// and the four strings at their longest, 255 bytes each.
         /// </summary>
         public byte[] GetBytes(PanelSoftware ps)
         {
             int i = 0;
-            byte[] data = new byte[256];
+            byte[] data = new byte[256 + 4 * 255];
             data[i++] = 0;
             data[i++] = 0;
             data[i++] = GetSetupOptions();
@@ -269,14 +269,15 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
             data[i++] = GetLSB((Hours * 60) + Mins);
             data[i++] = 0;
             data[i++] = Convert.ToByte(NoRepeaters);
-            data[i++] = Convert.ToByte(NextServiceDate.ToLocalTime().Day);
-            data[i++] = Convert.ToByte(NextServiceDate.ToLocalTime().Month);
+            DateTime serviceDate = NextServiceDate.Kind == DateTimeKind.Utc ? NextServiceDate.ToLocalTime() : NextServiceDate;
+            data[i++] = Convert.ToByte(serviceDate.Day);
+            data[i++] = Convert.ToByte(serviceDate.Month);
 
             try
             {
                 // Last two digits of the year, e.g. 2031 gives 31. A failure is swallowed, but i
                 // has already moved on, so that byte stays 0.
-                data[i++] = Convert.ToByte(NextServiceDate.ToLocalTime().Year.ToString().Substring(2, 2));
+                data[i++] = Convert.ToByte(serviceDate.Year.ToString().Substring(2, 2));
             }
             catch (Exception)
             {
@@ -320,11 +321,10 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
             data[i++] = Convert.ToByte(enuSerialprotocal);
             data[i++] = Convert.ToByte(FireTxLED);
             data[i++] = Convert.ToByte(FireTxDsblMode);
-            // Only for protocol versions where both major >= 5 and minor >= 7, so 6.0 fails the
-            // test.
+            // Only for protocol version 5.7 and later, including any newer major version.
             if (ps != null)
             {
-                if ((ps.MajorProtocolVersion >= 5) && (ps.MinorProtocolVersion >= 7))
+                if ((ps.MajorProtocolVersion > 5) || ((ps.MajorProtocolVersion == 5) && (ps.MinorProtocolVersion >= 7)))
                 {
                     data[i++] = Convert.ToByte(InhibitTimeout);
                     data[i++] = Convert.ToByte(enumFireTx);
@@ -357,16 +357,15 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
         }
 
         /// <summary>
-        /// Writes the character count as the length byte, while the UTF-8 byte count can be larger
-        /// for non-ASCII text, so the reader would misread the length. More than 255 characters
-        /// throws.
+        /// Writes the UTF-8 byte count as the length byte, followed by the bytes. More than 255
+        /// bytes throws.
         /// </summary>
         private void SetStringtobyte(ref byte[] Req1, ref int i, string strValue)
         {
             string strData = strValue ?? string.Empty;
-            Req1[i++] = Convert.ToByte(strData.Length);
-
             byte[] data = Encoding.UTF8.GetBytes(strData);
+            Req1[i++] = Convert.ToByte(data.Length);
+
             for (int j = 0; j < data.Length; j++)
             {
                 var item = data[j];
@@ -441,14 +440,14 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
         }
 
         /// <summary>
-        /// Divides by 3601, not 3600, so whole hours come out one lower: 120 minutes gives
-        /// 7200/3601 = 1 hour and 60 minutes.
+        /// Splits minutes of the day into hours and minutes: 120 minutes gives 2 hours and 0
+        /// minutes.
         /// </summary>
         private void ParseTestTime(byte lsb, byte msb)
         {
             int MinuteIn4bytes = CombineLSBandMSB(msb, lsb);
 
-            Hours = (int)((MinuteIn4bytes * 60) / 3601);
+            Hours = (int)(MinuteIn4bytes / 60);
 
             Mins = (int)(MinuteIn4bytes - (Hours * 60));
 
