@@ -26,9 +26,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
 
             MajorProtocolVersion = data[24];
             MinorProtocolVersion = data[25];
-            // Both parts must clear their threshold independently, so 6.0 is reported unsupported
-            // because 0 is below 7, while 5.7 and 6.9 pass.
-            if (MajorProtocolVersion >= 5 && MinorProtocolVersion >= 7)
+            // The version is compared as major.minor against 5.7, so 5.7, 6.0 and 6.9 pass
+            // while 5.6 does not.
+            if (MajorProtocolVersion > 5 || (MajorProtocolVersion == 5 && MinorProtocolVersion >= 7))
             {
                 IsConfigProtocolSupported = true;
             }
