@@ -147,14 +147,18 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             nSubAddress = Convert.ToInt32(byteData[index++]);
             nZoneNo = Convert.ToInt32(byteData[index++]);
             enuInputPointAct = (InputPointAction)byteData[index++];
-            // The options byte holds the isolation group in bit 0, the LED mimic flag in bit 5 and
+            // The options byte holds the isolation group in the low two bits, the LED mimic flag in bit 5 and
             // the latching flag in bit 6.
             GetInputPointOptions(byteData[index++]);
-            // The byte after the options is stepped over without being stored.
-            ++index; //Isolation Group
+            // The byte after the options is the occupied pre-alarm threshold.
+            OccupiedPreAlarmT = Convert.ToInt32(byteData[index++]);
             nOccupiedAT = Convert.ToInt32(byteData[index++]);
             nUnOccupiedPAT = Convert.ToInt32(byteData[index++]);
             nUnOccupiedAT = Convert.ToInt32(byteData[index++]);
+            if (enuInputPointAct == InputPointAction.DisableGroup1)
+            {
+                ++index;
+            }
             ZoneRefNo = byteData[index++];
             EventID = byteData[index++];
         }
@@ -166,7 +170,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         private void GetInputPointOptions(byte data)
         {
             BitArray Options = new BitArray(new byte[] { data });
-            enuIsolatedGrp = (IsolationGroup)Convert.ToInt32(Options.Get(0));
+            enuIsolatedGrp = (IsolationGroup)(data & 0x03);
             bLEDMimic = Options.Get(5);
             bLatching = Options.Get(6);
         }
