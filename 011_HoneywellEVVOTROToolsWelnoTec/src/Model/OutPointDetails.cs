@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using SQLite;
 using System.Collections;
+using System.Text;
 using Newtonsoft.Json;
 
 namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
@@ -99,10 +100,18 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             i++;
 
             //Get isolation group text
-            strIsoGroup = Convert.ToString(byteData[i++]);
+            strIsoGroup = ReadLengthPrefixedString(byteData, ref i);
 
             //Get zone reference number
-            strZoneRefNo = Convert.ToString(byteData[i++]);
+            strZoneRefNo = ReadLengthPrefixedString(byteData, ref i);
+        }
+
+        private static string ReadLengthPrefixedString(byte[] data, ref int index)
+        {
+            int length = data[index++];
+            string text = Encoding.UTF8.GetString(data, index, length);
+            index += length;
+            return text;
         }
 
         private void GetOutputPointOptions(byte data)
