@@ -114,7 +114,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
             // Zone numbers start at 1 and go up two per byte; 6 zones produce zones 1 to 6 from 3
             // bytes.
-            for (int nPatternOffset = 0, n = 1;  nPatternOffset < NoofZones / 2; nPatternOffset++, n+=2)
+            for (int nPatternOffset = 0, n = 1;  nPatternOffset < (NoofZones + 1) / 2; nPatternOffset++, n+=2)
             {
                 GetOutputZonalOperation(dataByte[i++], n);
             }
@@ -151,6 +151,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             PatternMode PatternModeFirstZone = (PatternMode)Utilities.extract<byte>(data, 0, 3);
             GenerateZoneDetailsModel(PatternModeFirstZone, ZoneNumber);
             ZoneNumber++;
+            if (ZoneNumber > NoofZones) return;
             //second
             PatternMode PatternModeSecondZone = (PatternMode)Utilities.extract<byte>(data, 4, 7);
             GenerateZoneDetailsModel(PatternModeSecondZone, ZoneNumber);
@@ -192,9 +193,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
                 int j = 0;
 
-                // Writes NoofZones/2 bytes even when the list is shorter, so the collapsed tail
+                // Writes (NoofZones+1)/2 bytes even when the list is shorter, so the collapsed tail
                 // zone fills the rest.
-                for (int n = 0; n < NoofZones / 2; n++)
+                for (int n = 0; n < (NoofZones + 1) / 2; n++)
                 {
                     PatternMode param1, param2;
                     // Past the end of the list, both nibbles repeat the last zone's mode.
