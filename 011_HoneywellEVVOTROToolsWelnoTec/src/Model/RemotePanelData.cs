@@ -47,7 +47,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             //Get length of the string
             int iPanlTxtLen = Convert.ToInt32(dataByte[i++]);
 
-            // strPanelTxt stays null when the length byte is 0.
+            // strPanelTxt stays empty when the length byte is 0.
+            strPanelTxt = string.Empty;
             for (int j = 0; j < iPanlTxtLen; j++)
             {
                 //convert to character and append to panel text
