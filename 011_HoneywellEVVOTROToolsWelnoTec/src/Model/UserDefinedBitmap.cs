@@ -17,8 +17,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         [Indexed]
         public string strBitmapByt { get; set; }
         /// <summary>
-        /// Private with no JSON attribute, so Newtonsoft.Json neither reads nor writes it.
+        /// Private, marked with JsonProperty so Newtonsoft.Json reads and writes it.
         /// </summary>
+        [JsonProperty]
         private BitmapPart enumBitPart;
 
         public UserDefinedBitmap(byte[] dataByte)
