@@ -352,6 +352,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             }
             catch (Exception e)
             {
+                if (error == null)
+                {
+                    error = new Error();
+                    error.ErrorCode = ExceptionHandling.ErrorCode.SystemException;
+                }
                 error.Data = e;
             }
 
@@ -403,6 +408,11 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             }
             catch (Exception e)
             {
+                if (error == null)
+                {
+                    error = new Error();
+                    error.ErrorCode = ExceptionHandling.ErrorCode.SystemException;
+                }
                 error.Data = e;
             }
             if ((null == error) && resp.Count > 0)
