@@ -27,12 +27,12 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplemen
         public abstract object executeCommand(IProgress<object> progressListener, Dictionary<String, Object> payload, out Error error);
 
         /// <summary>
-        /// The cancel error is set and the pulse sent only when the calling thread holds the
-        /// monitor. A cancel from a thread that doesn't hold it does nothing.
+        /// The cancel error is set and the pulse sent under the monitor, which is taken if the
+        /// calling thread doesn't already hold it.
         /// </summary>
         public virtual void CancelCommand()
         {
-            if (Monitor.IsEntered(monitor))
+            lock (monitor)
             {
                 mError = new Error();
                 mError.ErrorCode = ErrorCode.ECC_USER_CANCELLED_CMD;
