@@ -33,7 +33,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         public void AuthenticateSessionIdProfile()
         {
             Error error;
-            var sendPackets = new List<byte[]> { new USBPacket(new AuthenticateSessionId()).GetBytes() };
+            List<byte[]> sendPackets;
+            try
+            {
+                sendPackets = new List<byte[]> { new USBPacket(new AuthenticateSessionId()).GetBytes() };
+            }
+            catch (Exception ex)
+            {
+                // A session id that fails its authentication tag is not answered.
+                this.mRequestor.onFailure(this.PROFILE_VERIFY_SESSIONID_REQ, new Error() { Data = ex });
+                return;
+            }
             var response = mConnectedDevice.SendPackets(sendPackets, out error, this, 200, true, false);
             if (error != null || response.Count == 0)
             {

@@ -283,7 +283,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
             {
                 System.Console.WriteLine(err.Message);
                 System.Console.WriteLine(err.StackTrace);
-
+                throw;
             }
             return decrypted;
         }
