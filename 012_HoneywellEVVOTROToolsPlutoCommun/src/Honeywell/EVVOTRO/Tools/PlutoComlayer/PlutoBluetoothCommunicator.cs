@@ -44,14 +44,17 @@ namespace Honeywell.EVVOTRO.Tools.PlutoComlayer
 
         public override void CancelCommand(int commandId)
         {
-            if (commandExecutionQueue.ContainsKey(commandId))
+            ICommandImplementor result = null;
+            lock (commandExecutionQueue)
             {
-                ICommandImplementor result;
-                commandExecutionQueue.TryGetValue(commandId, out result);
-                if (result != null)
+                if (commandExecutionQueue.ContainsKey(commandId))
                 {
-                    result.CancelCommand();
+                    commandExecutionQueue.TryGetValue(commandId, out result);
                 }
+            }
+            if (result != null)
+            {
+                result.CancelCommand();
             }
         }
 
@@ -64,28 +67,39 @@ namespace Honeywell.EVVOTRO.Tools.PlutoComlayer
                 ICommandImplementor implementor = GetCommandImplementor(action);
                 if (implementor != null)
                 {
-                    commandExecutionQueue.Add(reqId, implementor);
-                    Dictionary<String, Object> payload = command.payloadBuilder.getPayload();
-                    Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error = null;
-                    var respObj = implementor.executeCommand(command.requestor, payload, out error);
-                    if (error == null)
+                    lock (commandExecutionQueue) { commandExecutionQueue.Add(reqId, implementor); }
+                    try
                     {
-                        T returnVal = command.responseParser.parseResponse(respObj, out error);
+                        Dictionary<String, Object> payload = command.payloadBuilder.getPayload();
+                        Honeywell.EVVOTRO.Tools.ExceptionHandling.Error error = null;
+                        var respObj = implementor.executeCommand(command.requestor, payload, out error);
                         if (error == null)
                         {
-                            command.requestor.onSuccess(command.requestId, returnVal);
+                            T returnVal = command.responseParser.parseResponse(respObj, out error);
+                            if (error == null)
+                            {
+                                command.requestor.onSuccess(command.requestId, returnVal);
+                            }
+                            else
+                            {
+                                command.requestor.onFailure(command.requestId, error);
+                            }
                         }
                         else
                         {
                             command.requestor.onFailure(command.requestId, error);
                         }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        command.requestor.onFailure(command.requestId, error);
+                        Honeywell.EVVOTRO.Tools.ExceptionHandling.Error thrownError = new ExceptionHandling.Error();
+                        thrownError.Data = ex;
+                        command.requestor.onFailure(command.requestId, thrownError);
                     }
-
-                    commandExecutionQueue.Remove(reqId);
+                    finally
+                    {
+                        lock (commandExecutionQueue) { commandExecutionQueue.Remove(reqId); }
+                    }
                 }
                 else
                 {
