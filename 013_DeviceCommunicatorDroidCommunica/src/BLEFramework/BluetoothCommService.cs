@@ -371,6 +371,11 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth.BLEFramework
         /// </summary>
         void startWriteThread()
         {
+            writeLock.Set(true);
+            if (mTxDataQueue == null)
+                mTxDataQueue = new ConcurrentQueue<byte>();
+            if (mRxDataQueue == null)
+                mRxDataQueue = new ConcurrentQueue<byte>();
             if (mWriteThread == null)
             {
                 mWriteThread = new Thread(() => WriteThreadWorker(this))
@@ -379,11 +384,6 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth.BLEFramework
                 };
                 mWriteThread.Start();
             }
-            writeLock.Set(true);
-            if (mTxDataQueue == null)
-                mTxDataQueue = new ConcurrentQueue<byte>();
-            if (mRxDataQueue == null)
-                mRxDataQueue = new ConcurrentQueue<byte>();
         }
 
         void stopWriteThread()
@@ -417,20 +417,21 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth.BLEFramework
             while (self != null && self.writeLock.Get())
             {
                 byte[] buffer = null;
-                if (self.mTxDataQueue==null)
+                var txQueue = self.mTxDataQueue;
+                if (txQueue==null)
                      return;
                 lock (mWriteBufferLock)
                 {
                     // Each chunk is the smaller of the queued count and mBleAppMtu. For example,
                     // 50 queued bytes with an MTU of 64 (61 payload) go out as one write of 50
                     // bytes.
-                    int txLength = self.mTxDataQueue.Count <= self.mBleAppMtu ? self.mTxDataQueue.Count : self.mBleAppMtu;
+                    int txLength = txQueue.Count <= self.mBleAppMtu ? txQueue.Count : self.mBleAppMtu;
                     if (txLength > 0)
                     {
                         buffer = new byte[txLength];
                         int i = 0;
                         byte b;
-                        while (i < txLength && self.mTxDataQueue.TryDequeue(out b))
+                        while (i < txLength && txQueue.TryDequeue(out b))
                         {
                             buffer[i++] = b;
                         }
