@@ -89,6 +89,7 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         protected List<byte[]> requestPackets;
         private byte[] _currentPacket;
         private Messenger mMessenger;
+        private HandlerThread mHandlerThread;
         private ResultReceiver mResultReceiver;
         private readonly string TAG = "BLEService";
 
@@ -101,7 +102,15 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
             base.OnCreate();
             responsePackets = new List<byte[]>();
             requestPackets = new List<byte[]>();
-            mMessenger = new Messenger(new IncomingHandler(this));
+            mHandlerThread = new HandlerThread(TAG);
+            mHandlerThread.Start();
+            mMessenger = new Messenger(new IncomingHandler(this, mHandlerThread.Looper));
+        }
+
+        public override void OnDestroy()
+        {
+            mHandlerThread?.QuitSafely();
+            base.OnDestroy();
         }
 
         public override IBinder OnBind(Intent intent)
@@ -139,9 +148,8 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                 var result = _BluetoothGatt.Connect();
                 if (result)
                 {
-                    // Short pause between connecting and starting service discovery.
-                    Thread.Sleep(200);
-                    _BluetoothGatt.DiscoverServices();
+                    // Discovery is requested by OnConnectionStateChange once connected.
+                    _error = null;
                     // OnServicesDiscovered must take the same monitor to pulse, which it can do
                     // only once Wait has released it here.
                     Monitor.Wait(monitor, 60000);
@@ -185,23 +193,28 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                 // The monitor is held across the write so a reply pulse cannot be missed before
                 // Wait starts.
                 Monitor.Enter(monitor);
-                _error = null;
-
-                DependencyService.Get<ILogger>()
-                    .Debug(TAG, "Writing Packet...");
-                WritePacket(packet, out error);
-                if (error == null)
+                try
                 {
-                    DependencyService.Get<ILogger>()
-                        .Debug(TAG, "waiting on monitor...");
-                    // Wait 10 seconds to get response from device
-                    Monitor.Wait(monitor, 10000);
+                    _error = null;
 
                     DependencyService.Get<ILogger>()
-                        .Debug(TAG, "Exiting monitor...");
+                        .Debug(TAG, "Writing Packet...");
+                    WritePacket(packet, out error);
+                    if (error == null)
+                    {
+                        DependencyService.Get<ILogger>()
+                            .Debug(TAG, "waiting on monitor...");
+                        // Wait 10 seconds to get response from device
+                        Monitor.Wait(monitor, 10000);
+
+                        DependencyService.Get<ILogger>()
+                            .Debug(TAG, "Exiting monitor...");
+                    }
                 }
-
-                Monitor.Exit(monitor);
+                finally
+                {
+                    Monitor.Exit(monitor);
+                }
                 if (count > 1)
                 {
                     // Frees any write loop still blocked on the chunk ack before the link is torn
@@ -589,6 +602,7 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                                 _service.WriteToFile("Responses.txt", res);
                             }
                         } while (sopIndex != eopIndex);
+                        eopIndex = Array.LastIndexOf(_service.ReadBufferBytes, (byte) 0xfd);
                     }
 
                     DependencyService.Get<ILogger>().Debug(TAG, "Complete response received...");
@@ -642,8 +656,13 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
 
             public override void OnConnectionStateChange(BluetoothGatt gatt, [GeneratedEnum] GattStatus status, [GeneratedEnum] ProfileState newState)
             {
-                // Every registered client hears each state change before the base handler runs.
+                // Every registered client hears each state change before the base handler runs;
+                // discovery is requested once connected.
                 BLEStatusBoradcaster.Broadcast(gatt, status, newState);
+                if (newState == ProfileState.Connected && _service._writeCharacterisitc == null)
+                {
+                    gatt.DiscoverServices();
+                }
                 base.OnConnectionStateChange(gatt, status, newState);
             }
         }
@@ -652,6 +671,11 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         {
             private BLEService bLEService;
             public IncomingHandler(BLEService bLEService)
+            {
+                this.bLEService = bLEService;
+            }
+
+            public IncomingHandler(BLEService bLEService, Looper looper) : base(looper)
             {
                 this.bLEService = bLEService;
             }
