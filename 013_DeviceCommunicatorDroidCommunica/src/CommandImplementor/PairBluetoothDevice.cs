@@ -65,6 +65,7 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth.CommandImplementor
                     // pairing succeeded.
                     _resultArray.Add(device);
                 }
+                activity.UnregisterReceiver(mReceiver);
                 if (error == null)
                 {
                     error = _error;
@@ -118,10 +119,14 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth.CommandImplementor
                         }
                         else if (receivedDevice.BondState == Bond.None)
                         {
-                            // A drop to Bond.None is reported as progress but does not end the
-                            // wait.
+                            // A drop to Bond.None is reported as progress and ends the wait with an
+                            // error.
                             if (_pairBluetoothDevice._progressListener != null)
                                 _pairBluetoothDevice._progressListener.Report(receivedDevice.BondState);
+                            _pairBluetoothDevice._error = new Error();
+                            _pairBluetoothDevice._error.ErrorCode = ErrorCode.None;
+                            _pairBluetoothDevice._error.Data = new Exception("Pairing with the device failed!");
+                            System.Threading.Monitor.Pulse(_pairBluetoothDevice._monitor);
                         }
                     }
                 }
