@@ -39,9 +39,9 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         {
             _IsCancelled = true;
 
-            // The error is recorded and the monitor pulsed only when this thread already owns the
-            // monitor. Pulse throws if called without owning the lock.
-            if (Monitor.IsEntered(monitor))
+            // The error is recorded and the monitor pulsed under the lock, since Pulse throws if
+            // called without owning it.
+            lock (monitor)
             {
                 _error = new Error();
                 _error.ErrorCode = ErrorCode.CommandCancelled;
@@ -63,21 +63,26 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
 
             DependencyService.Get<ILogger>().Debug(TAG, "Entering monitor...");
             Monitor.Enter(monitor);
-
-            _error = null;
-
-            DependencyService.Get<ILogger>().Debug(TAG, "Writing Packet...");
-            WritePacket(packet, out error);
-
-            // The thread waits on the monitor only when WritePacket reported an error, and this
-            // wait has no timeout.
-            if (error != null)
+            try
             {
-                DependencyService.Get<ILogger>().Debug(TAG, "waiting on monitor...");
-                Monitor.Wait(monitor);
-                DependencyService.Get<ILogger>().Debug(TAG, "Exiting monitor...");
+                _error = null;
+
+                DependencyService.Get<ILogger>().Debug(TAG, "Writing Packet...");
+                WritePacket(packet, out error);
+
+                // The thread waits on the monitor only when WritePacket reported no error, and this
+                // wait has no timeout.
+                if (error == null)
+                {
+                    DependencyService.Get<ILogger>().Debug(TAG, "waiting on monitor...");
+                    Monitor.Wait(monitor);
+                    DependencyService.Get<ILogger>().Debug(TAG, "Exiting monitor...");
+                }
             }
-            Monitor.Exit(monitor);
+            finally
+            {
+                Monitor.Exit(monitor);
+            }
 
             // A write error takes precedence over an error recorded asynchronously in _error.
             if (error == null)
@@ -266,6 +271,10 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
             catch (Exception ex)
             {
                 DependencyService.Get<ILogger>().Debug("Zenrerio", "Connecting ex = " + ex.StackTrace);
+                if (Monitor.IsEntered(monitor))
+                {
+                    Monitor.Exit(monitor);
+                }
                 error = new Error();
                 error.Data = ex;
                 return false;
