@@ -74,7 +74,7 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                     v = ValidateResponse(item, ReadBufferBytes);
                 } while (!v);
 
-                responsePackets.Add(ReadBufferBytes);
+                responsePackets.Add((byte[])ReadBufferBytes.Clone());
                 error = _error;
                 if (error != null)
                 {
@@ -139,6 +139,7 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
             try
             {
                 mSocket.Close();
+                mSocket = null;
                 Thread.Sleep(1000);
                 return true;
             }
