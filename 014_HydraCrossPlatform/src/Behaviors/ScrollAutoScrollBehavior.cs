@@ -19,9 +19,23 @@ namespace HydraCrossPlatform.Behaviors
             set { SetValue(EnableAutoScrollProperty, value); }
         }
 
+        private ScrollView _scrollView;
+
+        protected override void OnAttachedTo(ScrollView bindable)
+        {
+            base.OnAttachedTo(bindable);
+            _scrollView = bindable;
+        }
+
+        protected override void OnDetachingFrom(ScrollView bindable)
+        {
+            _scrollView = null;
+            base.OnDetachingFrom(bindable);
+        }
+
         private static void OnEnableAutoScrollChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var scroll = bindable as ScrollView;
+            var scroll = (bindable as ScrollAutoScrollBehavior)?._scrollView;
 
             if ((bool)newvalue == true && scroll != null)
             {
