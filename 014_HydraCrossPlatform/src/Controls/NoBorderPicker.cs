@@ -43,6 +43,13 @@ namespace HydraCrossPlatform.Controls
         {
             var picker = (NoBorderPicker)bindableObject;
 
+            var oldValueINotifyCollectionChanged = oldvalue as INotifyCollectionChanged;
+            WeakReference oldReference;
+            if (oldValueINotifyCollectionChanged != null && PickerLookup.TryGetValue(oldValueINotifyCollectionChanged, out oldReference) && oldReference.Target == picker)
+            {
+                oldValueINotifyCollectionChanged.CollectionChanged -= Oc_CollectionChanged;
+                PickerLookup.Remove(oldValueINotifyCollectionChanged);
+            }
             var newValueINotifyCollectionChanged = newvalue as INotifyCollectionChanged;
             // The handler is static and shared, so each collection is subscribed once; a second
             // subscription would add every item twice.
@@ -74,6 +81,12 @@ namespace HydraCrossPlatform.Controls
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 var picker = (NoBorderPicker)PickerLookup[obj].Target;
+                if (picker == null)
+                {
+                    obj.CollectionChanged -= Oc_CollectionChanged;
+                    PickerLookup.Remove(obj);
+                    return;
+                }
                 foreach (var item in e.NewItems)
                 {
                     picker.ItemsAsObject.Add(item);
@@ -99,12 +112,43 @@ namespace HydraCrossPlatform.Controls
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
                 var picker = (NoBorderPicker)PickerLookup[obj].Target;
+                if (picker == null)
+                {
+                    obj.CollectionChanged -= Oc_CollectionChanged;
+                    PickerLookup.Remove(obj);
+                    return;
+                }
                 foreach (var item in e.OldItems)
                 {
-                    picker.ItemsAsObject.Remove(item);
-                    // Removal matches by display text and takes the first equal string, so items
-                    // with the same ToString can drop the wrong entry.
-                    picker.Items.Remove(item.ToString());
+                    var index = picker.ItemsAsObject.IndexOf(item);
+                    // Removal matches by object and takes the first equal entry, so equal
+                    // items can drop the wrong entry.
+                    if (index >= 0)
+                    {
+                        picker.ItemsAsObject.RemoveAt(index);
+                        picker.Items.RemoveAt(index);
+                    }
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                var picker = (NoBorderPicker)PickerLookup[obj].Target;
+                if (picker == null)
+                {
+                    obj.CollectionChanged -= Oc_CollectionChanged;
+                    PickerLookup.Remove(obj);
+                    return;
+                }
+                picker.Items.Clear();
+                picker.ItemsAsObject.Clear();
+                var items = sender as IEnumerable;
+                if (items != null)
+                {
+                    foreach (var item in items)
+                    {
+                        picker.ItemsAsObject.Add(item);
+                        picker.Items.Add(item.ToString());
+                    }
                 }
             }
         }
