@@ -121,6 +121,12 @@ namespace HydraCrossPlatform.Controls
         {
             var bindableObjectPicker = (NoBorderPickerNoDefault)bindableObject;
 
+            if (oldvalue is INotifyCollectionChanged oldSource && PickerLookup.TryGetValue(oldSource, out var oldRef) && oldRef.Target == bindableObjectPicker)
+            {
+                oldSource.CollectionChanged -= Oc_CollectionChanged;
+                PickerLookup.Remove(oldSource);
+            }
+
             // The static lookup is keyed by collection, so a collection already in it keeps
             // pointing at the first picker registered for it and is not subscribed twice.
             if (newvalue is INotifyCollectionChanged source && !PickerLookup.ContainsKey(source))
@@ -130,7 +136,8 @@ namespace HydraCrossPlatform.Controls
             }
 
             // Items is cleared before ItemsAsObject so both start empty together; this initial
-            // fill uses ToString, not DisplayProperty.
+            // fill uses DisplayProperty when it names a property, as later adds do.
+            var selectedItem = bindableObjectPicker.SelectedItem;
             bindableObjectPicker.Items.Clear();
             bindableObjectPicker.ItemsAsObject.Clear();
 
@@ -140,12 +147,13 @@ namespace HydraCrossPlatform.Controls
                 foreach (var item in itemsSource)
                 {
                     bindableObjectPicker.ItemsAsObject.Add(item);
-                    bindableObjectPicker.Items.Add(item.ToString());
+                    var displayInfo = item.GetType().GetRuntimeProperty(bindableObjectPicker.DisplayProperty);
+                    bindableObjectPicker.Items.Add(displayInfo != null ? displayInfo.GetValue(item).ToString() : item.ToString());
                 }
             }
 
             // Runs even on a null source; the list is then empty and the index is -1.
-            var index = bindableObjectPicker.ItemsAsObject.FindIndex(x => x.Equals(bindableObjectPicker.SelectedItem));
+            var index = bindableObjectPicker.ItemsAsObject.FindIndex(x => x.Equals(selectedItem));
             bindableObjectPicker.SelectedIndex = index;
         }
 
@@ -158,7 +166,7 @@ namespace HydraCrossPlatform.Controls
         private static readonly Dictionary<INotifyCollectionChanged, WeakReference> PickerLookup = new Dictionary<INotifyCollectionChanged, WeakReference>();
 
         /// <summary>
-        /// Mirrors Add and Remove on the picker's two lists. Other actions, such as Reset, Replace
+        /// Mirrors Add, Remove and Reset on the picker's two lists. Other actions, such as Replace
         /// or Move, change nothing here.
         /// </summary>
         private static void Oc_CollectionChanged(object sender,
@@ -167,9 +175,15 @@ namespace HydraCrossPlatform.Controls
             var s = (INotifyCollectionChanged)sender;
             PropertyInfo info = null;
 
+            if (!(PickerLookup[s].Target is NoBorderPickerNoDefault bindable))
+            {
+                s.CollectionChanged -= Oc_CollectionChanged;
+                PickerLookup.Remove(s);
+                return;
+            }
+
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
-                var bindable = (NoBorderPickerNoDefault)PickerLookup[s].Target;
 
                 foreach (var item in e.NewItems)
                 {
@@ -182,8 +196,8 @@ namespace HydraCrossPlatform.Controls
                     }
                     if (info != null)
                     {
-                        // With DisplayProperty set, added items show that property's value, unlike
-                        // items from the initial fill, which use ToString.
+                        // With DisplayProperty set, added items show that property's value, as
+                        // items from the initial fill do.
                         var value = info.GetValue(item).ToString();
                         bindable.Items.Add(value);
                     }
@@ -195,7 +209,6 @@ namespace HydraCrossPlatform.Controls
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                var bindable = (NoBorderPickerNoDefault)PickerLookup[s].Target;
 
                 foreach (var item in e.OldItems)
                 {
@@ -208,6 +221,11 @@ namespace HydraCrossPlatform.Controls
                         bindable.Items.RemoveAt(index);
                     }
                 }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                bindable.Items.Clear();
+                bindable.ItemsAsObject.Clear();
             }
         }
 
