@@ -14,11 +14,11 @@ namespace Honeywell.EVVOTRO.Tools.CyberSecurity
                 SHA256 sha256 = SHA256.Create();
                 Byte[] salt = new Byte[8];
                 r.GetBytes(salt);
-                var HashPasscode = new Byte[16];
+                var HashPasscode = new Byte[Encoding.UTF8.GetBytes(Passcode).Length + salt.Length];
                 Encoding.UTF8.GetBytes(Passcode);
 
                 System.Buffer.BlockCopy(Encoding.UTF8.GetBytes(Passcode.ToString()), 0, HashPasscode, 0, (Encoding.UTF8.GetBytes(Passcode.ToString())).Length);
-                System.Buffer.BlockCopy(salt, 0, HashPasscode, 8, salt.Length);
+                System.Buffer.BlockCopy(salt, 0, HashPasscode, (Encoding.UTF8.GetBytes(Passcode.ToString())).Length, salt.Length);
 
                 Byte[] HashPasscodenew = sha256.ComputeHash(HashPasscode);
 
@@ -72,7 +72,7 @@ namespace Honeywell.EVVOTRO.Tools.CyberSecurity
                     InitialHeaderend++;
                     count++;
                 }
-                var HashPasscode = new Byte[16];
+                var HashPasscode = new Byte[Encoding.UTF8.GetBytes(Passcode).Length + salt.Length];
 
                 System.Buffer.BlockCopy(Encoding.UTF8.GetBytes(Passcode), 0, HashPasscode, 0, (Encoding.UTF8.GetBytes(Passcode)).Length);
                 System.Buffer.BlockCopy(salt, 0, HashPasscode, (Encoding.UTF8.GetBytes(Passcode)).Length, salt.Length);
@@ -99,8 +99,8 @@ namespace Honeywell.EVVOTRO.Tools.CyberSecurity
 
                 Byte[] OverallHash = sha256.ComputeHash(AppendPassCodeSalt);
 
-                string testhash = Encoding.UTF8.GetString(receiveddatahash);
-                string compareHash = Encoding.UTF8.GetString(OverallHash);
+                string testhash = Convert.ToBase64String(receiveddatahash);
+                string compareHash = Convert.ToBase64String(OverallHash);
 
                 if (testhash.Equals(compareHash))
                 {
