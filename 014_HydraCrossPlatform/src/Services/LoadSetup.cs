@@ -217,6 +217,19 @@ namespace HydraCrossPlatform.Services
             catch (Exception ex)
             {
                 DependencyService.Get<ILogger>().Error("LoadSetup", "First attempt to initialize persistence failed with exception: " + ex.Message + "\nStack trace: " + ex.StackTrace);
+                DependencyService.Get<ILogger>().Error("LoadSetup", "Trying to initialize persistance in the internal memory");
+                PersistencePath = folderProvider.InternalDatabaseFolder().Path + DB_NAME;
+                IFileService fileService = DependencyService.Get<IFileService>();
+                Dictionary<int, string> DataMigrationUpdates = fileService.FileExistsAtPath(PersistencePath) ? Honeywell.EVVOTRO.Tools.PlutoModels.Access.Migration.DataMigration.GetUpdates() : new Dictionary<int, string>();
+                persistence.PersistencePath = PersistencePath;
+                ReadJSONToModel JSONReader = new ReadJSONToModel();
+                persistence.Initialize(Honeywell.EVVOTRO.Tools.PlutoModels.Access.Migration.DataMigration.MODEL_VERSION, DataMigrationUpdates, true);
+                persistence.LoadMasterdata(JSONReader.GetDetectorsMaster());
+                persistence.LoadMasterdata(JSONReader.GetModulesMaster());
+                persistence.LoadMasterdata(JSONReader.GetOnBoardInputMaster());
+                persistence.LoadMasterdata(JSONReader.GetOnBoardOutputMaster());
+                persistence.LoadMasterdata(JSONReader.GetRelayCardMaster());
+                persistence.LoadMasterdata(JSONReader.GetFanControlEventsMaster());
             }
             finally
             {
