@@ -1014,16 +1014,19 @@ namespace HydraCrossPlatform.Utils
                     // The panel's zones are read twice here, once for the check and once for the
                     // pick. If the panel has no zone numbered 1, ZoneDetails keeps whatever it
                     // already held.
-                    if (GetAllZoneDetails(panelID).Any(z => ((ZoneDetailsModel)z).ZoneNumber == 1))
+                    if (GetAllZoneDetails(panelID)?.Any(z => ((ZoneDetailsModel)z).ZoneNumber == 1) == true)
                     {
                         var zone = GetAllZoneDetails(panelID).Where(z => ((ZoneDetailsModel)z).ZoneNumber == 1).ToList()[0];
                         device.FormattedZoneDescription = FormatZoneDesciption(zone as ZoneDetailsModel);
                         device.DeviceModel.ZoneDetails = new ZoneDetailsModel() { ZoneNumber = 1, Id = zone.Id, ZoneDescription = ((ZoneDetailsModel)zone).ZoneDescription };
                     }
                 }
-                // This assumes ZoneDetails is not null. If neither branch assigned it and the
-                // device came with no zone object, this throws and the catch rethrows.
-                device.DeviceModel.ZoneDetails.PanelID = panelID;
+                // If neither branch assigned ZoneDetails and the device came with no zone object,
+                // the PanelID step is skipped.
+                if (device.DeviceModel.ZoneDetails != null)
+                {
+                    device.DeviceModel.ZoneDetails.PanelID = panelID;
+                }
             }
             catch (Exception ex)
             {
