@@ -606,7 +606,7 @@ namespace HydraCrossPlatform.ViewModels
         {
             // The total device count across all loops is passed to the filter page together with
             // the live Filters list.
-            var numberofdevices = PanelDetails.ListofLoops.Where(loop => loop.ListofDevices != null).Select(loop => loop.ListofDevices.Count).Sum();
+            var numberofdevices = PanelDetails.ListofLoops.Where(loop => loop != null && loop.ListofDevices != null).Select(loop => loop.ListofDevices.Count).Sum();
             await NavigationService.NavigateToAsync(typeof(FilterDeviceListPageViewModel), numberofdevices, Filters);
         }
 
