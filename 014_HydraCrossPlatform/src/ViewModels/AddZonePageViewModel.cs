@@ -358,9 +358,9 @@ namespace HydraCrossPlatform.ViewModels
             catch (Exception ex)
             {
                 DependencyService.Get<ILogger>().Error("AddZonePageViewModel", "SaveZone exception: " + ex.StackTrace);
-                // The error is logged and then thrown again, so SaveZone either returns true or
-                // throws and never returns false.
-                throw ex;
+                // The error is logged and the page stays open, so SaveZone returns false on failure.
+                canClose = false;
+                return false;
             }
         }
 
@@ -436,9 +436,9 @@ namespace HydraCrossPlatform.ViewModels
 
         private async void AddMoreDevices()
         {
-            // Only the first loop's device list is checked when deciding whether the panel has
+            // Every loop's device list is checked when deciding whether the panel has
             // devices to offer.
-            if(PanelDetails.ListofLoops == null || PanelDetails.ListofLoops.Count == 0 || !PanelDetails.ListofLoops[0].ListofDevices.Any())
+            if(PanelDetails.ListofLoops == null || PanelDetails.ListofLoops.Count == 0 || !PanelDetails.ListofLoops.Any(l => l.ListofDevices.Any()))
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
