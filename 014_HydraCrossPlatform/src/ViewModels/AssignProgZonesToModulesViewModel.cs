@@ -350,7 +350,7 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         void Item_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            IsDelayEditEnabled = ListOfZones.Any(z => z.IsZoneDelaySelectedEnabled);
+            IsDelayEditEnabled = AllZones.Any(z => z.IsZoneDelaySelectedEnabled);
         }
         public object SelectedModule
         {
@@ -1065,6 +1065,7 @@ namespace HydraCrossPlatform.ViewModels
                     AllOffText = "#9D9D9D";
                     foreach (var zones in ListOfZones)
                     {
+                        zones.IsZoneSelected = true;
                         zones.IsZoneONSelectedEnabled = true;
                         zones.IsZonePulseSelectedEnabled = false;
                         zones.IsZoneDelaySelectedEnabled = false;
@@ -1183,17 +1184,17 @@ namespace HydraCrossPlatform.ViewModels
 
         /// <summary>
         /// Rebuilds the whole mapping for the selected output: the existing list is cleared, then
-        /// every zone in ListOfZones gets exactly one entry. Unselected zones, and selected zones
+        /// every zone in AllZones gets exactly one entry. Unselected zones, and selected zones
         /// with no mode flag set, are written as Off. Mode flags are checked in the order On,
         /// Pulse, Delay, Coincidence, Coincidence x3, so the first true flag wins.
         /// </summary>
         private async Task AssignProgZoneCommandAsync()
         {
-            // Clearing first means zones hidden by the current search filter are not written back,
-            // because only the zones now in ListOfZones are re-added. If SelectedModule is none of
+            // Clearing first is safe because every zone in AllZones, including those hidden by the
+            // current search filter, is re-added. If SelectedModule is none of
             // the three known types, SelectedModuleProgZones is null and this line throws.
             SelectedModuleProgZones.Clear();
-            foreach (var items in ListOfZones)
+            foreach (var items in AllZones)
             {
                 if (items.IsZoneSelected)
                 {
