@@ -351,7 +351,14 @@ namespace HydraCrossPlatform.ViewModels
 
             if (isOkPressed)
             {
-                await UpdateDBWithPanelDetails();
+                try
+                {
+                    await UpdateDBWithPanelDetails();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 // Four pages are popped off the back stack so that the panel details page, pushed
                 // next, replaces the whole setup flow. This relies on the flow having exactly that
                 // depth.
@@ -524,7 +531,7 @@ namespace HydraCrossPlatform.ViewModels
             // TryParse leaves loopNumber at 0 when the text is not a number, so the -1 default is
             // never what reaches the check below.
             int.TryParse(value.Replace("Loop", "").Trim(), out loopNumber);
-            if (loopNumber < 0) return;
+            if (loopNumber < 1) return;
 
             // Existing devices are deselected before the list is swapped, so a loop that is shown
             // again does not keep old ticks.
@@ -535,8 +542,8 @@ namespace HydraCrossPlatform.ViewModels
                     item.IsDeviceSelected = false;
                 }
             }
-            // Loop names are 1-based ("Loop 1" maps to index 0). A name that parses to 0 passes
-            // the check above but then indexes -1.
+            // Loop names are 1-based ("Loop 1" maps to index 0). A name that parses to 0 is
+            // rejected by the check above.
             DeviceDetailList = PanelDetails.ListofLoops[loopNumber - 1].ListofDevices;
 
             NumberOfDevices = DeviceDetailList.Count;
@@ -790,6 +797,8 @@ namespace HydraCrossPlatform.ViewModels
                 catch (Exception ex)
                 {
                     DependencyService.Get<ILogger>().Error("AssignZonesToDevicesPageViewModel", "UpdateDBWithPanelDetails exception: " + ex.StackTrace);
+                    IsBusy = false;
+                    throw;
                 }
             });
         }
