@@ -69,9 +69,9 @@ namespace HydraCrossPlatform.ViewModels
         #region Action
         private async Task BackAndSaveAsync(int panelId, Boolean isFitted)
         {
-            // The save runs without being awaited, so navigation back happens at once and the
-            // writes may still be in progress; any exception inside is not observed here.
-            Task.Run(() => {
+            // The save is awaited, so navigation back happens only after the writes finish;
+            // any exception inside is raised here.
+            await Task.Run(() => {
                 DataPersistence.PersistenceInstance.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), "UpdateIsRelayCardFitted", new object[] { panelId, isFitted });
                 // Removing the card clears everything tied to it: relay-card outputs of logic
                 // zones, relay settings, and the zone mappings of each relay. Marking it fitted
