@@ -138,6 +138,7 @@ namespace HydraCrossPlatform.ViewModels
                     Projtype = EditedJob.ProjectType;
                     JobSiteGeneralSettings = EditedJob.JobSiteGeneralSettings;
                     LastModifiedTimeStamp = EditedJob.LastModifiedTimeStamp;
+                    CreatedTimeStamp = EditedJob.CreatedTimeStamp;
                     ProjTypePlaceHolderColor = "#606060";
                 }
             }
@@ -606,7 +607,7 @@ namespace HydraCrossPlatform.ViewModels
                     // null.
                     editeditems.NumberOfPanels = editeditems.ListOfJobSitePanels.Count;
                     editeditems.JobSiteGeneralSettings = EditedJob.JobSiteGeneralSettings;
-                    if (EditedJob.JobSiteGeneralSettings.ListofTimers != null && EditedJob.JobSiteGeneralSettings.ListofTimers.Count > 0)
+                    if (EditedJob.JobSiteGeneralSettings.ListofTimers != null)
                     {
                         // Same reconciliation as for a new project: stored timers missing from the
                         // edited job's list are deleted before the remaining ones are written.
