@@ -1132,9 +1132,9 @@ namespace HydraCrossPlatform.ViewModels
                 // instead of being reset.
                 this.panel.NextServiceDate = this.EditedPanel.PanelGeneralSettings.NextServiceDate;
                 this.panelView.NextServiceDate = this.EditedPanel.PanelGeneralSettings.NextServiceDate;
-                // The timer sync runs only when the edited panel's own timer list is non-empty.
+                // The timer sync runs whenever the timer list is present, even when it is empty.
                 // The timers it writes are taken from PanelGeneralSettings.
-                if (saveDataOnValid && EditedPanel.PanelGeneralSettings.ListofTimers != null && EditedPanel.PanelGeneralSettings.ListofTimers.Count > 0)
+                if (saveDataOnValid && PanelGeneralSettings.ListofTimers != null)
                 {
                     SaveDetectionTimers(PanelGeneralSettings, generalSettingsId);
                 }
@@ -1148,8 +1148,11 @@ namespace HydraCrossPlatform.ViewModels
                 this.panelView.NextServiceDate = this.EditedPanel.NextServiceDate;
                 this.panelView.NextServiceDateString = this.EditedPanel.NextServiceDateString;
                 // The old entry is removed so that CreatePanelAsync can re-insert the panel at the
-                // top. This removal also runs when nothing is being saved.
-                this.ListofPanels.Remove(EditedPanel); // To re-order the panel.
+                // top. This removal only runs when the panel is being saved.
+                if (saveDataOnValid)
+                {
+                    this.ListofPanels.Remove(EditedPanel); // To re-order the panel.
+                }
 
                 if (saveDataOnValid)
                 {
@@ -1174,7 +1177,10 @@ namespace HydraCrossPlatform.ViewModels
             this.panelView.Id = Convert.ToInt32(tempPanelId);
             // The date is formatted as two-digit month, two-digit day and four-digit year,
             // separated by slashes.
-            this.panelView.NextServiceDateString = this.NextServiceDate.ToString("MM/dd/yyyy");
+            if (IsCreated)
+            {
+                this.panelView.NextServiceDateString = this.NextServiceDate.ToString("MM/dd/yyyy");
+            }
             // This overwrites the edited panel's settings assigned above, so the settings on this
             // page take effect.
             this.panelView.PanelGeneralSettings = this.PanelGeneralSettings;
