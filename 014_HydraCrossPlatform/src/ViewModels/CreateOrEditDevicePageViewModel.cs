@@ -224,10 +224,11 @@ namespace HydraCrossPlatform.ViewModels
             SelectedDevice.DeviceDescription = string.IsNullOrWhiteSpace(DeviceLabel) ? "Unassigned Label" : DeviceLabel;
             if (SelectedDevice.DeviceModel.ZoneDetails == null) SelectedDevice.DeviceModel.ZoneDetails = new ZoneDetailsModel();
             SelectedDevice.DeviceModel.ZoneDetails.ZoneNumber = int.Parse(AssignedZone.Split('|')[0].Replace("Zone", "").Trim());
-            int zoneID = listOfZones.First(z => ((ZoneDetailsModel)z).ZoneNumber == SelectedDevice.DeviceModel.ZoneDetails.ZoneNumber).Id;
+            int zoneID = listOfZones?.FirstOrDefault(z => ((ZoneDetailsModel)z).ZoneNumber == SelectedDevice.DeviceModel.ZoneDetails.ZoneNumber)?.Id ?? 0;
 
             SelectedDevice.DeviceModel.ZoneDetails.ZoneDescription = AssignedZone.Split('|').Count() > 1 ? AssignedZone.Split('|')[1].Trim() : AssignedZone.Split('|')[0];
             SelectedDevice.DeviceModel.ZoneDetails.PanelID = PanelDetails.Id;
+            if (zoneID == 0) zoneID = DatabaseUtility.SaveZoneDetails(SelectedDevice.DeviceModel.ZoneDetails);
             SelectedDevice.DeviceModel.ZoneDetails.Id = zoneID;
             SelectedDevice.DeviceModel.ZoneID = zoneID;
             SelectedDevice.DeviceModel.DPreAlarm = DPreAlarm;
