@@ -46,6 +46,7 @@ namespace HydraCrossPlatform.ViewModels
             // Assigning through ListOfZones subscribes to each zone's changes, which keeps
             // IsDelayEditEnabled in step with the Delay selections.
             ListOfZones = new ObservableCollection<ZoneDetailsViewModel>(zones);
+            IsDelayEditEnabled = ListOfZones.Any(z => z.IsZoneDelaySelectedEnabled);
             // Every zone set to OFF highlights the "all off" button. This check runs first, so an
             // empty list (0 == 0) also counts as all off.
             var selectedOFFAllZones = ListOfZones.Count == ListOfZones.Where(z => z.IsZoneOffSelectedEnabled).Count();
@@ -404,6 +405,7 @@ namespace HydraCrossPlatform.ViewModels
                     AllOffText = "#9D9D9D";
                     foreach (var item in ListOfZones)
                     {
+                        item.IsZoneSelected = true;
                         item.IsZoneONSelectedEnabled = true;
                         item.IsZonePulseSelectedEnabled = false;
                         item.IsZoneDelaySelectedEnabled = false;
