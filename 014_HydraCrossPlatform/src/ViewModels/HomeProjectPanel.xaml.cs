@@ -310,10 +310,9 @@ namespace HydraCrossPlatform.ViewModels
 
             if (Application.Current.Properties.Count > 0)
             {
-                // First() gives an arbitrary entry of the dictionary, which need not be the
-                // panel-id entry; a "PanelVariant" key matches no id, so it only restores the
-                // state if the id entry happens to come back first.
-                var panelValue = Application.Current.Properties.First();
+                // The "PanelVariant" entry is skipped, since its key matches no id; the entry
+                // taken is the panel-id entry.
+                var panelValue = Application.Current.Properties.FirstOrDefault(p => p.Key != "PanelVariant");
 
                 if (panelValue.Key != null && panelValue.Key != string.Empty)
                 {
