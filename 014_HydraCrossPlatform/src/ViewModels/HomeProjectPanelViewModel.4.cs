@@ -305,7 +305,7 @@ namespace HydraCrossPlatform.ViewModels
                                     {
                                         foreach (PanelSiteViewModel panel in jobsitegroup)
                                         {
-                                            if (panel.PanelHydraModel.PanelName == MoreInfoPanel.PanelHydraModel.PanelName)
+                                            if (panel.PanelTypeVariant == PanelVariant.MorleyDXc && panel.PanelHydraModel.PanelName == MoreInfoPanel.PanelHydraModel.PanelName)
                                             {
                                                 MoreInfoPanel.PanelHydraModel.PanelName = MoreInfoPanel.PanelHydraModel.PanelName + DateTime.Now.ToString("HH:mm:ss");
 
@@ -344,7 +344,7 @@ namespace HydraCrossPlatform.ViewModels
                                             }
                                             else
                                             {
-                                                if (panel.PanelHydraModel.PanelName.ToLower() == MoreInfoPanel.PanelHydraModel.PanelName.ToLower())
+                                                if (panel.PanelHydraModel.PanelName.ToLower() == MoreInfoPanel.PanelHydraModel?.PanelName.ToLower())
                                                 {
                                                     MoreInfoPanel.PanelHydraModel.PanelName = MoreInfoPanel.PanelHydraModel.PanelName + DateTime.Now.ToString("HH:mm:ss");
 
@@ -398,7 +398,7 @@ namespace HydraCrossPlatform.ViewModels
                                     {
                                         foreach (PanelSiteViewModel panel in jobsitegroup)
                                         {
-                                            if (panel.PanelHydraModel.PanelName == nwPanel.PanelName)
+                                            if (panel.PanelTypeVariant == PanelVariant.MorleyDXc && panel.PanelHydraModel.PanelName == nwPanel.PanelName)
                                             {
                                                 // The loading overlay is hidden while the
                                                 // confirmation is shown and restored afterwards, so
@@ -476,7 +476,7 @@ namespace HydraCrossPlatform.ViewModels
                                                     if (await DialogService.ConfirmAlertAsync("You already have a panel with the panel name " + nwpanel.Label + ".Do you want to override the existing panel ? ", "Import Config", "YES", "NO"))
                                                     {
                                                         DialogService.ShowLoading();
-                                                        DataPersistence.PersistenceInstance.PerformOperation<Honeywell.EVVOTRO.Tools.PlutoModels.Access.PanelDataAccess>(typeof(Honeywell.EVVOTRO.Tools.PlutoModels.Access.PanelDataAccess), BaseDataAccess.DELETE, panel.PanelHydraModel.Id);
+                                                        DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.DELETE, panel.PanelHydraModel.Id);
                                                         isPanelDeleted = true;
                                                         break;
                                                     }
@@ -612,21 +612,31 @@ namespace HydraCrossPlatform.ViewModels
 
                         CommonCommissioningProfileAgent commissioningAgent = new CommonCommissioningProfileAgent();
 
-                        ExportedPanel = GetPanelModelFromPanelID(MoreInfoPanel.PanelPlutoModel.Id);
+                        try
+                        {
+                            ExportedPanel = GetPanelModelFromPanelID(MoreInfoPanel.PanelPlutoModel.Id);
 
-                        var commStruct = commissioningAgent.FillCommStructWithPanelData(ExportedPanel);
+                            var commStruct = commissioningAgent.FillCommStructWithPanelData(ExportedPanel);
 
-                        var folder = DependencyService.Get<IFolderProvider>().ExportFolder();
-                        // The file name carries a 12-hour hhmmss stamp, for example
-                        // SmartConfig_020509.txt. Exports made at the same clock time in the
-                        // morning and the afternoon therefore get the same name.
-                        filePath = folder.Path + "/SmartConfig_" + DateTime.Now.ToString("hhmmss") + ".txt";
-                        PlutoFileExportToUsb fileExporter = new PlutoFileExportToUsb();
+                            var folder = DependencyService.Get<IFolderProvider>().ExportFolder();
+                            // The file name carries a 12-hour hhmmss stamp, for example
+                            // SmartConfig_020509.txt. Exports made at the same clock time in the
+                            // morning and the afternoon therefore get the same name.
+                            filePath = folder.Path + "/SmartConfig_" + DateTime.Now.ToString("hhmmss") + ".txt";
+                            PlutoFileExportToUsb fileExporter = new PlutoFileExportToUsb();
 
-                        // The panel structure is serialized with the chosen passcode, which the
-                        // import path later checks with AuthenticateImportedFile.
-                        var serializedData = fileExporter.WriteBytesToFile(commStruct, fileCode);
-                        DependencyService.Get<HydraCrossPlatform.Services.Interfaces.IFilePicker>().WriteFiles(filePath, serializedData);
+                            // The panel structure is serialized with the chosen passcode, which the
+                            // import path later checks with AuthenticateImportedFile.
+                            var serializedData = fileExporter.WriteBytesToFile(commStruct, fileCode);
+                            DependencyService.Get<HydraCrossPlatform.Services.Interfaces.IFilePicker>().WriteFiles(filePath, serializedData);
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex);
+                            DialogService.HideLoading();
+                            await DialogService.ShowAlertAsync(ex.Message, "Failure", "OK");
+                            return;
+                        }
 
                         DialogService.HideLoading();
 
