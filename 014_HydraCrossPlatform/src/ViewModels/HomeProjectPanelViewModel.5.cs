@@ -277,7 +277,7 @@ namespace HydraCrossPlatform.ViewModels
 
         private async Task DeleteProject()
         {
-            await Task.Run(async () =>
+            Func<Task> deleteProjectOnCallerThread = async () =>
             {
 
                 FetchingActivityLabel = "Deleting Project...";
@@ -305,7 +305,8 @@ namespace HydraCrossPlatform.ViewModels
                     IsBusy = false;
                     FetchingActivityLabel = String.Empty;
                 }
-            });
+            };
+            await deleteProjectOnCallerThread();
         }
 
         private async Task ImportConfiguration()
