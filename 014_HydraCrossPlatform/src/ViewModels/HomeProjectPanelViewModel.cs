@@ -513,6 +513,7 @@ namespace HydraCrossPlatform.ViewModels
                     // here are read by the UI, and only the grouped list is replaced on the main
                     // thread further down.
                     Listofprojectnames.Clear();
+                    ListofJobsSites.Clear();
                     ListofPanelsForSelectedJobsite.Clear();
 
                     PanelType panelType = PanelType.PanelTypeA512;
@@ -615,10 +616,8 @@ namespace HydraCrossPlatform.ViewModels
                             // The panel id and its connected flag are read from the second entry
                             // of the application properties, by position rather than by name.
                             // Their order in the dictionary therefore decides which entry is used,
-                            // and with only one entry Skip(1).First() throws. That exception is
-                            // caught below, which logs it and leaves the rest of this block
-                            // undone.
-                            if (Application.Current.Properties.Keys.Skip(1).First() != null && (Application.Current.Properties.Keys.Skip(1).First() != string.Empty))
+                            // and with only one entry no panel state is restored.
+                            if (Application.Current.Properties.Keys.Skip(1).FirstOrDefault() != null && (Application.Current.Properties.Keys.Skip(1).FirstOrDefault() != string.Empty))
                             {
                                 if (panelVariant == PanelVariant.MorleyDXc)
                                 {
