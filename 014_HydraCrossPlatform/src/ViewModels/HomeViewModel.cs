@@ -406,7 +406,7 @@ namespace HydraCrossPlatform.ViewModels
             // CreateJobSiteAsync uses current data.
             MAXPANELCREATED = (int)DataPersistence.HydraPersistenceInstance.PerformOperation<PanelAccess>(typeof(PanelAccess), "getCount");
             // A non-empty Application.Current.Properties is taken to mean a panel is connected;
-            // DeleteProject compares the first key against panel ids for the same reason.
+            // DeleteProject compares the panel-id key against panel ids for the same reason.
             if (Application.Current.Properties.Count > 0)
             {
                 PanelImage = "PanelConnected.png";
@@ -813,7 +813,7 @@ namespace HydraCrossPlatform.ViewModels
 
         private async void DeleteProject()
 		{
-			await Task.Run(async() =>
+			Device.BeginInvokeOnMainThread(async() =>
 			{
 				bool deleteProject = false;
 				if (Application.Current.Properties.Count > 0)
@@ -822,10 +822,10 @@ namespace HydraCrossPlatform.ViewModels
 					if (panel.Count > 0)
 					{
 						// The connected panel is identified by comparing each panel Id, as text,
-						// against the first key in Application.Current.Properties. If it belongs
+						// against the id key (not "PanelVariant") of Application.Current.Properties. If it belongs
 						// to this project, the user is warned and the panel is disconnected before
 						// the project is deleted.
-						if (panel.FirstOrDefault(row => row.Id.ToString().Equals(Application.Current.Properties.First().Key)) != null)
+						if (panel.FirstOrDefault(row => row.Id.ToString().Equals(Application.Current.Properties.FirstOrDefault(p => p.Key != "PanelVariant").Key)) != null)
 						{
 							deleteProject = await DialogService.ConfirmAlertAsync("Project " + EditedJob.SiteName + " which you are trying to delete has a panel connected. Do you still want to delete the Project?", "Delete Project", "DELETE", "CANCEL");
 							if (deleteProject)
@@ -859,6 +859,7 @@ namespace HydraCrossPlatform.ViewModels
 					// Decides between the empty and populated layouts after removal; the same rule
 					// is used in LoadDataAsync.
 					ListofJobsSites.Remove(EditedJob);
+					AllJobsSites?.Remove(EditedJob);
                     if(ListofJobsSites.Count==0)
                     {
                         MainGridBackColor = "#FFFFFF";                        
