@@ -573,13 +573,13 @@ namespace HydraCrossPlatform.ViewModels
         }
 
         /// <summary>
-        /// Runs the load on a worker thread; Task.Yield lets the caller return before the database
+        /// Runs the load on the calling UI thread; Task.Yield lets the caller return before the database
         /// work starts. Panels are inserted at index 0, so the list shows them in the reverse of
         /// the order GetListOfPanels returns.
         /// </summary>
         public override async Task InitializeAsync(object navigationData, object navigationData2 = null, object navigationData3 = null)
         {
-            await Task.Run(async () =>
+            await ((Func<Task>)(async () =>
             {
                 await Task.Yield();
                 SelectedJobSites = navigationData as JobSiteViewModel;
@@ -594,11 +594,11 @@ namespace HydraCrossPlatform.ViewModels
                 SiteName = SelectedJobSites.SiteName;
                 ListofPanelsForSelectedJobsite = SelectedJobSites.ListOfJobSitePanels;
 
-                // Only the first entry in Properties is read, which relies on the rule that it
-                // holds at most one connected panel.
+                // The "PanelVariant" entry is skipped, since its key matches no id; the entry
+                // taken is the panel-id entry, Properties holding at most one connected panel.
                 if (Application.Current.Properties.Count > 0)
                 {
-                    KeyValuePair<string, object> panelValue = Application.Current.Properties.First();
+                    KeyValuePair<string, object> panelValue = Application.Current.Properties.FirstOrDefault(p => p.Key != "PanelVariant");
                     PanelSiteViewModel connectedPanel = ListofPanelsForSelectedJobsite.FirstOrDefault(row => row.Id.ToString().Equals(panelValue.Key));
                     if (connectedPanel != null)
                         connectedPanel.IsPanelConnected = (bool)panelValue.Value;
@@ -674,7 +674,7 @@ namespace HydraCrossPlatform.ViewModels
                         SendOrReceiveCommand((List<object>)navigationData3);
                     }
                 }
-            });
+            }))();
         }
 
         /// <summary>
@@ -684,7 +684,7 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         private async void DeletePanel()
         {
-            await Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
 
                 bool onyes = false;
@@ -711,6 +711,8 @@ namespace HydraCrossPlatform.ViewModels
                         DatabaseUtility.DeletePanelDetails(EditedPanel.Id);
 
                         ListofPanelsForSelectedJobsite.Remove(EditedPanel);
+                        if (AllPanelsForSelectedJobsite != null)
+                            AllPanelsForSelectedJobsite.Remove(EditedPanel);
 
                         if (ListofPanelsForSelectedJobsite.Count == 0)
                         {
