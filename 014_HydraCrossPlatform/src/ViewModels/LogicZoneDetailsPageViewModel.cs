@@ -727,7 +727,7 @@ namespace HydraCrossPlatform.ViewModels
                         // to plain Zone type.
                         if (logicZoneNumber > 0)
                         {
-                            var progZones = DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess), "GetProgZoneByOnBoardModuleId", new object[] { module.Id }) as List<ProgZoneMapModel>;
+                            var progZones = DataPersistence.PersistenceInstance.PerformOperation(typeof(ProgZoneDataAccess), "GetProgZoneByModuleId", new object[] { module.Id }) as List<ProgZoneMapModel>;
                             if (progZones != null && progZones.Count > 0)
                             {
                                 progZones.ForEach(pz => { pz.ProgZonesType = ProgZoneType.Zone; });
