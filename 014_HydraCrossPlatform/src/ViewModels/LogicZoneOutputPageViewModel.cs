@@ -202,8 +202,6 @@ namespace HydraCrossPlatform.ViewModels
             set
             {
                 // The equality guard skips change notifications when the same text is set again.
-                // FilteredRelays is not raised here, so the relay list does not refresh when the
-                // filter text changes.
                 if (filterText != value)
                 {
                     filterText = value;
@@ -211,6 +209,7 @@ namespace HydraCrossPlatform.ViewModels
                     RaisePropertyChanged(() => FilteredDevices);
                     RaisePropertyChanged(() => FilteredOnboardModules);
                     RaisePropertyChanged(() => FilteredFanControls);
+                    RaisePropertyChanged(() => FilteredRelays);
                 }
             }
         }
@@ -545,11 +544,10 @@ namespace HydraCrossPlatform.ViewModels
                  
                     fanControlVM.IsChecked = outputIds.Contains(fanControlVM.Id);
                     // A fan control is listed only when its start, stop and status points all have
-                    // a non-zero loop and address. Fault is not required. IsChecked is set before
-                    // this check, so a selected fan that fails it is dropped and is missing after
-                    // save.
+                    // a non-zero loop and address. Fault is not required. A fan already selected on
+                    // this logic zone is always listed, so it is kept after save.
                     if(fanControlVM.StartAddress > 0 && fanControlVM.StartLoopId > 0 && fanControlVM.StopAddress > 0 && fanControlVM.StopLoopId > 0 
-                                && fanControlVM.StatusAddress > 0 && fanControlVM.StatusLoopId > 0)
+                                && fanControlVM.StatusAddress > 0 && fanControlVM.StatusLoopId > 0 || fanControlVM.IsChecked)
                         fanControls.Add(fanControlVM);
                 }
             });
