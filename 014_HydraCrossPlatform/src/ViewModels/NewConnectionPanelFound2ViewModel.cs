@@ -356,11 +356,14 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     if (response)
                     {
-                        //Hydra Connected Successfully. Show the Panel Details popup here...
-                        connectionViewModel.PanelName = connectionViewModel.SelectedPanel.PanelName;
-                        connectionViewModel.Level3AccessVisible = false;
-                        connectionViewModel.ActivityLabelVisible = false;
-                        connectionViewModel.PanelConnectedVisible = true;
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            //Hydra Connected Successfully. Show the Panel Details popup here...
+                            connectionViewModel.PanelName = connectionViewModel.SelectedPanel.PanelName;
+                            connectionViewModel.Level3AccessVisible = false;
+                            connectionViewModel.ActivityLabelVisible = false;
+                            connectionViewModel.PanelConnectedVisible = true;
+                        });
                     }
                     else
                     {
