@@ -378,6 +378,7 @@ namespace HydraCrossPlatform.ViewModels
                 // timer's start, not the previous start.
                 SelectedStartTime = EditedTimer.StartTime;
                 SelectedStopTime = EditedTimer.EndTime;
+                Selecteddays = EditedTimer.Selecteddays ?? string.Empty;
                 SelectedRepeatMode = EditedTimer.SelectedRepeatMode;
                 // Any non-empty day string on the edited timer forces the repeat mode to Custom,
                 // on the page and on the timer itself, whatever mode was stored.
@@ -443,10 +444,10 @@ namespace HydraCrossPlatform.ViewModels
         /// <param name="obj">Object.</param>
         void OnSelectItemAsync(object obj)
         {
-            // Tapping a day only ever checks it; nothing in this handler unchecks a day.
+            // Tapping a day toggles its checked state.
             if (obj is ListOfDays)
             {
-                (obj as ListOfDays).IsDayChecked = true;
+                (obj as ListOfDays).IsDayChecked = !(obj as ListOfDays).IsDayChecked;
             }
         }
 
@@ -740,7 +741,7 @@ namespace HydraCrossPlatform.ViewModels
                 EditedTimer.SelectedStartTimestr = SelectedStartTime.ToString();
                 EditedTimer.EndTime = SelectedStopTime;
                 EditedTimer.SelectedStopTimestr = SelectedStopTime.ToString();
-                EditedTimer.Selecteddays = Selecteddays;
+                EditedTimer.Selecteddays = SelectedRepeatMode == RepeatMode.Custom ? Selecteddays : string.Empty;
                 EditedTimer.SelectedRepeatMode = SelectedRepeatMode;
                 TimerList.Insert(0, EditedTimer);
             }
