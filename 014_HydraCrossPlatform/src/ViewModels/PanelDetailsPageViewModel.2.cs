@@ -364,17 +364,16 @@ namespace HydraCrossPlatform.ViewModels
 					{
 						matchingDevice.FormattedZoneDescription = DatabaseUtility.FormatZoneDesciption(matchingDevice.DeviceModel.ZoneDetails);
 						moreDeviceViewList.Insert(index, matchingDevice);
-						// This clears the flags on the last element of the list, which is the
-						// inserted device only when index was the final position.
-						moreDeviceViewList[moreDeviceViewList.Count - 1].IsDeviceSelected = false;
-						moreDeviceViewList[moreDeviceViewList.Count - 1].DeviceModel.ISDeleted = false;
+						// This clears the flags on the device just inserted at index.
+						moreDeviceViewList[index].IsDeviceSelected = false;
+						moreDeviceViewList[index].DeviceModel.ISDeleted = false;
 					}
 				else if (currentLoopName.ToLower().Contains("zone"))
 					{
-						// Zone groups are found by a title exactly equal to "zone N" in lower
-						// case. A group whose title also carries the description (see the title
-						// built below) will not match here.
-						var oldModel = ListofViewModels.Where(row => row.Title.ToLower().Equals("zone " + matchingDevice.DeviceModel.ZoneDetails.ZoneNumber)).Select(row => row).ToList().Distinct().ToList();
+						// Zone groups are found by a title equal to "zone N" in lower case, or
+						// starting with "zone N " when it also carries the description (see the
+						// title built below).
+						var oldModel = ListofViewModels.Where(row => row.Title.ToLower().Equals("zone " + matchingDevice.DeviceModel.ZoneDetails.ZoneNumber) || row.Title.ToLower().StartsWith("zone " + matchingDevice.DeviceModel.ZoneDetails.ZoneNumber + " ")).Select(row => row).ToList().Distinct().ToList();
 						if (null != oldModel && oldModel.Count > 0)
 						{
 							device.IsDeviceSelected = false;
@@ -443,17 +442,17 @@ namespace HydraCrossPlatform.ViewModels
 				}
 
 				int count = 0;
-				// A group matches if its title contains the loop name or "Zone N". Substring
-				// matching means "Zone 1" also matches "Zone 12", and the first match wins.
-				var correctView = ListOfDevices.Where(devices => devices.Title.Contains(listOfDevices[0].DeviceModel.LoopDetails.LoopName) || devices.Title.Contains("Zone "+ listOfDevices[0].DeviceModel.ZoneDetails.ZoneNumber.ToString())).ToList();
+				// A group matches if its title equals the loop name, the formatted zone name or
+				// "Zone N", or starts with "Zone N ". The first match wins.
+				var correctView = ListOfDevices.Where(devices => devices.Title == listOfDevices[0].DeviceModel.LoopDetails.LoopName || devices.Title == DatabaseUtility.FormatZoneDesciption(listOfDevices[0].DeviceModel.ZoneDetails) || devices.Title == "Zone "+ listOfDevices[0].DeviceModel.ZoneDetails.ZoneNumber.ToString() || devices.Title.StartsWith("Zone "+ listOfDevices[0].DeviceModel.ZoneDetails.ZoneNumber.ToString() + " ")).ToList();
 
 				if (null != correctView && correctView.Count > 0)
 				{
 				// The count is parsed back out of the subtitle text. If the format differs,
-				// TryParse leaves 0, so the count becomes 1 and earlier devices are lost from the
-				// total.
+				// TryParse leaves 0, so the count becomes the number added and earlier devices are
+				// lost from the total.
 				int.TryParse(correctView[0].SubTitle.Replace("Devices : ", "").Trim(), out count);
-				count = count + 1;
+				count = count + listOfDevices.Count;
 				correctView[0].SubTitle = "Devices : " + count;
 				// The same count is copied to the matching group in ListOfViewDevices so both
 				// lists show the same number.
@@ -825,16 +824,18 @@ namespace HydraCrossPlatform.ViewModels
 		}
 
 		/// <summary>
-		/// Every get appends All, Fault and Fire again, so the backing list grows by three entries
-		/// on each read.
+		/// A get fills an empty backing list with All, Fault and Fire.
 		/// </summary>
 		public List<EventFilters> EventfilterList
 		{
 			get
 			{
-				eventfilterList.Add(EventFilters.All);
-				eventfilterList.Add(EventFilters.Fault);
-				eventfilterList.Add(EventFilters.Fire);
+				if (eventfilterList.Count == 0)
+				{
+					eventfilterList.Add(EventFilters.All);
+					eventfilterList.Add(EventFilters.Fault);
+					eventfilterList.Add(EventFilters.Fire);
+				}
 				return eventfilterList;
 			}
 
