@@ -650,7 +650,7 @@ namespace HydraCrossPlatform.ViewModels
                 // state falls through to the normal back navigation. The checks depend on the
                 // exact status strings set by the senders, so changing a status text here or there
                 // breaks the match.
-                if (FetchingEventsString.Equals("Sending Commissioning Profile...") || FetchingEventsString.Equals("Receiving Commissioning Profile...") || FetchingEventsString.Equals("Receiving Events...") || ReceivingEventsString.Contains("Fetching events"))
+                if (FetchingEventsString.Equals("Sending Commissioning Profile...") || FetchingEventsString.Equals("Receiving Commissioning Profile...") || FetchingEventsString.Equals("Receiving Events...") || ReceivingEventsString.StartsWith("Receiving") || ReceivingEventsString.Contains("Fetching events"))
                 {
                     var confirmAbort = await DialogService.ConfirmAlertAsync("Communication with panel is in progress. Please complete the communication to avoid data loss.", "Warning", "ABORT", "CANCEL");
                     if (confirmAbort)
