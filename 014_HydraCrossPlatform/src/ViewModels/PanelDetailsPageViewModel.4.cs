@@ -642,6 +642,11 @@ namespace HydraCrossPlatform.ViewModels
                             // The delay belongs to the pattern, so saving it here changes the
                             // delay for every delayed zone in that pattern.
                             item.PatternDelay = PatternDelayTime;
+                            foreach (var source in ListOfPatterns)
+                            {
+                                if (source.PatternNumber == item.PatternNumber)
+                                    source.PatternDelay = PatternDelayTime;
+                            }
                             pattern.PatternDelay = PatternDelayTime;
                             pattern.PanelID = zone.PanelID;
                             DataPersistence.HydraPersistenceInstance.PerformOperation<PatternZoneAccess>(typeof(PatternZoneAccess), BaseDataAccess.UPDATE, pattern);
