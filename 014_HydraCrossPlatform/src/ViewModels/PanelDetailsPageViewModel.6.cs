@@ -240,10 +240,10 @@ namespace HydraCrossPlatform.ViewModels
                 }
                 else
                 {
-                    // Each pass narrows the current ListOfEventLogs rather than AllEvents, so
-                    // typing more characters refines the earlier result; only an empty filter
-                    // restores the full list.
-                    var filteredEvents = ListOfEventLogs.Where(x => x.EventName.ToLower().Contains(filterText.ToLower())
+                    // Each pass filters AllEvents rather than the current ListOfEventLogs, so
+                    // shortening the text widens the result again; an empty filter restores the
+                    // full list.
+                    var filteredEvents = AllEvents.Where(x => x.EventName.ToLower().Contains(filterText.ToLower())
                         || x.EventFromDeviceZone.ToLower().Contains(filterText.ToLower())
                         || x.EventTime.ToLower().Contains(filterText.ToLower())
                         || x.EventDate.ToLower().Contains(filterText.ToLower()));
@@ -295,7 +295,6 @@ namespace HydraCrossPlatform.ViewModels
             catch (Exception exception)
             {
                 DependencyService.Get<ILogger>().Error("PanelDetailsPageViewModel", "DeleteDevicesCommandAsync exception: " + exception.StackTrace);
-                throw;
             }
         }
 
