@@ -513,8 +513,8 @@ namespace HydraCrossPlatform.ViewModels
 			{
 
 				// The generic response is expected to be a Dictionary<int, EventDetails>. Anything
-				// else yields null, and the Count below then throws into the catch, which only
-				// logs, so IsBusy stays set.
+				// else yields null, and the Count below then throws into the catch, which logs
+				// it, clears IsBusy and shows a warning.
 				eventDetails = ((object)response as Dictionary<Int32, EventDetails>);
 
 				List<EventDetailsViewModel> detailsModel = new List<EventDetailsViewModel>();
@@ -586,7 +586,7 @@ namespace HydraCrossPlatform.ViewModels
 				}
 				else
 				{
-					// An empty event dictionary shows a warning but leaves IsBusy set.
+					// An empty event dictionary shows a warning and clears IsBusy.
 					Device.BeginInvokeOnMainThread(() => 
 					{
 						panelDetailsPageViewModel.PopulateMessageToUI("Something went wrong !!! please try again.", "Warning");
@@ -596,6 +596,10 @@ namespace HydraCrossPlatform.ViewModels
 			catch (Exception ex)
 			{
 				DependencyService.Get<ILogger>().Error("PanelDetailsPageViewModel","onSuccess exception: " + ex.StackTrace);
+				Device.BeginInvokeOnMainThread(() => 
+				{
+					panelDetailsPageViewModel.PopulateMessageToUI("Something went wrong !!! please try again.", "Warning");
+				});
 			}
 		}
 
