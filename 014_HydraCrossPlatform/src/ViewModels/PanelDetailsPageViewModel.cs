@@ -873,9 +873,8 @@ namespace HydraCrossPlatform.ViewModels
                     }
                 }
                 // Both the full list and the view list are looked up by group Title, so
-                // currentLoopName must equal a group title; if no group matches,
-                // deviceListToBeRemoved is null and the later Where on it throws, which the catch
-                // logs and rethrows.
+                // currentLoopName must equal a group title; if no group matches, both are null
+                // and their devices are not swapped.
                 var deviceListToBeRemoved = this.ListOfDevices.Where((devices) => devices.Title == currentLoopName).FirstOrDefault();
                 var listOfViewDevices = this.ListOfViewDevices.Where((devices) => devices.Title == currentLoopName).FirstOrDefault();
                 // Carries the view group's selection state over to the matching group in the full
@@ -886,7 +885,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 // Matches on both DeviceAddress and Id, so a device is treated as the same entry
                 // only when both agree; address alone would not be enough to pick it out.
-                var deviceToBeRemoved = listOfViewDevices.Where(devce => listOfDevices.Any(devyc => devyc.DeviceModel.DeviceAddress == devce.DeviceModel.DeviceAddress && devyc.DeviceModel.Id == devce.DeviceModel.Id));
+                var deviceToBeRemoved = listOfViewDevices?.Where(devce => listOfDevices.Any(devyc => devyc.DeviceModel.DeviceAddress == devce.DeviceModel.DeviceAddress && devyc.DeviceModel.Id == devce.DeviceModel.Id));
                 if (deviceToBeRemoved != null && deviceToBeRemoved.Any())
                 {
                     UpdateMoreDeviceVM(listOfDevices, listOfViewDevices, this.ListOfViewDevices, deviceToBeRemoved);
@@ -894,7 +893,7 @@ namespace HydraCrossPlatform.ViewModels
 
                 // Same match repeated on the full device list, so both the filtered view and the
                 // backing list hold the edited copies.
-                deviceToBeRemoved = deviceListToBeRemoved.Where(devce => listOfDevices.Any(devyc => devyc.DeviceModel.DeviceAddress == devce.DeviceModel.DeviceAddress && devyc.DeviceModel.Id == devce.DeviceModel.Id));
+                deviceToBeRemoved = deviceListToBeRemoved?.Where(devce => listOfDevices.Any(devyc => devyc.DeviceModel.DeviceAddress == devce.DeviceModel.DeviceAddress && devyc.DeviceModel.Id == devce.DeviceModel.Id));
                 if (deviceToBeRemoved != null && deviceToBeRemoved.Any())
                 {
                     UpdateMoreDeviceVM(listOfDevices, deviceListToBeRemoved, this.ListOfDevices, deviceToBeRemoved);
