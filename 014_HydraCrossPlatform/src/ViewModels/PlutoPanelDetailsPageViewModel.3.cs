@@ -60,15 +60,15 @@ namespace HydraCrossPlatform.ViewModels
                             int intCount = 0;
                             // The count is read back from the display text "Devices : N". If the
                             // text does not parse, counting restarts at 0, so "Devices : ?"
-                            // becomes "Devices : 1". The subtitle goes up by one per call,
-                            // whatever the list size. For example, "Devices : 4" becomes "Devices
-                            // : 5".
+                            // becomes "Devices : 1" for one device. The subtitle goes up by the
+                            // list size. For example, "Devices : 4" becomes "Devices
+                            // : 5" for one device.
                             int.TryParse(existingGroup[0].SubTitle.Replace("Devices : ", "").Trim(), out intCount);
-                            existingGroup[0].SubTitle = "Devices : "+ (++intCount).ToString();
+                            existingGroup[0].SubTitle = "Devices : "+ (intCount + listOfDevices.Count).ToString();
                             // The matching view group is looked up by exact title against the
-                            // stored loop name, not the loop of this batch. It keeps its selection
+                            // loop description of this batch. It keeps its selection
                             // state and subtitle in step with the updated group.
-                            List<MoreDevicesUIViewModel> searchResult = ListOfViewDevices.Where(devices => devices.Title == currentLoopName).ToList();
+                            List<MoreDevicesUIViewModel> searchResult = ListOfViewDevices.Where(devices => devices.Title == listOfDevices[0].DetectorDeviceModel.LoopDetails.LoopDescription).ToList();
                             if (searchResult != null && searchResult.Count > 0)
                             {
                                 existingGroup[0].IsGroupSelected = searchResult.ToList()[0].IsGroupSelected;
@@ -94,8 +94,8 @@ namespace HydraCrossPlatform.ViewModels
                             // children.
                             existingGroup[0].Expanded = false;
                             await RefreshDeviceView(existingGroup[0]);
-                            // The panel total grows by the full batch size. This differs from the
-                            // subtitle, which grows by one.
+                            // The panel total grows by the full batch size, the same as the
+                            // subtitle.
                             PanelDetails.NoOfDevices = PanelDetails.NoOfDevices + listOfDevices.Count;
                         }
                     }
@@ -112,9 +112,9 @@ namespace HydraCrossPlatform.ViewModels
                             // Same "Devices : N" parsing as above. Unparsable text counts as 0
                             // before the increment.
                             int.TryParse(existingGroup[0].SubTitle.Replace("Devices : ", "").Trim(), out intCount);
-                            existingGroup[0].SubTitle = "Devices : " + (++intCount).ToString();
+                            existingGroup[0].SubTitle = "Devices : " + (intCount + listOfDevices.Count).ToString();
 
-                            List<MoreDevicesUIViewModel> result = ListOfViewDevices.Where(devices => devices.Title == currentLoopName).ToList();
+                            List<MoreDevicesUIViewModel> result = ListOfViewDevices.Where(devices => devices.Title == listOfDevices[0].ModulesDeviceModel.LoopDetails.LoopDescription).ToList();
                             if (result != null && result.Count > 0)
                             {
                                 existingGroup[0].IsGroupSelected = result.ToList()[0].IsGroupSelected;
@@ -129,9 +129,8 @@ namespace HydraCrossPlatform.ViewModels
 
                                 LoopDetailsViewModel readLoop = PanelDetails.ListofLoops.Where(l => l.LoopPlutoModel.Id == device.ModulesDeviceModel.LoopId).FirstOrDefault();
                                 // Modules are appended to the panel loop only when a loop with
-                                // that id exists and already holds at least one device. An empty
-                                // loop does not receive them.
-                                if (readLoop!=null && readLoop.ListofDevices.Any())
+                                // that id exists.
+                                if (readLoop!=null)
                                 {
                                     readLoop.ListofDevices.Add(device);
                                 }
