@@ -534,7 +534,7 @@ namespace HydraCrossPlatform.ViewModels
 
                     // Only the highest zone number is tested against the limit, not the number of
                     // zones. With zones 1, 2 and 5, total is 5.
-                    total = this.ListOfZones.Max(a => a.ZoneDetailsPlutoModel.ZoneNumber);
+                    total = this.ListOfZones.Count > 0 ? this.ListOfZones.Max(a => a.ZoneDetailsPlutoModel.ZoneNumber) : 0;
                     // maxZonePlus is a zone number set aside beyond the normal range. When the
                     // highest zone holds it, the next highest real zone number is used for the
                     // limit check instead.
