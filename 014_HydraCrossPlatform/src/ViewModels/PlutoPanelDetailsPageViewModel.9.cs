@@ -313,7 +313,7 @@ namespace HydraCrossPlatform.ViewModels
 
                         // The group's device collection becomes the loop's device list only when
                         // the group holds devices.
-                        if (item.Count > 0)
+                        if (item.Count > 0 && !ReferenceEquals(loop, item.Miscobj))
                         {
                             ((LoopDetailsViewModel)item.Miscobj).ListofDevices = item;
                         }
