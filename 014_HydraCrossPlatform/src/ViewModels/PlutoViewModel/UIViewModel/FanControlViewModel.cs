@@ -372,6 +372,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
             set {
                 isUpdated = value;
                 OnPropertyChanged("IsUpdated");
+                this.RaisePropertyChanged(() => AvailableForSave);
             }
         }
 
@@ -379,8 +380,8 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
         public bool AvailableForSave {
             get
             {
-                // IsUpdated raises no change for AvailableForSave, so a binding picks up the new
-                // value only on the next point or function change.
+                // IsUpdated, like the point and function setters, raises a change for
+                // AvailableForSave so a binding picks up the new value.
                 if (IsUpdated) {
                     if (FanFunction == FanFunction.None) {
                         return true;
