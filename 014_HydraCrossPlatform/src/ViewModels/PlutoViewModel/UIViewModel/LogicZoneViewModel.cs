@@ -180,6 +180,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("InputDetailsString");
                 OnPropertyChanged("Inputs");
+                OnPropertyChanged("InputDetailsStringVisible");
             }
         }
 
@@ -195,6 +196,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("InputDetailsString");
                 OnPropertyChanged("Inputs");
+                OnPropertyChanged("InputDetailsStringVisible");
             }
         }
 
@@ -216,6 +218,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("OutputDetailsString");
                 OnPropertyChanged("Outputs");
+                OnPropertyChanged("OutputDetailsStringVisible");
             }
         }
 
@@ -231,6 +234,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("OutputDetailsString");
                 OnPropertyChanged("Outputs");
+                OnPropertyChanged("OutputDetailsStringVisible");
             }
         }
 
@@ -246,6 +250,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("OutputDetailsString");
                 OnPropertyChanged("Outputs");
+                OnPropertyChanged("OutputDetailsStringVisible");
             }
         }
 
@@ -261,6 +266,7 @@ namespace HydraCrossPlatform.ViewModels.PlutoViewModel.UIViewModel
                 OnPropertyChanged("InputOutputText");
                 OnPropertyChanged("OutputDetailsString");
                 OnPropertyChanged("Outputs");
+                OnPropertyChanged("OutputDetailsStringVisible");
             }
         }
 
