@@ -57,9 +57,9 @@ namespace BraneRen.Communicator.CommandImplementors
                 
             }
            
-            // IsEntered is true only on a thread that holds the lock. Pulse also requires holding
-            // the lock, or it throws SynchronizationLockException.
-            if (Monitor.IsEntered(monitor)) 
+            // The lock is taken here because Pulse requires holding it, or it throws
+            // SynchronizationLockException.
+            lock (monitor)
             {
                 this.mError = new Error();
                 this.mError.ErrorCode = ErrorCode.USER_CANCELLED;
