@@ -59,10 +59,10 @@ namespace BraneRen.Communicator.ResponseParsers
                     hour = eventsData[i++];
                     minute = eventsData[i++];
                     seconds = eventsData[i++];
-                    // i stays on the code byte here, so i += 8 lands on the next record (7 + 6 + 8
+                    // i stays on the code byte here, so i += 7 lands on the next record (7 + 6 + 7
                     // = 20 for the second record).
                     eventsTableCode = eventsData[i];
-                    i += 8; // skipping to next 
+                    i += 7; // skipping to next 
                 }
                 else
                 {
