@@ -116,9 +116,15 @@ namespace BraneRen.Communicator
                 if (_commandImplementor != null)
                 {
                     // Tracked by request ID so CancelCommand can reach the running implementor.
-                    // Add throws if the same ID is already running, and commandExecutionQueue is a
-                    // plain Dictionary shared by all tasks without a lock.
-                    commandExecutionQueue.Add(requestID, _commandImplementor);
+                    // Add throws if the same ID is already running; commandExecutionQueue is shared
+                    // by all tasks and every access locks on it.
+                    lock (commandExecutionQueue)
+                    {
+                        commandExecutionQueue.Add(requestID, _commandImplementor);
+                    }
+
+                    try
+                    {
 
                     Dictionary<string, Object> parameters = command.payloadBuilder.getPayload();
 
@@ -145,9 +151,21 @@ namespace BraneRen.Communicator
                     {
                         command.requestor.onFailure(command.requestId, error);
                     }
-                    // Reached only if nothing above throws; otherwise the entry stays in
-                    // commandExecutionQueue.
-                    commandExecutionQueue.Remove(requestID);
+                    }
+                    catch (Exception ex)
+                    {
+                        Error _thrownError = new Error();
+                        _thrownError.Data = ex;
+                        command.requestor.onFailure(command.requestId, _thrownError);
+                    }
+                    finally
+                    {
+                        // Removed from commandExecutionQueue whether or not anything above throws.
+                        lock (commandExecutionQueue)
+                        {
+                            commandExecutionQueue.Remove(requestID);
+                        }
+                    }
                 }
                 else
                 {
@@ -165,14 +183,17 @@ namespace BraneRen.Communicator
         /// </summary>
         public override void CancelCommand(int commandId)
         {
-            if (commandExecutionQueue.ContainsKey(commandId))
+            ICommandImplementor _commandImplementorToCancel = null;
+            lock (commandExecutionQueue)
             {
-                ICommandImplementor _commandImplementorToCancel = null;
-                commandExecutionQueue.TryGetValue(commandId, out _commandImplementorToCancel);
-                if (_commandImplementorToCancel != null)
+                if (commandExecutionQueue.ContainsKey(commandId))
                 {
-                    _commandImplementorToCancel.CancelCommand();
+                    commandExecutionQueue.TryGetValue(commandId, out _commandImplementorToCancel);
                 }
+            }
+            if (_commandImplementorToCancel != null)
+            {
+                _commandImplementorToCancel.CancelCommand();
             }
         }
     }
