@@ -24,6 +24,7 @@ namespace TalsaVik.Droid.Logger
         /// </summary>
         private string dbName    = "Log.db3";
         private bool _pushToServer = false;
+        private readonly System.Threading.SemaphoreSlim logEntryIdLock = new System.Threading.SemaphoreSlim(1, 1);
 
         private const int DEFAULT_LOGGER_EXPIRATION = 7;
 
@@ -209,7 +210,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Verbose)
+                if (TalsaVik.DependencyServices.LogLevel.Verbose >= logLevel)
                 {
                     Log.Verbose(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Verbose);
@@ -226,7 +227,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Debug)
+                if (TalsaVik.DependencyServices.LogLevel.Debug >= logLevel)
                 {
                     Log.Debug(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Debug);
@@ -243,7 +244,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Information)
+                if (TalsaVik.DependencyServices.LogLevel.Information >= logLevel)
                 {
                     Log.Info(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Information);
@@ -260,7 +261,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Warning)
+                if (TalsaVik.DependencyServices.LogLevel.Warning >= logLevel)
                 {
                     Log.Warn(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Warning);
@@ -277,7 +278,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Error)
+                if (TalsaVik.DependencyServices.LogLevel.Error >= logLevel)
                 {
                     Log.Error(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Error);
@@ -297,7 +298,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Error)
+                if (TalsaVik.DependencyServices.LogLevel.Error >= logLevel)
                 {
                     Log.Error(tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Error);
@@ -315,7 +316,7 @@ namespace TalsaVik.Droid.Logger
 
             if (_enabled)
             {
-                if (logLevel >= TalsaVik.DependencyServices.LogLevel.Assert)
+                if (TalsaVik.DependencyServices.LogLevel.Assert >= logLevel)
                 {
                     Log.WriteLine(LogPriority.Assert, tag, message);
                     insertOrUpdateLogEntry(tag, message, TalsaVik.DependencyServices.LogLevel.Assert);
@@ -342,8 +343,11 @@ namespace TalsaVik.Droid.Logger
             logEntry.applicationId = applicationId;
 
             // The new id is the highest id plus one, e.g. 41 after 40, or 1 for an empty table.
-            // Two concurrent calls can read the same maximum, and InsertOrReplace then overwrites
-            // the first row.
+            // Reading the maximum and inserting run one call at a time, so concurrent calls get
+            // distinct ids.
+            await logEntryIdLock.WaitAsync();
+            try
+            {
             LogEntry lastLogEntry  = await database.Table<LogEntry>().OrderByDescending(u => u.id).FirstOrDefaultAsync();
             if (lastLogEntry != null)
             {
@@ -368,6 +372,11 @@ namespace TalsaVik.Droid.Logger
             catch (SQLiteException ex)
             {
                 throw ex;
+            }
+            }
+            finally
+            {
+                logEntryIdLock.Release();
             }
         }
 
