@@ -63,13 +63,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Verbose)
+            if (TalsaVik.DependencyServices.LogLevel.Verbose >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                         {"tag", tag},
-                        {"timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                        {"timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                         {"message", message},
                         {"level", TalsaVik.DependencyServices.LogLevel.Verbose.ToString()},
                         { "applicationId", applicationId}
@@ -86,13 +86,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Debug)
+            if (TalsaVik.DependencyServices.LogLevel.Debug >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                         {"tag", tag},
-                        {"timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                        {"timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                         {"message", message},
                         {"level", TalsaVik.DependencyServices.LogLevel.Debug.ToString()},
                         { "applicationId", applicationId}
@@ -108,13 +108,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Information)
+            if (TalsaVik.DependencyServices.LogLevel.Information >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                     { "tag", tag},
-                    { "timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                    { "timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                     { "message", message},
                     { "level", TalsaVik.DependencyServices.LogLevel.Information.ToString()},
                     { "applicationId", applicationId}
@@ -130,13 +130,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Warning)
+            if (TalsaVik.DependencyServices.LogLevel.Warning >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                     { "tag", tag},
-                    { "timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                    { "timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                     { "message", message},
                     { "level", TalsaVik.DependencyServices.LogLevel.Warning.ToString()},
                     { "applicationId", applicationId}
@@ -152,13 +152,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Error)
+            if (TalsaVik.DependencyServices.LogLevel.Error >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                     { "tag", tag},
-                    { "timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                    { "timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                     { "message", message},
                     { "level", TalsaVik.DependencyServices.LogLevel.Error.ToString()},
                     { "applicationId", applicationId}
@@ -177,13 +177,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Error)
+            if (TalsaVik.DependencyServices.LogLevel.Error >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                     { "tag", tag},
-                    { "timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                    { "timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                     { "message", message},
                     { "level", TalsaVik.DependencyServices.LogLevel.Error.ToString()},
                     { "applicationId", applicationId}
@@ -200,13 +200,13 @@ namespace TalsaVik.Droid.Logger
                 throw new Exception("Not initialized! Please call Initialize(parameters) before using!!");
             }
 
-            if (logLevel >= TalsaVik.DependencyServices.LogLevel.Assert)
+            if (TalsaVik.DependencyServices.LogLevel.Assert >= logLevel)
             {
                 Log.Verbose(tag, message);
                 var eventname = "Log";
                 var properties = new Dictionary<string, string>() {
                     { "tag", tag},
-                    { "timestamp", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
+                    { "timestamp", DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.FFFFFFFZ")},
                     { "message", message},
                     { "level", TalsaVik.DependencyServices.LogLevel.Assert.ToString()},
                     { "applicationId", applicationId}
