@@ -69,21 +69,21 @@ namespace WelnoTec.Access.CommissioningProfileAccess
 
                     var LoopResult = dbConnection.Table<LoopDetailsModel>()
                                           .Where(v => v.Id.Equals(device.LoopID) && v.ISDeleted != true);
-                    // First throws when the device's zone is missing, grouped or deleted; Get
-                    // expects every listed device to have a live, ungrouped zone and loop.
-                    device.ZoneDetails = ZoneResult.First();
+                    // A device whose zone is missing, grouped or deleted gets an empty zone; First
+                    // throws when its loop is deleted.
+                    device.ZoneDetails = ZoneResult.FirstOrDefault() ?? new ZoneDetailsModel();
                     device.LoopDetails = LoopResult.First();
 
-                    // Only output modules get a pattern attached; First throws if their pattern
+                    // Only output modules get a pattern attached; an empty one when their pattern
                     // row is missing or deleted.
                     if (device.DeviceCategory == DevCategory.OutputModules)
                     {
                         if(device.PatternDetails!=null)
-                        device.PatternDetails = PatternResult.First();
+                        device.PatternDetails = PatternResult.FirstOrDefault() ?? new PatternDetailsModel();
                         else
                         {
                             device.PatternDetails = new PatternDetailsModel();
-                            device.PatternDetails = PatternResult.First();
+                            device.PatternDetails = PatternResult.FirstOrDefault() ?? device.PatternDetails;
                         }
                     }                    
 
@@ -208,10 +208,10 @@ namespace WelnoTec.Access.CommissioningProfileAccess
                 {
                     CommissioningProfile panelSiteModel = new CommissioningProfile();
                     panelSiteModel = panelSiteDataModel;
-                    Delete(dbConnection, panelSiteDataModel.Id);
-                    // Delete runs before BeginTransaction, so the old profile is removed outside
-                    // the transaction; a rollback later in Save restores none of the deleted rows.
                     dbConnection.BeginTransaction();
+                    // Delete runs inside the transaction, so a rollback later in Save restores
+                    // the deleted rows.
+                    Delete(dbConnection, panelSiteDataModel.Id);
                     // Zones and patterns are inserted before loops so SaveLoopDetails can read
                     // them back and link devices to them.
                     foreach (var zone in panelSiteDataModel.lstZoneDetailsModel)
@@ -301,10 +301,9 @@ namespace WelnoTec.Access.CommissioningProfileAccess
                 {
                     item.PanelID = panelSiteModel.Id;
                     item.Id = await SaveDetails(dbConnection, item);
-                    // StartNew with an async lambda yields a Task<Task>; WhenAll waits only for
-                    // the outer task, which completes at the lambda's first await, so device saves
-                    // can still be running after this method returns and after Commit.
-                    loopItemsTasks.Add(Task.Factory.StartNew(async () =>
+                    // Task.Run unwraps the async lambda, so WhenAll waits for the device saves
+                    // to finish and observes their exceptions before Commit.
+                    loopItemsTasks.Add(Task.Run(async () =>
                     {
                         // Loops with no devices still get their own row saved above.
                         if (item.ListofDevices.Count > 0)
