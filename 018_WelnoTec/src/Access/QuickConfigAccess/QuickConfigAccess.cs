@@ -210,7 +210,7 @@ namespace WelnoTec.Access.QuickConfigAccess
 
                     // Devices of every loop are saved concurrently on the same connection. The
                     // lock in SaveDetails keeps those inserts one at a time.
-                    tasks.Add(Task.Factory.StartNew(async () =>  
+                    tasks.Add(Task.Run(async () =>  
                     {
                         if (item.ListofDevices.Count > 0)
                         {
