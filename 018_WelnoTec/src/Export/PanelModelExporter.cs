@@ -68,8 +68,8 @@ namespace WelnoTec.Export
 
                 //Get the general options for the panel
                 var options = (GeneralOptionsDataModel)DataPersistence.PersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.GET, panelModel.GeneralOptionsID);
-                // If no general options exist they are left out, but options.Id is read below
-                // without a null check, so that case fails at the timer query.
+                // If no general options exist they are left out, and no timers are queried for
+                // them below.
                 if (options != null)
                 {
                     exportModel.Entities.Add(options.GetEntityModel());
@@ -77,7 +77,7 @@ namespace WelnoTec.Export
 
 
                 //Get the timers for the General Options
-                var timers = (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", options.Id);
+                var timers = options == null ? new List<BaseDataModel>() : (List<BaseDataModel>)DataPersistence.PersistenceInstance.PerformOperation<DetectionTimerAccessModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", options.Id);
                 foreach (DetectionTimerDetailsModel timer in timers)
                 {
                     exportModel.Entities.Add(timer.GetEntityModel());
