@@ -46,7 +46,7 @@ namespace WelnoTec.Model
         private void GetAccessCodeOperation(byte data)
         {
             BitArray bits = new BitArray(new byte[] { data });
-            Utilities.extract(codeNumber, 0, 7);
+            codeNumber = (short)(data & 0x7F);
             bUserCode = Convert.ToBoolean(bits.Get(7));
         }
         public byte[] GetBytes()
