@@ -68,8 +68,10 @@ namespace WelnoTec.Model
         /// <returns></returns>
         public Dictionary<string, object> getPayload()
         {
-            // This local dictionary shadows the parameters property, so the dictionary passed to
-            // the second constructor is never returned here.
+            // When the dictionary constructor was used, its parameters are returned as they are;
+            // otherwise a local dictionary is built from the PID and VID.
+            if (this.parameters != null)
+                return this.parameters;
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("DXC_PID_KEY", dXC_PID);
             parameters.Add("DXC_VID_KEY", dXC_VID);
