@@ -230,7 +230,7 @@ namespace WelnoTec.Model.GeneralOptions
             FireTxDsblMode = Convert.ToBoolean(data[i++]);
             // The five trailing fields are read only when the buffer is long enough; shorter
             // replies leave these members at their defaults.
-            if (data.Length - 1 > i + 5)
+            if (data.Length >= i + 5)
             {
                 this.InhibitTimeout = data[i++];
                 this.enumFireTx = (FireTx)data[i++];
@@ -278,9 +278,12 @@ namespace WelnoTec.Model.GeneralOptions
         /// <returns></returns>
         public byte[] GetBytes(PanelSoftware ps)
         {
-            // 256 bytes is the working buffer; four long strings can overflow it and throw
-            // IndexOutOfRangeException. It is trimmed to the used length at the end.
-            byte[] reqBytes = new byte[256];
+            // The working buffer is 256 bytes plus the UTF-8 length of the four strings. It is
+            // trimmed to the used length at the end.
+            byte[] reqBytes = new byte[256 + Encoding.UTF8.GetByteCount(SiteName ?? string.Empty)
+                + Encoding.UTF8.GetByteCount(PhoneNo ?? string.Empty)
+                + Encoding.UTF8.GetByteCount(Location ?? string.Empty)
+                + Encoding.UTF8.GetByteCount(ProjectNo ?? string.Empty)];
 
             int i = 0;
             //// Command container 
