@@ -24,9 +24,8 @@ namespace WelnoTec.Model.GeneralOptions
             MajorProtocolVersion = data[24];
             MinorProtocolVersion = data[25];
 
-            // Both parts are checked on their own, so 6.0 fails because its minor is under 7 and
-            // 5.7 passes.
-            if (MajorProtocolVersion >= 5 && MinorProtocolVersion >= 7)
+            // The minor part only counts when the major is 5, so 6.0 and 5.7 both pass.
+            if (MajorProtocolVersion > 5 || (MajorProtocolVersion == 5 && MinorProtocolVersion >= 7))
                 IsConfigProtocolSupported = true;
             else
                 IsConfigProtocolSupported = false;
