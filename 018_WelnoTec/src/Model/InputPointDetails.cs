@@ -90,25 +90,28 @@ namespace WelnoTec.Model
             enuInputPointAct = (InputPointAction)byteData[i++];
 
             GetInputPointOptions(byteData[i++]);
-            // The second option byte is skipped. OccupiedPreAlarmT is not read, yet GetBytes
-            // writes it, so a decode then encode does not give back the same bytes.
-            i++;//Option 2 byte
+            // The second option byte holds OccupiedPreAlarmT, matching what GetBytes writes.
+            OccupiedPreAlarmT = System.Convert.ToInt32(byteData[i++]);//Option 2 byte
             nOccupiedAT = System.Convert.ToInt32(byteData[i++]);
             nUnOccupiedPAT = System.Convert.ToInt32(byteData[i++]);
             nUnOccupiedAT = System.Convert.ToInt32(byteData[i++]);
 
+            if (enuInputPointAct == InputPointAction.ACT_INPUT_POINT_IS_OPEAR_CALL_POINT)
+            {
+                i++;
+            }
             ZoneRefNo = byteData[i++];
             EventID = byteData[i++];
         }
 
         /// <summary>
-        /// Only bit 0 feeds the isolation group, so only groups 0 and 1 come back, although
-        /// GetBytes writes two bits. Bit 5 is the LED mimic flag and bit 6 the latching flag.
+        /// Bits 0 to 1 feed the isolation group, as GetBytes writes them. Bit 5 is the LED
+        /// mimic flag and bit 6 the latching flag.
         /// </summary>
         private void GetInputPointOptions(byte data)
         {
             BitArray bdata = new BitArray(new byte[] { data });
-            enuIsolatedGrp = (IsolationGroup)System.Convert.ToInt32(bdata.Get(0));
+            enuIsolatedGrp = (IsolationGroup)(data & 0x03);
             bLEDMimic = bdata.Get(5);
             bLatching = bdata.Get(6);
         }
