@@ -32,8 +32,8 @@ namespace WelnoTec.Model
             int nLength = Convert.ToInt32(dataByte[nCount++]);
             for (int nPanelText = 0; nPanelText < nLength; nPanelText++)
             {
-                // Each byte is appended as its decimal text, so byte 65 adds "65" rather than "A".
-                strPanelText += Convert.ToString(dataByte[nCount++]);
+                // Each byte is appended as its character, so byte 65 adds "A".
+                strPanelText += Convert.ToChar(dataByte[nCount++]);
             }
             // Only bit 0 of the options byte is read; the other bits are dropped.
             GetNetworksettings(dataByte[nCount++]);
