@@ -13,6 +13,7 @@ namespace WelnoTec.Model
     /// </summary>
     public class Notes : IPayloadBuilder
     {
+        [JsonProperty]
         NotePart enumNotePart;
         public byte CommandCode
         {
@@ -31,12 +32,12 @@ namespace WelnoTec.Model
             // The constructor reads every byte to the end of the array, so dataByte must hold only
             // this note.
             enumNotePart = (NotePart)Convert.ToInt32(dataByte[nCount++]);
-            // Each byte is appended as decimal text, so bytes 72 and 105 give "72105".
-            string strNote = Convert.ToString(dataByte[nCount++]);
+            // Each byte is appended as one character, so bytes 72 and 105 give "Hi".
+            string strNote = Convert.ToString((char)dataByte[nCount++]);
             while (strNote != null)
             {
                 strNotes += strNote;
-                strNote = nCount < dataByte.Length ? Convert.ToString(dataByte[nCount++]) : null;
+                strNote = nCount < dataByte.Length ? Convert.ToString((char)dataByte[nCount++]) : null;
             }
         }
         /// <summary>
