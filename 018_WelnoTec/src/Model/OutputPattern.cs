@@ -8,8 +8,8 @@ using System.Collections;
 namespace WelnoTec.Model
 {
     /// <summary>
-    /// Output pattern record. The zone modes are packed two per byte, so an odd nNoofZones loses
-    /// its last zone.
+    /// Output pattern record. The zone modes are packed two per byte, so an odd nNoofZones takes
+    /// a last byte of its own.
     /// </summary>
     public class OutputPattern
     {
@@ -38,7 +38,7 @@ namespace WelnoTec.Model
             DelayTime = Utilities.CombineLSBandMSB(dataByte[nCount++], dataByte[nCount++]);
             nStartZone = Convert.ToInt32(dataByte[nCount++]);
             nNoofZones = Convert.ToInt32(dataByte[nCount++]);
-            for (int nZone = 0; nZone < (nNoofZones / 2); nZone++)
+            for (int nZone = 0; nZone < ((nNoofZones + 1) / 2); nZone++)
             {
                 GetOutputZonalOperation(dataByte[nCount++]);
             }
@@ -46,11 +46,12 @@ namespace WelnoTec.Model
         }
         void GetOutputZonalOperation(Byte data)
         {
-            // PatternZoneMode is not changed here, so the parsed zone modes are not kept.
+            // The zone mode read from the received byte is stored in PatternZoneMode.
             BitArray bitOutputZonalOperation = new BitArray(new byte[] { data });
 
-            PatternMode enmPatternModeX = Utilities.extract<PatternMode>(PatternZoneMode, 1, 3);
-            PatternMode enmPatternModeY = Utilities.extract<PatternMode>(PatternZoneMode, 5, 7);
+            PatternMode enmPatternModeX = (PatternMode)Utilities.extract<byte>(data, 0, 3);
+            PatternMode enmPatternModeY = (PatternMode)Utilities.extract<byte>(data, 4, 7);
+            PatternZoneMode = enmPatternModeX;
         }
         public byte[] GetBytes()
         {
@@ -64,7 +65,7 @@ namespace WelnoTec.Model
             bOutputPattern[nCount++] = Convert.ToByte(nNoofZones);
             // Every zone byte repeats the same PatternZoneMode in bits 0 to 2 and 4 to 6. For
             // example, 10 zones give 5 identical bytes.
-            for (int nZone = 0; nZone < (nNoofZones / 2); nZone++)
+            for (int nZone = 0; nZone < ((nNoofZones + 1) / 2); nZone++)
             {
                 bOutputPattern[nCount++] = GetZonalOperation();
             }
