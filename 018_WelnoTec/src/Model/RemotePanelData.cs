@@ -27,11 +27,11 @@ namespace WelnoTec.Model
             nDataEleNo = Convert.ToInt32(dataByte[nCount++]);
             nPanelNo = Convert.ToInt32(dataByte[nCount++]);
             int nLength = Convert.ToInt32(dataByte[nCount++]);
+            strPanelTxt = String.Empty;
             for (int nPanelText = 0; nPanelText < nLength; nPanelText++)
             {
-                // Each byte is appended as decimal text, so the text is not the original
-                // characters.
-                strPanelTxt += Convert.ToString(dataByte[nCount++]);
+                // Each byte is appended as one character of the panel text.
+                strPanelTxt += Convert.ToChar(dataByte[nCount++]);
             }
         }
         public byte[] GetBytes()
