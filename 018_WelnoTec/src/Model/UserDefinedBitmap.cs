@@ -17,6 +17,7 @@ namespace WelnoTec.Model
         [SQLite.Indexed]
         public string strBitmapByt { get; set; }
 
+        [JsonProperty]
         private BitmapPart enumBitPart;
 
         public UserDefinedBitmap(byte[] dataByte)
