@@ -1,7 +1,10 @@
 using System;
 using Android.App;
+using Android.Content;
+using HydraCrossPlatform.Droid.Activities;
 using HydraCrossPlatform.ViewModels;
 using HydraCrossPlatform.Views;
+using Phone;
 using Xamarin.Forms;
 using Xunit;
 
@@ -39,6 +42,36 @@ namespace Hydra.Tests
             AssertHomeLoadsUser(TestPhone.Current);
 
             AssertHomeLoadsUser(phone.Start());
+        }
+
+        /// <summary>
+        /// A start with the battery low warns first: Back leaves the warning up, and its OK goes
+        /// on to the first page.
+        /// </summary>
+        [Fact]
+        public void LowBatteryWarningStaysUntilOkThenTheStartGoesOn()
+        {
+            using var phone = new TestPhone();
+            AndroidHost.BatteryPercent = 20;
+            try
+            {
+                AppProcess.Start(phone.Root, phone.Pluto, phone.Hydra);
+                AndroidHost.Launch(typeof(SplashActivity));
+                Assert.True(AndroidHost.RunUntil(() => AndroidHost.Dialogs.Count == 1, TestPhone.Timeout));
+                var warning = AndroidHost.Dialogs[0];
+                Assert.Equal("The battery charge is low", warning.Title);
+
+                AndroidHost.PressBack();
+                AndroidHost.RunPending();
+                Assert.Same(warning, Assert.Single(AndroidHost.Dialogs));
+
+                warning.PerformClick(DialogButtonType.Positive);
+                Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is WebPage, TestPhone.Timeout));
+            }
+            finally
+            {
+                AndroidHost.BatteryPercent = 100;
+            }
         }
 
         /// <summary>
