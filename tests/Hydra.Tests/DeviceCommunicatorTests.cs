@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Bluetooth;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Request;
 using Honeywell.EVVOTRO.Tools.ExceptionHandling;
 using Xunit;
@@ -53,6 +58,36 @@ namespace Hydra.Tests
             router.command(new CommunicationCommand<string>("READ", null, null, requestor), "Nobody");
             Assert.Contains("Nobody", requestor.Failure.Data.Message);
             Assert.Throws<ArgumentNullException>(() => router.cancelCommand(first, "Nobody"));
+        }
+
+        class NotesRequest : ICommand
+        {
+            public byte[] GetBytes() => new byte[] { 0x44, 0x00 };
+            public string GetName() => "Notes";
+        }
+
+        /// <summary>
+        /// A request the panel leaves unanswered keeps the send waiting for its reply; the user's
+        /// cancel ends the wait at once with an error.
+        /// </summary>
+        [Fact]
+        public void CancelEndsTheWaitForAnUnansweredRequest()
+        {
+            using var phone = new TestPhone();
+            phone.Start();
+            var device = new ConnectedAndroidBleDevice(new AndroidBluetoothDevice(BluetoothAdapter.DefaultAdapter.GetRemoteDevice(phone.Hydra.Address)));
+            var connect = Task.Run(() => device.Connect(out _));
+            Assert.True(AndroidHost.RunUntil(() => connect.IsCompleted, TestPhone.Timeout));
+            Assert.True(connect.Result);
+
+            Error error = null;
+            var send = Task.Run(() => device.SendPackets(new List<byte[]> { new USBPacket(new NotesRequest()).GetBytes() }, out error, new Progress<Dictionary<string, object>>(), IsEventCommand: true));
+            AndroidHost.RunUntil(() => send.IsCompleted, TimeSpan.FromSeconds(2));
+            Assert.False(send.IsCompleted);
+
+            device.CancelCurrentCommand();
+            Assert.True(AndroidHost.RunUntil(() => send.IsCompleted, TimeSpan.FromSeconds(10)));
+            Assert.NotNull(error);
         }
     }
 }
