@@ -58,9 +58,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplemen
                 // The agent reference is cleared so that a second cancel does not stop it again.
                 plutocomagent = null;
             }
-            // The pulse is sent only when the calling thread holds the monitor. From any other
-            // thread the waiter is left to reach its 2000 ms timeout.
-            if (Monitor.IsEntered(monitor))
+            // The pulse is sent under the monitor, which is taken if the calling thread doesn't
+            // already hold it.
+            lock (monitor)
             {
                 Monitor.Pulse(monitor);
             }
