@@ -308,6 +308,22 @@ namespace Hydra.Tests
         }
 
         [Fact]
+        public void ASessionIdSealedWithAnotherKeyIsNotAnswered()
+        {
+            var (panelPair, _) = PanelKeys();
+            new PanelPublicKey().GetBytes();
+            CryptographyAgent.GenerateEcdhScreteKey(PublicXY(panelPair));
+            var otherKey = Enumerable.Repeat((byte)7, 32).ToArray();
+            var panel = new TestPanel { Answer = (cmd, data) => cmd == 0x94 ? Gcm(true, otherKey, BitConverter.GetBytes(5u)) : new byte[] { 1 } };
+            Assert.True(new PlutoGetSerialSoftwareResParser().parseResponse(Run(new GetBleSessionID(), panel), out _).IsSessionIdRecived);
+
+            Error error;
+            new ValidateSessionId().executeCommand(new Progress(), new Dictionary<string, object> { { PayloadBuilder.DEVICE, panel } }, out error);
+            Assert.NotNull(error);
+            Assert.Equal(new byte[] { 0x94 }, panel.Commands);
+        }
+
+        [Fact]
         public void SerialAndSoftwareRepliesGiveTheLicenseSetting()
         {
             var capabilities = new byte[] { 0, 2, 2, 160, 0, 40, 14, 10, 0x01, 0x00, 0x00, 0x05, 0, 0, 0, 0, 0, 1, 65 };
