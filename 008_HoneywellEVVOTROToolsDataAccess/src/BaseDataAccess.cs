@@ -67,9 +67,6 @@ namespace Honeywell.EVVOTRO.Tools.DataAccess
         public virtual int Delete(SQLiteConnection dbConnection, BaseDataModel model)
         {
             var recordsdeleted = dbConnection.Delete(model);
-            // Commit is called even though this method never began a transaction, so it assumes
-            // the caller did.
-            dbConnection.Commit();
             return recordsdeleted;
         }
     }
