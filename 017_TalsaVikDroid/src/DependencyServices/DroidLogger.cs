@@ -21,7 +21,7 @@ namespace TalsaVik.Droid.DependencyServices
         /// </summary>
         public LogLevel logLevel { get => LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).logLevel; set => LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).logLevel = value; }
         public string applicationId { get => LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).applicationId; set => LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).applicationId = value; }
-        public bool Initialized => LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).Initialized;
+        public bool Initialized => _loggerName != null && LoggerFactory.LoggerFactoryInstance.GetLogger(_loggerName).Initialized;
 
         /// <summary>
         /// The forwarding methods throw if called before Initialize, since the backend is chosen
