@@ -123,6 +123,44 @@ namespace Hydra.Tests
         }
 
         [Fact]
+        public void AFanWithoutItsFeedbackPointLeavesTheLogicZonesModuleOutputsOnImport()
+        {
+            using var phone = new TestPhone();
+            var store = Open(phone);
+            int siteId = (int)store.PerformOperation<SiteDataAccess>(typeof(SiteDataAccess), BaseDataAccess.SAVE, new SiteModel { Label = "Car park" });
+            var loop = new LoopModel { LoopDescription = "Loop 1", LoopNumber = 1 };
+            store.PerformOperation<LoopDataAccess>(typeof(LoopDataAccess), BaseDataAccess.SAVE, loop);
+            foreach (var (address, fanEvent) in new[] { ("5", 1), ("6", 2) })
+                loop.Modules.Add(new ModulesModel { DeviceAddress = address, ZoneNumber = "1", DeviceTypeId = DeviceType.Relay, ModulesCategory = ModuleCategory.Output_Modules, LogicZone_No = 1, FanEvent = fanEvent });
+            var panel = new PanelModel
+            {
+                Label = "Panel 1",
+                SiteId = siteId,
+                NoOfLoops = 1,
+                Variant = PanelVariant.SmartXUL,
+                Loops = { loop },
+                Zones = { new ZoneModel { ZoneNumber = 1, ZoneDescription = "Zone 1", IsAvailable = true } },
+                FanControls = { new FanControlModel { FanNumber = 1 } },
+                LogicZones =
+                {
+                    new LogicZoneModel
+                    {
+                        LogicZoneNumber = 1,
+                        Description = "Extract",
+                        Operator = OperatorType.OR,
+                        Inputs = new List<LogicZoneInputModel> { new LogicZoneInputModel { InputType = InputCategoryType.Zone, SelectedInput = 1 } },
+                        Outputs = new[] { "5", "6" }.Select(a => new LogicZoneOutputModel { OutputType = OutputCategoryType.LoopDevice, SelectedOutputDescription = a, LoopId = loop.Id }).ToList()
+                    }
+                }
+            };
+            store.PerformOperation<PanelDataAccess>(typeof(PanelDataAccess), "SaveImportedBinaryData", panel);
+
+            var logicZone = Assert.Single(((List<BaseDataModel>)store.PerformOperation<LogicZoneDataAccess>(typeof(LogicZoneDataAccess), "GetZonesByPanelIdApp", panel.Id)).Cast<LogicZoneModel>());
+            Assert.Equal(loop.Modules.Select(m => m.Id).OrderBy(id => id), logicZone.Outputs.Where(o => o.OutputType == OutputCategoryType.LoopDevice).Select(o => o.SelectedOutput).OrderBy(id => id));
+            Assert.Equal(2, logicZone.Outputs.Count);
+        }
+
+        [Fact]
         public void DeletingAPanelRemovesItsZonesLogicZonesAndOnboardPoints()
         {
             using var phone = new TestPhone();
