@@ -61,6 +61,20 @@ namespace Hydra.Tests
         }
 
         [Fact]
+        public void ARollbackUndoesADeleteMadeInsideTheTransaction()
+        {
+            using var store = Open();
+            var note = new Note { Text = "kept" };
+            store.PerformOperation<Note>(typeof(NoteAccess), BaseDataAccess.SAVE, note);
+
+            store.BeginTransaction();
+            store.PerformOperation<Note>(typeof(NoteAccess), BaseDataAccess.DELETE, note);
+            store.RollbackTransaction();
+
+            Assert.Equal(new[] { "kept" }, ((List<BaseDataModel>)store.PerformOperation<Note>(typeof(NoteAccess), BaseDataAccess.GET_ALL)).Cast<Note>().Select(n => n.Text));
+        }
+
+        [Fact]
         public void OperationsAreRefusedBeforeInitializeForUnregisteredAccessAndUnknownMethods()
         {
             var fresh = new DataPersistence { PersistencePath = Path.Combine(folder, "Fresh.db3") };
