@@ -56,7 +56,7 @@ namespace WelnoTec.Model
 
             // Byte k holds zones 2k+1 and 2k+2. For example, NoofZones 8 reads 4 bytes covering
             // zones 1 to 8.
-            for (int nZone = 0, nCurrentZone = 1; nZone < (NoofZones / 2); nZone++)
+            for (int nZone = 0, nCurrentZone = 1; nZone < ((NoofZones + 1) / 2); nZone++)
             {
                 GetOutputZonalOperation(dataByte[nCount++], nCurrentZone);
                 nCurrentZone = nCurrentZone + 2;
@@ -88,6 +88,7 @@ namespace WelnoTec.Model
             PatternMode enmPatternModeX = (PatternMode)Utilities.extract<byte>(data, 0, 3);
             GenerateZoneDetailsModel(enmPatternModeX, ZoneNumber);
             ZoneNumber++;
+            if (ZoneNumber > NoofZones) return;
             PatternMode enmPatternModeY = (PatternMode)Utilities.extract<byte>(data, 4, 7);
             GenerateZoneDetailsModel(enmPatternModeY, ZoneNumber);
         }
@@ -122,7 +123,7 @@ namespace WelnoTec.Model
                 bOutputPattern[nCount++] = Convert.ToByte(NoofZones);
 
                 int nListCount = 0;
-                for (int nZone = 0; nZone < (NoofZones / 2); nZone++)
+                for (int nZone = 0; nZone < ((NoofZones + 1) / 2); nZone++)
                 {
                     PatternMode patternMode1, patternMode2;
                     // Once the list runs out, the last zone's mode fills the remaining bytes, so a
