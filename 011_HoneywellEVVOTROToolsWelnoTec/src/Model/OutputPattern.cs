@@ -62,9 +62,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             //get number of zones
             nNoofZones = Convert.ToInt32(dataByte[i++]);
 
-            // Two zones share a byte, so an odd zone count drops the last zone; 5 zones read 2
-            // bytes.
-            for (int nPatternOffset = 0; nPatternOffset < nNoofZones / 2; nPatternOffset++)
+            // Two zones share a byte, so an odd zone count takes a last byte of its own; 5 zones
+            // read 3 bytes.
+            for (int nPatternOffset = 0; nPatternOffset < (nNoofZones + 1) / 2; nPatternOffset++)
             {
                 GetOutputZonalOperation(dataByte[i++]);
             }
@@ -81,9 +81,10 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         private void GetOutputZonalOperation(byte data)
         {
             BitArray bitArray = new BitArray(new byte[] { data });
-            // The results are kept in locals only, so reading does not set PatternZoneMode.
-            PatternMode PatternModeFirstZone = (PatternMode)Utilities.extract<PatternMode>(PatternZoneMode, 1, 3);
-            PatternMode PatternModeSecondZone = (PatternMode)Utilities.extract<PatternMode>(PatternZoneMode, 5, 7);
+            // The zone mode read from the received byte is stored in PatternZoneMode.
+            PatternMode PatternModeFirstZone = (PatternMode)Utilities.extract<byte>(data, 0, 3);
+            PatternMode PatternModeSecondZone = (PatternMode)Utilities.extract<byte>(data, 4, 7);
+            PatternZoneMode = PatternModeFirstZone;
         }
 
         #endregion Private Method
@@ -108,7 +109,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             dataBytes[index++] = Convert.ToByte(nNoofZones);
 
             // Writes the same PatternZoneMode into both nibbles of each zone byte.
-            for (int n = 0; n < nNoofZones / 2; n++)
+            for (int n = 0; n < (nNoofZones + 1) / 2; n++)
             {
                 dataBytes[index++] = GetZonalOperation();
             }
