@@ -96,10 +96,12 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             i++;
 
             //Get isolation group text
-            strIsoGroup = Convert.ToString(byteData[i++]);
+            strIsoGroup = System.Text.Encoding.UTF8.GetString(byteData, i + 1, byteData[i]);
+            i += byteData[i] + 1;
 
             //Get zone reference number
-            strZoneRefNo = Convert.ToString(byteData[i++]);
+            strZoneRefNo = System.Text.Encoding.UTF8.GetString(byteData, i + 1, byteData[i]);
+            i += byteData[i] + 1;
         }
 
         private void GetOutputPointOptions(byte data)
