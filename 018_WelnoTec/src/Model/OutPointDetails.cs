@@ -60,10 +60,11 @@ namespace WelnoTec.Model
             // These two bytes are skipped to match the two zero bytes written by GetBytes.
             nCount++;
             nCount++;
-            // Only one byte is read for each string and turned into decimal text. This is not the
-            // same layout that SetStringtobyte writes.
-            strIsoGroup = Convert.ToString(byteData[nCount++]);
-            strZoneRefNo = Convert.ToString(byteData[nCount++]);
+            // Each string is a length byte and its UTF-8 bytes, the layout SetStringtobyte writes.
+            strIsoGroup = System.Text.Encoding.UTF8.GetString(byteData, nCount + 1, byteData[nCount]);
+            nCount += byteData[nCount] + 1;
+            strZoneRefNo = System.Text.Encoding.UTF8.GetString(byteData, nCount + 1, byteData[nCount]);
+            nCount += byteData[nCount] + 1;
         }
         /// <summary>
         /// Get Outpoint settings Boot state.
