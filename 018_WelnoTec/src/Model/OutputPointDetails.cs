@@ -58,10 +58,11 @@ namespace WelnoTec.Model
             GetOutputPointOptions((byteData[nCount++]));
             nCount++;
             nCount++;
-            // Only one byte is read for each string and turned into decimal text, which differs
-            // from what GetBytes writes.
-            strIsoGroup = Convert.ToString(byteData[nCount++]);
-            strZoneRefNo = Convert.ToString(byteData[nCount++]);
+            // Each string is a length byte and its UTF-8 bytes, as GetBytes writes them.
+            strIsoGroup = System.Text.Encoding.UTF8.GetString(byteData, nCount + 1, byteData[nCount]);
+            nCount += byteData[nCount] + 1;
+            strZoneRefNo = System.Text.Encoding.UTF8.GetString(byteData, nCount + 1, byteData[nCount]);
+            nCount += byteData[nCount] + 1;
         }
         /// <summary>
         /// Get Outpoint settings Boot state.
