@@ -20,7 +20,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
             this.dXC_VID = dXC_VID;
         }
         /// <summary>
-        /// This constructor leaves the PID and VID null, so getPayload then returns null values.
+        /// getPayload then returns these parameters as they are.
         /// </summary>
         public DeviceDiscovery(Dictionary<string, object> parameters)
         {
@@ -38,7 +38,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
         public Dictionary<string, System.Object> getPayload()
         {
-            return new Dictionary<string, System.Object>() { { "DXC_PID_KEY", dXC_PID },
+            return parameters ?? new Dictionary<string, System.Object>() { { "DXC_PID_KEY", dXC_PID },
                 { "DXC_VID_KEY", dXC_VID } };
         }
     }
