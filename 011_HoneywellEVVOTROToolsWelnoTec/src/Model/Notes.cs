@@ -18,6 +18,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
+        [JsonProperty]
         private NotePart enumNotePart;
         public string strNotes { get; set; }
 
@@ -64,7 +65,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         }
 
         /// <summary>
-        /// enumNotePart is a private field, so JSON neither sets nor writes it.
+        /// enumNotePart is a private field marked with JsonProperty, so JSON sets and writes it.
         /// </summary>
         public Notes(string jsonString)
         {
