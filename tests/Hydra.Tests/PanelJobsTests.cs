@@ -16,6 +16,8 @@ using Xunit;
 using HydraPanelModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.PanelDetailsModel;
 using ZoneAccess = Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess.ZoneAccess;
 using ZoneDetailsModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.ZoneDetailsModel;
+using GeneralOptionsAccess = Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions.GeneralOptionsAccess;
+using GeneralOptionsDataModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions.GeneralOptionsDataModel;
 
 namespace Hydra.Tests
 {
@@ -61,13 +63,13 @@ namespace Hydra.Tests
         /// A Hydra panel made on the new panel page as the home opens it for a panel to come
         /// (ReadConfigFromHome): a project and a panel with two loops.
         /// </summary>
-        static PanelSiteViewModel HydraPanelAtHome(TestPhone phone, out HomeProjectPanelViewModel home)
+        static PanelSiteViewModel HydraPanelAtHome(TestPhone phone, out HomeProjectPanelViewModel home, string panelName = "Panel H", string location = "Hall")
         {
             home = phone.StartAtHome();
             home.ReadConfigFromHomeCommand.Execute(null);
             Assert.True(AndroidHost.RunUntil(() => TestPhone.Current is CreateNewPanelPage, TestPhone.Timeout));
             var create = TestPhone.Current.BindingContext;
-            foreach (var (name, value) in new[] { ("SiteName", "Site A"), ("PanelName", "Panel H"), ("PanelLocation", "Hall") })
+            foreach (var (name, value) in new[] { ("SiteName", "Site A"), ("PanelName", panelName), ("PanelLocation", location) })
                 create.GetType().GetProperty(name).SetValue(create, value);
             Command(create, "SelectLoopCommand").Execute("02");
             Command(create, "CreatePanelCommand").Execute(null);
@@ -389,6 +391,41 @@ namespace Hydra.Tests
             Assert.True(AndroidHost.RunUntil(() => AndroidHost.Dialogs.Any(d => d.Title == "Success" && d.Message.StartsWith("Reading")), TimeSpan.FromMinutes(3)));
             Assert.Equal(sent, StoredZones(panel).Single(z => z.ZoneNumber == 1).ZoneDescription);
             Assert.Empty(DatabaseUtilityDevices(panel));
+        }
+
+        /// <summary>
+        /// A panel name and location of 120 letters each go to the panel whole.
+        /// </summary>
+        [Fact]
+        public void HydraConfigurationWithLongPanelTextsIsSent()
+        {
+            using var phone = new TestPhone();
+            string name = new string('N', 120), location = new string('L', 120);
+            var panel = HydraPanelAtHome(phone, out var home, name, location);
+            ConnectHydra(home, panel, phone.Hydra);
+            Assert.True(AndroidHost.RunUntil(() => panel.IsPanelConnected && !home.IsBusy, TestPhone.Timeout));
+            SendHydra(home, panel);
+            var sent = new GeneralOptionsDataModel(new byte[4].Concat(phone.Hydra.Stored(0x54)).ToArray());
+            Assert.Equal((name, location), (sent.SiteName, sent.Location));
+        }
+
+        /// <summary>
+        /// A panel of protocol 6.0 connects, and the options that protocol 5.7 added reach it.
+        /// </summary>
+        [Fact]
+        public void HydraOfANewerProtocolConnectsAndGetsTheNewerOptions()
+        {
+            using var phone = new TestPhone();
+            (phone.Hydra.MajorProtocol, phone.Hydra.MinorProtocol) = (6, 0);
+            var panel = HydraPanelAtHome(phone, out var home);
+            var options = (GeneralOptionsDataModel)HydraCrossPlatform.Utils.DatabaseUtility.GetPanelGeneralSettings(StoredHydra(panel).GeneralOptionsID);
+            options.InhibitTimeout = 7;
+            DataPersistence.HydraPersistenceInstance.PerformOperation<GeneralOptionsAccess>(typeof(GeneralOptionsAccess), BaseDataAccess.UPDATE, options);
+            ConnectHydra(home, panel, phone.Hydra);
+            Assert.True(AndroidHost.RunUntil(() => panel.IsPanelConnected && !home.IsBusy, TestPhone.Timeout));
+            SendHydra(home, panel);
+            var sent = phone.Hydra.Stored(0x54);
+            Assert.Equal(7, sent[sent.Length - 5]);
         }
 
         static List<BaseDataModel> DatabaseUtilityDevices(PanelSiteViewModel panel) =>
