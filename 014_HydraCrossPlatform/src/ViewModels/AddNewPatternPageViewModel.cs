@@ -334,9 +334,8 @@ namespace HydraCrossPlatform.ViewModels
             catch (Exception ex)
             {
                 Xamarin.Forms.DependencyService.Get<ILogger>().Error("AddNewPatternPageViewModel", "SavePatterns exception: " + ex.StackTrace);
-                // Rethrowing with "throw ex" resets the stack trace, so only the logged trace
-                // shows where the failure came from.
-                throw ex;
+                // The error is logged and the page stays open, as for a pattern over 40.
+                canClose = false;
             }
         }
 
@@ -394,9 +393,9 @@ namespace HydraCrossPlatform.ViewModels
 
 
 
-            // Shows the alert if there are no loops, if the first loop has no devices, or if no
+            // Shows the alert if there are no loops, if no loop has devices, or if no
             // addressable devices were found.
-            if (PanelDetails.ListofLoops == null || PanelDetails.ListofLoops.Count == 0 || PanelDetails.ListofLoops[0].ListofDevices.Any() == false || (devices == null || devices.Count == 0))
+            if (PanelDetails.ListofLoops == null || PanelDetails.ListofLoops.Count == 0 || PanelDetails.ListofLoops.Any(l => l.ListofDevices.Any()) == false || (devices == null || devices.Count == 0))
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
