@@ -545,6 +545,60 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 22, search: assigning while a search hides zone 2 keeps zone 2 as it was saved.
+        /// </summary>
+        [Fact]
+        public void ProgrammableZonesHiddenBySearchKeepTheirProgramming()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
+            var sounder = panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161");
+            AssignProgZonesToModulesViewModel Open()
+            {
+                OnMain(() => panel.ProgZoneItemSelectedCommand.Execute(panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161")));
+                var assign = Shown<AssignProgZonesToModulesViewModel>();
+                Until(() => assign.ListOfZones.Count == 2);
+                return assign;
+            }
+            var first = Open();
+            first.ListOfZones[1].IsZoneSelected = false;
+            OnMain(() => first.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            var second = Open();
+            OnMain(() => second.FilterText = "office");
+            Until(() => second.ListOfZones.Count == 1);
+            second.ListOfZones[0].IsZoneONSelectedEnabled = false;
+            second.ListOfZones[0].IsZonePulseSelectedEnabled = true;
+            OnMain(() => second.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Assert.Equal(new[] { (1, ProgZoneType.PULSE), (2, ProgZoneType.OFF) }, ProgZones(sounder.ModulesDeviceModel.Id).Select(p => (p.ProgZonesNumber, p.ProgZonesType)).OrderBy(p => p.ProgZonesNumber));
+        }
+
+        /// <summary>
+        /// Job 22, All On: a zone unticked before All On is tapped is saved On, as it is shown.
+        /// </summary>
+        [Fact]
+        public void AllOnSavesAnUntickedZoneOn()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
+            var sounder = panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161");
+            OnMain(() => panel.ProgZoneItemSelectedCommand.Execute(sounder));
+            var assign = Shown<AssignProgZonesToModulesViewModel>();
+            Until(() => assign.ListOfZones.Count == 2);
+            assign.ListOfZones[1].IsZoneSelected = false;
+            var allOn = (XF.Button)TestPhone.Current.FindByName("btnallon");
+            OnMain(() => allOn.Command.Execute(allOn));
+            OnMain(() => assign.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Assert.Equal(new[] { (1, ProgZoneType.ON), (2, ProgZoneType.ON) }, ProgZones(sounder.ModulesDeviceModel.Id).Select(p => (p.ProgZonesNumber, p.ProgZonesType)).OrderBy(p => p.ProgZonesNumber));
+        }
+
+        /// <summary>
         /// Job 22, filter: ProgZoneFilter with the relay type applied leaves the relay module
         /// alone on the programmable zones tab.
         /// </summary>
