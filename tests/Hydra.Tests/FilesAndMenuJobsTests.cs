@@ -278,6 +278,25 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// A Hydra file whose project already holds a Pluto panel is imported into that project.
+        /// </summary>
+        [Fact]
+        public void HydraFileIsImportedIntoAProjectWithAPlutoPanel()
+        {
+            using var phone = new TestPhone();
+            ReadPlutoPanel(phone.StartAtHome());
+            SaveHydraPanel();
+            phone.Start();
+            var home = (HomeProjectPanelViewModel)TestPhone.Current.BindingContext;
+            Assert.True(AndroidHost.RunUntil(() => home.ListofPanelsGroupedJobsite.Count == 2, TestPhone.Timeout));
+            var hydraId = home.ListofPanelsGroupedJobsite.SelectMany(group => group).Single(p => p.PanelHydraModel != null).PanelHydraModel.Id;
+            var hydraFile = new Honeywell.EVVOTRO.Tools.WelnoTec.Export.PanelModelExporter().ExportModelAsync(hydraId, "1.0", DataPersistence.HydraPersistenceInstance.GetDBVersion(), new JobSiteModel { SiteName = "Warehouse" }).Result.GetJsonString();
+            Import(home, "Hydra_East_block.txt", System.Text.Encoding.UTF8.GetBytes(hydraFile), null);
+            Answer("Configuration has been successfully imported", DialogButtonType.Positive);
+            Assert.True(AndroidHost.RunUntil(() => home.ListofPanelsGroupedJobsite.SingleOrDefault(g => g.JobTitle == "Warehouse")?.Count == 2, TestPhone.Timeout));
+        }
+
+        /// <summary>
         /// Files the importer refuses, each with its message, leaving the store as it was: a file
         /// that is not a configuration file, a Pluto file with the wrong passcode, and a Hydra file
         /// of another database scheme.
