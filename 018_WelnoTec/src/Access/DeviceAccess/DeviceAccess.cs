@@ -25,9 +25,8 @@ namespace WelnoTec.Access.DeviceAccess
         {
             try
             {
-                // The key is looked up in LoopDetailsModel, not DeviceDetailModel; this throws
-                // when no row matches.
-                return dbConnection.Get<LoopDetailsModel>(modelId);
+                // The key is looked up in DeviceDetailModel; this throws when no row matches.
+                return dbConnection.Get<DeviceDetailModel>(modelId);
             }
             catch (Exception ex)
             {
