@@ -54,8 +54,7 @@ namespace WelnoTec.Access.ZoneAccess
             }
         }
         /// <summary>
-        /// Returns only ungrouped zones (ISGrouped 0) of the panel; deleted zones are not filtered
-        /// out here.
+        /// Returns only ungrouped zones (ISGrouped 0) of the panel that are not deleted.
         /// </summary>
         public List<BaseDataModel> GetZonesforPanel(SQLiteConnection dbConnection, int modelId)
         {
@@ -63,7 +62,7 @@ namespace WelnoTec.Access.ZoneAccess
             {
                 List<BaseDataModel> zones = new List<BaseDataModel>();
                 
-                    var zonesTemp = dbConnection.Table<ZoneDetailsModel>().Where(v => v.PanelID.Equals(modelId) && v.ISGrouped.Equals(0)).ToList();
+                    var zonesTemp = dbConnection.Table<ZoneDetailsModel>().Where(v => v.PanelID.Equals(modelId) && v.ISGrouped.Equals(0) && v.ISDeleted.Equals(0)).ToList();
                     var zonesIds= zonesTemp.Select(x => x.Id).ToList();
                     // Devices for all the zones are fetched in one query and split per zone in
                     // memory.
