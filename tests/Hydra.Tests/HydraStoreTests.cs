@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access;
+using Honeywell.EVVOTRO.Tools.WelnoTec.Access.CommissioningProfileAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.DeviceAccess;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Access.JobSite;
@@ -112,6 +113,53 @@ namespace Hydra.Tests
             Assert.All(patterns, p => Assert.Equal(8, p.ListOfZones.Count(z => z.patternMode == PatternMode.ON)));
             var patternDevices = ((List<BaseDataModel>)store.PerformOperation<PatternDeviceAccess>(typeof(PatternDeviceAccess), "GetPatternDevicesBasedonPanelID", panelId)).Cast<PatternDetailsModel>();
             Assert.Equal("2", Assert.Single(patternDevices.Single(p => p.PatternNumber == 1).ListOfDevices).DeviceAddress);
+        }
+
+        static CommissioningProfile Profile(int panelId, params DeviceDetailModel[] devices) =>
+            new CommissioningProfile
+            {
+                Id = panelId,
+                genOptions = new GeneralOptionsDataModel { SiteName = "Panel 1", Location = "North yard" },
+                lstZoneDetailsModel = { new ZoneDetailsModel { ZoneNumber = 1, ZoneDescription = "Lobby", PanelID = panelId } },
+                lstPatternDetailsModel = { new PatternDetailsModel { PatternNumber = 1, PanelID = panelId, ListOfZones = new List<ZoneDetailsModel>() } },
+                lstLoopDetails = { new LoopDetailsModel { LoopName = "Loop 1", ListofDevices = devices.ToList() } }
+            };
+
+        static Task<int> SaveProfile(DataPersistence store, CommissioningProfile profile) =>
+            (Task<int>)store.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess), BaseDataAccess.SAVE, profile);
+
+        static CommissioningProfile ReadProfile(DataPersistence store, int panelId) =>
+            (CommissioningProfile)store.PerformOperation<CommissioningProfile>(typeof(CommissioningProfileAccess), BaseDataAccess.GET, panelId);
+
+        [Fact]
+        public async Task ProfileWithADeviceInNoZoneAndAModuleWithNoPatternIsReadBack()
+        {
+            using var phone = new TestPhone();
+            phone.Start();
+            var store = DataPersistence.HydraPersistenceInstance;
+            int panelId = (int)store.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.SAVE, new PanelDetailsModel { PanelName = "Panel 1", NumberOfLoops = 1 });
+            var sensor = Device("1", "Optical Smoke", BaseType.OPT, DevCategory.Sensors, 1, "Lobby");
+            sensor.ZoneDetails = null;
+            await SaveProfile(store, Profile(panelId, sensor, Device("101", "Sounder", BaseType.SND, DevCategory.OutputModules, 1, "Lobby")));
+
+            Assert.Equal(new[] { "1", "101" }, ReadProfile(store, panelId).lstDeviceDetailsModel.Select(d => d.DeviceAddress).OrderBy(a => a));
+        }
+
+        [Fact]
+        public async Task FailedProfileSaveKeepsTheStoredProfile()
+        {
+            using var phone = new TestPhone();
+            phone.Start();
+            var store = DataPersistence.HydraPersistenceInstance;
+            int panelId = (int)store.PerformOperation<PanelAccess>(typeof(PanelAccess), BaseDataAccess.SAVE, new PanelDetailsModel { PanelName = "Panel 1", NumberOfLoops = 1 });
+            await SaveProfile(store, Profile(panelId, Device("1", "Optical Smoke", BaseType.OPT, DevCategory.Sensors, 1, "Lobby")));
+
+            // Zone 2 is not in the profile, so the device cannot be linked and the save fails.
+            await Assert.ThrowsAnyAsync<System.Exception>(() => SaveProfile(store, Profile(panelId, Device("2", "Optical Smoke", BaseType.OPT, DevCategory.Sensors, 2, "Stairs"))));
+
+            var profile = ReadProfile(store, panelId);
+            Assert.Equal("1", Assert.Single(profile.lstDeviceDetailsModel).DeviceAddress);
+            Assert.Equal("Lobby", Assert.Single(profile.lstZoneDetailsModel).ZoneDescription);
         }
 
         [Fact]
