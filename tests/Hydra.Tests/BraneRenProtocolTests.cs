@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using BraneRen.Communicator;
 using BraneRen.Communicator.CommandImplementors;
 using BraneRen.Communicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.DataAccess;
@@ -79,6 +80,37 @@ namespace Hydra.Tests
             Assert.Equal(new byte[] { 0x50, 0x64 }, panel.Commands);
             granted = 0;
             Assert.False(new GetAccessCodeResParser().parseResponse(Run(new GetLevel3AccessProfile(), panel, entries), out _));
+        }
+
+        class LoginRequestor : IRequestor<bool>, IProgress<object>
+        {
+            public readonly System.Threading.ManualResetEventSlim Answered = new System.Threading.ManualResetEventSlim();
+            public Error Failure;
+            public void onSuccess(int requestId, bool response) => Answered.Set();
+            public void onFailure(int requestId, Error error) { Failure = error; Answered.Set(); }
+            public void Report(object value) { }
+        }
+
+        class Payload : IPayloadBuilder
+        {
+            public Dictionary<string, object> Entries;
+            public Dictionary<string, object> getPayload() => Entries;
+            public byte[] getBinaryPayload() => null;
+            public string getJsonPayload() => null;
+        }
+
+        [Fact]
+        public void Level3LoginWithNoPanelConnectedFailsThroughItsRequestor()
+        {
+            using var phone = new TestPhone();
+            phone.Start();
+            var requestor = new LoginRequestor();
+            var payload = new Payload { Entries = new Dictionary<string, object> { { SendCommissioningProfile.PROFILE_ACTION, ProfileAction.LEVEL3_LOGIN }, { PayloadBuilder.REQUEST_DATA, "9898" } } };
+            Honeywell.EVVOTRO.Tools.DeviceCommunicator.DeviceCommunicator.DeviceCommInstance.command(
+                new CommunicationCommand<bool>(GetLevel3AccessProfile.LEVEL3_ACCESS_COMMISSIONING_PROFILE, payload, new GetAccessCodeResParser(), requestor), ZenrerioBluetoothCommunicator.COMMUNICATOR_NAME);
+
+            Assert.True(requestor.Answered.Wait(TimeSpan.FromSeconds(10)));
+            Assert.NotNull(requestor.Failure);
         }
 
         [Fact]
