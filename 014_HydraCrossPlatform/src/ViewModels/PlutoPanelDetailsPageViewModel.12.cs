@@ -263,6 +263,10 @@ namespace HydraCrossPlatform.ViewModels
                 {
                     DependencyService.Get<ILogger>().Error("PanelDetailsPageViewModel", "onSuccess exception: " + ex.StackTrace);
                     Crashes.TrackError(ex);
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        plutoPanelDetailsPageViewModel.PopulateMessageToUI("Something went wrong !!! please try again.", "Warning");
+                    });
                 }
             }
             /// <summary>
