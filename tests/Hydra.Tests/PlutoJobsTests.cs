@@ -57,11 +57,13 @@ namespace Hydra.Tests
         /// The panel's configuration as the panel sends it, read in and saved as the app saves a
         /// read panel.
         /// </summary>
-        static void ReadPanel(HomeProjectPanelViewModel home, string label)
+        static void ReadPanel(HomeProjectPanelViewModel home, string label, Action<PanelModel> change = null)
         {
             var agent = new CommonCommissioningProfileAgent();
             var read = new PanelModel();
-            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(SmartXenPanel(label))), read);
+            var sent = SmartXenPanel(label);
+            change?.Invoke(sent);
+            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(sent)), read);
             home.LoadPanelDatafromConfigfile(read, true).Wait();
         }
 
@@ -84,9 +86,9 @@ namespace Hydra.Tests
         /// <summary>
         /// The panel read in and opened from the home's list, on its devices tab.
         /// </summary>
-        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone)
+        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone, Action<PanelModel> change = null)
         {
-            ReadPanel(phone.StartAtHome(), "North wing");
+            ReadPanel(phone.StartAtHome(), "North wing", change);
             var home = Home(phone, 1);
             OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite[0][0]));
             var panel = Shown<PlutoPanelDetailsPageViewModel>();
@@ -492,6 +494,21 @@ namespace Hydra.Tests
 
             Assert.Equal(new[] { "Office", "Main stairs", "Plant room" }, Zones(PanelId(panel)).Select(z => Text(z.ZoneDescription)));
             Until(() => panel.ListOfZones.Any(z => z.ZoneFullName == "Zone 2 | Main stairs"));
+        }
+
+        /// <summary>
+        /// Job 21: on a panel read with no zone in use, Add on the zones tab opens AddZonePage for
+        /// zone 1.
+        /// </summary>
+        [Fact]
+        public void TheFirstZoneIsAddedToAPanelWithoutZones()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone, sent => { sent.Zones.ForEach(z => z.IsAvailable = false); sent.Loops.ForEach(l => { l.Detectors.Clear(); l.Modules.Clear(); }); });
+            OnMain(() => panel.ZonesTabCommand.Execute(null));
+            Until(() => panel.ZoneListcount == "0 zones" && !panel.IsLoadingText);
+            OnMain(() => panel.AddDevicesCommand.Execute(null));
+            Assert.Equal(1, Shown<AddZonePageViewModel>().ZoneNumber);
         }
 
         /// <summary>
