@@ -357,6 +357,31 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// A custom timer opened again from the wizard's settings page and given a new stop time
+        /// keeps its days.
+        /// </summary>
+        [Fact]
+        public void ACustomTimerOpenedAgainKeepsItsDays()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            Wizard(home, "Office Tower", "Panel A", advance: create =>
+            {
+                var settings = Settings(create);
+                NewTimer(settings, "CustomRepeatCommand", 10, 14, "Saturday", "Sunday");
+                Do(settings, "SelectedTimerCommand", Get<ObservableCollection<DetectionTimerDetailsViewModel>>(settings, "ListOfTimers").Single());
+                var timer = On("NewTimerPage");
+                Set(timer, "SelectedStopTime", TimeSpan.FromHours(16));
+                Do(timer, "SaveDeviceCommand");
+                On("PanelSettings");
+                Do(settings, "BackCommand");
+                On("CreateNewPanelPage");
+            });
+            var stored = Assert.Single(Rows<DetectionTimerDetailsModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", StoredPanel("Panel A").GeneralOptionsID));
+            Assert.Equal((RepeatMode.Custom, TimeSpan.FromHours(16), "Saturday, Sunday"), (stored.Repeatmode, stored.EndTime, stored.RepeatDays));
+        }
+
+        /// <summary>
         /// Job 15: on the panel's page the devices of both loops are searched, filtered by type,
         /// one is edited, two are moved to another zone and one is deleted.
         /// </summary>
