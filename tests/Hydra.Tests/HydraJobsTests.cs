@@ -530,5 +530,33 @@ namespace Hydra.Tests
             Assert.All(modes.Where(m => m.Key != 2), m => Assert.Equal(PatternMode.OFF, m.Value));
             Assert.Equal(30, Rows<PatternDetailsModel>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", panelId).Single(p => p.PatternNumber == 2).PatternDelay);
         }
+
+        /// <summary>
+        /// Job 17: the delay set on a zone of pattern 2 is kept when the pattern is closed, opened
+        /// again and another of its zones turned on.
+        /// </summary>
+        [Fact]
+        public void APatternsDelayIsKeptWhenThePatternIsOpenedAgain()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            var details = Wizard(home, "Office Tower", "Panel A");
+            var panelId = StoredPanel("Panel A").Id;
+            ObservableCollection<PatternViewModel> Patterns() => Get<ObservableCollection<PatternViewModel>>(details, "ListOfViewPatterns");
+            Do(details, "LogicsTabCommand");
+            Assert.True(AndroidHost.RunUntil(() => Patterns().Count == 5, TestPhone.Timeout));
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Assert.True(AndroidHost.RunUntil(() => Patterns()[1].Count > 0, TestPhone.Timeout));
+            Do(details, "PatternModeSelectedCommand", Patterns()[1].Single(z => z.ZoneNumber == 2));
+            Do(details, "SelectPatternModeCommand", "DELAYED");
+            Set(details, "PatternDelayTime", 30);
+            Do(details, "ClosePatternCommand");
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Do(details, "PatternModeSelectedCommand", Patterns()[1].First(z => z.ZoneNumber != 2));
+            Do(details, "SelectPatternModeCommand", "ON");
+            Do(details, "ClosePatternCommand");
+            Assert.Equal(30, Rows<PatternDetailsModel>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", panelId).Single(p => p.PatternNumber == 2).PatternDelay);
+        }
     }
 }
