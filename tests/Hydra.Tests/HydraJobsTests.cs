@@ -357,6 +357,31 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// A custom timer opened again from the wizard's settings page and given a new stop time
+        /// keeps its days.
+        /// </summary>
+        [Fact]
+        public void ACustomTimerOpenedAgainKeepsItsDays()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            Wizard(home, "Office Tower", "Panel A", advance: create =>
+            {
+                var settings = Settings(create);
+                NewTimer(settings, "CustomRepeatCommand", 10, 14, "Saturday", "Sunday");
+                Do(settings, "SelectedTimerCommand", Get<ObservableCollection<DetectionTimerDetailsViewModel>>(settings, "ListOfTimers").Single());
+                var timer = On("NewTimerPage");
+                Set(timer, "SelectedStopTime", TimeSpan.FromHours(16));
+                Do(timer, "SaveDeviceCommand");
+                On("PanelSettings");
+                Do(settings, "BackCommand");
+                On("CreateNewPanelPage");
+            });
+            var stored = Assert.Single(Rows<DetectionTimerDetailsModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", StoredPanel("Panel A").GeneralOptionsID));
+            Assert.Equal((RepeatMode.Custom, TimeSpan.FromHours(16), "Saturday, Sunday"), (stored.Repeatmode, stored.EndTime, stored.RepeatDays));
+        }
+
+        /// <summary>
         /// Job 15: on the panel's page the devices of both loops are searched, filtered by type,
         /// one is edited, two are moved to another zone and one is deleted.
         /// </summary>
@@ -503,6 +528,34 @@ namespace Hydra.Tests
             var modes = Rows<PatternZoneMapping>(typeof(PatternZoneAccess), "GetByPanelId", panelId).Where(m => m.PatternID == 2).ToDictionary(m => m.ZoneID, m => m.patternMode);
             Assert.Equal(PatternMode.DELAYED, modes[2]);
             Assert.All(modes.Where(m => m.Key != 2), m => Assert.Equal(PatternMode.OFF, m.Value));
+            Assert.Equal(30, Rows<PatternDetailsModel>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", panelId).Single(p => p.PatternNumber == 2).PatternDelay);
+        }
+
+        /// <summary>
+        /// Job 17: the delay set on a zone of pattern 2 is kept when the pattern is closed, opened
+        /// again and another of its zones turned on.
+        /// </summary>
+        [Fact]
+        public void APatternsDelayIsKeptWhenThePatternIsOpenedAgain()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            var details = Wizard(home, "Office Tower", "Panel A");
+            var panelId = StoredPanel("Panel A").Id;
+            ObservableCollection<PatternViewModel> Patterns() => Get<ObservableCollection<PatternViewModel>>(details, "ListOfViewPatterns");
+            Do(details, "LogicsTabCommand");
+            Assert.True(AndroidHost.RunUntil(() => Patterns().Count == 5, TestPhone.Timeout));
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Assert.True(AndroidHost.RunUntil(() => Patterns()[1].Count > 0, TestPhone.Timeout));
+            Do(details, "PatternModeSelectedCommand", Patterns()[1].Single(z => z.ZoneNumber == 2));
+            Do(details, "SelectPatternModeCommand", "DELAYED");
+            Set(details, "PatternDelayTime", 30);
+            Do(details, "ClosePatternCommand");
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Do(details, "PatternItemSelectedCommand", Patterns()[1]);
+            Do(details, "PatternModeSelectedCommand", Patterns()[1].First(z => z.ZoneNumber != 2));
+            Do(details, "SelectPatternModeCommand", "ON");
+            Do(details, "ClosePatternCommand");
             Assert.Equal(30, Rows<PatternDetailsModel>(typeof(PatternZoneAccess), "GetPatternZonesBasedonPanelID", panelId).Single(p => p.PatternNumber == 2).PatternDelay);
         }
     }

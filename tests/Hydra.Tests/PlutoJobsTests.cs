@@ -57,11 +57,13 @@ namespace Hydra.Tests
         /// The panel's configuration as the panel sends it, read in and saved as the app saves a
         /// read panel.
         /// </summary>
-        static void ReadPanel(HomeProjectPanelViewModel home, string label)
+        static void ReadPanel(HomeProjectPanelViewModel home, string label, Action<PanelModel> change = null)
         {
             var agent = new CommonCommissioningProfileAgent();
             var read = new PanelModel();
-            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(SmartXenPanel(label))), read);
+            var sent = SmartXenPanel(label);
+            change?.Invoke(sent);
+            agent.LoadModelsListFromStruct(agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(sent)), read);
             home.LoadPanelDatafromConfigfile(read, true).Wait();
         }
 
@@ -84,9 +86,9 @@ namespace Hydra.Tests
         /// <summary>
         /// The panel read in and opened from the home's list, on its devices tab.
         /// </summary>
-        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone)
+        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone, Action<PanelModel> change = null)
         {
-            ReadPanel(phone.StartAtHome(), "North wing");
+            ReadPanel(phone.StartAtHome(), "North wing", change);
             var home = Home(phone, 1);
             OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite[0][0]));
             var panel = Shown<PlutoPanelDetailsPageViewModel>();
@@ -495,6 +497,21 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Job 21: on a panel read with no zone in use, Add on the zones tab opens AddZonePage for
+        /// zone 1.
+        /// </summary>
+        [Fact]
+        public void TheFirstZoneIsAddedToAPanelWithoutZones()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone, sent => { sent.Zones.ForEach(z => z.IsAvailable = false); sent.Loops.ForEach(l => { l.Detectors.Clear(); l.Modules.Clear(); }); });
+            OnMain(() => panel.ZonesTabCommand.Execute(null));
+            Until(() => panel.ZoneListcount == "0 zones" && !panel.IsLoadingText);
+            OnMain(() => panel.AddDevicesCommand.Execute(null));
+            Assert.Equal(1, Shown<AddZonePageViewModel>().ZoneNumber);
+        }
+
+        /// <summary>
         /// Job 21: an existing zone opens on AddZonePage listing its detector and module, each
         /// with its loop's name, and counts them as the zone list does.
         /// </summary>
@@ -542,6 +559,60 @@ namespace Hydra.Tests
             Menu("Paste Prg Zones");
             Assert.Equal(expected, ProgZones(relay.ModulesDeviceModel.Id).Select(p => (p.ProgZonesNumber, p.ProgZonesType)).OrderBy(p => p.ProgZonesNumber));
             Assert.Equal(2, ProgZones(sounder.ModulesDeviceModel.Id).Count);
+        }
+
+        /// <summary>
+        /// Job 22, search: assigning while a search hides zone 2 keeps zone 2 as it was saved.
+        /// </summary>
+        [Fact]
+        public void ProgrammableZonesHiddenBySearchKeepTheirProgramming()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
+            var sounder = panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161");
+            AssignProgZonesToModulesViewModel Open()
+            {
+                OnMain(() => panel.ProgZoneItemSelectedCommand.Execute(panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161")));
+                var assign = Shown<AssignProgZonesToModulesViewModel>();
+                Until(() => assign.ListOfZones.Count == 2);
+                return assign;
+            }
+            var first = Open();
+            first.ListOfZones[1].IsZoneSelected = false;
+            OnMain(() => first.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            var second = Open();
+            OnMain(() => second.FilterText = "office");
+            Until(() => second.ListOfZones.Count == 1);
+            second.ListOfZones[0].IsZoneONSelectedEnabled = false;
+            second.ListOfZones[0].IsZonePulseSelectedEnabled = true;
+            OnMain(() => second.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Assert.Equal(new[] { (1, ProgZoneType.PULSE), (2, ProgZoneType.OFF) }, ProgZones(sounder.ModulesDeviceModel.Id).Select(p => (p.ProgZonesNumber, p.ProgZonesType)).OrderBy(p => p.ProgZonesNumber));
+        }
+
+        /// <summary>
+        /// Job 22, All On: a zone unticked before All On is tapped is saved On, as it is shown.
+        /// </summary>
+        [Fact]
+        public void AllOnSavesAnUntickedZoneOn()
+        {
+            using var phone = new TestPhone();
+            var panel = OpenPanel(phone);
+            OnMain(() => panel.ProgZoneTabCommand.Execute(null));
+            Until(() => panel.ListOfProgZonesDevices.Count == 4 && panel.ListOfZones.Count == 2 && !panel.IsLoadingText);
+            var sounder = panel.ListOfProgZonesDevices.Single(m => m.ModulesDeviceModel.DeviceAddress == "161");
+            OnMain(() => panel.ProgZoneItemSelectedCommand.Execute(sounder));
+            var assign = Shown<AssignProgZonesToModulesViewModel>();
+            Until(() => assign.ListOfZones.Count == 2);
+            assign.ListOfZones[1].IsZoneSelected = false;
+            var allOn = (XF.Button)TestPhone.Current.FindByName("btnallon");
+            OnMain(() => allOn.Command.Execute(allOn));
+            OnMain(() => assign.AssignProgZoneCommand.Execute(null));
+            Shown<PlutoPanelDetailsPageViewModel>();
+            Assert.Equal(new[] { (1, ProgZoneType.ON), (2, ProgZoneType.ON) }, ProgZones(sounder.ModulesDeviceModel.Id).Select(p => (p.ProgZonesNumber, p.ProgZonesType)).OrderBy(p => p.ProgZonesNumber));
         }
 
         /// <summary>
