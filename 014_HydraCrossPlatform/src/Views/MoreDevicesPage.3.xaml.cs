@@ -17,7 +17,7 @@ namespace HydraCrossPlatform.Views
 		/// Builds the device rows of the list: a check box that runs the page's
 		/// RadioButtonTapCommand with the device, then address, type, label and zone.
 		/// </summary>
-		internal class ax
+		internal class DeviceRowTemplateLoader
 		{
 			internal object[] parentValues;
 			internal MoreDevicesPage root;
@@ -75,7 +75,7 @@ namespace HydraCrossPlatform.Views
 		/// Builds the group headers of the list: title, subtitle and the expand or collapse icon;
 		/// a tap runs the page's ItemSelectedCommand with the group.
 		/// </summary>
-		internal class ay
+		internal class GroupHeaderTemplateLoader
 		{
 			internal object[] parentValues;
 			internal MoreDevicesPage root;

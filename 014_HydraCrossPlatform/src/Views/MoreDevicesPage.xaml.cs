@@ -261,14 +261,14 @@ namespace HydraCrossPlatform.Views {
             lstDevices.SetBinding(ListView.ItemsSourceProperty, new Binding("ListOfViewDevices", BindingMode.TwoWay));
 
             var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new HydraCrossPlatform.Views.MoreDevicesPage.ax();
+            var itemTemplateLoader = new HydraCrossPlatform.Views.MoreDevicesPage.DeviceRowTemplateLoader();
             itemTemplateLoader.parentValues = new object[] { itemTemplate, lstDevices, ListGrid, MainGrid, this };
             itemTemplateLoader.root = this;
             ((Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = new System.Func<object>(itemTemplateLoader.LoadDataTemplate);
             lstDevices.ItemTemplate = itemTemplate;
 
             var groupHeaderTemplate = new DataTemplate();
-            var groupHeaderTemplateLoader = new HydraCrossPlatform.Views.MoreDevicesPage.ay();
+            var groupHeaderTemplateLoader = new HydraCrossPlatform.Views.MoreDevicesPage.GroupHeaderTemplateLoader();
             groupHeaderTemplateLoader.parentValues = new object[] { groupHeaderTemplate, lstDevices, ListGrid, MainGrid, this };
             groupHeaderTemplateLoader.root = this;
             ((Xamarin.Forms.Internals.IDataTemplate)groupHeaderTemplate).LoadTemplate = new System.Func<object>(groupHeaderTemplateLoader.LoadDataTemplate);
