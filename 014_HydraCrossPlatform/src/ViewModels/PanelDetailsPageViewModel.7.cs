@@ -227,11 +227,11 @@ namespace HydraCrossPlatform.ViewModels
             {
                 var DvList = new ObservableCollection<MoreDevicesUIViewModel>();
 
-                listOfLoops111.Clear();
-                listOfLoops111 = HydraCrossPlatform.Utils.DatabaseUtility.GetListOfLoops(PanelDetails.Id);
+                listOfLoops.Clear();
+                listOfLoops = HydraCrossPlatform.Utils.DatabaseUtility.GetListOfLoops(PanelDetails.Id);
                 var tasklist = new List<Task>();
 
-                foreach (LoopDetailsModel loopmodel in listOfLoops111.OrderBy(l => ((LoopDetailsModel)l).LoopName))
+                foreach (LoopDetailsModel loopmodel in listOfLoops.OrderBy(l => ((LoopDetailsModel)l).LoopName))
                 {
                     var loopNew = new LoopDetailsViewModel
                     {

@@ -487,7 +487,7 @@ namespace HydraCrossPlatform.ViewModels
         /// <summary>
     /// The list of loops111
     /// </summary>
-    private List<BaseDataModel> listOfLoops111 = new List<BaseDataModel>();
+    private List<BaseDataModel> listOfLoops = new List<BaseDataModel>();
         #endregion
 
 

@@ -86,12 +86,12 @@ namespace HydraCrossPlatform.ViewModels
             {
                 List<DeviceDetailsViewModel> progZonesDevices = new List<DeviceDetailsViewModel>();
                 var listOfViewDevices = new ObservableCollection<MoreDevicesUIViewModel>();
-                listOfLoops111.Clear();
-                listOfLoops111 = DatabaseUtility.GetListOfLoops(PanelDetails.PanelPlutoModel);
+                listOfLoops.Clear();
+                listOfLoops = DatabaseUtility.GetListOfLoops(PanelDetails.PanelPlutoModel);
 
                 // Loops are visited in string order of their description. The final numeric sort
                 // on the titles is what fixes the shown order.
-                foreach (LoopModel loopmodel in listOfLoops111.OrderBy(l => ((LoopModel)l).LoopDescription))
+                foreach (LoopModel loopmodel in listOfLoops.OrderBy(l => ((LoopModel)l).LoopDescription))
                 {
                     var loop = new LoopDetailsViewModel(loopmodel);
                     // Loops are matched by name. A loop already on the panel keeps its view model

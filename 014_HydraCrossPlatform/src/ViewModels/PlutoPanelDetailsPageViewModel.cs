@@ -164,7 +164,7 @@ namespace HydraCrossPlatform.ViewModels
         #endregion constructor
 
         #region Public setters and getters
-        List<Honeywell.EVVOTRO.Tools.DataAccess.BaseDataModel> listOfLoops111 = new List<Honeywell.EVVOTRO.Tools.DataAccess.BaseDataModel>();
+        List<Honeywell.EVVOTRO.Tools.DataAccess.BaseDataModel> listOfLoops = new List<Honeywell.EVVOTRO.Tools.DataAccess.BaseDataModel>();
         ObservableCollection<DeviceDetailsViewModel> ListOfProgZonesDevicesdummy = new ObservableCollection<DeviceDetailsViewModel>();
 
         public ObservableCollection<string> DeviceZoneList
