@@ -31,7 +31,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XamStorage = Xamarin.Essentials;
 using ICommand = System.Windows.Input.ICommand;
 
 namespace HydraCrossPlatform.ViewModels

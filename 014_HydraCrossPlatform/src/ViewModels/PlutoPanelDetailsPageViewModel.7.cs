@@ -10,7 +10,6 @@ using HydraCrossPlatform.Helpers;
 using System.Collections;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Permissions.Abstractions;
-using XamStorage = Xamarin.Essentials;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using Honeywell.EVVOTRO.Tools.DataAccess;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Access;
