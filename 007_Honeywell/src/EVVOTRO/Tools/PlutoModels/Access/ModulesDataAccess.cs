@@ -328,7 +328,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         {
                             var progzones = progZoneDataAccess.GetProgZoneByModuleId(dbConnection, i.Id);
                             int? zones_counton = progzones?.Where((m) => m.ProgZoneTypeID == 0).Count();
-                            int? zones_countdelay = progzones?.Where((m) => m.ProgZoneTypeID == 5).Count();
+                            int? zones_countoff = progzones?.Where((m) => m.ProgZoneTypeID == 5).Count();
                             // A module with no programmable zone links, or whose links are all of
                             // type 0, shows "All Zones" in the On column and the placeholder in
                             // the other four columns.
@@ -340,7 +340,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                 i.ProgZoneCoincide = "Assign to Prg Zone";
                                 i.ProgZoneCoincide3 = "Assign to Prg Zone";
                             }
-                            else if (Convert.ToInt32(zones_countdelay) == Convert.ToInt32(progzones?.Count))
+                            else if (Convert.ToInt32(zones_countoff) == Convert.ToInt32(progzones?.Count))
                             {
                                 i.ProgZoneOn = "Assign to Prg Zone";
                                 i.ProgZonePulse = "Assign to Prg Zone";

@@ -146,7 +146,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     // all-zones check. The ?. on Count never applies because Where does not return
                     // null.
                     int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    int? programZoneCoincide3Count = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
 
 
                     // All zones count as "All Zones" when the number of type-0 assignments equals
@@ -162,7 +162,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         i.ProgZoneCoincide = "Assign to Prg Zone";
                         i.ProgZoneCoincide3 = "Assign to Prg Zone";
                     }
-                    else if (Convert.ToInt32(programZoneCoincide3Count) == Convert.ToInt32(zonesList?.Count()))
+                    else if (Convert.ToInt32(programZoneOffCount) == Convert.ToInt32(zonesList?.Count()))
                     {
                         i.ProgZoneOn = "Assign to Prg Zone";
                         i.ProgZonePulse = "Assign to Prg Zone";
@@ -254,7 +254,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     var modelReturnList = progZoneDataAccess.GetProgZoneByOnBoardModuleId(dbConnection, i.Id);
 
                     int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    int? programZoneCoincide3Count = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
 
                     // This is the same rule as in GetOnBoardOutputByPanelId, but the untouched
                     // lists get "No Prog zones assigned" instead of "Assign to Prg Zone".
@@ -266,7 +266,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         i.ProgZoneCoincide = "No Prog zones assigned";
                         i.ProgZoneCoincide3 = "No Prog zones assigned";
                     }
-                    else if (Convert.ToInt32(programZoneCoincide3Count) == Convert.ToInt32(zonesList?.Count()))
+                    else if (Convert.ToInt32(programZoneOffCount) == Convert.ToInt32(zonesList?.Count()))
                     {
                         i.ProgZoneOn = "No Prog zones assigned";
                         i.ProgZonePulse = "No Prog zones assigned";

@@ -104,7 +104,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     // Type 0 counts the "on" mappings and type 5 the delete mappings, used for the
                     // whole-panel checks below.
                     var onCount = lstProgZones?.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    var delCount = lstProgZones?.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    var offCount = lstProgZones?.Where(m => m.ProgZoneTypeID == 5)?.Count();
                     // When every panel zone is mapped as type 0, or the relay has no mappings, the
                     // relay shows "All Zones". For example, with 8 zones and 8 type 0 rows, no
                     // list of numbers is built.
@@ -116,7 +116,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         i.ProgZoneCoincide = "No Prog zones assigned";
                         i.ProgZoneCoincide3 = "No Prog zones assigned";
                     }
-                    else if (Convert.ToInt32(delCount) == Convert.ToInt32(zonesList?.Count))
+                    else if (Convert.ToInt32(offCount) == Convert.ToInt32(zonesList?.Count))
                     {
                         i.ProgZoneOn = "No Prog zones assigned";
                         i.ProgZonePulse = "No Prog zones assigned";
