@@ -327,8 +327,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         if (i.ModulesCategory != ModuleCategory.Input_Modules)
                         {
                             var progzones = progZoneDataAccess.GetProgZoneByModuleId(dbConnection, i.Id);
-                            int? zones_counton = progzones?.Where((m) => m.ProgZoneTypeID == 0).Count();
-                            int? zones_countoff = progzones?.Where((m) => m.ProgZoneTypeID == 5).Count();
+                            int? zones_counton = progzones?.Where((m) => m.ProgZoneTypeID == (int)ProgZoneType.ON).Count();
+                            int? zones_countoff = progzones?.Where((m) => m.ProgZoneTypeID == (int)ProgZoneType.OFF).Count();
                             // A module with no programmable zone links, or whose links are all of
                             // type 0, shows "All Zones" in the On column and the placeholder in
                             // the other four columns.
@@ -356,7 +356,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                 // example, type 0 links to zones numbered 3 and 7 plus a type 1
                                 // link to zone 4 give On "3, 7" and Pulse "4", and the other
                                 // columns fall back to the placeholder.
-                                progzones.Where(mprog => mprog.ProgZoneTypeID == 0).ToList().ForEach((l) =>
+                                progzones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.ON).ToList().ForEach((l) =>
                                 {
                                     // A null column starts the list with no leading separator. Any
                                     // text already in the property stays in front and each number
@@ -364,19 +364,19 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                     // the text does not depend on the machine locale.
                                     i.ProgZoneOn=(i.ProgZoneOn == null ? "" : i.ProgZoneOn + ", ") + zonesList.FirstOrDefault((zone) => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                                 });
-                                progzones.Where(mprog => mprog.ProgZoneTypeID == 1).ToList().ForEach((l) =>
+                                progzones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.PULSE).ToList().ForEach((l) =>
                                 {
                                     i.ProgZonePulse=(i.ProgZonePulse == null ? "" : i.ProgZonePulse + ", ") + zonesList.FirstOrDefault((zone) => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                                 });
-                                progzones.Where(mprog => mprog.ProgZoneTypeID == 2).ToList().ForEach((l) =>
+                                progzones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.DELAYED).ToList().ForEach((l) =>
                                 {
                                     i.ProgZoneDelay=(i.ProgZoneDelay == null ? "" : i.ProgZoneDelay + ", ") + zonesList.FirstOrDefault((zone) => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                                 });
-                                progzones.Where(mprog => mprog.ProgZoneTypeID == 3).ToList().ForEach((l) =>
+                                progzones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCE).ToList().ForEach((l) =>
                                 {
                                     i.ProgZoneCoincide= (i.ProgZoneCoincide == null ? "" : i.ProgZoneCoincide + ", ") + zonesList.FirstOrDefault((zone) => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                                 });
-                                progzones.Where(mprog => mprog.ProgZoneTypeID == 4).ToList().ForEach((l) =>
+                                progzones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCEX3).ToList().ForEach((l) =>
                                 {
                                     i.ProgZoneCoincide3=(i.ProgZoneCoincide3 == null ? "" : i.ProgZoneCoincide3 + ", ") + zonesList.FirstOrDefault((zone) => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                                 });

@@ -145,8 +145,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     // Only types 0 to 4 are shown as lists below; type 5 is used only for the
                     // all-zones check. The ?. on Count never applies because Where does not return
                     // null.
-                    int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.ON)?.Count();
+                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.OFF)?.Count();
 
 
                     // All zones count as "All Zones" when the number of type-0 assignments equals
@@ -173,7 +173,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     else
                     {
                         //ProgZoneOn
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 0).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.ON).ToList().ForEach(l =>
                         {
                             // This builds a comma-separated list in query order, starting from
                             // null so that the first number has no leading separator. Example:
@@ -185,28 +185,28 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         });
 
                         //ProgZonePulse
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 1).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.PULSE).ToList().ForEach(l =>
                         {
                             i.ProgZonePulse = (i.ProgZonePulse == null ? "" : i.ProgZonePulse + ", ") +
                             zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneDelay
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 2).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.DELAYED).ToList().ForEach(l =>
                         {
                             i.ProgZoneDelay = (i.ProgZoneDelay == null ? "" : i.ProgZoneDelay + ", ") +
                             zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneCoincide
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 3).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCE).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide = (i.ProgZoneCoincide == null ? "" : i.ProgZoneCoincide + ", ") +
                                 zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneCoincide3
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 4).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCEX3).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide3 = (i.ProgZoneCoincide3 == null ? "" : i.ProgZoneCoincide3 + ", ") +
                                 zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
@@ -253,8 +253,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     var zonesList = zoneDataAccess.GetZonesByPanelIdTool(dbConnection, panelId);
                     var modelReturnList = progZoneDataAccess.GetProgZoneByOnBoardModuleId(dbConnection, i.Id);
 
-                    int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    int? programZoneOnCount = modelReturnList.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.ON)?.Count();
+                    int? programZoneOffCount = modelReturnList.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.OFF)?.Count();
 
                     // This is the same rule as in GetOnBoardOutputByPanelId, but the untouched
                     // lists get "No Prog zones assigned" instead of "Assign to Prg Zone".
@@ -277,35 +277,35 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     else
                     {
                         //ProgZoneOn
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 0).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.ON).ToList().ForEach(l =>
                         {
                             i.ProgZoneOn = (i.ProgZoneOn == null ? "" : i.ProgZoneOn + ", ") +
                             zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZonePulse
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 1).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.PULSE).ToList().ForEach(l =>
                         {
                             i.ProgZonePulse = (i.ProgZonePulse == null ? "" : i.ProgZonePulse + ", ") +
                             zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneDelay
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 2).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.DELAYED).ToList().ForEach(l =>
                         {
                             i.ProgZoneDelay = (i.ProgZoneDelay == null ? "" : i.ProgZoneDelay + ", ") +
                             zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneCoincide
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 3).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCE).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide = (i.ProgZoneCoincide == null ? "" : i.ProgZoneCoincide + ", ") +
                                 zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
 
                         //ProgZoneCoincide3
-                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == 4).ToList().ForEach(l =>
+                        modelReturnList.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCEX3).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide3 = (i.ProgZoneCoincide3 == null ? "" : i.ProgZoneCoincide3 + ", ") +
                                 zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);

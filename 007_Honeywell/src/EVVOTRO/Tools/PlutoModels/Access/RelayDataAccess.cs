@@ -103,8 +103,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     List<ProgZoneMapModel> lstProgZones = progZoneMap.GetProgZoneByRelayId(dbConnection, i.Id);
                     // Type 0 counts the "on" mappings and type 5 the delete mappings, used for the
                     // whole-panel checks below.
-                    var onCount = lstProgZones?.Where(m => m.ProgZoneTypeID == 0)?.Count();
-                    var offCount = lstProgZones?.Where(m => m.ProgZoneTypeID == 5)?.Count();
+                    var onCount = lstProgZones?.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.ON)?.Count();
+                    var offCount = lstProgZones?.Where(m => m.ProgZoneTypeID == (int)ProgZoneType.OFF)?.Count();
                     // When every panel zone is mapped as type 0, or the relay has no mappings, the
                     // relay shows "All Zones". For example, with 8 zones and 8 type 0 rows, no
                     // list of numbers is built.
@@ -129,23 +129,23 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                         // Zone numbers are joined with ", " in mapping order, for example zones 3
                         // and 7 give "3, 7". A mapping whose ZoneID is not among the panel's zones
                         // makes FirstOrDefault return null and throws.
-                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == 0).ToList().ForEach(l =>
+                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.ON).ToList().ForEach(l =>
                             {
                                 i.ProgZoneOn = (i.ProgZoneOn == null ? "" : i.ProgZoneOn + ", ") + zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                             });
-                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == 1).ToList().ForEach(l =>
+                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.PULSE).ToList().ForEach(l =>
                         {
                             i.ProgZonePulse = (i.ProgZonePulse == null ? "" : i.ProgZonePulse + ", ") + zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
-                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == 2).ToList().ForEach(l =>
+                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.DELAYED).ToList().ForEach(l =>
                         {
                             i.ProgZoneDelay = (i.ProgZoneDelay == null ? "" : i.ProgZoneDelay + ", ") + zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
-                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == 3).ToList().ForEach(l =>
+                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCE).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide = (i.ProgZoneCoincide == null ? "" : i.ProgZoneCoincide + ", ") + zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
-                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == 4).ToList().ForEach(l =>
+                        lstProgZones.Where(mprog => mprog.ProgZoneTypeID == (int)ProgZoneType.COINCIDENCEX3).ToList().ForEach(l =>
                         {
                             i.ProgZoneCoincide3 = (i.ProgZoneCoincide3 == null ? "" : i.ProgZoneCoincide3 + ", ") + zonesList.FirstOrDefault(zone => zone.Id == l.ZoneID).ZoneNumber.ToString(CultureInfo.InvariantCulture);
                         });
