@@ -118,7 +118,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 impf.config.gcfg_options.stage1_2_times, impf.config.gcfg_options.verify_times, panel);
             // Device text is read before the sensor configuration because that loader looks
             // descriptions up by position in this list.
-            var deviceDecriptionList = LoadDeviceTextFromStruct1(impf.config.Devicetext232);
+            var deviceDecriptionList = LoadDeviceTextFromStruct(impf.config.Devicetext232);
             LoadZoneTextListFromStruct(impf.config.Zonetext232, panel);
             LoadAvailableZones(impf.config.gAvailableZones, panel);
             // Load TypeB 
@@ -459,7 +459,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// </summary>
         /// <param name="devicetext232">The device text array of the comm struct.</param>
         /// <returns></returns>
-        private List<DeviceDecription> LoadDeviceTextFromStruct1(byte[] devicetext232)
+        private List<DeviceDecription> LoadDeviceTextFromStruct(byte[] devicetext232)
         {
             var loopCount = 1;
             var devDeletionList = new List<DeviceDecription>();
@@ -534,7 +534,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 // 1 and address i % 200; e.g. i = 205 is loop 2, address 5.
                 if (i % 200 != 0)
                 {
-                    var devType = ConvertToToolDeviceTypes1(tDeviceConfig.type_code);
+                    var devType = ConvertToToolDeviceTypes(tDeviceConfig.type_code);
                     if (tDeviceConfig.type_code == TLoopDeviceTypes.dev_type_MON)
                     {
                         isMonitoredDevice = true;
@@ -543,7 +543,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     {
                         isMonitoredDevice = false;
                     }
-                    var loopNumber = CalculateLoopNumber1(i);
+                    var loopNumber = CalculateLoopNumber(i);
                     foreach (var loop in panel.Loops)
                     {
                         if (loop.LoopNumber == loopNumber)
@@ -726,7 +726,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// For a flat index: 0 to 200 gives loop 1 (200 itself gives 1), 201 gives loop 2. Only the
         /// loader calls this, and it never passes exact multiples of 200.
         /// </summary>
-        private int CalculateLoopNumber1(int address)
+        private int CalculateLoopNumber(int address)
         {
             if ((address % 200) > 0)
             {
@@ -739,7 +739,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// </summary>
         /// <param name="type_code">PLUTO device type</param>
         /// <returns>Tool device Device Type</returns>
-        public DeviceType ConvertToToolDeviceTypes1(TLoopDeviceTypes type_code)
+        public DeviceType ConvertToToolDeviceTypes(TLoopDeviceTypes type_code)
         {
             // Panel types without a case map to None, and the loader skips those devices.
             var toolDeviceType = DeviceType.UNASSIGNED;

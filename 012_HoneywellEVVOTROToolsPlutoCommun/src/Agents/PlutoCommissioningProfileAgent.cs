@@ -618,7 +618,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                         entry.InpAct_Iso_Grp_No = testEventStruct.InpAct_Iso_Grp_No_item6;                        
                         entry.Zone = testEventStruct.Zone;                      
                         entry.Zone_ref = testEventStruct.Zone_ref;                    
-                        entry.Device_Type = ConvertToToolDeviceTypes1((TLoopDeviceTypes)testEventStruct.Device_Type);
+                        entry.Device_Type = ConvertToToolDeviceTypes((TLoopDeviceTypes)testEventStruct.Device_Type);
                         entry.DeviceTypestr = EnumsHelper.GetDescription((DeviceType)testEventStruct.Device_Type);
                         // time_date is in seconds since the Unix epoch, UTC. For example, 86400
                         // becomes 2 January 1970 00:00 UTC.
@@ -656,7 +656,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                             entry.InpAct_Iso_Grp_No = testEventStruct.InpAct_Iso_Grp_No_item6;
                             entry.Zone = testEventStruct.Zone;
                             entry.Zone_ref = testEventStruct.Zone_ref;
-                            entry.Device_Type = ConvertToToolDeviceTypes1((TLoopDeviceTypes)testEventStruct.Device_Type);
+                            entry.Device_Type = ConvertToToolDeviceTypes((TLoopDeviceTypes)testEventStruct.Device_Type);
                             entry.DeviceTypestr = EnumsHelper.GetDescription((DeviceType)testEventStruct.Device_Type);
                             entry.time_date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(testEventStruct.time_date);
                             entry.EventCategroy = entry.GetPlutoEventCategory(entry.code);
