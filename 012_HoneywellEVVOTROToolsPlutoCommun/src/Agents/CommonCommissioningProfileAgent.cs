@@ -56,9 +56,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 // A full 160-zone list is built before saving because SaveZoneTextToCommStruct
                 // indexes zones[0..159] by position and expects ZoneNumber == index + 1; a short
                 // list would throw or misplace text.
-                if (panel.Zones.Count != 160)
+                if (panel.Zones.Count != zonesCount)
                 {
-                    for (int zone = 1; zone <= 160; zone++)
+                    for (int zone = 1; zone <= zonesCount; zone++)
                     {
                         // If the zone database does not contain all zones, then the missing zones are created
                         // and moved into main list to save.
@@ -1418,7 +1418,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 }
 
                 memindex = 0;
-                for (var i = 0; i < 160; i++)
+                for (var i = 0; i < zonesCount; i++)
                 {
                     var zone = zones[i];
                     memindex = i;
@@ -1433,7 +1433,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 var availIndex = 0;
                 // Availability is packed 8 zones per byte, with bit k of byte b for zone 8b + k +
                 // 1; e.g. zone 10 is bit 1 of byte 1.
-                for (var i = 0; i < 160; i = i + 8)
+                for (var i = 0; i < zonesCount; i = i + 8)
                 {
                     var offset = i;
                     if (zones.Count > offset)
@@ -1895,7 +1895,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             {
                 for (int start = 0; start < 8; start++)
                 {
-                    if (index != 160)
+                    if (index != zonesCount)
                     {
                         pnl.Zones[index++].IsAvailable = CommUtil.GetBit(bytes, start);
                     }
@@ -1913,7 +1913,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             {
                 for (int start = 0; start < 8; start++)
                 {
-                    if (index != 160)
+                    if (index != zonesCount)
                     {
                         pnl.Zones[index++].TypeB = CommUtil.GetBit(bytes, start);
                     }
@@ -1932,7 +1932,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             {
                 for (int start = 0; start < 8; start++)
                 {
-                    if (index != 160)
+                    if (index != zonesCount)
                     {
                         pnl.Zones[index++].TypeB = CommUtil.GetBit(bytes, start);
                     }
@@ -1947,7 +1947,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         {
             // Dependency bytes are one-based: zone i + 1 reads byte i + 1.
             int index = 0;
-            for (int i = 0; i < 160; i++)
+            for (int i = 0; i < zonesCount; i++)
             {
                 index = i + 1;
                 if (pnl.Zones[i].ZoneNumber == (i + 1))
