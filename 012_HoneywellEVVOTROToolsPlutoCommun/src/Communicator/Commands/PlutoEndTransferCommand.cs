@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using System;
@@ -16,7 +17,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         public PlutoEndTransferCommand()
         {
-            commandCode = (byte)0x64;
+            commandCode = Constants.CMD_END_TRANSFER;
         }
 
         #endregion Constructors

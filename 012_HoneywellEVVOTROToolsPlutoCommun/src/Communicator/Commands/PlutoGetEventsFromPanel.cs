@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
@@ -18,7 +19,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         public PlutoGetEventsFromPanel()
         {
-            commandCode = (byte)0x70;
+            commandCode = Constants.CMD__GET_EVENTS_FROM_PANEL;
         }
 
         #endregion Constructors

@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
@@ -16,7 +17,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         public PlutoGetPanelConfig()
         {
-            commandCode = (byte)0xD5;
+            commandCode = Constants.CMD__GET_PANEL_CONFIG;
         }
 
         #endregion Constructors

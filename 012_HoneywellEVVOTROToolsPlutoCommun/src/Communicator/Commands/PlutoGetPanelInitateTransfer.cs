@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.CommandImplementors;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
@@ -17,7 +18,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         public PlutoGetPanelInitateTransfer(byte type, byte[] configfilesize)
         {
-            commandCode = (byte)0x50;
+            commandCode = Constants.CMD_GET_PANEL_INITIATETRANS;
             fileType = type;
             fileSize = configfilesize;
         }

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.PlutoCommunicator.ResponseParsers;
 using Honeywell.EVVOTRO.Tools.PlutoModels.Model;
 using System;
@@ -16,7 +17,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         public PlutoGetPanelSoftware()
         {
-            commandCode = (byte)0xC8;
+            commandCode = Constants.CMD_GET_PANEL_SOFTWARE;
         }
 
         #endregion Constructors
