@@ -54,7 +54,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
             List<byte[]> FinalRxPacket = new List<byte[]>();
             foreach (byte[] item in response)
             {
-                if (item.Length > 0 && item[0] == 0xFA && item[item.Length - 1] == 0xFD)
+                if (item.Length > 0 && item[0] == Constants.STARTBYTE_RESPONSE && item[item.Length - 1] == Constants.ENDBYTE)
                 {
                     FinalRxPacket.Add(new USBPacket(item).GetBytes());
                 }

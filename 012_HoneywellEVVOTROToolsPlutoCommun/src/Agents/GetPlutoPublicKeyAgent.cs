@@ -91,7 +91,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                             // Keeps only packets that start with 0xFA and end with 0xFD; other
                             // packets are dropped, so the success list can hold fewer entries than
                             // were received, or none.
-                            if (item.Length > 0 && item[0] == 0xFA && item[item.Length - 1] == 0xFD)
+                            if (item.Length > 0 && item[0] == Constants.STARTBYTE_RESPONSE && item[item.Length - 1] == Constants.ENDBYTE)
                             {
                                 // Each kept packet is rebuilt through USBPacket, and its GetBytes
                                 // output is what gets passed on.

@@ -86,7 +86,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
                             // Keeps only packets that start with 0xFA and end with 0xFD; the
                             // others are dropped without any error.
-                            if (item.Length > 0 && item[0] == 0xFA && item[item.Length - 1] == 0xFD)
+                            if (item.Length > 0 && item[0] == Constants.STARTBYTE_RESPONSE && item[item.Length - 1] == Constants.ENDBYTE)
                             {
                                 usbResPacket = new USBPacket(item);
                                 FinalRxPacket.Add(usbResPacket.GetBytes());
