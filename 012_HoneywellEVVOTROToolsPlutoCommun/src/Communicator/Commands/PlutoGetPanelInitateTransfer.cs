@@ -51,12 +51,12 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Communicator.Commands
 
         private byte GetMSB(int value)
         {
-            return (byte)(((int)value >> 8) & 0xFF);
+            return (byte)((value >> 8) & 0xFF);
         }
 
         private byte GetLSB(int value)
         {
-            return (byte)(((int)value >> 0) & 0xFF);
+            return (byte)((value >> 0) & 0xFF);
         }
 
         public String GetName()
