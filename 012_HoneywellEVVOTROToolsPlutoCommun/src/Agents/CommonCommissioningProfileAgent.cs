@@ -12,7 +12,6 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 {
 
     /// <summary>
-    /// ----------moved from system utils as a part of code stabilization---------- //
     /// class to serialize pluto panel file into .dat
     /// </summary>
     public class CommonCommissioningProfileAgent
@@ -868,7 +867,6 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
 
         #region  ----------------------------- Serialization save    ---------------------------//
         /// <summary>
-        /// ----------moved from system utils as a part of code stabilization---------- //
         /// Save General options to panel struct
         /// </summary>
         /// <param name="panel">to be saved panel</param>

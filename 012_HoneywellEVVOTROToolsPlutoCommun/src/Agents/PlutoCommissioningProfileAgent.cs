@@ -776,7 +776,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                     case TCircuitIDs.SYSTEM_CIRCUIT:
                         switch (entry.code)
                         {
-                            //Bug 36119  added case for A10 to show onboard group id
+                            // A10 shows the onboard group id
                             case PlutoHistoryLogEventCode.HL_EV_CODE_MCP_FIRE:
                             case PlutoHistoryLogEventCode.HL_EV_CODE_MCP_SUPV:
                             case PlutoHistoryLogEventCode.HL_EV_CODE_REMOTE_ACCESS:
