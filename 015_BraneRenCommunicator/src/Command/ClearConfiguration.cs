@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -14,7 +15,7 @@ namespace BraneRen.Communicator.Command
         int loopNo;
         public ClearConfiguration(int pclear,int lNo)
         {
-            commandCode = 0x52;
+            commandCode = Constants.CMD_CLEAR_CONFIGURATION;
             parameterToClear = pclear;
             loopNo = lNo;
         }

@@ -14,7 +14,7 @@ namespace BraneRen.Communicator.Command
         short UserCode;
         public GetAccessCode(short CodeNumber,bool IsUserCode)
         {
-            commandCode = 0x3e;
+            commandCode = Constants.CMD_GET_ACCESSCODE;
             codeNumber = CodeNumber;
             UserCode = (short)(IsUserCode ? 1 : 0);
         }

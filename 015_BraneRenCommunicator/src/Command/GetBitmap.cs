@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
         public bool bBitmapx {get; private set;}
         public GetBitmap()
         {
-            commandCode = 0x42;
+            commandCode = Constants.CMD_GET_BITMAP;
         }
         
         public Byte[] GetBytes()

@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
 
         public GetDetectionTimer(int timerNumber)
         {
-            commandCode = 0x3c;
+            commandCode = Constants.CMD_GET_DETECTIONTIMER;
             nGetTimerNumber = timerNumber;
         }
 

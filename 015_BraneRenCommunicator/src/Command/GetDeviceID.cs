@@ -17,7 +17,7 @@ namespace BraneRen.Communicator.Command
 
         public GetDeviceID(int loopNo, int addr, Boolean isDevDetailsRequested)
         {
-            commandCode = 0x34;
+            commandCode = Constants.CMD_GET_DEVICE_ID_POINT_TEXT;
             LoopNumber = loopNo;
             Address = addr;
             this.isDeviceDetailsRequested = isDevDetailsRequested;

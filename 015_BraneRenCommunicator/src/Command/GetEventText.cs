@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
         public int getEventCode{get; private set;}
         public GetEventText(int eventcode)
         {
-            commandCode = 0x72;
+            commandCode = Constants.CMD_GET_EVENTTEXT;
             getEventCode = eventcode;
 
         }

@@ -14,7 +14,7 @@ namespace BraneRen.Communicator.Command
         public int getLogNoEntries{get;private set;}
         public GetLogEntry(int LogEntryNo, int NoLogEntries)
         {
-            commandCode = 0x70;
+            commandCode = Constants.CMD_GET_EVENTLOGENTRIES;
             getLogEntryNo = LogEntryNo;
             getLogNoEntries = NoLogEntries;
         }

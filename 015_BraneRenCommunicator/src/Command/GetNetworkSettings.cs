@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -11,7 +12,7 @@ namespace BraneRen.Communicator.Command
         private byte commandCode;
         public GetNetworkSettings()
         {
-            commandCode = 0x46;
+            commandCode = Constants.CMD_GET_NETWORKSETTINGS;
         }
 
         public Byte[] GetBytes()

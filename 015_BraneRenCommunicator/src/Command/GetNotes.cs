@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
         public bool bNotesPartx { get; private set; }
         public GetNotes()
         {
-            commandCode = 0x44;
+            commandCode = Constants.CMD_GET_NOTES;
         }
 
         public Byte[] GetBytes()

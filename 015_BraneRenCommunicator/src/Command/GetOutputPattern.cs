@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -11,7 +12,7 @@ namespace BraneRen.Communicator.Command
         public byte commandCode;
         public GetOutputPattern(int patternNo,int startZone,int noOfZone)
         {
-            commandCode = 0x3a;
+            commandCode = Constants.CMD_GET_OUTPUTPATTERN;
             nGetPatternNo = patternNo;
             nGetstartZone = startZone;
             nGetNoOfZones = noOfZone;

@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
         public byte commandCode;
         public GetOutputPointDetails(int loopNo, int loopAddress, int subAddress)
         {
-            commandCode = 0x38;
+            commandCode = Constants.CMD_GET_OUTPUTPOINTDETAILS;
             nGetLoopNumber = loopNo;
             nGetAddress = loopAddress;
             nGetSubAddress = subAddress;

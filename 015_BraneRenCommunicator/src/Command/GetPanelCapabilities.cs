@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -11,7 +12,7 @@ namespace BraneRen.Communicator.Command
         public byte commandCode;
         public GetPanelCapabilities()
         {
-            commandCode = 0xca;
+            commandCode = Constants.CMD_GET_PANEL_CAPABILITY;
         }
 
         public Byte[] GetBytes()

@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -15,7 +16,7 @@ namespace BraneRen.Communicator.Command
         /// </summary>
         public GetPanelInitateTransfer(int Passcode=9898)
         {
-            commandCode = 0x50;
+            commandCode = Constants.CMD_GET_PANEL_INITIATETRANS;
             passcode = Passcode;
         }
 

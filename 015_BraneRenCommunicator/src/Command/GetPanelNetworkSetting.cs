@@ -13,7 +13,7 @@ namespace BraneRen.Communicator.Command
         public byte commandCode;
         public GetPanelNetworkSetting(bool dummy)
         {
-            commandCode = 0x46;
+            commandCode = Constants.CMD_GET_NETWORKSETTINGS;
         }
         public Byte[] GetBytes()
         {

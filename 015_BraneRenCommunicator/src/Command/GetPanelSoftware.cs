@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -11,7 +12,7 @@ namespace BraneRen.Communicator.Command
         public byte commandCode;
         public GetPanelSoftware()
         {
-            commandCode = 0xc8;
+            commandCode = Constants.CMD_GET_PANEL_SOFTWARE;
         }
 
         public Byte[] GetBytes()

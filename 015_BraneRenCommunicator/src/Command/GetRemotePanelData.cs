@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -12,7 +13,7 @@ namespace BraneRen.Communicator.Command
         private byte commandCode;
         public GetRemotePanelData()
         {
-            commandCode = 0x48;
+            commandCode = Constants.CMD_GET_REMOTEPANELDATA;
         }
 
         public Byte[] GetBytes()

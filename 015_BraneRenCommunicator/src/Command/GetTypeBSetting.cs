@@ -1,5 +1,6 @@
 using System;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -11,7 +12,7 @@ namespace BraneRen.Communicator.Command
         private byte commandCode;
         public GetTypeBSetting()
         {
-            commandCode = 0x7c;
+            commandCode = Constants.CMD_GET_TYPEBSETTING;
         }
 
         public Byte[] GetBytes()

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace BraneRen.Communicator.Command
 {
@@ -13,7 +14,7 @@ namespace BraneRen.Communicator.Command
         public int nZoneNumber { get; set; }
         public GetZoneText(int nZoneNo)
         {
-            commandCode = 0x32;
+            commandCode = Constants.CMD_GET_ZONE_TEXT;
             nZoneNumber = nZoneNo;
         }
 

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetCodebytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int Codeindex = 0;
-            SetCodebytes[index++] = 0x62;
+            SetCodebytes[index++] = Constants.CMD_SET_ACCESSCODE;
             // data.GetBytes() is called again on every pass, so it must return the same length
             // each time.
             while (Codeindex < data.GetBytes().Length)

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetDateTimebytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int DateTimeindex = 0;
-            SetDateTimebytes[index++] = 0x66;
+            SetDateTimebytes[index++] = Constants.CMD_SET_CURRENTDATETIME;
             // Re-serializes on each pass, so the output must stay identical across calls.
             while (DateTimeindex < data.GetBytes().Length)
             {

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -23,7 +24,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[_DetectionTimerbytes.Length + 1];
             int index = 0;
             int _DetectionTimerIndex = 0;
-            cbytes[index++] = 0x60;
+            cbytes[index++] = Constants.CMD_SET_DETECTIONTIMER;
             while (_DetectionTimerIndex < _DetectionTimerbytes.Length)
             {
                 cbytes[index++] = _DetectionTimerbytes[_DetectionTimerIndex++];

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System;
 
@@ -27,7 +28,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[length + 1];
             int index = 0;
             int _DeviceIDIndex = 0;
-            cbytes[index++] = 0x58;
+            cbytes[index++] = Constants.CMD_SET_DEVICE_ID_POINT_TEXT;
             while (_DeviceIDIndex < length)
             {
                 cbytes[index++] = _DeviceIDbytes[_DeviceIDIndex++];

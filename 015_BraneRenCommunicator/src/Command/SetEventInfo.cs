@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetEventInfobytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int EventInfoIndex = 0;
-            SetEventInfobytes[index++] = 0x7a;
+            SetEventInfobytes[index++] = Constants.CMD_SET_EVENTINFO;
             // Each loop pass calls data.GetBytes() again and relies on its output staying the same
             // between calls.
             while (EventInfoIndex < data.GetBytes().Length)

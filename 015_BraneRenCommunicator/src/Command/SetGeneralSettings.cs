@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions;
 using System.Text;
 
@@ -27,7 +28,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[length + 1];
             int index = 0;
             int _GetIndex = 0;
-            cbytes[index++] = 0x54;
+            cbytes[index++] = Constants.CMD_SET_GENERAL_SETITINGS;
             while (_GetIndex < length)
             {
                 cbytes[index++] = cGetbytes[_GetIndex++];

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace BraneRen.Communicator.Command
@@ -23,7 +24,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[size + 1];
             int index = 0;
             int _InputPointDetailsIndex = 0;
-            cbytes[index++] = 0x5a;
+            cbytes[index++] = Constants.CMD_SET_INPUTPOINT;
             while (_InputPointDetailsIndex < size)
             {
                 cbytes[index++] = _InputPointDetailsbytes[_InputPointDetailsIndex++];

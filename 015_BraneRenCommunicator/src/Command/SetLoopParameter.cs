@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetLoopParameterbytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int LoopParameterIndex = 0;
-            SetLoopParameterbytes[index++] = 0x84;
+            SetLoopParameterbytes[index++] = Constants.CMD_SET_SETLOOPPARAMETER;
             // Re-serializes on every iteration and assumes stable output.
             while (LoopParameterIndex < data.GetBytes().Length)
             {

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetNotesbytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int NotesIndex = 0;
-            SetNotesbytes[index++] = 0x6a;
+            SetNotesbytes[index++] = Constants.CMD_SET_NOTES;
             // data.GetBytes() is called again on each pass, so its length and contents must not
             // change between calls.
             while (NotesIndex < data.GetBytes().Length)

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -23,7 +24,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[length + 1];
             int index = 0;
             int _PatternDetailsIndex = 0;
-            cbytes[index++] = 0x5e;
+            cbytes[index++] = Constants.CMD_SET_OUTPUTPATTERN;
             while (_PatternDetailsIndex < length)
             {
                 cbytes[index++] = _PatternDetailsbytes[_PatternDetailsIndex++];

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace BraneRen.Communicator.Command
@@ -23,7 +24,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[length + 1];
             int index = 0;
             int _OutputPointDetailsIndex = 0;
-            cbytes[index++] = 0x5c;
+            cbytes[index++] = Constants.CMD_SET_OUTPUTPOINT;
             while (_OutputPointDetailsIndex < length)
             {
                 cbytes[index++] = _OutputPointDetailsbytes[_OutputPointDetailsIndex++];

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 
 namespace BraneRen.Communicator.Command
@@ -20,7 +21,7 @@ namespace BraneRen.Communicator.Command
 
             byte[] SetPanelOptLangbytes = new byte[2];
             int index = 0;
-            SetPanelOptLangbytes[index++] = 0x90;
+            SetPanelOptLangbytes[index++] = Constants.CMD_SET_SETPANELOPTIONLANG;
             return SetPanelOptLangbytes;
         }
 

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetRemotePanelDatabytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int RemotePanelDataIndex = 0;
-            SetRemotePanelDatabytes[index++] = 0x6e;
+            SetRemotePanelDatabytes[index++] = Constants.CMD_SET_REMOTE_PANEL_DATA;
             // Each pass calls data.GetBytes() again and relies on it returning the same bytes
             // every time.
             while (RemotePanelDataIndex < data.GetBytes().Length)

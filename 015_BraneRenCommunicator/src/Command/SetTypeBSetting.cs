@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetTypeBSettingbytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int TypeBSettingIndex = 0;
-            SetTypeBSettingbytes[index++] = 0x7e;
+            SetTypeBSettingbytes[index++] = Constants.CMD_SET_SETTYPEBSETTING;
             // data.GetBytes() is called again on each iteration, so its length and bytes must stay
             // stable.
             while (TypeBSettingIndex < data.GetBytes().Length)

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -21,7 +22,7 @@ namespace BraneRen.Communicator.Command
             byte[] SetUserDefinedBitmapbytes = new byte[data.GetBytes().Length + 1];
             int index = 0;
             int UserDefinedBitmapIndex = 0;
-            SetUserDefinedBitmapbytes[index++] = 0x68;
+            SetUserDefinedBitmapbytes[index++] = Constants.CMD_SET_USERDEFINEDBIT;
             // Re-serializes on each iteration, so the bitmap's output must not change while the
             // frame is being built.
             while (UserDefinedBitmapIndex < data.GetBytes().Length)

@@ -1,4 +1,5 @@
 using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Communicator;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 using Honeywell.EVVOTRO.Tools.WelnoTec.Model;
 using System.Text;
 
@@ -23,7 +24,7 @@ namespace BraneRen.Communicator.Command
             byte[] cbytes = new byte[length + 1];
             int index = 0;
             int _ZoneDetailsIndex = 0;
-            cbytes[index++] = 0x56;
+            cbytes[index++] = Constants.CMD_SET_ZONETEXT;
             while (_ZoneDetailsIndex < length)
             {
                 cbytes[index++] = _ZoneDetailsbytes[_ZoneDetailsIndex++];
