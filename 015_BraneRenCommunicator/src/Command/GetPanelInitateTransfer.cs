@@ -35,14 +35,12 @@ namespace BraneRen.Communicator.Command
 
         private byte GetMSB(int value)
         {
-            Byte msb = (Byte)((value >> 8) & 0xFF);
-            return msb;
+            return (Byte)((value >> 8) & 0xFF);
         }
 
         private byte GetLSB(int value)
         {
-            Byte lsb = (Byte)(value & 0xFF);
-            return lsb;
+            return (Byte)(value & 0xFF);
         }
 
         public string GetName()

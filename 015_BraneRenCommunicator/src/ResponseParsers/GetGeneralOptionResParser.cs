@@ -16,8 +16,7 @@ namespace BraneRen.Communicator.ResponseParsers
             if (result is CommissioningProfile)
             {
                 error = null;
-                CommissioningProfile outData = result as CommissioningProfile;
-                return outData;
+                return result as CommissioningProfile;
             }
             error = new Error();
             error.Data = new Exception("Error in GetGeneralOptionResParser Response");

@@ -16,8 +16,7 @@ namespace BraneRen.Communicator.ResponseParsers
             if (result is PanelCapabilities)
             {
                 error = null;
-                PanelCapabilities outData = result as PanelCapabilities;
-                return outData;
+                return result as PanelCapabilities;
             }
             error = new Error();
             error.Data = new Exception("Error in GetPanelCapabilitiesResParser Response");
