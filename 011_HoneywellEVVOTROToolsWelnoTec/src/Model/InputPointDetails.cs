@@ -127,7 +127,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         {
             // Reading starts at the offset given by PayLoadBit, so any bytes before it are
             // skipped.
-            int index = (int)Constants.ADDITIONAL_UTIL;
+            int index = Constants.ADDITIONAL_UTIL;
 
             // ByteNo:4 --> Input
             if (IsOnboardInput)

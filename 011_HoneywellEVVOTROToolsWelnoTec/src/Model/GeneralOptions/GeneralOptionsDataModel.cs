@@ -167,12 +167,12 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
             SetSetupOptions(data[i++]);
             // This is the reverse of GetBytes, which writes the MSB first; ParseTestTime takes its
             // first argument as lsb, so this MSB value ends up in the low byte.
-            byte byLSB = (byte)data[i++];
-            byte byMSB = (byte)data[i++];
+            byte byLSB = data[i++];
+            byte byMSB = data[i++];
             ParseTestTime(byMSB, byLSB);
             i++;
             NoRepeaters = data[i++];
-            int D = (int)Convert.ToInt32(data[i++]);
+            int D = Convert.ToInt32(data[i++]);
             int M = Convert.ToInt32(data[i++]);
             // The year byte counts from 2000; an invalid day or month throws.
             int y = 2000 + Convert.ToInt32(data[i++]);
