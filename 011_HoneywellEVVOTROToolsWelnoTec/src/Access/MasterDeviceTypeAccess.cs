@@ -20,8 +20,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access
             try
             {
                 // Get by primary key throws when no row has this id, rather than returning null.
-                var deviceDetails = dbConnection.Get<MasterDeviceTypes>(modelId);
-                return deviceDetails;
+                return dbConnection.Get<MasterDeviceTypes>(modelId);
 
             }
             catch (Exception exc)

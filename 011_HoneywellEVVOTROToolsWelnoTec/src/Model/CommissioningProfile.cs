@@ -44,9 +44,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         }
         public string GetJsonString()
         {
-            string jsonString = string.Empty;
-            jsonString =  JsonConvert.SerializeObject(this);
-            return jsonString;
+            return JsonConvert.SerializeObject(this);
         }
 
         public byte[] getBinaryPayload()
@@ -59,8 +57,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         /// </summary>
         public byte[] GetBytes()
         {
-            byte[] payload = new Byte[100];
-            return payload;
+            return new Byte[100];
         }
 
         public string getJsonPayload()

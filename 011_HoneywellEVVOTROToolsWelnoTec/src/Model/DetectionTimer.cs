@@ -129,9 +129,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         }
         public string GetJsonString()
         {
-            string jsonString = string.Empty;
-            jsonString = Newtonsoft.Json.JsonConvert.SerializeObject(this);
-            return jsonString;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(this);
         }
 
         public byte[] getBinaryPayload()

@@ -106,17 +106,14 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         /// <returns>Json representation of the class.</returns>
         private string GetJsonString()
         {
-            string temp = string.Empty;
-            temp = JsonConvert.SerializeObject(this);
-            return temp;
+            return JsonConvert.SerializeObject(this);
         }
         #endregion Methods
 
         #region Interface Implementation
         public byte[] getBinaryPayload()
         {
-            byte[] temp = new byte[100];
-            return temp;
+            return new byte[100];
         }
 
         public string getJsonPayload()

@@ -54,9 +54,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         /// <returns></returns>
         public string GetJsonString()
         {
-            var json = string.Empty;
-            json = JsonConvert.SerializeObject(this);
-            return json;
+            return JsonConvert.SerializeObject(this);
         }
 
         /// <summary>

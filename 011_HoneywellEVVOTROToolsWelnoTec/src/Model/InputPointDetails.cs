@@ -249,9 +249,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
         }
         public string GetJsonString()
         {
-            string temp = string.Empty;
-            temp = JsonConvert.SerializeObject(this);
-            return temp;
+            return JsonConvert.SerializeObject(this);
         }
 
         public byte[] getBinaryPayload()

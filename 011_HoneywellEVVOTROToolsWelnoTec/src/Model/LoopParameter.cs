@@ -70,9 +70,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
         public string GetJsonString()
         {
-            string jsonString = string.Empty;
-            jsonString = JsonConvert.SerializeObject(this);
-            return jsonString;
+            return JsonConvert.SerializeObject(this);
         }
         public byte[] getBinaryPayload()
         {

@@ -93,9 +93,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
         public string GetJsonString()
         {
-            string json = string.Empty;
-            json = JsonConvert.SerializeObject(this);
-            return json;
+            return JsonConvert.SerializeObject(this);
         }
 
         public byte[] getBinaryPayload()

@@ -126,11 +126,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions
         {
             try
             {
-                DetectionTimerDetailsModel timerModel = new DetectionTimerDetailsModel();
-
-                timerModel = dbConnection.Get<DetectionTimerDetailsModel>(modelId);
-
-                return timerModel;
+                return dbConnection.Get<DetectionTimerDetailsModel>(modelId);
             }
             catch (Exception ex)
             {

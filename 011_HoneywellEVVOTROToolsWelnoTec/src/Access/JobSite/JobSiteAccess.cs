@@ -16,12 +16,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.JobSite
         {
             try
             {
-               JobSiteModel jobSiteDataModel = new JobSiteModel();
-
                 // Throws when no job site has this Id.
-                jobSiteDataModel = dbConnection.Get<JobSiteModel>(modelId);
-
-                return jobSiteDataModel;
+                return dbConnection.Get<JobSiteModel>(modelId);
             }
             catch (Exception ex)
             {

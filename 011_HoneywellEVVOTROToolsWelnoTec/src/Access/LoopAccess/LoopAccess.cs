@@ -17,12 +17,8 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.LoopAccess
         {
             try
             {
-                LoopDetailsModel loopDataModel = new LoopDetailsModel();
-
                 // Throws when no loop has this Id rather than returning null.
-                loopDataModel = dbConnection.Get<LoopDetailsModel>(modelId);
-
-                return loopDataModel;
+                return dbConnection.Get<LoopDetailsModel>(modelId);
             }
             catch (Exception ex)
             {

@@ -18,13 +18,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.PanelAccess
         {
             try
             {
-                PanelDetailsModel panelDataModel = new PanelDetailsModel();
-
                 // SQLite-net Get throws when no row has this key, so a missing panel surfaces as
                 // an exception rather than null.
-                panelDataModel = dbConnection.Get<PanelDetailsModel>(modelId);
-
-                return panelDataModel;
+                return dbConnection.Get<PanelDetailsModel>(modelId);
             }
             catch (Exception ex)
             {

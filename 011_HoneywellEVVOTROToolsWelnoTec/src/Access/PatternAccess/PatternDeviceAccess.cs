@@ -18,8 +18,7 @@ public class PatternDeviceAccess : BaseDataAccess
         {
             try
             {
-                PatternDetailsModel PatternModel = dbConnection.Get<PatternDetailsModel>(modelId);
-                return PatternModel;
+                return dbConnection.Get<PatternDetailsModel>(modelId);
             }
             catch (Exception ex)
             {

@@ -164,8 +164,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess
         {
             try
             {
-                var ret = dbConnection.Get<ZoneDetailsModel>(modelId);
-                return ret;
+                return dbConnection.Get<ZoneDetailsModel>(modelId);
 
             }
             catch (Exception exc)

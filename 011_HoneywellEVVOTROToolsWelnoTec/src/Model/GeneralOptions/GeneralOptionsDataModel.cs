@@ -248,9 +248,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
         }
         public string GetJsonString()
         {
-            string json = string.Empty;
-            json = JsonConvert.SerializeObject(this);
-            return json;
+            return JsonConvert.SerializeObject(this);
         }
         /// <summary>
         /// The field order must match the byte-array constructor. The buffer holds the fixed fields
