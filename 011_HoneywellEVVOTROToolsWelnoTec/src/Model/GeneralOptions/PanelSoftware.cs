@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils;
 
 namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
 {
@@ -28,7 +29,7 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions
             MinorProtocolVersion = data[25];
             // The version is compared as major.minor against 5.7, so 5.7, 6.0 and 6.9 pass
             // while 5.6 does not.
-            if (MajorProtocolVersion > 5 || (MajorProtocolVersion == 5 && MinorProtocolVersion >= 7))
+            if (MajorProtocolVersion > Constants.SUPPORTED_MAJOR_VERSION || (MajorProtocolVersion == Constants.SUPPORTED_MAJOR_VERSION && MinorProtocolVersion >= Constants.SUPPORTED_MINOR_VERSION))
             {
                 IsConfigProtocolSupported = true;
             }
