@@ -162,8 +162,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     // Modules and onboard outputs refer to zones by zone number, not by Id, so the
                     // match uses LogicZoneNumber.
                     var zonesNumbers = lstZonesToDel.Select(z => z.LogicZoneNumber);
-                    var lstModules = dbConnection.Table<ModulesModel>().Where(item => zonesNumbers.Contains((int)item.LogicZone_No)).ToList();
-                    var lstOnboard = dbConnection.Table<OnboardOutputModel>().Where(item => zonesNumbers.Contains((int)item.LogicZone_No)).ToList();
+                    var lstModules = dbConnection.Table<ModulesModel>().Where(item => zonesNumbers.Contains(item.LogicZone_No)).ToList();
+                    var lstOnboard = dbConnection.Table<OnboardOutputModel>().Where(item => zonesNumbers.Contains(item.LogicZone_No)).ToList();
 
                     lstModules.ForEach(d => 
                     {

@@ -348,7 +348,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                                             // throws if two logic zones share the number, and a
                                             // missing number throws on .Id.
                                             iz.SelectedInput =
-                                            panel.LogicZones.Where(l => l.LogicZoneNumber == (int)iz.SelectedInput).
+                                            panel.LogicZones.Where(l => l.LogicZoneNumber == iz.SelectedInput).
                                             SingleOrDefault().Id;
                                         }
                                     }
