@@ -20,8 +20,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         {
             try
             {
-                BaseDataModel _Module = dbConnection.Get<ModulesModel>(moduleId);
-                return _Module;
+                return dbConnection.Get<ModulesModel>(moduleId);
             }
             catch (Exception ex)
             {

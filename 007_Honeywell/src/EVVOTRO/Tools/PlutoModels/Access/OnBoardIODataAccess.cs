@@ -233,8 +233,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
         /// </summary>
         public List<OnboardInputModel> GetAppOnBoardInputByPanelId(SQLiteConnection dbConnection, int panelId)
         {
-            List<OnboardInputModel> iModels = dbConnection.Table<OnboardInputModel>().Where(e => e.PanelId == panelId).ToList();
-            return iModels;
+            return dbConnection.Table<OnboardInputModel>().Where(e => e.PanelId == panelId).ToList();
         }
 
         /// <summary>

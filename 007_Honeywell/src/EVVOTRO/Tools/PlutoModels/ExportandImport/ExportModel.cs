@@ -23,10 +23,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.ExportandImport
 
         public string GetJsonString()
         {
-            string jsonString = string.Empty;
-            jsonString = JsonConvert.SerializeObject(this);
-
-            return jsonString;
+            return JsonConvert.SerializeObject(this);
         }
 
         /// <summary>

@@ -85,10 +85,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels
 
         public string GetJsonString()
         {
-            string jsonString = string.Empty;
-            jsonString = JsonConvert.SerializeObject(this);
-
-            return jsonString;
+            return JsonConvert.SerializeObject(this);
         }
 
         public byte[] getBinaryPayload()
