@@ -95,9 +95,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
         {
             // Resolves the root of external storage to an XamStorage folder and blocks until it is
             // done.
-            var result = XamStorage.FileSystem.Current.GetFolderFromPathAsync(this.SharedPath()).Result;
-
-            return result;    
+            return XamStorage.FileSystem.Current.GetFolderFromPathAsync(this.SharedPath()).Result;
         }
 
         /// <summary>
@@ -106,9 +104,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
         /// <returns>Internal folder.</returns>
         public XamStorage.IFolder InternalFolder()
         {
-            var result = XamStorage.FileSystem.Current.GetFolderFromPathAsync(this.InternalPath()).Result;
-
-            return result;
+            return XamStorage.FileSystem.Current.GetFolderFromPathAsync(this.InternalPath()).Result;
         }
 
         /// <summary>
@@ -117,9 +113,7 @@ namespace HydraCrossPlatform.Droid.DependencyServices
         /// <returns>Shared folder path.</returns>
         string SharedPath()
         {
-            var result = global::Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-
-            return result;
+            return global::Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
         }
 
         /// <summary>
