@@ -71,8 +71,7 @@ namespace Honeywell.EVVOTRO.Tools.Logger.Droid.DependencyServices
             // Returns the raw response text; an empty body still counts as a non-null result.
             using (StreamReader reader = new System.IO.StreamReader((await request.GetResponseAsync()).GetResponseStream()))
             {
-                var x = reader.ReadToEnd();
-                return x;
+                return reader.ReadToEnd();
             }
         }
 
