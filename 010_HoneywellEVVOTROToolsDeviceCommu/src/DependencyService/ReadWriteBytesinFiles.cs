@@ -15,8 +15,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.DependencyService
         /// </summary>
         public byte[] ReadFiles(string filepath)
         {
-            var doc = File.ReadAllBytes(filepath);
-            return doc;
+            return File.ReadAllBytes(filepath);
         }
         #endregion
         #region Write R/W bytes in files
