@@ -586,11 +586,11 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                             // frame does not fit the receive buffer; discard the partial frame
                             mBluetoothCommService.connectedble.bytesRead = 0;
                         }
-                        if (data[i] != 0xfd)
+                        if (data[i] != Constants.ENDBYTE)
                         {
                             mBluetoothCommService.connectedble.ReadBufferBytes[mBluetoothCommService.connectedble.bytesRead] = data[i];
                         }
-                        else if (data[i] == 0xfd)
+                        else if (data[i] == Constants.ENDBYTE)
                         {
                             isEndFound = true;
                             mBluetoothCommService.connectedble.ReadBufferBytes[mBluetoothCommService.connectedble.bytesRead] = data[i];
