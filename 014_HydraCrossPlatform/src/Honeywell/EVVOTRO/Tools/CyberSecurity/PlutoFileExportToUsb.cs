@@ -17,8 +17,8 @@ namespace Honeywell.EVVOTRO.Tools.CyberSecurity
                 var HashPasscode = new Byte[Encoding.UTF8.GetBytes(Passcode).Length + salt.Length];
                 Encoding.UTF8.GetBytes(Passcode);
 
-                System.Buffer.BlockCopy(Encoding.UTF8.GetBytes(Passcode.ToString()), 0, HashPasscode, 0, (Encoding.UTF8.GetBytes(Passcode.ToString())).Length);
-                System.Buffer.BlockCopy(salt, 0, HashPasscode, (Encoding.UTF8.GetBytes(Passcode.ToString())).Length, salt.Length);
+                System.Buffer.BlockCopy(Encoding.UTF8.GetBytes(Passcode), 0, HashPasscode, 0, (Encoding.UTF8.GetBytes(Passcode)).Length);
+                System.Buffer.BlockCopy(salt, 0, HashPasscode, (Encoding.UTF8.GetBytes(Passcode)).Length, salt.Length);
 
                 Byte[] HashPasscodenew = sha256.ComputeHash(HashPasscode);
 
