@@ -7,7 +7,7 @@ using Acr.UserDialogs.Builders;
 using System.Threading.Tasks;
 using System.Threading;
 using HydraCrossPlatform.Services;
-using HydraCrossPlatform.Driod.ControlRenderer.Extensions;
+using HydraCrossPlatform.Droid.ControlRenderers.Extensions;
 using Plugin.CurrentActivity;
 
 namespace HydraCrossPlatform.Droid.DependencyServices

@@ -1,13 +1,13 @@
 using Android.Content;
 using Android.Graphics;
 using HydraCrossPlatform.Controls;
-using HydraCrossPlatform.Driod.ControlRenderer;
+using HydraCrossPlatform.Droid.ControlRenderers;
 using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 [assembly: ExportRenderer(typeof(RadialProgress), typeof(RadialProgressRenderer))]
-namespace HydraCrossPlatform.Driod.ControlRenderer
+namespace HydraCrossPlatform.Droid.ControlRenderers
 {
     /// <summary>
     /// Represents progress UI from 0% to 100%

@@ -1,7 +1,7 @@
 using System;
 using Android.Graphics;
 
-namespace HydraCrossPlatform.Driod.ControlRenderer.Extensions
+namespace HydraCrossPlatform.Droid.ControlRenderers.Extensions
 {
     /// <summary>
     /// Typefaces are stored, read and removed by a string key.

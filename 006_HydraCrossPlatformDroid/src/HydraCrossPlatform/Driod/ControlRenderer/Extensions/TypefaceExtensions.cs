@@ -1,7 +1,7 @@
 using Android.Graphics;
 using Android.Widget;
 
-namespace HydraCrossPlatform.Driod.ControlRenderer.Extensions
+namespace HydraCrossPlatform.Droid.ControlRenderers.Extensions
 {
     /// <summary>
     /// Gives native views the app's font.
