@@ -214,7 +214,7 @@ namespace Hydra.Tests
 
         /// <summary>
         /// A Hydra panel is exported from its menu (in-app billing is off as the code has it, so
-        /// no purchase step comes first) and shared, and the file is imported through 011's
+        /// no purchase step comes first) and shared, and the file is imported through WelnoTec's
         /// importer without a passcode.
         /// </summary>
         [Fact]

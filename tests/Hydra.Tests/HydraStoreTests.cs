@@ -21,7 +21,7 @@ using Xunit;
 namespace Hydra.Tests
 {
     /// <summary>
-    /// The Hydra store (HydraDB.db3 with 011's access classes) as LoadSetup opens it on each
+    /// The Hydra store (HydraDB.db3 with WelnoTec's access classes) as LoadSetup opens it on each
     /// start, used through PerformOperation as the view models use it.
     /// </summary>
     [Collection("Android host")]

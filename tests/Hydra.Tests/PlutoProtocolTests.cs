@@ -196,7 +196,7 @@ namespace Hydra.Tests
         [Fact]
         public void FramesCarryTheCrcAndKeepControlBytesOutOfTheirInside()
         {
-            // The one real frame in the tree: the handshake 011 sends repeats it.
+            // The one real frame in the tree: the handshake the WelnoTec part sends repeats it.
             var handshake = new GeneralOptionsDataModel().GetHandShakeBytes();
             Assert.Equal(handshake.Skip(6).Take(7), new USBPacket(new PanelCapabilities()).GetBytes());
             Assert.Equal(new byte[] { 0xF1, 0x01, 0x00, 0xCA, 0x57, 0xA0, 0xFD }, new USBPacket(new PanelCapabilities()).GetBytes());

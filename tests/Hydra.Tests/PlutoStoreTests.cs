@@ -8,7 +8,7 @@ using Xunit;
 namespace Hydra.Tests
 {
     /// <summary>
-    /// The Pluto store (PlutoDB.db3 with 007's access classes) as LoadSetup opens it on each
+    /// The Pluto store (PlutoDB.db3 with PlutoModels' access classes) as LoadSetup opens it on each
     /// start, used through PerformOperation as the view models and the panel import use it.
     /// </summary>
     [Collection("Android host")]
