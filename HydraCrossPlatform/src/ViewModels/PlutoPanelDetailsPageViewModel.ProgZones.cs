@@ -495,10 +495,10 @@ namespace HydraCrossPlatform.ViewModels
         /// <param name="obj">Object.</param>
         private async Task UpdateZone(ZoneDetailsViewModel obj)
         {
-            // The list is reloaded first, then the handler unsubscribes. Each edit therefore has
-            // exactly one subscription in effect.
-            await GetZones();
+            // The handler unsubscribes before the list is reloaded, so a zone opened while the
+            // reload runs keeps its own subscription. Each edit has exactly one in effect.
             MessagingCenter.Unsubscribe<ZoneDetailsViewModel>(this, "ZoneDetails");
+            await GetZones();
         }
         #endregion
 
