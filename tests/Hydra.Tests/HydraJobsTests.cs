@@ -244,8 +244,11 @@ namespace Hydra.Tests
             Assert.Equal(("Kitchen", DevCategory.Sensors), (devices[1].Description, devices[1].DeviceCategory));
             Assert.Equal(("Bell", DevCategory.OutputModules), (devices[2].Description, devices[2].DeviceCategory));
 
+            var listedBefore = home.ListofPanelsGroupedJobsite;
             OnMain(() => AndroidHost.PressBack());
             On("HomeProjectPanel");
+            // The user goes on once the home has listed its projects again.
+            Assert.True(AndroidHost.RunUntil(() => home.ListofPanelsGroupedJobsite != listedBefore && !home.IsLoadingText, TestPhone.Timeout));
             Wizard(home, "office tower", "Panel B");
             OnMain(() => AndroidHost.PressBack());
             On("HomeProjectPanel");
