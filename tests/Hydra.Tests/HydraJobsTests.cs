@@ -283,7 +283,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 5: a panel's advance settings, with a daily, a Monday-to-Friday and a custom timer,
+        /// A panel's advance settings, with a daily, a Monday-to-Friday and a custom timer,
         /// one edited and one deleted, are saved with the panel; the stop time cannot go before
         /// the start.
         /// </summary>
@@ -385,7 +385,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 15: on the panel's page the devices of both loops are searched, filtered by type,
+        /// On the panel's page the devices of both loops are searched, filtered by type,
         /// one is edited, two are moved to another zone and one is deleted.
         /// </summary>
         [Fact]
@@ -449,7 +449,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 16: a zone is added (refused without a description) with two devices from the more
+        /// A zone is added (refused without a description) with two devices from the more
         /// devices page, then renamed.
         /// </summary>
         [Fact]
@@ -490,7 +490,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 17: a pattern is added with the panel's sounder, then on the logic tab all zones of
+        /// A pattern is added with the panel's sounder, then on the logic tab all zones of
         /// pattern 2 are turned off and one of them set to a delay.
         /// </summary>
         [Fact]
@@ -535,7 +535,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 17: the delay set on a zone of pattern 2 is kept when the pattern is closed, opened
+        /// The delay set on a zone of pattern 2 is kept when the pattern is closed, opened
         /// again and another of its zones turned on.
         /// </summary>
         [Fact]

@@ -180,7 +180,7 @@ namespace Hydra.Tests
         static string Text(string stored) => stored?.TrimEnd('\0');
 
         /// <summary>
-        /// Job 19: the panel opens from the home on its devices, and its tabs show its zones,
+        /// The panel opens from the home on its devices, and its tabs show its zones,
         /// free output modules, onboard points and (none yet) logic zones; the SmartXEN panel
         /// offers relay card, fan control and logic zones.
         /// </summary>
@@ -206,7 +206,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, edit: a device opens on CreateOrEditDevicePage, and its new label and zone are
+        /// Edit: a device opens on CreateOrEditDevicePage, and its new label and zone are
         /// saved to PlutoDB and shown back on the panel.
         /// </summary>
         [Fact]
@@ -229,7 +229,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, add: a relay made on CreateOrEditDevicePage from the devices tab (loop 1, a
+        /// Add: a relay made on CreateOrEditDevicePage from the devices tab (loop 1, a
         /// free address, label, zone 2) is stored in PlutoDB as a module and listed under loop 1.
         /// </summary>
         [Fact]
@@ -251,7 +251,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, change zone: two detectors are picked in the change-zone mode and given zone 2
+        /// Change zone: two detectors are picked in the change-zone mode and given zone 2
         /// on SelectZonePage; PlutoDB holds their new zone.
         /// </summary>
         [Fact]
@@ -306,7 +306,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, delete: a detector and an output module are deleted after the confirmation;
+        /// Delete: a detector and an output module are deleted after the confirmation;
         /// they and the module's programmable zones leave PlutoDB.
         /// </summary>
         [Fact]
@@ -332,7 +332,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, quick label: devices of both loops are labelled on LabelDeviceView and the
+        /// Quick label: devices of both loops are labelled on LabelDeviceView and the
         /// labels saved to PlutoDB as the view returns to the panel.
         /// </summary>
         [Fact]
@@ -362,7 +362,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, filter: with "Label not assigned" applied on FilterDeviceListPage the panel
+        /// Filter: with "Label not assigned" applied on FilterDeviceListPage the panel
         /// lists only the device without a label.
         /// </summary>
         [Fact]
@@ -388,7 +388,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, filter by type: with Optical sensor and Relay ticked on FilterDeviceListPage the
+        /// Filter by type: with Optical sensor and Relay ticked on FilterDeviceListPage the
         /// panel lists only the two optical detectors and the relay.
         /// </summary>
         [Fact]
@@ -408,7 +408,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 20, quick label: a device is labelled, "&gt;" moves to the next device of its loop,
+        /// Quick label: a device is labelled, "&gt;" moves to the next device of its loop,
         /// which is labelled and closed with Done; both labels are saved to PlutoDB.
         /// </summary>
         [Fact]
@@ -434,7 +434,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 21, add devices: on zone 2's page two devices of zone 1 are added from
+        /// Add devices: on zone 2's page two devices of zone 1 are added from
         /// AddMoreDevices; the zone is saved and PlutoDB holds them in zone 2.
         /// </summary>
         [Fact]
@@ -465,7 +465,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 21: a zone added on AddZonePage (refused first without a description) and a zone
+        /// A zone added on AddZonePage (refused first without a description) and a zone
         /// edited there are kept in PlutoDB, where the panel reads its zones.
         /// </summary>
         [Fact]
@@ -497,7 +497,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 21: on a panel read with no zone in use, Add on the zones tab opens AddZonePage for
+        /// On a panel read with no zone in use, Add on the zones tab opens AddZonePage for
         /// zone 1.
         /// </summary>
         [Fact]
@@ -512,7 +512,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 21: an existing zone opens on AddZonePage listing its detector and module, each
+        /// An existing zone opens on AddZonePage listing its detector and module, each
         /// with its loop's name, and counts them as the zone list does.
         /// </summary>
         [Fact]
@@ -529,7 +529,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 22: a module's programmable zones are set on AssignProgZonesToModulesView (zone 1
+        /// A module's programmable zones are set on AssignProgZonesToModulesView (zone 1
         /// pulsed, zone 2 off), copied from it and pasted onto another module.
         /// </summary>
         [Fact]
@@ -562,7 +562,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 22, search: assigning while a search hides zone 2 keeps zone 2 as it was saved.
+        /// Search: assigning while a search hides zone 2 keeps zone 2 as it was saved.
         /// </summary>
         [Fact]
         public void ProgrammableZonesHiddenBySearchKeepTheirProgramming()
@@ -594,7 +594,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 22, All On: a zone unticked before All On is tapped is saved On, as it is shown.
+        /// All On: a zone unticked before All On is tapped is saved On, as it is shown.
         /// </summary>
         [Fact]
         public void AllOnSavesAnUntickedZoneOn()
@@ -616,7 +616,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 22, filter: ProgZoneFilter with the relay type applied leaves the relay module
+        /// Filter: ProgZoneFilter with the relay type applied leaves the relay module
         /// alone on the programmable zones tab.
         /// </summary>
         [Fact]
@@ -636,7 +636,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 22, filter by kind: with "Delay" applied only the module with a delayed zone is
+        /// Filter by kind: with "Delay" applied only the module with a delayed zone is
         /// listed, with "Off" only the module with a zone off.
         /// </summary>
         [Fact]
@@ -666,7 +666,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 23: an onboard input's action (one the picker offers) and zone, and the flags of
+        /// An onboard input's action (one the picker offers) and zone, and the flags of
         /// two onboard outputs, are saved to PlutoDB.
         /// </summary>
         [Fact]
@@ -699,7 +699,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 24: the relay card is marked fitted on ConfigurableRelayPage, its two outputs are
+        /// The relay card is marked fitted on ConfigurableRelayPage, its two outputs are
         /// set on RelayOutputDetailsPage, and each is saved as its page goes back.
         /// </summary>
         [Fact]
@@ -734,7 +734,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 25: group 1 becomes a fan control on ProgrammableGroupsPage with its start, stop
+        /// Group 1 becomes a fan control on ProgrammableGroupsPage with its start, stop
         /// and status points, duct detector zone and operation in alarm; applying it stores the
         /// fan control and marks its modules with the fan's events.
         /// </summary>
@@ -777,7 +777,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 26: a logic zone is created on LogicZoneDetailsPage with two zones in, a device and
+        /// A logic zone is created on LogicZoneDetailsPage with two zones in, a device and
         /// an onboard output out, NOT and OR; it is cloned, and the first is deleted.
         /// </summary>
         [Fact]
@@ -837,7 +837,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 26, a second logic zone: with one logic zone listed the tab still shows Create, and
+        /// A second logic zone: with one logic zone listed the tab still shows Create, and
         /// a second zone made from it is kept next to the first.
         /// </summary>
         [Fact]
@@ -870,7 +870,7 @@ namespace Hydra.Tests
         }
 
         /// <summary>
-        /// Job 30: of two panels in one project, the first deleted from the home's menu leaves the
+        /// Of two panels in one project, the first deleted from the home's menu leaves the
         /// project; deleting the second removes the project and every row of the panels.
         /// </summary>
         [Fact]
