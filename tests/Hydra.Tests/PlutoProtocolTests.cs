@@ -370,6 +370,25 @@ namespace Hydra.Tests
             return panel;
         }
 
+        /// <summary>
+        /// A device on loop 2 fills loop 2's entry of the configuration with its own settings, not
+        /// with those of loop 1's device at the same address.
+        /// </summary>
+        [Fact]
+        public void ALoop2DeviceFillsItsOwnEntryOfTheConfiguration()
+        {
+            var panel = SamplePanel();
+            panel.NoOfLoops = 2;
+            panel.Loops[0].Modules.Add(new ModulesModel { DeviceAddress = "161", DeviceTypeId = DeviceType.Sounder, ZoneDetails = panel.Zones[0], ModulesCategory = ModuleCategory.Output_Modules, IsSounder = true });
+            var loop2 = new LoopModel { LoopNumber = 2, LoopDescription = "Loop 2" };
+            loop2.Modules.Add(new ModulesModel { DeviceAddress = "161", DeviceTypeId = DeviceType.MON, ZoneDetails = panel.Zones[0], ModulesCategory = ModuleCategory.Input_Modules });
+            panel.Loops.Add(loop2);
+            var agent = new Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents.CommonCommissioningProfileAgent();
+            var config = agent.ConvertByteArrayToImpexFileStruct(agent.FillCommStructWithPanelData(panel)).config;
+            Assert.Equal(1, config.gsensor_config[161].details.output.Sounder_item3);
+            Assert.Equal(0, config.gsensor_config[200 + 161].details.output.Sounder_item3);
+        }
+
         [Fact]
         public void AnEncryptedConfigurationGoesToThePanelAndComesBack()
         {

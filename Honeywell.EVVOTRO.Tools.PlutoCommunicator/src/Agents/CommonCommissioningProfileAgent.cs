@@ -1270,10 +1270,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 foreach (var item in loop.Detectors)
                 {
                     j = Convert.ToInt32(item.DeviceAddress);
-                    // This reads the entry at address j in loop 1's block, but the result is
-                    // written to the loop's own index; on loops after the first, the fields not
-                    // set here come from loop 1's device at the same address.
-                    var deviceType = config.gsensor_config[j];
+                    // The entry is read from and written back to the loop's own block, so the
+                    // fields not set here keep that device's values.
+                    var deviceType = config.gsensor_config[((loop.LoopNumber - 1) * 200) + j];
                     // Values cannot be saved without insatlling the detectors, so it is embedded to modules.
                     deviceType.zone = Convert.ToByte(item.ZoneDetails.ZoneNumber);
                     deviceType.type_code = ConvertToPanelDeviceTypes(item.DeviceTypeId);
@@ -1345,7 +1344,7 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                         //// move on...
                     }
                    
-                    var deviceType = config.gsensor_config[j];
+                    var deviceType = config.gsensor_config[((loop.LoopNumber - 1) * 200) + j];
                     // Values cannot be saved without insatlling the detectors, so it is embedded to modules.
                     deviceType.zone = Convert.ToByte(item.ZoneDetails.ZoneNumber);
                     deviceType.type_code = ConvertToPanelDeviceTypes(item.DeviceTypeId);
