@@ -341,6 +341,12 @@ namespace Hydra.Tests
             Assert.True(license.IsConfigProtocolSupported);
             Assert.True(PlutoLicenseSetting.IsEncryptionSupported);
             Assert.Equal(PanelVariant.SmartXEN, license.PanelTypeVariant);
+
+            // A panel of a newer major protocol version with a low minor one offers it too.
+            software[20] = 6;
+            software[21] = 0;
+            new PlutoGetSerialSoftwareResParser().parseResponse(Run(new GetPlutoSerialNoAndSoftwareVersion(), panel), out _);
+            Assert.True(PlutoLicenseSetting.IsEncryptionSupported);
         }
 
         [Fact]

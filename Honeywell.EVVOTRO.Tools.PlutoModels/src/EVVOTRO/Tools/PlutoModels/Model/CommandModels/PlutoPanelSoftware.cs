@@ -44,9 +44,9 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Model.CommandModels
                 {
                     this.IsConfigProtocolSupported = false;
                 }
-                // The byte cast is never negative, so only the minor version matters here: 12 or
-                // above counts as supported.
-                if ((this.MajorProtocolVersion >= 0 && this.MinorProtocolVersion > 11))
+                // Compared as major then minor too: 5.12 and 6.0 count as supported, 5.11 does
+                // not.
+                if (this.MajorProtocolVersion > 5 || (this.MajorProtocolVersion == 5 && this.MinorProtocolVersion > 11))
                 {
                     this.IsEncryptionSupported = true;
                 }
