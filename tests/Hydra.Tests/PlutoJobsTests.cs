@@ -86,11 +86,14 @@ namespace Hydra.Tests
         /// <summary>
         /// The panel read in and opened from the home's list, on its devices tab.
         /// </summary>
-        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone, Action<PanelModel> change = null)
+        static PlutoPanelDetailsPageViewModel OpenPanel(TestPhone phone, Action<PanelModel> change = null, bool readAnotherFirst = false)
         {
-            ReadPanel(phone.StartAtHome(), "North wing", change);
-            var home = Home(phone, 1);
-            OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite[0][0]));
+            var start = phone.StartAtHome();
+            if (readAnotherFirst)
+                ReadPanel(start, "South wing", other => other.Site = new SiteModel { Label = "Depot" });
+            ReadPanel(start, "North wing", change);
+            var home = Home(phone, readAnotherFirst ? 2 : 1);
+            OnMain(() => home.ItemSelectedCommand.Execute(home.ListofPanelsGroupedJobsite.SelectMany(g => g).First(p => p.PanelPlutoModel.Label.StartsWith("North wing"))));
             var panel = Shown<PlutoPanelDetailsPageViewModel>();
             Assert.True(AndroidHost.RunUntil(() => !panel.IsLoadingText && panel.ListOfViewDevices.Count == 2, TestPhone.Timeout));
             return panel;
@@ -736,13 +739,15 @@ namespace Hydra.Tests
         /// <summary>
         /// Group 1 becomes a fan control on ProgrammableGroupsPage with its start, stop
         /// and status points, duct detector zone and operation in alarm; applying it stores the
-        /// fan control and marks its modules with the fan's events.
+        /// fan control and marks its modules with the fan's events. Saved again as no fan control,
+        /// its duct zone's detectors get their fire action back (on a panel read after another,
+        /// so its zones' ids are not their numbers).
         /// </summary>
         [Fact]
         public void AFanControlIsConfiguredAndApplied()
         {
             using var phone = new TestPhone();
-            var panel = OpenPanel(phone);
+            var panel = OpenPanel(phone, readAnotherFirst: true);
             OnMain(() => panel.ConfigureFanModuleCommand.Execute(null));
             var groups = Shown<ProgrammableGroupsPageViewModel>();
             Until(() => groups.SelectedFanControl != null);
@@ -772,8 +777,15 @@ namespace Hydra.Tests
 
             Until(() => ((List<FanControlModel>)Store.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlsByPanelId", PanelId(panel))).Any(f => f.FanONAddress == 163));
             var fan = ((List<FanControlModel>)Store.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlsByPanelId", PanelId(panel))).Single(f => f.FanNumber == 1);
-            Assert.Equal((164, 165, Zones(PanelId(panel))[1].Id), (fan.FanOFFAddress, fan.FanFBAddress, fan.DuctDetectorZone));
+            Assert.Equal((164, 165, Zones(PanelId(panel))[1].ZoneNumber), (fan.FanOFFAddress, fan.FanFBAddress, fan.DuctDetectorZone));
             Assert.All(Modules(PanelId(panel)).Where(m => new[] { "163", "164", "165" }.Contains(m.DeviceAddress)), m => Assert.True(m.FanEvent > 0));
+            var ductZone = Zones(PanelId(panel))[1].Id;
+            Assert.All(Detectors(PanelId(panel)).Where(d => d.ZoneId == ductZone), d => Assert.Equal((DeviceAction.FanControl, false), (d.Action, d.IsLatched)));
+
+            groups.SelectedFanFunction = FanFunction.None;
+            OnMain(() => groups.SaveCommand.Execute(null));
+            Until(() => ((List<FanControlModel>)Store.PerformOperation<FanControlDataAccess>(typeof(FanControlDataAccess), "GetFanControlsByPanelId", PanelId(panel))).Single(f => f.FanNumber == 1).DuctDetectorZone == 0);
+            Assert.All(Detectors(PanelId(panel)).Where(d => d.ZoneId == ductZone), d => Assert.Equal((default(DeviceAction), true), (d.Action, d.IsLatched)));
         }
 
         /// <summary>

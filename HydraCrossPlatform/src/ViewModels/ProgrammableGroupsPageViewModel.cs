@@ -514,7 +514,7 @@ namespace HydraCrossPlatform.ViewModels
                             // relies on them.
                             if (savedFanControls.Count <= 1)
                             {
-                                var detectors = DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetDetectorsByZoneId", savedFanControl.DuctDetectorZone) as List<DetectorsModel>;
+                                var detectors = DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetDetectorsByZoneId", (int)DataPersistence.PersistenceInstance.PerformOperation<ZoneDataAccess>(typeof(ZoneDataAccess), "GetZoneIdByZoneNumber", savedFanControl.DuctDetectorZone, panelId)) as List<DetectorsModel>;
                                 if (detectors.Any())
                                 {
                                     foreach (var detector in detectors)
