@@ -283,6 +283,52 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// Devices added to loops already labelled, after Back from the labelling page, follow on
+        /// from the devices there, so Previous and Next step through every device of a loop.
+        /// </summary>
+        [Fact]
+        public void DevicesAddedAfterLabellingFollowOnForPreviousAndNext()
+        {
+            using var phone = new TestPhone();
+            var home = Home(phone);
+            OnMain(() => home.CreatePanelCommand.Execute(null));
+            Do(On("QuickConfigurePage"), "ContinueToNextPageCommand");
+            var create = On("CreateNewPanelPage");
+            Set(create, "PanelName", "Panel A");
+            Set(create, "PanelLocation", "Lobby");
+            Do(create, "SelectLoopCommand", "02");
+            Set(create, "SiteName", "Office Tower");
+            Do(create, "ContinueToNextPageCommand");
+            var addDevices = On("AddDevicesPage");
+            var loops = Get<ObservableCollection<LoopDetailsViewModel>>(addDevices, "ListOfLoops");
+            void Count(LoopDetailsViewModel loop, string sensors, string modules)
+            {
+                Do(addDevices, "AddDevicesCommand", loop);
+                var toLoop = On("AddDevicesToLoopPage");
+                Set(toLoop, "SensorCount", sensors);
+                Set(toLoop, "ModuleCount", modules);
+                Do(toLoop, "DoneCommand");
+                On("AddDevicesPage");
+            }
+            Count(loops[0], "2", "2");
+            Count(loops[1], "1", "0");
+            Do(addDevices, "ContinueToNextPageCommand");
+            var label = On("LabelDeviceView");
+            Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 4, TestPhone.Timeout));
+            Do(label, "BackCommand");
+            On("AddDevicesPage");
+            Count(loops[0], "2", "4");
+            Count(loops[1], "2", "0");
+            Do(addDevices, "ContinueToNextPageCommand");
+            label = On("LabelDeviceView");
+            Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 6, TestPhone.Timeout));
+            Assert.Equal(Enumerable.Range(0, 6), Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Select(d => d.DeviceIndex));
+            Do(label, "Loop2Command");
+            Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 2, TestPhone.Timeout));
+            Assert.Equal(Enumerable.Range(0, 2), Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Select(d => d.DeviceIndex));
+        }
+
+        /// <summary>
         /// A panel's advance settings, with a daily, a Monday-to-Friday and a custom timer,
         /// one edited and one deleted, are saved with the panel; the stop time cannot go before
         /// the start.

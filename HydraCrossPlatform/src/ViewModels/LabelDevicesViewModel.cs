@@ -1205,15 +1205,15 @@ namespace HydraCrossPlatform.ViewModels
                                 int sensorCountDiff = sensorCount - sensorStartIndex;
                                 // The new sensors follow on from the existing ones. For example,
                                 // with sensorStartIndex 3 and SensorCount 5, two devices are
-                                // inserted at positions 3 and 4. They get DeviceIndex 4 and 5 and
-                                // addresses "4" and "5".
+                                // inserted at positions 3 and 4. They get DeviceIndex 3 and 4, as
+                                // in a fresh loop, and addresses "4" and "5".
                                 int deviceIndx = sensorStartIndex + 1;
                                 for (int i = 0; i < sensorCountDiff; i++)
                                 {
                                     UIModels.DeviceDetailsViewModel device = new UIModels.DeviceDetailsViewModel(new DeviceDetailModel());
                                     device.DeviceModel.DeviceAddress = SetDeviceAddress(deviceIndx);
                                     device.DeviceCount = item.NumberOfDevices;
-                                    device.DeviceIndex = deviceIndx;
+                                    device.DeviceIndex = deviceIndx - 1;
                                     device.BaseType = BaseType.OPT;
                                     device.IsEditLabelVisible = false;
                                     // This red label colour marks an entry as not yet labelled.
@@ -1246,9 +1246,9 @@ namespace HydraCrossPlatform.ViewModels
                                 // 101-and-up range to tell modules from sensors.
                                 int deviceIndx = 101 + moduleStartIndex;
 
-                                // The DeviceIndex of added modules is numbered on from SensorCount
-                                // + 1, independently of their address.
-                                int tempSensorStartIndex = sensorCount + 1;
+                                // The DeviceIndex of added modules follows the existing modules
+                                // after the sensors, independently of their address.
+                                int tempSensorStartIndex = sensorCount + moduleStartIndex;
 
                                 for (int i = 0; i < moduleCountDiff; i++)
                                 {
