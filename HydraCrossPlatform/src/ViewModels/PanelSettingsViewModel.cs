@@ -340,6 +340,9 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
+                // The modes are added on the first read only, so each read lists them once.
+                if (subDetectionMode.Count > 0)
+                    return subDetectionMode;
                 subDetectionMode.Add(DetectionMode.NoAction);
                 subDetectionMode.Add(DetectionMode.Sensitivity);
                 subDetectionMode.Add(DetectionMode.Delayed);
@@ -880,6 +883,9 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
+                // The languages are added on the first read only, so each read lists them once.
+                if (subPanellaunList.Count > 0)
+                    return subPanellaunList;
                 subPanellaunList.Add(PanelLanguage.English);
                 subPanellaunList.Add(PanelLanguage.German);
                 subPanellaunList.Add(PanelLanguage.French);
