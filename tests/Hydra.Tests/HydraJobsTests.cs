@@ -557,6 +557,11 @@ namespace Hydra.Tests
             Do(details, "AddDevicesCommand");
             var pattern = On("AddNewPatternPage");
             Assert.Equal(6, Get<int>(pattern, "PatternNumber"));
+            // Add More opened, left with Back and opened again stores the new pattern once.
+            Do(pattern, "AddMoreCommand");
+            On("MoreDevicesPage");
+            OnMain(() => AndroidHost.PressBack());
+            On("AddNewPatternPage");
             Do(pattern, "AddMoreCommand");
             var more = On("MoreDevicesPage");
             var outputs = Get<ObservableCollection<MoreDevicesUIViewModel>>(more, "ListOfDevices").SelectMany(group => group).ToList();

@@ -326,8 +326,9 @@ namespace HydraCrossPlatform.ViewModels
                 else
                 {
                     // Only a new save returns an id. In edit mode patternId stays 0, so viewModel
-                    // keeps its existing Id.
+                    // keeps its existing Id. Once saved, the pattern is updated on later saves.
                     patternId = DatabaseUtility.PerformPatternSaveOperations(patternModel);
+                    isEdit = true;
                 }
                 UpdatePatternViewModel(patternId);
             }
