@@ -153,5 +153,18 @@ namespace Hydra.Tests
             Assert.Equal(Enumerable.Range(0, 9), events.Values.Select(e => e.Second));
             Assert.All(events.Values, e => Assert.Equal((2024, 12, 4), (e.Year, e.Address, e.ZoneNo)));
         }
+
+        /// <summary>
+        /// An output point's frame reads back as it is sent: the sounder mode byte goes with
+        /// sounders only, so an XPLORER-family relay keeps its zone reference.
+        /// </summary>
+        [Fact]
+        public void AnOutputPointReadsBackAsItIsSent()
+        {
+            var relay = new DeviceDetailModel { LoopNumber = 1, DeviceAddress = "101", Family = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.DeviceFamily.APSounderFamily_XPLORER, BaseType = Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils.BaseType.RLY, ZoneDetails = new ZoneDetailsModel { ZoneNumber = 2 }, ZoneRefNo = 7 };
+            var read = new DeviceDetailModel { Family = relay.Family, BaseType = relay.BaseType, ZoneDetails = new ZoneDetailsModel() };
+            read.OutputPointDetails(new byte[4].Concat(relay.GetBytesOutputPointDetails()).ToArray());
+            Assert.Equal((2, 7), (read.ZoneNumber, read.ZoneRefNo));
+        }
     }
 }

@@ -806,10 +806,9 @@ namespace Honeywell.EVVOTRO.Tools.WelnoTec.Model
 
             bytesReturned[index++] = GetOutputIsolationGroup();
 
-            // MCP devices always get the mode/level byte and a zero byte, whatever their base
-            // type. The parser reads these two bytes only for PUL_SUB_NET, so the two sides
-            // diverge for other MCP types.
-            if (Family == DeviceCommunicator.Utils.DeviceFamily.APSounderFamily_XPLORER)
+            // The mode/level byte and a zero byte are written for the same devices the parser
+            // reads them for: sounders of the XPLORER family.
+            if (Family == DeviceCommunicator.Utils.DeviceFamily.APSounderFamily_XPLORER && BaseType == DeviceCommunicator.Utils.BaseType.SND)
             {
                 byte sensDur = 0;
                 sensDur = (byte)DeviceCommunicator.Utils.Utilities.Insert<int>((short)sensDur, Mode, Constants.FIXED_ZERO, 6);
