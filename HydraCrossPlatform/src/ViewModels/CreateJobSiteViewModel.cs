@@ -78,7 +78,15 @@ namespace HydraCrossPlatform.ViewModels
         private void GetCopiedJobSite(JobSiteViewModel obj)
         {
             CopyProjSettingsText = obj.SiteName + " settings copied." + System.Environment.NewLine + "Change here";
-            JobSiteGeneralSettings = obj.JobSiteGeneralSettings;
+            // A copy of the other project's settings, kept under this project's own settings row and
+            // with its timers as new ones, so the save leaves the other project as it is. When
+            // editing, the edited job takes it too, because the edit branch of the save reads its
+            // timers from EditedJob.
+            JobSiteGeneralSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<GeneralOptionsDataModel>(Newtonsoft.Json.JsonConvert.SerializeObject(obj.JobSiteGeneralSettings));
+            JobSiteGeneralSettings.Id = EditedJob?.JobSiteGeneralSettings?.Id ?? 0;
+            JobSiteGeneralSettings.ListofTimers?.ForEach(timer => timer.Id = 0);
+            if (EditedJob != null)
+                EditedJob.JobSiteGeneralSettings = JobSiteGeneralSettings;
             // Unsubscribing keeps a later copy from elsewhere from overwriting these settings
             // until the copy page is opened again.
             MessagingCenter.Unsubscribe<JobSiteViewModel>(this, "CopiedJob");
