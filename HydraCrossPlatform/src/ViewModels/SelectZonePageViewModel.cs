@@ -682,18 +682,17 @@ namespace HydraCrossPlatform.ViewModels
                     string zoneDesc;
                     if (device.DeviceModel.ZoneDetails == null)
                     {
-                        // This indexing throws when no saved zone has the device's ZoneID, because
-                        // the Where result is never null and only the indexing can fail.
-                        // ZoneDetails is read again right after, so it must be set by this point.
+                        // A device whose ZoneID matches no saved zone keeps no ZoneDetails and adds
+                        // no zone below.
                         var z = zoneDetails.Where(x => x.Id == device.DeviceModel.ZoneID);
-                        var arr = z == null ? null : z.ToList()[0];
+                        var arr = z.FirstOrDefault();
                         if (arr != null)
                         {
                             device.DeviceModel.ZoneDetails = arr as ZoneDetailsModel;
                         }
                     }
-                    zoneDesc = string.IsNullOrWhiteSpace(device.DeviceModel.ZoneDetails.ZoneDescription)
-                         ? "Zone " + device.DeviceModel.ZoneDetails.ZoneNumber : device.DeviceModel.ZoneDetails.ZoneDescription;
+                    zoneDesc = string.IsNullOrWhiteSpace(device.DeviceModel.ZoneDetails?.ZoneDescription)
+                         ? "Zone " + device.DeviceModel.ZoneDetails?.ZoneNumber : device.DeviceModel.ZoneDetails.ZoneDescription;
                     if (device.DeviceModel.ZoneDetails != null)
                     {
                         // Adds zones that devices reference but the database list lacks. For zones
