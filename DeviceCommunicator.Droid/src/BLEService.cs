@@ -287,10 +287,12 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                             var smallPacket = new byte[smallPacketSize];
                             Array.Copy(_currentPacket, dataCopy, smallPacket, 0, smallPacketSize);
                             var issuccess = false;
-                            // Repeats until the write call succeeds and an ack arrives; with no
-                            // ack within the 1-second wait the same chunk is sent again, so the
-                            // device may see duplicates.
-                            while (issuccess == false || _writeAckReceived == false)
+                            var writeTries = 0;
+                            // Repeats until the write call succeeds and an ack arrives, at most
+                            // four times; with no ack within the 1-second wait the same chunk is
+                            // sent again, so the device may see duplicates. A link that stays
+                            // silent leaves the packet unsent for SendPacket's retries.
+                            while ((issuccess == false || _writeAckReceived == false) && writeTries++ < 4)
                             {
                                 lock (_WriteCharacterAck)
                                 {
@@ -316,6 +318,8 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                                         Monitor.Wait(_WriteCharacterAck, 1000);
                                 }
                             }
+                            if (issuccess == false || _writeAckReceived == false)
+                                break;
 
                             // Only the last chunk can be shorter, so a 20-byte step always points
                             // at the next chunk start.

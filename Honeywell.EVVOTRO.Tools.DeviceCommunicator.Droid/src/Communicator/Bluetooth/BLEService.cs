@@ -262,9 +262,11 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                         Array.Copy(_currentPacket, dataIndex, smallPacket, 0, smallPacketLength);
 
                         var writed = false;
+                        var writeTries = 0;
                         // Retries the same chunk until WriteCharacteristic accepts it and
-                        // OnCharacteristicWrite reports success. There is no retry limit, so a
-                        // link that stays silent keeps this loop running.
+                        // OnCharacteristicWrite reports success, at most four times; a link that
+                        // stays silent leaves the packet unsent, and SendPacket's wait and
+                        // reconnecting retries take over.
                         do
                         {
                             lock(_WriteCharacterAck)
@@ -284,7 +286,11 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                                     System.Threading.Monitor.Wait(_WriteCharacterAck, 1000);
                                 }
                             }                            
-                        } while (!writed || !_writeAckReceived);
+                        } while ((!writed || !_writeAckReceived) && ++writeTries < 4);
+                        if (!writed || !_writeAckReceived)
+                        {
+                            break;
+                        }
                         dataIndex += maximumLength;
                     }
                     _error = null;
