@@ -509,12 +509,12 @@ namespace HydraCrossPlatform.ViewModels
             {
                 try
                 {
-                    // Runs on a worker thread through Task.Run. The collections cleared and filled
-                    // here are read by the UI, and only the grouped list is replaced on the main
-                    // thread further down.
-                    Listofprojectnames.Clear();
-                    ListofJobsSites.Clear();
-                    ListofPanelsForSelectedJobsite.Clear();
+                    // Runs on a worker thread through Task.Run. The lists are built here and the
+                    // collections the page reads are refilled from them on the main thread further
+                    // down.
+                    var projectNames = new List<JobSiteViewModel>();
+                    var jobSites = new List<JobSiteViewModel>();
+                    var panelsForSelectedJobsite = new List<PanelSiteViewModel>();
 
                     PanelType panelType = PanelType.PanelTypeA512;
                     StringEnum.GetStringValue(panelType);
@@ -532,7 +532,7 @@ namespace HydraCrossPlatform.ViewModels
                         FetchingActivityLabel = "Loading Jobs";
 
                         JobSiteViewModel job = new JobSiteViewModel(jobSite as SiteModel);
-                        Listofprojectnames.Add(job);
+                        projectNames.Add(job);
                         var HydraList = DatabaseUtility.GetListOfPanels(jobSite.Id);
                         List<PanelSiteViewModel> groupCollection = new List<PanelSiteViewModel>();
 
@@ -559,7 +559,7 @@ namespace HydraCrossPlatform.ViewModels
                                     // groupCollection this does not matter, because it is sorted
                                     // again below by LastModifiedTimeStamp.
                                     job.ListOfJobSitePanels.Insert(0, panelHydra);
-                                    ListofPanelsForSelectedJobsite.Insert(0, panelHydra);
+                                    panelsForSelectedJobsite.Insert(0, panelHydra);
                                     groupCollection.Insert(0, panelHydra);
                                 }
                             }
@@ -573,7 +573,7 @@ namespace HydraCrossPlatform.ViewModels
                                     panelPluto.JobSiteName = ((SiteModel)jobSite).Label;
                                     panelPluto.PanelPlutoModel.Site = jobSite as SiteModel;
                                     job.ListOfJobSitePanels.Insert(0, panelPluto);
-                                    ListofPanelsForSelectedJobsite.Insert(0, panelPluto);
+                                    panelsForSelectedJobsite.Insert(0, panelPluto);
                                     groupCollection.Insert(0, panelPluto);
                                 }
                             }
@@ -590,7 +590,7 @@ namespace HydraCrossPlatform.ViewModels
                             // Inserting at 0 reverses the site order, but the groups are then
                             // sorted by timestamp before they are shown.
                             tempListofPanelsGroupedJobsite.Insert(0, collection);
-                            ListofJobsSites.Insert(0, job);
+                            jobSites.Insert(0, job);
                         }
                     }
 
@@ -606,6 +606,12 @@ namespace HydraCrossPlatform.ViewModels
                     // happened.
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        Listofprojectnames.Clear();
+                        ListofJobsSites.Clear();
+                        ListofPanelsForSelectedJobsite.Clear();
+                        projectNames.ForEach(Listofprojectnames.Add);
+                        jobSites.ForEach(ListofJobsSites.Add);
+                        panelsForSelectedJobsite.ForEach(ListofPanelsForSelectedJobsite.Add);
                         ListofPanelsGroupedJobsite = new ObservableCollection<PanelbasedonJobGroupCollection>(Pnlgrpcollection);
                         // Restores the stored connection state of one panel. The "PanelVariant"
                         // entry selects whether the stored key is matched against Hydra or Pluto
