@@ -259,7 +259,7 @@ namespace HydraCrossPlatform.ViewModels
 
                     // Each loop's devices are read on a separate task. GetDevices takes lockobj,
                     // so the database reads run one at a time while the loops are built at the
-                    // same time.
+                    // same time; the groups are added to DvList under the same lock.
                     var taskupdateLoop = Task.Factory.StartNew(async () =>
                     {
                         
@@ -289,7 +289,10 @@ namespace HydraCrossPlatform.ViewModels
                             viewDevice.Add(deviceView);
                         }
 
-                        DvList.Add(viewDevice);
+                        lock (lockobj)
+                        {
+                            DvList.Add(viewDevice);
+                        }
                         await Task.Yield();
 
                         return 0;
@@ -398,7 +401,7 @@ namespace HydraCrossPlatform.ViewModels
                 // count, response time and invalid state carried over. Removing items from
                 // ListOfViewDevices during filtering therefore leaves ListOfDevices whole. The bound
                 // list is changed on the main thread, where the page replays its changes.
-                await Device.InvokeOnMainThreadAsync(() =>
+                await Device.InvokeOnMainThreadAsync(async () =>
                {
                    if (ListOfViewDevices == null)
                    {
@@ -459,7 +462,7 @@ namespace HydraCrossPlatform.ViewModels
                        {
                            if (Filters.Count > 0)
                            {
-                               ApplyFilterForDevices();
+                               await ApplyFilterForDevices();
                            }
                        }
                    }
