@@ -27,13 +27,16 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         }
 
         /// <summary>
-        /// Sends one MessagingCenter message per registered client, using the client as sender, so
-        /// subscribers filter by their own instance.
+        /// Sends a MessagingCenter message to each registered client with the GATT's address, using
+        /// the client as sender, so subscribers filter by their own instance.
         /// </summary>
         internal static void Broadcast(BluetoothGatt gatt, [GeneratedEnum] GattStatus status, [GeneratedEnum] ProfileState newState)
         {
             foreach (var c in _Clients)
             {
+                // Only the device whose connection changed is told.
+                if (c.Address != gatt.Device.Address)
+                    continue;
                 var state = new BLEStatus(status, newState);
                 MessagingCenter.Send(c, "BLE Status changed!", state);
             }

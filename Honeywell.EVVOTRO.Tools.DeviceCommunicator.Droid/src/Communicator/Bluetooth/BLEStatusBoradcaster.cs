@@ -6,7 +6,7 @@ using Xamarin.Forms;
 namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetooth
 {
     /// <summary>
-    /// Relays GATT connection-state callbacks to every registered device over MessagingCenter,
+    /// Relays GATT connection-state callbacks to the registered device they concern over MessagingCenter,
     /// using the device as the sender so subscribers can filter by device.
     /// </summary>
     internal class BLEStatusBoradcaster
@@ -37,6 +37,9 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             // subscriber, makes the enumerator throw.
             foreach (var client in _Clients)
             {
+                // Only the device whose connection changed is told.
+                if (client.Address != gatt.Device.Address)
+                    continue;
                 var bleStatus = new BLEStatus(status, newState);
                 // Subscribers have to use this exact message text and these sender and argument
                 // types, or they will not receive it.
