@@ -279,7 +279,7 @@ namespace BraneRen.Communicator
                     result = ReceiveCommissioningProfile(out error);
                     break;
                 case ProfileAction.RECEIVE_HARDCODED_CONFIG:
-                    result = ReceiveCommissioningProfile(out error);
+                    result = ReceiveCommissioningProfileHardcoded(out error);
                     break;
                 case ProfileAction.SEND_HARDCODED_CONFIG:
                     result = SendCommissioningProfileHardCoded(out error);
