@@ -26,12 +26,11 @@ namespace TalsaVik.Droid.Services
         [return: GeneratedEnum]
         public override StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
         {
-            // The flag is set inside the new thread, so two start commands arriving close together
-            // can both pass this test.
+            // The flag is set before the thread starts, so a second start command finds it set.
             if(!publishing)
             {
+                publishing = true;
                 Java.Lang.Thread thread = new Java.Lang.Thread(() => {
-                    publishing = true;
                     publishLog();
                     
                 });
