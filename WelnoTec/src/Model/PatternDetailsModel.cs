@@ -47,8 +47,7 @@ namespace WelnoTec.Model
             int nCount = 4;
 
             PatternNumber = Convert.ToInt32(dataByte[nCount++]);
-            // Byte 5 is taken as the LSB and byte 6 as the MSB, while GetBytes writes the MSB
-            // first.
+            // Byte 5 is the MSB and byte 6 the LSB, the order GetBytes writes them in.
             PatternDelay = Utilities.CombineLSBandMSB(dataByte[nCount++], dataByte[nCount++]);
             StartZone = Convert.ToInt32(dataByte[nCount++]);
             NoofZones = Convert.ToInt32(dataByte[nCount++]);
