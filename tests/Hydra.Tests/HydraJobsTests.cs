@@ -344,11 +344,11 @@ namespace Hydra.Tests
             Menu(home, "Panel A", "Edit Panel");
             var edit = On("CreateNewPanelPage");
             var settings = Settings(edit);
-            // However often the pickers read them, each detection mode and language is listed once.
-            Get<System.Collections.IList>(settings, "SubDetectionMode");
-            Get<System.Collections.IList>(settings, "SubPanellaunList");
-            Assert.Equal(4, Get<System.Collections.IList>(settings, "SubDetectionMode").Count);
-            Assert.Equal(29, Get<System.Collections.IList>(settings, "SubPanellaunList").Count);
+            // However often the pickers read them, each of their entries is listed once.
+            var pickers = new Dictionary<string, int> { { "SubDetectionMode", 4 }, { "SubPanellaunList", 29 }, { "SubSysIOList", 2 }, { "SubDateFormat", 2 }, { "SubStageVales", 2 } };
+            foreach (var picker in pickers.Keys)
+                Get<System.Collections.IList>(settings, picker);
+            Assert.Equal(pickers, pickers.Keys.ToDictionary(picker => picker, picker => Get<System.Collections.IList>(settings, picker).Count));
             Set(settings, "AccessTimeout", 15);
             NewTimer(settings, "DailyCommand", 8, 18);
             NewTimer(settings, "MonToFriCommand", 9, 17);

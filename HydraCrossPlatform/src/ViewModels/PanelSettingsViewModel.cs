@@ -857,6 +857,9 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
+                // The sounder 2 types are added on the first read only, so each read lists them once.
+                if (subSysIOList.Count > 0)
+                    return subSysIOList;
                 subSysIOList.Add(SysIOSounder2.AUX);
                 subSysIOList.Add(SysIOSounder2.SND);
                 return subSysIOList;
@@ -939,6 +942,9 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
+                // The date formats are added on the first read only, so each read lists them once.
+                if (subDateFormat.Count > 0)
+                    return subDateFormat;
                 subDateFormat.Add(DateFormatType.MMDDYYYY);
                 subDateFormat.Add(DateFormatType.DDMMYYYY);
                 return subDateFormat;
@@ -974,6 +980,9 @@ namespace HydraCrossPlatform.ViewModels
         {
             get
             {
+                // The stage values are added on the first read only, so each read lists them once.
+                if (subStageVales.Count > 0)
+                    return subStageVales;
                 subStageVales.Add(StageVales.Monitor);
                 subStageVales.Add(StageVales.Control);
                 return subStageVales;
