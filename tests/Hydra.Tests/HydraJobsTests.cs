@@ -100,14 +100,7 @@ namespace Hydra.Tests
             var addDevices = On("AddDevicesPage");
             var loops = Get<ObservableCollection<LoopDetailsViewModel>>(addDevices, "ListOfLoops");
             foreach (var (loop, sensors, modules) in new[] { (loops[0], "2", "1"), (loops[1], "1", "0") })
-            {
-                Do(addDevices, "AddDevicesCommand", loop);
-                var toLoop = On("AddDevicesToLoopPage");
-                Set(toLoop, "SensorCount", sensors);
-                Set(toLoop, "ModuleCount", modules);
-                Do(toLoop, "DoneCommand");
-                On("AddDevicesPage");
-            }
+                DevicesOnLoop(addDevices, loop, sensors, modules);
             Do(addDevices, "ContinueToNextPageCommand");
 
             var label = On("LabelDeviceView");
@@ -146,6 +139,19 @@ namespace Hydra.Tests
             var details = On("PanelDetailsPage");
             AndroidHost.RunUntil(() => Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Count == 2, TestPhone.Timeout);
             return details;
+        }
+
+        /// <summary>
+        /// Sets a loop's number of sensors and modules on the wizard's add devices page.
+        /// </summary>
+        static void DevicesOnLoop(object addDevices, LoopDetailsViewModel loop, string sensors, string modules)
+        {
+            Do(addDevices, "AddDevicesCommand", loop);
+            var toLoop = On("AddDevicesToLoopPage");
+            Set(toLoop, "SensorCount", sensors);
+            Set(toLoop, "ModuleCount", modules);
+            Do(toLoop, "DoneCommand");
+            On("AddDevicesPage");
         }
 
         /// <summary>
@@ -301,24 +307,15 @@ namespace Hydra.Tests
             Do(create, "ContinueToNextPageCommand");
             var addDevices = On("AddDevicesPage");
             var loops = Get<ObservableCollection<LoopDetailsViewModel>>(addDevices, "ListOfLoops");
-            void Count(LoopDetailsViewModel loop, string sensors, string modules)
-            {
-                Do(addDevices, "AddDevicesCommand", loop);
-                var toLoop = On("AddDevicesToLoopPage");
-                Set(toLoop, "SensorCount", sensors);
-                Set(toLoop, "ModuleCount", modules);
-                Do(toLoop, "DoneCommand");
-                On("AddDevicesPage");
-            }
-            Count(loops[0], "2", "2");
-            Count(loops[1], "1", "0");
+            DevicesOnLoop(addDevices, loops[0], "2", "2");
+            DevicesOnLoop(addDevices, loops[1], "1", "0");
             Do(addDevices, "ContinueToNextPageCommand");
             var label = On("LabelDeviceView");
             Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 4, TestPhone.Timeout));
             Do(label, "BackCommand");
             On("AddDevicesPage");
-            Count(loops[0], "2", "4");
-            Count(loops[1], "2", "0");
+            DevicesOnLoop(addDevices, loops[0], "2", "4");
+            DevicesOnLoop(addDevices, loops[1], "2", "0");
             Do(addDevices, "ContinueToNextPageCommand");
             label = On("LabelDeviceView");
             Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 6, TestPhone.Timeout));
