@@ -535,6 +535,24 @@ namespace Hydra.Tests
             On("PanelDetailsPage");
             Assert.Equal("Plant room east", Zones(panelId).Single(z => z.ZoneNumber == 7).ZoneDescription);
             Assert.Equal(2, Devices(panelId).Count(d => d.ZoneID == plantRoom.Id));
+
+            // A zone number whose zone was deleted is still offered between the others, and
+            // naming it saves it again.
+            DataPersistence.HydraPersistenceInstance.PerformOperation<ZoneDetailsModel>(typeof(Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess.ZoneAccess), BaseDataAccess.DELETE, Zones(panelId).Single(z => z.ZoneNumber == 4).Id);
+            Do(details, "DevicesTabCommand");
+            Do(details, "SelectZoneCommand", "clear");
+            Do(details, "ItemSelectedCommand", Get<ObservableCollection<MoreDevicesUIViewModel>>(details, "ListOfViewDevices").SelectMany(group => group).First(d => d.DeviceModel.DeviceAddress == "101"));
+            Do(details, "SelectZoneCommand", "changezone");
+            var selectZone = On("SelectZonePage");
+            Do(selectZone, "ItemSelectedCommand", Get<ObservableCollection<Zone>>(selectZone, "ZoneDetailList").Single(z => z.Address == 4));
+            Do(selectZone, "EditZoneCommand", "editzone");
+            Set(selectZone, "NewZoneDescription", "Stores");
+            Do(selectZone, "CreateNewZoneCommand");
+            Do(selectZone, "DoneCommand");
+            On("PanelDetailsPage");
+            var stores = Zones(panelId).Single(z => z.ZoneNumber == 4);
+            Assert.Equal("Stores", stores.ZoneDescription);
+            Assert.Equal(stores.Id, Devices(panelId).Single(d => d.DeviceAddress == "101").ZoneID);
         }
 
         /// <summary>

@@ -194,11 +194,11 @@ namespace HydraCrossPlatform.ViewModels
 
                     if (PanelDetails.Id > 0)
                     {
-                        // Takes the first saved record with this number. If the zone came from the
-                        // default fill and was never saved, the list is empty and indexing throws.
-                        var z = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id).Where(x => (x as ZoneDetailsModel).ZoneNumber == zoneSearched.Address).ToList()[0];
+                        // Takes the first saved record with this number. A zone from the default
+                        // fill that was never saved is saved now.
+                        var z = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id).Where(x => (x as ZoneDetailsModel).ZoneNumber == zoneSearched.Address).FirstOrDefault() ?? new ZoneDetailsModel { PanelID = PanelDetails.Id, ZoneNumber = zoneSearched.Address };
                         (z as ZoneDetailsModel).ZoneDescription = NewZoneDescription;
-                        this.zoneID = DatabaseUtility.UpdateZoneDetails(z as ZoneDetailsModel);
+                        this.zoneID = z.Id > 0 ? DatabaseUtility.UpdateZoneDetails(z as ZoneDetailsModel) : DatabaseUtility.SaveZoneDetails(z as ZoneDetailsModel);
                     }
                 }
                 if (IsPlutoPanel)
@@ -327,10 +327,10 @@ namespace HydraCrossPlatform.ViewModels
             {
                 if (PanelDetails.Id > 0)
                 {
-                    // Looks up the saved record id for the selected number. It throws if that
-                    // number has no saved record, for example a default-filled zone.
-                    var z = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id).Where(x => (x as ZoneDetailsModel).ZoneNumber == zone.Address).ToList()[0];
-                    zoneID = z.Id;
+                    // Looks up the saved record id for the selected number. A default-filled zone
+                    // has no saved record: its id is 0, and assigning it saves the zone.
+                    var z = DatabaseUtility.GetAllZoneDetails(PanelDetails.Id).Where(x => (x as ZoneDetailsModel).ZoneNumber == zone.Address).FirstOrDefault();
+                    zoneID = z?.Id ?? 0;
                 }
                 foreach (var zoneItem in ZoneDetailList)
                 {
@@ -720,10 +720,9 @@ namespace HydraCrossPlatform.ViewModels
             var t = from z in ZoneDetailList
                     select z.Address;
             // Picks how many zones get default "Zone N" entries. With five or fewer listed
-            // addresses the count is 5; otherwise it is the first address in the current, still
-            // unsorted list, so with more than five zones the fill range depends on load order and
-            // not on the largest address.
-            int count = t != null && t.ToList() == null || t.ToList().Count <= 5 ? 5 : t.ToList()[0];
+            // addresses the count is 5; otherwise it is the largest listed address below the
+            // reserved 161.
+            int count = t != null && t.ToList() == null || t.ToList().Count <= 5 ? 5 : t.Where(address => address != 161).Max();
             // Fills the gaps from 1 to count with default zones so numbers that have no saved
             // record can still be picked. For example, with saved zones 2 and 4 this adds 1, 3 and
             // 5.
