@@ -323,6 +323,11 @@ namespace Hydra.Tests
             Do(label, "Loop2Command");
             Assert.True(AndroidHost.RunUntil(() => Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Count == 2, TestPhone.Timeout));
             Assert.Equal(Enumerable.Range(0, 2), Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels").Select(d => d.DeviceIndex));
+            // Next makes the device stepped to the one being edited, as a tap on it does.
+            var onLoop2 = Get<ObservableCollection<DeviceDetailsViewModel>>(label, "DeviceviewModels");
+            Do(label, "ItemSelectedCommand", onLoop2[0]);
+            Do(label, "BtnNextCommand");
+            Assert.Equal(new[] { false, true }, onLoop2.Select(d => d.IsEditLabelVisible));
         }
 
         /// <summary>

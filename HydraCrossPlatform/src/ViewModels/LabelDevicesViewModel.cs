@@ -1457,6 +1457,13 @@ namespace HydraCrossPlatform.ViewModels
         {
             if (SelectedDeviceVM != null)
             {
+                // The device moved to becomes the selected one, as a tap on it does.
+                if (seleteDeviceDetailsViewModel != null)
+                {
+                    seleteDeviceDetailsViewModel.IsEditLabelVisible = false;
+                }
+                seleteDeviceDetailsViewModel = SelectedDeviceVM;
+                seleteDeviceDetailsViewModel.IsEditLabelVisible = true;
                 SelectedDeviceAddress = SelectedDeviceVM.DeviceAddress;
                 SelectedDeviceType = SelectedDeviceVM.DeviceModel.BaseType;
                 SelectedDeviceLabelText = SelectedDeviceVM.LabelText;
