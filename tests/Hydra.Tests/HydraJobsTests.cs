@@ -369,6 +369,9 @@ namespace Hydra.Tests
             Do(On("NewTimerPage"), "DeleteTimerPageCommand");
             Answer("Delete Timer", DialogButtonType.Positive);
             On("PanelSettings");
+            Set(settings, "SelectedDetectionMode", DetectionMode.Delayed);
+            Set(settings, "DelayedT2", 100);
+            Set(settings, "DelayedT1", 500);
             Do(settings, "BackCommand");
             On("CreateNewPanelPage");
             Do(edit, "CreatePanelCommand");
@@ -381,6 +384,12 @@ namespace Hydra.Tests
             Assert.Equal(new[] { (RepeatMode.Daily, TimeSpan.FromHours(8), TimeSpan.FromHours(20)), (RepeatMode.Custom, TimeSpan.FromHours(10), TimeSpan.FromHours(14)) },
                 stored.Select(t => (t.Repeatmode, t.StartTime, t.EndTime)));
             Assert.Equal("Saturday, Sunday", stored[1].RepeatDays);
+
+            // Delay times that together use the whole 600 s are shown as saved.
+            Assert.True(AndroidHost.RunUntil(() => !home.IsLoadingText, TestPhone.Timeout));
+            Menu(home, "Panel A", "Edit Panel");
+            settings = Settings(On("CreateNewPanelPage"));
+            Assert.Equal((500, 100), (Get<int>(settings, "DelayedT1"), Get<int>(settings, "DelayedT2")));
         }
 
         /// <summary>

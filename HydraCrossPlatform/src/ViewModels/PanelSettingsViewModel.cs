@@ -161,11 +161,12 @@ namespace HydraCrossPlatform.ViewModels
                     SelectedDetectionMode = GeneralOptionSettings.Detectionmode;
                     if (SelectedDetectionMode == DetectionMode.Delayed)
                     {
-                        // T1 is assigned before T2, so T2 is clamped against the loaded T1 and not
-                        // against the default. For example, loading 500 then 200 stores 500 then
-                        // 100, because T1 was checked against the default T2 of 120. Delay values
-                        // are read only in DelayedAlarm mode. Otherwise the field defaults of 60
-                        // and 120 stay in place.
+                        // T2 is cleared first, so the loaded T1 is not clamped against the default
+                        // T2 of 120, and T2 is then clamped against the loaded T1. For example,
+                        // loading 500 then 100 keeps both. Delay values are read only in
+                        // DelayedAlarm mode. Otherwise the field defaults of 60 and 120 stay in
+                        // place.
+                        delayedT2 = 0;
                         DelayedT1 = GeneralOptionSettings.DelayT1;
                         DelayedT2 = GeneralOptionSettings.DelayT2;
                     }
