@@ -899,8 +899,9 @@ namespace HydraCrossPlatform.ViewModels
                         startModule = loopStart.Where(m => m.DeviceAddress == startPointAddress.ToString()).FirstOrDefault();
 
                         // Zone mappings are read from the start module, because saving writes the
-                        // same set to the start and stop modules.
-                        if (fanControlViewModel.FanCBEZone == FanCBEZone.ProgrammableZones)
+                        // same set to the start and stop modules. A start address that matches no
+                        // module of the loop has none.
+                        if (fanControlViewModel.FanCBEZone == FanCBEZone.ProgrammableZones && startModule != null)
                         {
                             var progZones = (List<ProgZoneMapModel>)DataPersistence.PersistenceInstance.PerformOperation<ProgZoneDataAccess>(typeof(ProgZoneDataAccess), "GetProgZoneByModuleId", startModule.Id);
                             fanControlViewModel.ProgZoneMapModels = progZones;
