@@ -1227,13 +1227,15 @@ namespace BraneRen.Communicator
                 error.Data = excep;
             }
             #endregion
-            // The profile is saved only when the frame check threw nothing. The save is awaited
-            // synchronously, so this call blocks until the store finishes.
+            // The profile is saved only when the frame check threw nothing and the parse reported
+            // no error. The save is awaited synchronously, so this call blocks until the store
+            // finishes.
             if (error == null)
             {
                 result = OnResponseComplete(lrespnse, mProfileAction, out error);
-                ((Task<int>)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
-                BaseDataAccess.SAVE, new object[] { cf })).Wait();
+                if (error == null)
+                    ((Task<int>)DataPersistence.HydraPersistenceInstance.PerformOperation<CommissioningProfileAccess>(typeof(CommissioningProfileAccess),
+                    BaseDataAccess.SAVE, new object[] { cf })).Wait();
             }
             retryingCA = false;
             return result;
