@@ -1658,6 +1658,11 @@ namespace BraneRen.Communicator
                     }
                     return true;
                 }
+                else if (action == ProfileAction.GETDATETIME)
+                {
+                    // The panel's date and time come from the frame that answers the request.
+                    return new ResponseParsers.GetCurrentDateTimeResParser().parseResponse(response.FirstOrDefault(data => data[COMMAND_POSITION] == Constants.CMD_RES_GET_CURRENTDATETIME), out error);
+                }
             }
             catch (Exception e)
             {

@@ -114,10 +114,10 @@ namespace Hydra.Tests
         }
 
         [Fact]
-        public void CapabilityCheckAndDateTimeSetReadTheirReplies()
+        public void CapabilityCheckAndDateTimeSetAndGetReadTheirReplies()
         {
             byte[] clock = null;
-            var panel = new TestPanel { Answer = (cmd, data) => { if (cmd == 0x66) clock = data; return cmd == 0xCA ? Capabilities : new byte[0]; } };
+            var panel = new TestPanel { Answer = (cmd, data) => { if (cmd == 0x66) clock = data; return cmd == 0xCA ? Capabilities : cmd == 0x40 ? new byte[] { 9, 3, 24, 14, 5, 30 } : new byte[0]; } };
             var capabilities = new GetPanelCapabilitiesResParser().parseResponse(Run(new SendCommissioningProfile(), panel, (SendCommissioningProfile.PROFILE_ACTION, ProfileAction.PANEL_LEVEL3_CHECK)), out _);
             Assert.True(capabilities.IsLevel3);
             Assert.Equal((2, 160, 9, 3), (capabilities.NoOfLoopsUsed, capabilities.NoOfZones, capabilities.LogEntrySize, capabilities.LogPosition));
@@ -126,6 +126,9 @@ namespace Hydra.Tests
             Assert.Equal(true, Run(new GetLevel3AccessProfile(), panel, (SendCommissioningProfile.PROFILE_ACTION, ProfileAction.SET_DATETIME), (SendCommissioningProfile.LEVEL3ACCESS_CODE, "1234"), (PayloadBuilder.REQUEST_DATA, new DateTime(2024, 3, 9, 14, 5, 30))));
             Assert.Equal(new byte[] { 0xCA, 0x50, 0x66, 0x64 }, panel.Commands);
             Assert.Equal(new byte[] { 9, 3, 24, 14, 5, 30 }, clock);
+
+            var read = (CurrentDateTime)Run(new GetLevel3AccessProfile(), panel, (SendCommissioningProfile.PROFILE_ACTION, ProfileAction.GETDATETIME));
+            Assert.Equal((2024, 3, 9, 14, 5, 30), (read.nYear, read.nMonth, read.nDay, read.nHours, read.nMinutes, read.nSecond));
         }
 
         [Fact]
