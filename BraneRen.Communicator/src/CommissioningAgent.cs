@@ -1699,10 +1699,10 @@ namespace BraneRen.Communicator
                         cf.genOptions.Detectionmode = DetectionMode.Delayed;
                         break;
                 }
-                // The distinct start days, minus day 0, decide the repeat mode. Six remaining days
-                // give MontoFri and seven give Daily. One day gives Custom if the start hour is
-                // non-zero and None otherwise. Any other count gives Custom with the days joined
-                // by commas.
+                // The distinct start days, minus day 0, decide the repeat mode, as the send side
+                // fills them: Monday to Friday give MontoFri and Monday to Saturday give Daily. No
+                // day or one day gives Custom if the start hour is non-zero and None otherwise. Any
+                // other days give Custom with the days joined by commas.
                 List<days> dayslist = detectionTimers.Select(row => row.StartDay).Distinct().ToList();
                 // The start and end times are taken from the last timer with a non-zero time. With
                 // none, they are 00:00.
@@ -1724,9 +1724,10 @@ namespace BraneRen.Communicator
                 }
                 switch (itemsremaining)
                 {
-                    case 6:
+                    case 5 when !dayslist.Contains(days.Saturday):
                         detectorTimer.Repeatmode = RepeatMode.MontoFri;
                         break;
+                    case 0:
                     case 1:
                         TimeSpan s = detectorTimer.StartTime;
                         if (s.Hours != 0)
@@ -1737,7 +1738,7 @@ namespace BraneRen.Communicator
                         else
                             detectorTimer.Repeatmode = RepeatMode.None;
                         break;
-                    case 7:
+                    case 6:
                         detectorTimer.Repeatmode = RepeatMode.Daily;
                         break;
                     default:

@@ -18,6 +18,8 @@ using ZoneAccess = Honeywell.EVVOTRO.Tools.WelnoTec.Access.ZoneAccess.ZoneAccess
 using ZoneDetailsModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.ZoneDetailsModel;
 using GeneralOptionsAccess = Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions.GeneralOptionsAccess;
 using GeneralOptionsDataModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.GeneralOptions.GeneralOptionsDataModel;
+using DetectionTimerAccessModel = Honeywell.EVVOTRO.Tools.WelnoTec.Access.GeneralOptions.DetectionTimerAccessModel;
+using DetectionTimerDetailsModel = Honeywell.EVVOTRO.Tools.WelnoTec.Model.DetectionTimerDetailsModel;
 
 namespace Hydra.Tests
 {
@@ -371,13 +373,16 @@ namespace Hydra.Tests
 
         /// <summary>
         /// What was sent comes back: a zone renamed offline after the send gets the panel's name
-        /// again, and the loop's unused addresses bring no devices.
+        /// again, the loop's unused addresses bring no devices, and a daily detection timer is
+        /// read as daily.
         /// </summary>
         [Fact]
         public void HydraConfigurationIsRead()
         {
             using var phone = new TestPhone();
             var panel = HydraPanelAtHome(phone, out var home);
+            DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerDetailsModel>(typeof(DetectionTimerAccessModel), BaseDataAccess.SAVE,
+                new DetectionTimerDetailsModel { GeneralOptionsID = StoredHydra(panel).GeneralOptionsID, Repeatmode = RepeatMode.Daily, StartTime = TimeSpan.FromHours(8), EndTime = TimeSpan.FromHours(20) });
             ConnectHydra(home, panel, phone.Hydra);
             Assert.True(AndroidHost.RunUntil(() => panel.IsPanelConnected && !home.IsBusy, TestPhone.Timeout));
             SendHydra(home, panel);
@@ -391,6 +396,8 @@ namespace Hydra.Tests
             Assert.True(AndroidHost.RunUntil(() => AndroidHost.Dialogs.Any(d => d.Title == "Success" && d.Message.StartsWith("Reading")), TimeSpan.FromMinutes(3)));
             Assert.Equal(sent, StoredZones(panel).Single(z => z.ZoneNumber == 1).ZoneDescription);
             Assert.Empty(DatabaseUtilityDevices(panel));
+            var timers = ((List<BaseDataModel>)DataPersistence.HydraPersistenceInstance.PerformOperation<DetectionTimerDetailsModel>(typeof(DetectionTimerAccessModel), "GetAllObjectsBasedonPanelID", StoredHydra(panel).GeneralOptionsID)).Cast<DetectionTimerDetailsModel>();
+            Assert.Equal((RepeatMode.Daily, TimeSpan.FromHours(8)), timers.Select(t => (t.Repeatmode, t.StartTime)).Single());
         }
 
         /// <summary>
