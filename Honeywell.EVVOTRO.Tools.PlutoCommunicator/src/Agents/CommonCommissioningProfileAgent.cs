@@ -910,11 +910,10 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
                 impf.config.gcfg_options.date_format = TDateFormat.date_MM_DD_YYYY;
             }
 
-            // The date is converted to local time before splitting, so a UTC value near midnight
-            // can move to another day.
-            impf.config.gcfg_options.service_date.day = (byte)panel.NextServiceDate.ToLocalTime().Day;
-            impf.config.gcfg_options.service_date.month = (byte)panel.NextServiceDate.ToLocalTime().Month;
-            impf.config.gcfg_options.service_date.year = (ushort)panel.NextServiceDate.ToLocalTime().Year;
+            // The date is split as stored: it is the local date the load and the pages set.
+            impf.config.gcfg_options.service_date.day = (byte)panel.NextServiceDate.Day;
+            impf.config.gcfg_options.service_date.month = (byte)panel.NextServiceDate.Month;
+            impf.config.gcfg_options.service_date.year = (ushort)panel.NextServiceDate.Year;
             impf.config.gcfg_options.loop_protocol = panel.Protocol;
             impf.config.gcfg_options.loops_in_use = (byte)panel.NoOfLoops;
             impf.config.gcfg_options.inhibit_timeout = (byte)panel.InhibitTimeout;
