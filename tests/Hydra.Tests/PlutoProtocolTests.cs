@@ -423,6 +423,8 @@ namespace Hydra.Tests
                 }
             };
             var sample = SamplePanel();
+            // Logic zone 1 is unused; logic zone 2 keeps its own text.
+            sample.LogicZones.Add(new LogicZoneModel { LogicZoneNumber = 2, Description = "Lift recall", Inputs = new List<LogicZoneInputModel> { new LogicZoneInputModel { InputType = InputCategoryType.Device, LoopId = 1, SelectedInput = 7 } }, Outputs = new List<LogicZoneOutputModel>() });
             Assert.Equal(true, Run(new PlutoCommissioningProfile(), panel, (PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_INITIATE_CONFIG), (PlutoCommissioningProfile.PANEL_MODEL, sample)));
             Assert.Equal(true, Run(new PlutoCommissioningProfile(), panel, (PlutoCommissioningProfile.PROFILE_ACTION, ProfileAction.SEND_CONFIG), (PlutoCommissioningProfile.PANEL_MODEL, sample)));
             Assert.Equal(announced, panel.Raw.Single().Length);
@@ -437,6 +439,7 @@ namespace Hydra.Tests
             var detector = read.Loops.Single().Detectors.Single();
             Assert.Equal(("7", "3", DeviceType.Optical_Smoke, 90), (detector.DeviceAddress, detector.ZoneNumber, detector.DeviceTypeId, detector.NFullAlarm));
             Assert.StartsWith("Stairs", detector.Description);
+            Assert.StartsWith("Lift recall", read.LogicZones.Single(z => z.LogicZoneNumber == 2).Description);
         }
 
         [Fact]

@@ -1707,22 +1707,20 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         /// <param name="panel">Panel Model</param>
         private void LoadLogicZoneTextListFromStruct(byte[] lzoneTextArray, PanelModel panel)
         {
-            var zoneCount = 0;
-            // Text slot n + 1 is paired with the n-th loaded logic zone by position, not by
-            // LogicZoneNumber; when rules without inputs were skipped, text lines up with the
-            // wrong zone.
+            // Text slot n, at offset 21 * n, belongs to logic zone n, as the save writes it; slots
+            // of logic zones that were not loaded are skipped.
             if (panel?.LogicZones.Count > 0)
             {
                 for (int i = 21; i < lzoneTextArray.Length; i = i + 21)
                 {
-                    if (zoneCount < panel.LogicZones?.Count)
+                    var logicZone = panel.LogicZones.FirstOrDefault(lz => lz.LogicZoneNumber == i / 21);
+                    if (logicZone != null)
                     {
                         var ZoneByteArray = new byte[21];
                         Array.Copy(lzoneTextArray, i, ZoneByteArray, 0, 21);
                         string text = Encoding.UTF8.GetString(ZoneByteArray, 0, ZoneByteArray.Length);
-                        panel.LogicZones[zoneCount].Description = text;
+                        logicZone.Description = text;
                     }
-                    zoneCount++;
                 }
             }
         }
