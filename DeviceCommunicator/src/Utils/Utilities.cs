@@ -65,7 +65,6 @@ namespace DeviceCommunicator.Utils
                 case BaseType.OPT:
                 case BaseType.ION:
                 case BaseType.MLT:
-                case BaseType.AVS:
                 case BaseType.LSR:
                 case BaseType.CO:
                 case BaseType.FLM:

@@ -53,7 +53,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils
         }
 
         /// <summary>
-        /// Only the six listed base types count as sensors. Every other value gives false.
+        /// Only the five listed base types count as sensors. Every other value gives false.
         /// </summary>
         public static bool IsSensor(BaseType item)
         {
@@ -61,7 +61,6 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Utils
             switch (item)
             {
                 case BaseType.MLT:
-                case BaseType.AVS:
                 case BaseType.LSR:
                 case BaseType.CO:
                 case BaseType.FLM:
