@@ -257,7 +257,9 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                     Forms.Context.BindService(bleDeviceIntent, bleserviceconn, Bind.AutoCreate);
                 }
 
-                while (!isBluetoothServiceBound);
+                // Waits up to 60 s for the bind; if it never succeeds, the connect fails.
+                if (!SpinWait.SpinUntil(() => isBluetoothServiceBound, 60000))
+                    throw new TimeoutException("The Bluetooth service was not bound");
                 Task.Delay(200).Wait();
 
                 Monitor.Enter(monitor);

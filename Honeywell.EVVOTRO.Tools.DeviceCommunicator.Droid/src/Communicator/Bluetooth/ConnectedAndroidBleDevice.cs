@@ -74,9 +74,10 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                     CrossCurrentActivity.Current.Activity.BindService(intent, bleserviceconn, Bind.AutoCreate);
                 }
 
-                while (isBluetoothServiceBound == false) ;
-                // Spins until OnServiceConnected sets the flag. If the bind never succeeds, the
-                // wait never ends.
+                // Waits up to 60 seconds for OnServiceConnected to set the flag. If the bind never
+                // succeeds, the connect fails.
+                if (!System.Threading.SpinWait.SpinUntil(() => isBluetoothServiceBound, 60 * 1000))
+                    throw new TimeoutException("The Bluetooth service was not bound");
                 Task.Delay(200).Wait();
                 System.Threading.Monitor.Enter(monitor);
                 bleComService.BleConnect(this);
