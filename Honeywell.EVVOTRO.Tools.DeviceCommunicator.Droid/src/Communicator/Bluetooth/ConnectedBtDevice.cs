@@ -81,15 +81,15 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                 mWriteThread.Start();
 
                 //Wait till data is read or socket write is timeout
-                Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
-            }
+                bool answered = Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
 
-            // If the wait timed out, or the write threw without pulsing, this is whatever _error
-            // and ReadBufferBytes hold at that moment. The writer thread may still be running and
-            // changing them.
-            error = _error;
-            //Return response packet
-            return ReadBufferBytes;
+                // The error and a copy of the reply are taken under the lock, so a writer thread
+                // still running after a timeout does not change them. A timeout without a write
+                // error is reported as no response.
+                error = answered || _error != null ? _error : new Error { ErrorCode = ErrorCode.NoResponse, Data = new Exception("The device did not answer in time") };
+                //Return response packet
+                return (byte[])ReadBufferBytes.Clone();
+            }
         }
 
         /// <summary>
