@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Linq;
 using System.Linq.Expressions;
 
 namespace HydraCrossPlatform.Controls
@@ -33,19 +34,18 @@ namespace HydraCrossPlatform.Controls
         }
 
         /// <summary>
-        /// Keyed by the source collection, so a collection handed to a second picker keeps updating
-        /// only the first picker it was bound to. The WeakReference lets this map point at a picker
-        /// without keeping it alive.
+        /// Keyed by the source collection, so a collection handed to several pickers updates each of
+        /// them. The WeakReference lets this map point at a picker without keeping it alive.
         /// </summary>
-        private static readonly Dictionary<INotifyCollectionChanged, WeakReference> PickerLookup = new Dictionary<INotifyCollectionChanged, WeakReference>();
+        private static readonly Dictionary<INotifyCollectionChanged, List<WeakReference>> PickerLookup = new Dictionary<INotifyCollectionChanged, List<WeakReference>>();
 
         private static void OnItemsSourceChanged(BindableObject bindableObject, IEnumerable oldvalue, IEnumerable newvalue)
         {
             var picker = (NoBorderPicker)bindableObject;
 
             var oldValueINotifyCollectionChanged = oldvalue as INotifyCollectionChanged;
-            WeakReference oldReference;
-            if (oldValueINotifyCollectionChanged != null && PickerLookup.TryGetValue(oldValueINotifyCollectionChanged, out oldReference) && oldReference.Target == picker)
+            List<WeakReference> oldReferences;
+            if (oldValueINotifyCollectionChanged != null && PickerLookup.TryGetValue(oldValueINotifyCollectionChanged, out oldReferences) && oldReferences.RemoveAll(r => r.Target == picker) > 0 && oldReferences.Count == 0)
             {
                 oldValueINotifyCollectionChanged.CollectionChanged -= Oc_CollectionChanged;
                 PickerLookup.Remove(oldValueINotifyCollectionChanged);
@@ -56,8 +56,10 @@ namespace HydraCrossPlatform.Controls
             if (newValueINotifyCollectionChanged != null && !PickerLookup.ContainsKey(newValueINotifyCollectionChanged))
             {
                 newValueINotifyCollectionChanged.CollectionChanged += Oc_CollectionChanged;
-                PickerLookup.Add(newValueINotifyCollectionChanged, new WeakReference(picker));
+                PickerLookup.Add(newValueINotifyCollectionChanged, new List<WeakReference>());
             }
+            if (newValueINotifyCollectionChanged != null)
+                PickerLookup[newValueINotifyCollectionChanged].Add(new WeakReference(picker));
             // Items (display strings) and ItemsAsObject (the bound objects) must stay
             // index-aligned, since a picker index is used to look up the object in ItemsAsObject.
             picker.Items.Clear();
@@ -78,76 +80,65 @@ namespace HydraCrossPlatform.Controls
         {
             var obj = (INotifyCollectionChanged)sender;
             PropertyInfo property = null;
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            PickerLookup[obj].RemoveAll(r => !(r.Target is NoBorderPicker));
+            if (PickerLookup[obj].Count == 0)
             {
-                var picker = (NoBorderPicker)PickerLookup[obj].Target;
-                if (picker == null)
-                {
-                    obj.CollectionChanged -= Oc_CollectionChanged;
-                    PickerLookup.Remove(obj);
-                    return;
-                }
-                foreach (var item in e.NewItems)
-                {
-                    picker.ItemsAsObject.Add(item);
-
-                    // The property is looked up once, from the first added item, and reused for
-                    // the rest of that batch.
-                    if (property == null)
-                    {
-                        property = item.GetType().GetRuntimeProperty(picker.DisplayProperty);
-                    }
-
-                    if (property != null)
-                    {
-                        var valueString = property.GetValue(item).ToString();;
-                        picker.Items.Add(valueString);
-                    }
-                    else
-                    {
-                        picker.Items.Add(item.ToString());
-                    }
-                }
+                obj.CollectionChanged -= Oc_CollectionChanged;
+                PickerLookup.Remove(obj);
+                return;
             }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
+            foreach (var picker in PickerLookup[obj].Select(r => r.Target).OfType<NoBorderPicker>().ToList())
             {
-                var picker = (NoBorderPicker)PickerLookup[obj].Target;
-                if (picker == null)
+                if (e.Action == NotifyCollectionChangedAction.Add)
                 {
-                    obj.CollectionChanged -= Oc_CollectionChanged;
-                    PickerLookup.Remove(obj);
-                    return;
-                }
-                foreach (var item in e.OldItems)
-                {
-                    var index = picker.ItemsAsObject.IndexOf(item);
-                    // Removal matches by object and takes the first equal entry, so equal
-                    // items can drop the wrong entry.
-                    if (index >= 0)
-                    {
-                        picker.ItemsAsObject.RemoveAt(index);
-                        picker.Items.RemoveAt(index);
-                    }
-                }
-            }
-            else if (e.Action == NotifyCollectionChangedAction.Reset)
-            {
-                var picker = (NoBorderPicker)PickerLookup[obj].Target;
-                if (picker == null)
-                {
-                    obj.CollectionChanged -= Oc_CollectionChanged;
-                    PickerLookup.Remove(obj);
-                    return;
-                }
-                picker.Items.Clear();
-                picker.ItemsAsObject.Clear();
-                var items = sender as IEnumerable;
-                if (items != null)
-                {
-                    foreach (var item in items)
+                    foreach (var item in e.NewItems)
                     {
                         picker.ItemsAsObject.Add(item);
-                        picker.Items.Add(item.ToString());
+
+                        // The property is looked up once, from the first added item, and reused for
+                        // the rest of that batch.
+                        if (property == null)
+                        {
+                            property = item.GetType().GetRuntimeProperty(picker.DisplayProperty);
+                        }
+
+                        if (property != null)
+                        {
+                            var valueString = property.GetValue(item).ToString();;
+                            picker.Items.Add(valueString);
+                        }
+                        else
+                        {
+                            picker.Items.Add(item.ToString());
+                        }
+                    }
+                }
+                else if (e.Action == NotifyCollectionChangedAction.Remove)
+                {
+                    foreach (var item in e.OldItems)
+                    {
+                        var index = picker.ItemsAsObject.IndexOf(item);
+                        // Removal matches by object and takes the first equal entry, so equal
+                        // items can drop the wrong entry.
+                        if (index >= 0)
+                        {
+                            picker.ItemsAsObject.RemoveAt(index);
+                            picker.Items.RemoveAt(index);
+                        }
+                    }
+                }
+                else if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    picker.Items.Clear();
+                    picker.ItemsAsObject.Clear();
+                    var items = sender as IEnumerable;
+                    if (items != null)
+                    {
+                        foreach (var item in items)
+                        {
+                            picker.ItemsAsObject.Add(item);
+                            picker.Items.Add(item.ToString());
+                        }
                     }
                 }
             }

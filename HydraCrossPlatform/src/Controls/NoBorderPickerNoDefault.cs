@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
 
@@ -121,18 +122,22 @@ namespace HydraCrossPlatform.Controls
         {
             var bindableObjectPicker = (NoBorderPickerNoDefault)bindableObject;
 
-            if (oldvalue is INotifyCollectionChanged oldSource && PickerLookup.TryGetValue(oldSource, out var oldRef) && oldRef.Target == bindableObjectPicker)
+            if (oldvalue is INotifyCollectionChanged oldSource && PickerLookup.TryGetValue(oldSource, out var oldRefs) && oldRefs.RemoveAll(r => r.Target == bindableObjectPicker) > 0 && oldRefs.Count == 0)
             {
                 oldSource.CollectionChanged -= Oc_CollectionChanged;
                 PickerLookup.Remove(oldSource);
             }
 
-            // The static lookup is keyed by collection, so a collection already in it keeps
-            // pointing at the first picker registered for it and is not subscribed twice.
-            if (newvalue is INotifyCollectionChanged source && !PickerLookup.ContainsKey(source))
+            // The static lookup is keyed by collection, so a collection is subscribed once and
+            // every picker bound to it is listed under it.
+            if (newvalue is INotifyCollectionChanged source)
             {
-                source.CollectionChanged += Oc_CollectionChanged;
-                PickerLookup.Add(source, new WeakReference(bindableObjectPicker));
+                if (!PickerLookup.ContainsKey(source))
+                {
+                    source.CollectionChanged += Oc_CollectionChanged;
+                    PickerLookup.Add(source, new List<WeakReference>());
+                }
+                PickerLookup[source].Add(new WeakReference(bindableObjectPicker));
             }
 
             // Items is cleared before ItemsAsObject so both start empty together; this initial
@@ -160,10 +165,10 @@ namespace HydraCrossPlatform.Controls
 
 
         /// <summary>
-        /// Maps each observed collection to its picker. WeakReference keeps the static table from
-        /// holding the picker itself alive; the collection key is still held strongly.
+        /// Maps each observed collection to its pickers. WeakReference keeps the static table from
+        /// holding the pickers themselves alive; the collection key is still held strongly.
         /// </summary>
-        private static readonly Dictionary<INotifyCollectionChanged, WeakReference> PickerLookup = new Dictionary<INotifyCollectionChanged, WeakReference>();
+        private static readonly Dictionary<INotifyCollectionChanged, List<WeakReference>> PickerLookup = new Dictionary<INotifyCollectionChanged, List<WeakReference>>();
 
         /// <summary>
         /// Mirrors Add, Remove and Reset on the picker's two lists. Other actions, such as Replace
@@ -175,57 +180,61 @@ namespace HydraCrossPlatform.Controls
             var s = (INotifyCollectionChanged)sender;
             PropertyInfo info = null;
 
-            if (!(PickerLookup[s].Target is NoBorderPickerNoDefault bindable))
+            PickerLookup[s].RemoveAll(r => !(r.Target is NoBorderPickerNoDefault));
+            if (PickerLookup[s].Count == 0)
             {
                 s.CollectionChanged -= Oc_CollectionChanged;
                 PickerLookup.Remove(s);
                 return;
             }
 
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            foreach (var bindable in PickerLookup[s].Select(r => r.Target).OfType<NoBorderPickerNoDefault>().ToList())
             {
-
-                foreach (var item in e.NewItems)
+                if (e.Action == NotifyCollectionChangedAction.Add)
                 {
-                    bindable.ItemsAsObject.Add(item);
-                    // The property lookup is done once per batch from the first new item, so all
-                    // items in one batch are assumed to share its type.
-                    if (info == null)
+
+                    foreach (var item in e.NewItems)
                     {
-                        info = item.GetType().GetRuntimeProperty(bindable.DisplayProperty);
-                    }
-                    if (info != null)
-                    {
-                        // With DisplayProperty set, added items show that property's value, as
-                        // items from the initial fill do.
-                        var value = info.GetValue(item).ToString();
-                        bindable.Items.Add(value);
-                    }
-                    else
-                    {
-                        bindable.Items.Add(item.ToString());
+                        bindable.ItemsAsObject.Add(item);
+                        // The property lookup is done once per batch from the first new item, so all
+                        // items in one batch are assumed to share its type.
+                        if (info == null)
+                        {
+                            info = item.GetType().GetRuntimeProperty(bindable.DisplayProperty);
+                        }
+                        if (info != null)
+                        {
+                            // With DisplayProperty set, added items show that property's value, as
+                            // items from the initial fill do.
+                            var value = info.GetValue(item).ToString();
+                            bindable.Items.Add(value);
+                        }
+                        else
+                        {
+                            bindable.Items.Add(item.ToString());
+                        }
                     }
                 }
-            }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
-            {
-
-                foreach (var item in e.OldItems)
+                else if (e.Action == NotifyCollectionChangedAction.Remove)
                 {
-                    // IndexOf uses Equals and finds the first match; both lists are cut at the
-                    // same index so they stay aligned.
-                    var index = bindable.ItemsAsObject.IndexOf(item);
-                    if (index >= 0)
+
+                    foreach (var item in e.OldItems)
                     {
-                        bindable.ItemsAsObject.RemoveAt(index);
-                        bindable.Items.RemoveAt(index);
+                        // IndexOf uses Equals and finds the first match; both lists are cut at the
+                        // same index so they stay aligned.
+                        var index = bindable.ItemsAsObject.IndexOf(item);
+                        if (index >= 0)
+                        {
+                            bindable.ItemsAsObject.RemoveAt(index);
+                            bindable.Items.RemoveAt(index);
+                        }
                     }
                 }
-            }
-            else if (e.Action == NotifyCollectionChangedAction.Reset)
-            {
-                bindable.Items.Clear();
-                bindable.ItemsAsObject.Clear();
+                else if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    bindable.Items.Clear();
+                    bindable.ItemsAsObject.Clear();
+                }
             }
         }
 
