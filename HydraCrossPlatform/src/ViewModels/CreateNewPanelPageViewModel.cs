@@ -202,10 +202,13 @@ namespace HydraCrossPlatform.ViewModels
                 // The new home passes its projects instead of one: the project is named on this page.
                 this.ListofProjects = navigationData2 as ObservableCollection<JobSiteViewModel>;
                 // Only new panels take over the job site settings and loop count. An edited panel
-                // keeps the settings it was given in the branch above.
+                // keeps the settings it was given in the branch above. The panel gets a copy of
+                // the settings, saved as its own row with its own timers.
                 if (this.IsCreated && this.SelectedJob != null)
                 {
-                    this.PanelGeneralSettings = this.SelectedJob.JobSiteGeneralSettings;
+                    this.PanelGeneralSettings = Newtonsoft.Json.JsonConvert.DeserializeObject<GeneralOptionsDataModel>(Newtonsoft.Json.JsonConvert.SerializeObject(this.SelectedJob.JobSiteGeneralSettings));
+                    this.PanelGeneralSettings.Id = 0;
+                    this.PanelGeneralSettings.ListofTimers?.ForEach(timer => timer.Id = 0);
                     this.enumLoops = this.SelectedJob.JobSiteGeneralSettings.enumLoops;
                 }
             }
