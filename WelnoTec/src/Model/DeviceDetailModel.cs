@@ -562,14 +562,15 @@ namespace WelnoTec.Model
             byteData[index++] = Convert.ToByte(SubAddress);
             byteData[index++] = Convert.ToByte(ZoneNumber);
             // Both isolation-group actions are sent as the group 1 action code, with the real
-            // group carried in a separate byte. This rewrites InputPointAct on the model itself.
+            // group carried in a separate byte. The model keeps its own action.
             int actedGrp = 1;
+            InputPointAction sentAct = InputPointAct;
             if (IsDisablementGroup(InputPointAct))
             {
                 actedGrp = Convert.ToByte(GetActedGroup(InputPointAct));
-                InputPointAct = InputPointAction.Input_in_isolation_group_1;
+                sentAct = InputPointAction.Input_in_isolation_group_1;
             }
-            byteData[index++] = Convert.ToByte(InputPointAct);
+            byteData[index++] = Convert.ToByte(sentAct);
             byteData[index++] = GetInputIsolationGroup();
             if (Utilities.IsSensor(BaseType))
             {
@@ -577,8 +578,8 @@ namespace WelnoTec.Model
                 byteData[index++] = Convert.ToByte(DFullAlarm);
                 byteData[index++] = Convert.ToByte(NPreAlarm);
                 byteData[index++] = Convert.ToByte(NFullAlarm);
-                // This always holds after the rewrite above, so isolation-group actions get the
-                // group byte in the same position the parser reads it.
+                // Isolation-group actions get the group byte in the same position the parser
+                // reads it.
                 if (IsDisablementGroup(InputPointAct))
                 {
                     byteData[index++] = Convert.ToByte(actedGrp);
