@@ -699,9 +699,9 @@ namespace WelnoTec.Model
             byteData[index++] = Convert.ToByte(ZoneNumber);
             byteData[index++] = Convert.ToByte(PatternNumber);
             byteData[index++] = GetOutputIsolationGroup();
-            // The write adds the mode/level byte and a zero pad for every Hybridized family, not
-            // only sounder-beacons, so the request can be longer than the reply it was read from.
-            if (Family == DeviceFamily.Hybridized)
+            // Hybridized sounder-beacons get the mode/level byte and a zero pad, as their replies
+            // carry them.
+            if (Family == DeviceFamily.Hybridized && BaseType == BaseType.SoundersBeacon)
             {
                 byte hybridResult = 0;
                 hybridResult = Utilities.Insert(hybridResult, Mode, 0, 6);
