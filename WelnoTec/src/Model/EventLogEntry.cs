@@ -53,10 +53,10 @@ namespace WelnoTec.Model
                     }                    
                     break;
 
-                // These values are parsed into locals only, so this command leaves LogEntryNo,
-                // NoOfEntries and EventDetails unset.
+                // The record number goes to LogEntryNo; the entry has no place for the category
+                // and version text, which are read into locals.
                 case (byte)FireCommand.REQ_SEARCH_FROM_RECORD_NUMBER: //REQ _SEARCH_FROM_RECORD_NUMBER
-                    int nLogEntryNo = Convert.ToInt32(byteData[i++]);
+                    LogEntryNo = Convert.ToInt32(byteData[i++]);
                     EventCategory eventCategory = (EventCategory)Convert.ToInt32(byteData[i++]);
                     int nLength = Convert.ToInt32(byteData[i++]);
                     string strActualSoftwareVersion = Encoding.UTF8.GetString(byteData, i, nLength);
