@@ -440,6 +440,7 @@ namespace Hydra.Tests
             Assert.Equal(("7", "3", DeviceType.Optical_Smoke, 90), (detector.DeviceAddress, detector.ZoneNumber, detector.DeviceTypeId, detector.NFullAlarm));
             Assert.StartsWith("Stairs", detector.Description);
             Assert.StartsWith("Lift recall", read.LogicZones.Single(z => z.LogicZoneNumber == 2).Description);
+            Assert.Equal(new DateTime(2030, 1, 2), read.NextServiceDate.Date);
         }
 
         [Fact]
