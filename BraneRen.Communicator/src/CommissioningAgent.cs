@@ -461,10 +461,15 @@ namespace BraneRen.Communicator
                         }
                     }
                 }
-                // This waits 2 s after every poll, including the one that succeeded.
+                // This waits 2 s after every poll, including the one that succeeded. A cancel ends
+                // the polling.
                 Task.Delay(2000).Wait();
-            } while (isPanelResponding != true);
+            } while (isPanelResponding != true && !_IsCommandCancelled);
             clearingConfig = false;
+            if (_IsCommandCancelled)
+            {
+                return null;
+            }
 
             reqCommandList.Clear();
             // SetGeneralSettings receives panelSoftware. It can be null if no software reply (200
@@ -1043,7 +1048,7 @@ namespace BraneRen.Communicator
             reqCommandList.Clear();
 
             // There is no retry limit here. The loop repeats every 200 ms until a capability reply
-            // arrives.
+            // arrives or the command is cancelled.
             do
             {
                 reqCommandList.Clear();
@@ -1071,8 +1076,12 @@ namespace BraneRen.Communicator
                     }
                 }
                 Task.Delay(200).Wait();
-            } while (IsPanelResponding != true);
+            } while (IsPanelResponding != true && !_IsCommandCancelled);
             retryingCA = false;
+            if (_IsCommandCancelled)
+            {
+                return null;
+            }
             IsPanelResponding = false;
             reqCommandList.Clear();
             initializeRequestPacket(new GetPanelSoftware());

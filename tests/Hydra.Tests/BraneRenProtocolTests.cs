@@ -158,6 +158,24 @@ namespace Hydra.Tests
         }
 
         /// <summary>
+        /// A read, and a send after its clears, poll a panel that does not answer capabilities
+        /// until the command is cancelled, and then end.
+        /// </summary>
+        [Fact]
+        public void ReadAndSendEndWhenCancelledWhileThePanelGivesNoCapabilities()
+        {
+            foreach (var (implementor, action, data) in new (ICommandImplementor, ProfileAction, object)[] { (new ReceiveCommissioningProfile(), ProfileAction.RECEIVE_CONFIG, 1), (new SendCommissioningProfile(), ProfileAction.SEND_CONFIG, new CommissioningProfile()) })
+            {
+                var panel = new TestPanel { Answer = (cmd, _) => cmd == 0xCA ? null : cmd == 0xC8 ? Encoding.ASCII.GetBytes("V05.07".PadRight(22, '\0')) : new byte[] { 0 } };
+                var payload = new Dictionary<string, object> { { PayloadBuilder.DEVICE, panel }, { SendCommissioningProfile.PROFILE_ACTION, action }, { PayloadBuilder.REQUEST_DATA, data } };
+                var run = System.Threading.Tasks.Task.Run(() => implementor.executeCommand(new Progress(), payload, out _));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => panel.Commands.Contains(0xCA), 10000));
+                implementor.CancelCommand();
+                Assert.True(run.Wait(TimeSpan.FromSeconds(10)), action.ToString());
+            }
+        }
+
+        /// <summary>
         /// An output point's frame reads back as it is sent: the sounder mode byte goes with
         /// sounders only, so an XPLORER-family relay keeps its zone reference.
         /// </summary>
