@@ -52,8 +52,8 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         }
 
         /// <summary>
-        /// Resends each packet until the reply validates, with no limit on attempts. An error stops
-        /// the batch only after a valid reply has been accepted.
+        /// Resends each packet while the device answers with a reply that does not validate. A
+        /// write error or a wait with no answer stops the batch.
         /// </summary>
         public override List<byte[]> SendPackets(List<byte[]> packets, out Error error, IProgress<Dictionary<string, object>> progress, int delay = 0)
         {
@@ -64,18 +64,19 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
             foreach (byte[] item in packets)
             {
                 bool v = false;
+                bool answered = true;
                 do
                 {
                     Monitor.Enter(monitor);
                     mWriteThread = new WriteThread(this, item);
                     mWriteThread.Start();
-                    Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
+                    answered = Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
                     Monitor.Exit(monitor);
                     v = ValidateResponse(item, ReadBufferBytes);
-                } while (!v);
+                } while (!v && answered && _error == null);
 
                 responsePackets.Add((byte[])ReadBufferBytes.Clone());
-                error = _error;
+                error = answered || _error != null ? _error : new Error { Data = new Exception("The device did not answer in time") };
                 if (error != null)
                 {
                     break;

@@ -116,9 +116,10 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             foreach (byte[] packet in packets)
             {
                 bool valid = false;
-                // Resends the same packet until ValidateResponse accepts the reply. There is no
-                // retry limit, so a device that never answers validly keeps this loop running
-                // forever.
+                bool answered = true;
+                // Resends the same packet while the device answers with a reply that
+                // ValidateResponse refuses. A write error or a wait with no answer ends the batch,
+                // as in SendPacket.
                 do
                 {
                     //Start send packet logic
@@ -130,19 +131,18 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                         mWriteThread.Start();
 
                         //Wait till data is read or socket write is timeout
-                        Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
+                        answered = Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
                     }
 
                     //Validate response packet for error response
                     valid = ValidateResponse(packet, this.ReadBufferBytes);
-                } while (!valid);
+                } while (!valid && answered && _error == null);
 
                 //Add packet into resonse list
                 responsePackets.Add((byte[])this.ReadBufferBytes.Clone());
 
-                // Errors are checked only after the reply validated. A failed write with a
-                // still-valid old buffer still ends the batch here.
-                error = _error;
+                // A failed write with a still-valid old buffer also ends the batch here.
+                error = answered || _error != null ? _error : new Error { ErrorCode = ErrorCode.NoResponse, Data = new Exception("The device did not answer in time") };
                 if (error != null)
                 {
                     // Stops at the first error. The returned list holds the replies gathered so
@@ -181,6 +181,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             foreach (byte[] packet in packets)
             {
                 bool valid = false;
+                bool answered = true;
                 do
                 {
                     //Start send packet logic
@@ -191,17 +192,17 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                         mWriteThread.Start();
 
                         //Wait till data is read or socket write is timeout
-                        Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
+                        answered = Monitor.Wait(monitor, Constants.WAIT_TIMEOUT);
                     }
 
                     //Validate response packet for error response
                     valid = ValidateResponse(packet, this.ReadBufferBytes);
-                } while (!valid);
+                } while (!valid && answered && _error == null);
 
                 //Add packet into resonse list
                 responsePackets.Add((byte[])this.ReadBufferBytes.Clone());
 
-                error = _error;
+                error = answered || _error != null ? _error : new Error { ErrorCode = ErrorCode.NoResponse, Data = new Exception("The device did not answer in time") };
                 if (error != null)
                 {
                     break;
