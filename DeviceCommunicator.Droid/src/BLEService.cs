@@ -174,11 +174,10 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
         /// Sends one request and waits up to 10 seconds for a reply, looping until a reply or error
         /// arrives. From the second try on, the link is dropped and rebuilt after the wait; on the
         /// fourth try with no reply the loop ends with DeviceNotFound. Returns the first parsed
-        /// reply, or else the 300-byte 0xFF read buffer.
+        /// reply, or else the 300-byte 0xFF read buffer, and the error.
         /// </summary>
-        private byte[] SendPacket(byte[] packet)
+        private byte[] SendPacket(byte[] packet, out DeviceError error)
         {
-            DeviceError error;
             var count = 0;
             do
             {
@@ -711,8 +710,18 @@ namespace DeviceCommunicator.Droid.Communicator.Bluetooth
                 else if (msg.What == SEND)
                 {
                     var requestPayload = msg.Data.GetByteArray(REQUEST_DATA);
-                    var responsePacket = bLEService.SendPacket(requestPayload);
-                    reply.PutByteArray(RESPONSE_DATA, responsePacket);
+                    var responsePacket = bLEService.SendPacket(requestPayload, out var error);
+                    // After a failure the error goes back instead of the bytes, as for
+                    // CONNECT_TO_DEVICE.
+                    reply.PutBoolean(SUCCESS, error == null);
+                    if (error == null)
+                    {
+                        reply.PutByteArray(RESPONSE_DATA, responsePacket);
+                    }
+                    else
+                    {
+                        reply.PutString(RESPONSE_DATA, JsonConvert.SerializeObject(error));
+                    }
                     bLEService.mResultReceiver.Send((Result)SEND_RESPONSE, reply);
                 }
                 else

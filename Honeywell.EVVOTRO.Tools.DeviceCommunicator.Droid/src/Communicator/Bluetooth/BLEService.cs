@@ -143,11 +143,10 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
         /// <summary>
         /// Sends one request and waits for the reply, making up to 4 attempts. From the second
         /// attempt on, the link is dropped and rebuilt before retrying. It returns the first
-        /// reassembled packet, or the raw read buffer if no packet was delimited.
+        /// reassembled packet, or the raw read buffer if no packet was delimited, and the error.
         /// </summary>
-        private byte[] SendPacket(byte[] packet)
+        private byte[] SendPacket(byte[] packet, out Error error)
         {
-            Error error;
             int count = 0;
             do
             {
@@ -209,7 +208,7 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
             while (responsePackets.Count <= 0 && error == null);
 
             // A _error set by a callback, such as a cancel, only surfaces when no local error
-            // occurred, and it is not returned to the caller.
+            // occurred.
             if(error == null)
             {
                 error = this._error;
@@ -658,11 +657,19 @@ namespace Honeywell.EVVOTRO.Tools.DeviceCommunicator.Droid.Communicator.Bluetoot
                     this.bLEService.mResultReceiver.Send((Result)BLEService.CONNECT_TO_DEVICE_RESPONSE, bundle);
                 } else if(msg.What == BLEService.SEND)
                 {
-                    // SEND always answers with SEND_RESPONSE and bytes, even after a failure,
-                    // because the error is not passed back.
+                    // SEND answers with SEND_RESPONSE: the reply bytes, or after a failure the
+                    // error, as CONNECT_TO_DEVICE does.
                     byte[] data = msg.Data.GetByteArray(REQUEST_DATA);
-                    var resp = this.bLEService.SendPacket(data);
-                    bundle.PutByteArray(RESPONSE_DATA, resp);
+                    var resp = this.bLEService.SendPacket(data, out var error);
+                    bundle.PutBoolean(SUCCESS, error == null);
+                    if (error == null)
+                    {
+                        bundle.PutByteArray(RESPONSE_DATA, resp);
+                    }
+                    else
+                    {
+                        bundle.PutString(RESPONSE_DATA, JsonConvert.SerializeObject(error));
+                    }
                     this.bLEService.mResultReceiver.Send((Result)BLEService.SEND_RESPONSE, bundle);
                 }
                 else
