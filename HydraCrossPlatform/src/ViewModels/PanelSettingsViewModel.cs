@@ -102,9 +102,10 @@ namespace HydraCrossPlatform.ViewModels
         /// </summary>
         public async override Task InitializeAsync(object navigationData, object navigationData2 = null, object navigationData3 = null)
         {
-            // All property assignments run inside Task.Run. IsBusy stays true until every field,
-            // timer and the loop override have been applied.
-            await Task.Run(async () =>
+            // All property assignments run on the main thread, where the page's bindings and the
+            // timer list are read. IsBusy stays true until every field, timer and the loop
+            // override have been applied.
+            await Device.InvokeOnMainThreadAsync(async () =>
             {
                 IsBusy = true;
 
