@@ -874,9 +874,8 @@ namespace Honeywell.EVVOTRO.Tools.PlutoCommunicator.Agents
         protected void SaveGeneralOptionsToCommStruct(ref ImpExFile impf, PanelModel panel)
         {
             var protjectTextLength = new byte[16];
-            // GetBytes throws on a null Label, so the null check below never protects this line.
-            // Project_Number gets at most the first 16 bytes.
-            byte[] projectNumb = System.Text.Encoding.UTF8.GetBytes(panel.Label);
+            // Project_Number gets at most the first 16 bytes, and none for a null Label.
+            byte[] projectNumb = System.Text.Encoding.UTF8.GetBytes(panel.Label ?? string.Empty);
             System.Array.Copy(projectNumb, 0, impf.config.gcfg_options.Project_Number, 0,
                 projectNumb.Length > protjectTextLength.Length ? protjectTextLength.Length : projectNumb.Length);
             if (panel.Label != null)
