@@ -335,12 +335,13 @@ namespace Honeywell.EVVOTRO.Tools.PlutoModels.Access
                     rowsUpdated += dbConnection.UpdateAll(doors, true);
 
                     // Modules moving to zone 1 lose their ADF flag and become silenceable
-                    // sounders, whatever zone 1's FireAlarmDependency is. AssingModulesToZone
-                    // checks the dependency first.
+                    // sounders unless zone 1's FireAlarmDependency is ADF, as in
+                    // AssingModulesToZone.
+                    var zone1Dependency = dbConnection.Table<ZoneModel>().Where(i => i.Id == defaultZoneIdForZone1).SingleOrDefault()?.FireAlarmDependency;
                     modules.ForEach(m =>
                     {
                         m.ZoneId = defaultZoneIdForZone1;
-                        if (m.IsADF)
+                        if (zone1Dependency != DependencyENAUS.ADF && m.IsADF)
                         {
                             m.IsSounder = true;
                             m.IsSilenceable = true;
