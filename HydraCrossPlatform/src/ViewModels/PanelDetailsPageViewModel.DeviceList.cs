@@ -211,9 +211,9 @@ namespace HydraCrossPlatform.ViewModels
                 await PopupDevicesByZones();
             }
 
-            // When a loop name is current, the first group is expanded and refreshed. This assumes
-            // ListOfViewDevices has at least one group.
-            if (!string.IsNullOrWhiteSpace(currentLoopName))
+            // When a loop name is current and a group is listed, the first group is expanded and
+            // refreshed.
+            if (!string.IsNullOrWhiteSpace(currentLoopName) && ListOfViewDevices?.Count > 0)
             {
                 ListOfViewDevices[0].Expanded = true;
                 await RefreshDeviceView(ListOfViewDevices[0]);
