@@ -181,9 +181,11 @@ namespace HydraCrossPlatform.Controls
             if (newValue != null && picker != null)
             {
                 // IndexOf returns -1 when the object is not in the list; OnSelectedIndexChanged
-                // then moves the selection to the first item, if there is one.
+                // then moves the selection to the first item, if there is one. With a
+                // SelectedValuePath, OnSelectedIndexChanged sets SelectedValue from the item.
                 picker.SelectedIndex = picker.ItemsAsObject.IndexOf(newValue);
-                picker.SelectedValue = newValue;
+                if (string.IsNullOrEmpty(picker.SelectedValuePath))
+                    picker.SelectedValue = newValue;
             }
         }
 
